@@ -1,0 +1,7 @@
+public class LoadingMenuUI : BaseMenu 
+{
+    protected override void OnShow()
+    {
+        BaseLayer.Show<LoadingLayer>();
+    }
+}

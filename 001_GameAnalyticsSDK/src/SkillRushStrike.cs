@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class SkillRushStrike : BaseSkill
+{
+	public override void InitSkill ()
+	{
+		skillName = "Rush strike";
+		skillDescription = "Rush strike description";
+	}
+	
+	public override void ApplySkillEffect (int priorityLevel, Battle.PlayerData player, Battle.PlayerData enemy)
+	{
+		if (priorityLevel == 0)
+		{
+			if (Battle.turnTimer > 7.0f)
+			{
+				damageChange = 50;
+			}
+			else
+			{
+				damageChange = 0;
+			}
+		}
+	}
+}
