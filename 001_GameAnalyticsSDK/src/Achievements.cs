@@ -10,6 +10,33 @@ using UnityEngine;
 /// </summary>
 public class Achievements
 {
+	public enum AchievementsList
+	{
+		Winner
+	}
+
+	public enum EventType
+	{
+		BattleFinish
+	}
+
+	public int achievementId;
+	public string displayName;
+	public int mainCounter;
+
+	public virtual void InitAchievement()
+	{
+	}
+
+	public virtual void ProcessEvent(EventType eventType, string payloadData)
+	{
+	}
+
+	public virtual string GetJSONData()
+	{
+		return string.Empty;
+	}
+
 	public static AchievementEntity[] achievement_list = new AchievementEntity[0];
 
 	public static void Initialize()

@@ -150,11 +150,11 @@ public class AdvancedBattle
 			{
 				if (item.Key == "weapon_repair")
 				{
-					playersInBattle[i].ApplyItemRepair(weapon: true, int.Parse(item.Value));
+					playersInBattle[i].ApplyItemRepair(isWeapon: true, int.Parse(item.Value));
 				}
 				else if (item.Key == "shield_repair")
 				{
-					playersInBattle[i].ApplyItemRepair(weapon: false, int.Parse(item.Value));
+					playersInBattle[i].ApplyItemRepair(isWeapon: false, int.Parse(item.Value));
 				}
 				else if (item.Key == "heal")
 				{
@@ -374,13 +374,13 @@ public class AdvancedBattle
 			{
 				enemy.health = 0;
 				CharacterAnimation.isPlayerWin[0] = true;
-				CharacterAnimation.ApplyWinAnimation(isPlayer: true);
+				CharacterAnimation.ApplyWinAnimation(isFirstPlayer: true);
 			}
 			else
 			{
 				player.health = 0;
 				CharacterAnimation.isPlayerWin[1] = true;
-				CharacterAnimation.ApplyWinAnimation(isPlayer: false);
+				CharacterAnimation.ApplyWinAnimation(isFirstPlayer: false);
 			}
 		}
 		isTurnSendedToOpponent = false;

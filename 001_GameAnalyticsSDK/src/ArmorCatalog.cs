@@ -11,6 +11,15 @@ public class ArmorCatalog : BaseItemCatalog
 	public int showDefence;
 	public string properties; 
 	public static ArmorCatalog[] catalog = new ArmorCatalog[]{};
+
+	enum BodyPartID
+	{
+		HEAD,
+		CHEST,
+		BELLY,
+		LEFT_LEG,
+		RIGHT_LEG
+	}
 	
 	/// <summary>
 	/// Builds one localized line per effect in the JSON properties list; effects with no Name or an

@@ -35,8 +35,8 @@ public class AssetBundleLoaderMenu : BaseMenu
 		{
 			// Google Play checks only in non-debug builds; Amazon always checks.
 			if ((!PluginParameters.pluginParameters.isDebugBuild
-				&& PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.google_play)
-				|| PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.amazon)
+				&& PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.GooglePlay)
+				|| PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.AmaznStore)
 			{
 				CheckGameLicense(new ResultAction(() =>
 					{
@@ -193,12 +193,12 @@ public class AssetBundleLoaderMenu : BaseMenu
 			MainInterface.isBundlesLoaded = true;
 
 			// Store-specific login must finish before InitGame on social-network builds.
-			if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.windows_store)
+			if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.WindowsStore)
 			{
 				MainInterface.InitGame();
 			}
 			else
-			if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.odnoklassniki)
+			if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.OkPayments)
 			{
 				OKComponent.Login((OKComponent.TransactionResult loginResult) =>
 				{
@@ -206,7 +206,7 @@ public class AssetBundleLoaderMenu : BaseMenu
 				});
 			}
 			else
-			if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.vkontakte)
+			if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.VkPayments)
 			{
 				VKComponent.Login((VKComponent.TransactionResult loginResult) =>
 				{

@@ -72,7 +72,7 @@ public class BackgroundLayer : BaseLayer
     
 
 
-    public static BackgroundLayer ShowWith(BackgroundTypes backgroundType, float img_brightness)
+    public static BackgroundLayer ShowWith(BackgroundTypes backgroundType, float img_brightness = 1f)
     {
         var back = Show<BackgroundLayer>();
 

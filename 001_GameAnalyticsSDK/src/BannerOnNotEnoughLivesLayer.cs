@@ -79,7 +79,7 @@ public class BannerOnNotEnoughLivesLayer : BaseLayer
 
 		// A granted life is passed on as a successful purchase result.
 		if (isLiveAdded)
-			NotEnoughBattlesDialogLayer.OnPurchaseProcessed(PluginConstants.PurchaseTransactionResult.Succesful);
+			NotEnoughBattlesDialogLayer.OnPurchaseProcessed(PluginConstants.PurchaseTransactionResult.TransactionSuccess);
 	}
 
 	private void ClearBanner()

@@ -59,6 +59,10 @@ public class Battle : MonoBehaviour
     /// </summary>
     public static bool isReadyToFight = false;
 
+    public static bool CALCULATOR_MODE = false;
+    public static int durabilityLevelDifference = 100;
+    public static int weaponUpgradeStep = 100;
+
     /// <summary>
     /// This is a FIFO queue that RecursiveLoadBundles consumes from index 0.
     /// ActionAfterLoadingLevel clears it first, so a new call drops anything left over from an
@@ -227,7 +231,7 @@ public class Battle : MonoBehaviour
             // method is static, the coroutines run on UIBase.instance.
             for (int i = 0; i < 3; ++i)
             {
-                if (currentBattle.player.activeSkills[i].skillId != SkillId.empty)
+                if (currentBattle.player.activeSkills[i].skillId != BaseSkill.SkillsNames.BaseSkill)
                 {
                     UIBase.instance.StartCoroutine(currentBattle.player.activeSkills[i].PreloadEffect());
                 }
@@ -238,6 +242,102 @@ public class Battle : MonoBehaviour
         GameObject starEmitter = Instantiate(Resources.Load("Prefabs/star_emitter")) as GameObject;
     }
 
+
+    /// <summary>
+    /// Takes a stored push message of the form "type;data" and hands the data to the listener of
+    /// that type.
+    /// </summary>
+    public static void MessageReceiver(string message)
+    {
+        int separatorIndex = message.IndexOf(';');
+        string messageType = separatorIndex < 0 ? message : message.Substring(0, separatorIndex);
+        string messageData = separatorIndex < 0 ? string.Empty : message.Substring(separatorIndex + 1);
+        if (messageType == "BattleInviteNotifiction")
+        {
+            BattleInvitationListener(messageData);
+        }
+    }
+
+    /// <summary>
+    /// A player still waiting for an opponent when the matchmaking time runs out fights a bot.
+    /// </summary>
+    public static void StartOfflineBattleTimer()
+    {
+        Timer.Add(BattleCatalog.maxWaitOnlineBattleTimer, delegate ()
+        {
+            if (isReadyToFight && (currentBattle == null || currentBattle.isBattleFinished))
+            {
+                isReadyToFight = false;
+                if (MainInterface.isConnectedToServer)
+                {
+                    ServerOperations.SendToServerReadyToBattleStatus(false, null);
+                }
+                int location = UnityEngine.Random.Range(0, BattleStarter.arenaNames.Length);
+                StartOfflineBattle(false, BattleStarter.arenaNames[location], UnityEngine.Random.Range(0, SkinCatalog.catalog.Length), "Bot", location, PlayerData.preferences.level);
+            }
+        });
+    }
+
+    public static void StartOfflineBattle(bool isCampaignBattle, string sceneName, int botSkinIndex, string botName, int stageIndex, int botLevel)
+    {
+        startBattleType = isCampaignBattle ? StartBattleType.CampaignBot : StartBattleType.BattleWithBot;
+        BattleStarter.InitBattle(false);
+        currentBattle.battleType = isCampaignBattle ? BattleType.MONSTER_BATTLE : BattleType.RANDOM_BOT_BATTLE;
+        int location = Array.IndexOf(BattleStarter.arenaNames, sceneName);
+        currentBattle.battleLocation = (BattleLocations)(location < 0 ? 0 : location);
+        BattlePlayer bot = new BattlePlayer(botName);
+        bot.skinIndex = botSkinIndex;
+        bot.experienceLevel = botLevel;
+        bot.algorithms.characterAlgorithm = BattlePlayer.CharacterAlgorithm.RandomBot;
+        if (isCampaignBattle)
+        {
+            foreach (BattlePlayer.CharacterAlgorithm algorithm in Enum.GetValues(typeof(BattlePlayer.CharacterAlgorithm)))
+            {
+                bot.algorithms.characterAlgorithm = algorithm;
+                if (bot.IsMonster() && bot.GetMonsterIndex() == (int)currentBattle.battleLocation)
+                {
+                    break;
+                }
+            }
+        }
+        BattleStarter.InitPlayers(CreateMainPlayer(), bot);
+        BattleStarter.LoadScene(sceneName);
+    }
+
+    public static void StartTournamentGameWithBot(int botIndex, int weaponLevel, int shieldLevel, int[] botSkills)
+    {
+        startBattleType = StartBattleType.TournamentBot;
+        BattleStarter.InitBattle(false);
+        currentBattle.battleType = BattleType.TOURNAMENT_BATTLE;
+        BattlePlayer bot = new BattlePlayer(botIndex < TournamentManager.players.Count ? TournamentManager.players[botIndex].playerNameMesh.text : "Bot");
+        bot.algorithms.characterAlgorithm = BattlePlayer.CharacterAlgorithm.TournamentBot;
+        bot.currentSwordDurabilityLevel = Mathf.Max(weaponLevel, 0);
+        bot.currentShieldDurabilityLevel = Mathf.Max(shieldLevel, 0);
+        for (int i = 0; i < botSkills.Length; i++)
+        {
+            bot.activeSkills.Add(BaseSkill.CreateSkill((BaseSkill.SkillsNames)botSkills[i]));
+        }
+        BattleStarter.InitPlayers(CreateMainPlayer(), bot);
+        BattleStarter.LoadScene("Tournament_0");
+    }
+
+    static BattlePlayer CreateMainPlayer()
+    {
+        PlayerData preferences = PlayerData.preferences;
+        BattlePlayer mainPlayer = new BattlePlayer(preferences.playerName);
+        mainPlayer.avatarData = preferences.avatarData;
+        mainPlayer.flagIndex = preferences.flagId;
+        mainPlayer.gender = preferences.isMale == 1 ? 1 : 0;
+        mainPlayer.experienceLevel = preferences.level;
+        mainPlayer.skins = preferences.skins;
+        mainPlayer.currentSwordDurabilityLevel = preferences.weaponDurabilityLevel;
+        mainPlayer.currentShieldDurabilityLevel = preferences.shieldDurabilityLevel;
+        for (int i = 0; i < preferences.activeSkills.Length; i++)
+        {
+            mainPlayer.activeSkills.Add(BaseSkill.CreateSkill((BaseSkill.SkillsNames)preferences.activeSkills[i]));
+        }
+        return mainPlayer;
+    }
 
     public static void BattleInvitationListener(string serverData)
     {

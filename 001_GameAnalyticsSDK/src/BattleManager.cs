@@ -40,11 +40,11 @@ public class BattleManager : MonoBehaviour
 		// BattleType enum below.
 		if ((int)(double)battleData["battle_type"] == 1)
 		{
-			BattleStarter.InitBattle(twoPower: true);
+			BattleStarter.InitBattle(isOnlineBattle: true);
 		}
 		else
 		{
-			BattleStarter.InitBattle(twoPower: false);
+			BattleStarter.InitBattle(isOnlineBattle: false);
 		}
 		if (TestMode.isTestBattle)
 		{
@@ -226,13 +226,13 @@ public class BattleManager : MonoBehaviour
 			IList iList5 = (IList)iDictionary["defend_zones"];
 			for (int m = 0; m < iList5.Count; m++)
 			{
-				Battle.currentBattle.playersInBattle[l].AddDefendZone((int)(double)iList5[m], stylize: false);
+				Battle.currentBattle.playersInBattle[l].AddDefendZone((int)(double)iList5[m], isNeedRedrawZone: false);
 			}
 			Battle.currentBattle.playersInBattle[l].attackZones.Clear();
 			IList iList6 = (IList)iDictionary["attack_zones"];
 			for (int n = 0; n < iList6.Count; n++)
 			{
-				Battle.currentBattle.playersInBattle[l].AddAttackZone((int)(double)iList6[n], stylize: false);
+				Battle.currentBattle.playersInBattle[l].AddAttackZone((int)(double)iList6[n], isNeedRedrawZone: false);
 			}
 		}
 		IDictionary iDictionary2 = (IDictionary)roundData["turn_dump"];

@@ -500,7 +500,7 @@ public class BattleMenu : MonoBehaviour
 		
 		// The leave button comes back only after the training battle has ended. OnMenuShowing uses
 		// a different guide threshold for the same button.
-		if(PlayerData.preferences.GuideProgress >= GuideManager.GuideState.TrainingBattleEnded) {
+		if(PlayerData.preferences.GuideProgress >= GuideManager.GuideState.TrainingBattleCompleted) {
 			leaveButton.SetActive(true);
 		} else {
 			leaveButton.SetActive(false);
@@ -1193,7 +1193,7 @@ public class BattleMenu : MonoBehaviour
 			Material pointMaterial = Resources.Load("Interface/Materials/PointWaiting") as Material;
 			Vector2 pointSize = SpriteCreator.GetSpriteSizeByMaterial(pointMaterial);
 			for (int i = 0; i < 5; i++) {
-				waitingPoints[i] = SpriteCreator.createTexturedSprite("Point", pointSize, pointMaterial);
+				waitingPoints[i] = SpriteCreator.createTexturedSprite("Point", pointSize, pointMaterial, false, new Vector2(0.5f, 0.5f));
 				waitingPoints[i].transform.parent = waitOpponentPoints.transform;
 				waitingPoints[i].transform.localPosition = new Vector3(-1f + i*0.5f, 0f, 0f);
 				// The dots start with the alpha ramp 0.2, 0.2, 0.5, 0.7, 1 until Update takes
@@ -1243,7 +1243,7 @@ public class BattleMenu : MonoBehaviour
 
 			#region Fader
 			if (MainInterface.isNeedApplyNewMechanic) {
-				faderObject = SpriteCreator.createTexturedSprite("Fader", new Vector2(SpriteCreator.getRealSizeX(2f), SpriteCreator.getRealSizeY(2f)), Resources.Load("Interface/Materials/BlackScreen") as Material);
+				faderObject = SpriteCreator.createTexturedSprite("Fader", new Vector2(SpriteCreator.getRealSizeX(2f), SpriteCreator.getRealSizeY(2f)), Resources.Load("Interface/Materials/BlackScreen") as Material, false, new Vector2(0.5f, 0.5f));
 				ZeroLevelMenu.SetParentAndPosition(menuObject, faderObject, new Vector3(0f, 0f, 5f), false);
 			}
 			#endregion Fader

@@ -55,6 +55,11 @@ public class BattlePlayer
 	public string clanName;
 	public int currentShieldDurabilityLevel = 0;
 	public int currentSwordDurabilityLevel = 0;
+	public int weaponLevel;
+	public int shieldLevel;
+	public int baseDamageLevel = 1;
+	public int skillsDamageChange;
+	public int modifiedDamage;
 	
 	public BattlePlayer(string playerName)
 	{

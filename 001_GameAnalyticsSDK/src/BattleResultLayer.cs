@@ -73,10 +73,10 @@ public class BattleResultLayer : BaseLayer
         string titleLocalize = (string)currentBattleParameters["title_loc"];
 
         if (titleLocalize == "BattleResults")
-            statisticTitleText.text = Localizations.GetString(LocalizationEnum.__statistics);
+            statisticTitleText.text = Localizations.GetString(LocalizationEnum.BattleResults);
         else
             if (titleLocalize == "TournamentResults")
-                statisticTitleText.text = Localizations.GetString(LocalizationEnum.statistics);
+                statisticTitleText.text = Localizations.GetString(LocalizationEnum.TournamentResults);
 
         roundCountText.text = ((int)(double)currentBattleParameters["rounds_count"]).ToString();
 

@@ -69,7 +69,7 @@ public class BattleResultMenu : BaseMenu
 		Show<BattleResultLayer>().SetParams(resultParam);
 
 		Show<NavigationLayer>();
-		NavigationLayer.SetButtonsHighlight();
+		NavigationLayer.SetButtonsHighlight(new int[0]);
 		NavigationLayer.SetButtonsEnabled(false);
 		Show<MoneyPanelLayer>();
 		MoneyPanelLayer.SetButtonsEnabled(false);

@@ -260,7 +260,7 @@ public class BattlesDetailLayer : BaseLayer
 		{
 			MapCatalog.MapPoint p = MapCatalog.points[i];
 			
-			if(p.icon == (tabIndex == 0 ? MapCatalog.IconType.Knight : MapCatalog.IconType.Avatar))
+			if(p.icon == (tabIndex == 0 ? MapCatalog.IconType.Knight : MapCatalog.IconType.Monster))
 			{
 				ScrollElement helperRow = null;
 				if(tabIndex == 0)

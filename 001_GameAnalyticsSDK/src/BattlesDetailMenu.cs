@@ -4,7 +4,6 @@
  * money, navigation and detail layers.
  */
 using UnityEngine;
-using SimpleJSON;
 
 
 public class BattlesDetailMenu : BaseMenu {
@@ -30,7 +29,7 @@ public class BattlesDetailMenu : BaseMenu {
 	protected override void OnShow() {
 		var background = BackgroundLayer.ShowWith(BackgroundLayer.BackgroundTypes.Profile, 0.29f);
 
-		NavigationLayer.SetButtonsHighlight(5);
+		NavigationLayer.SetButtonsHighlight(new int[] { 5 });
 		BaseLayer.Show<MoneyPanelLayer>();
 		var shadow_layer = BaseLayer.Show<MoneyShadowLayer>();
 		// The shadow starts hidden and only appears through the fade once the background image is

@@ -528,6 +528,14 @@ public class CharacterAnimation : MonoBehaviour {
     }
 
     /// <summary>
+    /// Folder of a character's inventory models under Inventory/Sword and Inventory/Shield, for
+    /// example "Man/Skin_3".
+    /// </summary>
+    public static string GetPrefabPath(int skinId, int isMale) {
+        return (isMale == 1 ? "Man" : "Woman") + "/Skin_" + skinId;
+    }
+
+    /// <summary>
     /// Plays the win animation for one fighter outside the turn flow, with WinIndex taken from
     /// playersBlockDamageIndex as in ApplyTurnAnimation; unlike the turn path, it sets nothing on
     /// the opponent.

@@ -10,6 +10,8 @@ public class CharacterInMainMenu : MonoBehaviour {
 	public static Animator characterAnimator;
 	public static AnimatorScript characterScript;
 
+	public SkinSwitcher skinScript;
+
 	private int mainIdleStateHash;
 
 	private float timeToChangeIdleAnimation = 4;
@@ -18,6 +20,7 @@ public class CharacterInMainMenu : MonoBehaviour {
 		instance = this;
 		characterAnimator = GetComponentInChildren<Animator>();
 		characterScript = GetComponentInChildren<AnimatorScript>();
+		skinScript = GetComponentInChildren<SkinSwitcher>();
 	}
 
 	void Start () {
@@ -103,5 +106,29 @@ public class CharacterInMainMenu : MonoBehaviour {
 		}
 
 		Destroy(repairInterface, 4f);
+	}
+	/// <summary>
+	/// Gives the menu hero's sword (weapon part 1) the material of its model at the given upgrade
+	/// level.
+	/// </summary>
+	public static void UpdatetSwordUpgradeMaterials(int isMale, int skinId, int weaponLevel) {
+		SetWeaponPartMaterial(1, "Inventory/Sword/", isMale, skinId, weaponLevel);
+	}
+
+	/// <summary>
+	/// Same for the shield, weapon part 0.
+	/// </summary>
+	public static void UpdatetShieldUpgradeMaterials(int isMale, int skinId, int shieldLevel) {
+		SetWeaponPartMaterial(0, "Inventory/Shield/", isMale, skinId, shieldLevel);
+	}
+
+	static void SetWeaponPartMaterial(int partIndex, string inventoryFolder, int isMale, int skinId, int upgradeLevel) {
+		if (instance == null || instance.skinScript == null || instance.skinScript.weaponPartsRenderer == null || partIndex >= instance.skinScript.weaponPartsRenderer.Length) {
+			return;
+		}
+		GameObject stateModel = Resources.Load(inventoryFolder + CharacterAnimation.GetPrefabPath(skinId, isMale) + "/Damage_state_" + upgradeLevel) as GameObject;
+		if (stateModel != null && stateModel.GetComponent<Renderer>() != null) {
+			instance.skinScript.weaponPartsRenderer[partIndex].sharedMaterial = stateModel.GetComponent<Renderer>().sharedMaterial;
+		}
 	}
 }

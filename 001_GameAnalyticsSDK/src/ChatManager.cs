@@ -424,7 +424,7 @@ public class ChatManager
 
 		string lang_code	= Localizations.currentLangCode;
 		// The WinStore build always requests Russian.
-		if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.WinStore)
+		if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.WindowsStore)
 			lang_code = "ru";
 
 		ConnectionManager.Parameter[] parameters	= 

@@ -139,7 +139,7 @@ public class ChatScrollElement : ScrollElement
     /// from the current payload only. Each Set* runs after the child objects are toggled, and
     /// Resize runs last so fonts follow the message type.
     /// </summary>
-    public void SetDataObject(object _data)
+    public virtual void SetDataObject(object _data)
     {
         bool is_message = _data is ChatManager.Message;
         bool is_gift = _data is ClanGiftedLife;

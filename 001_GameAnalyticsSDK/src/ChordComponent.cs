@@ -7,6 +7,7 @@ public class ChordComponent : BaseComponentClass {
 	//Android variables
 	public static int PLUGIN_VERSION_CODE = 1;
 	public static ChordComponent instance;
+	public AndroidJavaClass componentClass;
 	
 	public static bool isSystemStarted = false;
 	public static string connectedChannelName = string.Empty;
@@ -47,6 +48,11 @@ public class ChordComponent : BaseComponentClass {
 		
 		return isPluginInicialized;
 	}	
+	
+	public bool IsPluginInicialized()
+	{
+		return isPluginInicialized;
+	}
 	
 	public static bool EnableChordSystem(ChordComponent.StartGameDelegate newDelegate, ChordComponent.MessageReceiverDelegate newMessageDelegate, ChordComponent.StartGameDelegate newOnChordReinitializeDelegate)
 	{

@@ -6,9 +6,6 @@ using System.Collections;
 using UnityEngine;
 
 #if UNITY_WSA
-using Windows.Storage;
-using Windows.UI.Xaml;
-using WinStore12;
 #endif
 #if UNITY_MOBILE
 

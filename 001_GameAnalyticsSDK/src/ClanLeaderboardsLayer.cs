@@ -165,7 +165,7 @@ public class ClanLeaderboardsLayer : BaseLayer
                 IDictionary rowData = (IDictionary)boardData[i];
                 ClanRowComponent component = row.GetComponent<ClanRowComponent>();                
                 component.SetRowValues(i + 1, rowData);
-                scrollComponent.AddElement(component, TaggerModes.NoTag);
+                scrollComponent.AddElement(component);
                 // The id arrives as a JSON number, which MiniJSON decodes as double, hence the
                 // double cast before the int compare.
                 if ((int)(double)rowData["id"] == PlayerData.preferences.clanId)

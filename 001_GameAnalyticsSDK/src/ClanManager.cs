@@ -4,9 +4,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Code.UI.Menus;
-using Code.Cameras;
-using Code.UI.Tables;
 
 /// <summary>
 /// It is clan user information
@@ -21,7 +18,7 @@ public class ClanMember
 
     public int userId = -1;
     public string nickname = string.Empty;
-    public AvatarData avatar = null;
+    public AvatarData avatar;
     public int titleId = 0;
     public bool is_male = true;
     public int clanGlory = 0;

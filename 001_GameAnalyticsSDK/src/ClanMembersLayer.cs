@@ -68,7 +68,7 @@ public class ClanMembersLayer : BaseLayer
             // The leader flag describes the viewing player, not the member in the row, so every
             // row gets the same value.
             component.SetRowValues(i+1, clan.members[i], clan.IsPlayerClanLeader(ConnectionManager.ClientToken));
-            scrollComponent.AddElement(component, TaggerModes.NoTag);
+            scrollComponent.AddElement(component);
             // A match here creates the floating copy; without a match no copy is pinned.
             if (clan.members[i].userId == ConnectionManager.ClientToken)
             {

@@ -1,5 +1,4 @@
 using System;
-using WarshipBattleServerModel;
 
 public class ClanQuestResultDialogLayer : BaseLayer {
 	public static	ClanQuestResultDialogLayer	instance;

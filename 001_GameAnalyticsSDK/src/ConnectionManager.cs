@@ -58,7 +58,9 @@ public class ConnectionManager : MonoBehaviour
 
     public static string CurrentServer()
     {
-        string server = SERVER_URL;
+        string server = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+        if (!string.IsNullOrEmpty(server))
+            return server;
         if (useDebugEnviroment)
             server = SERVER_DEBUG_URL;
         else
@@ -477,6 +479,15 @@ public class ConnectionManager : MonoBehaviour
     public delegate void PollReceiver(IDictionary data);
 	public delegate void ConnectReceiver(string additionalJsonData);
 	public delegate void DisconnectReceiver(DisconnectReason reason);
+
+	/// <summary>
+	/// The login types under the names the older menus use.
+	/// </summary>
+	public static class LoginTypes
+	{
+		public const LoginType ByDeviceId = LoginType.ByDeviceId;
+		public const LoginType ByFacebook = LoginType.ByFacebook;
+	}
 
 	[System.Serializable]
 	public enum LoginType

@@ -61,7 +61,7 @@ public class DialogUpgradeOperationContent : BaseComponent
 			// Newlines in the localized query are flattened to spaces, and a trailing line is
 			// added to keep room below the text.
 			text_description.text = (Localizations.GetString (LocalizationEnum.UPGRADE_QUERY_2)).Replace ("#", eq_data.GetLocalizedName ()).Replace ("\n", " ") + "\n ";
-			text_timer_description.text = Localizations.GetString (LocalizationEnum.UPGRADE_TIME);
+			text_timer_description.text = Localizations.GetString (LocalizationEnum.UpgradeTime);
 			text_button_ok.text = Localizations.GetString (LocalizationEnum.BUY_POTIONS_CAPTION).ToLower ();
 			text_button_cancel.text = Localizations.GetString (LocalizationEnum.UPGRADE_INSTANT).ToLower ();
 

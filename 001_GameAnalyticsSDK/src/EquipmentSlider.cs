@@ -103,7 +103,7 @@ public class EquipmentSlider : MonoBehaviour
             {
                 // The catalog index i is also the item index, and it places the item at x =
                 // elementWidth*(i+1), just after the empty slot.
-                EquipmentData equipment = new EquipmentData(PlayerData.preferences.isMale == 0 ? ModelType.FreeSize : ModelType.Male, ArmorCatalog.catalog[i].helmetSkin, ModelPart.Helmet, EquipmentMenu.GetItemColor(EquipmentMenu.ShopItemType.Armor, i));
+                EquipmentData equipment = new EquipmentData(PlayerData.preferences.isMale == 0 ? ModelType.Woman : ModelType.Man, ArmorCatalog.catalog[i].helmetSkin, ModelPart.Helmet, EquipmentMenu.GetItemColor(EquipmentMenu.ShopItemType.Armor, i));
                 itemsInSliderScripts.Add(ArmorSliderItem.CreateItemObject(i, this, equipment));
                 GameObject CurrentItem = itemsInSliderScripts[itemsInSliderScripts.Count - 1].mainObject;
                 ZeroLevelMenu.SetParentAndPosition(slidePart, CurrentItem, new Vector3(elementWidth * (i + 1), 0f, -1f), false);
@@ -114,7 +114,7 @@ public class EquipmentSlider : MonoBehaviour
         {
             for (int i = 0; i < WeaponCatalog.catalog.Length; i++)
             {
-                EquipmentData equipment = new EquipmentData(PlayerData.preferences.isMale == 0 ? ModelType.FreeSize : ModelType.Male, WeaponCatalog.catalog[i].skin, ModelPart.Weapon, EquipmentMenu.GetItemColor(EquipmentMenu.ShopItemType.Weapon, i));
+                EquipmentData equipment = new EquipmentData(PlayerData.preferences.isMale == 0 ? ModelType.Woman : ModelType.Man, WeaponCatalog.catalog[i].skin, ModelPart.Weapon, EquipmentMenu.GetItemColor(EquipmentMenu.ShopItemType.Weapon, i));
                 itemsInSliderScripts.Add(ArmorSliderItem.CreateItemObject(i, this, equipment));
                 GameObject CurrentItem = itemsInSliderScripts[itemsInSliderScripts.Count - 1].mainObject;
                 ZeroLevelMenu.SetParentAndPosition(slidePart, CurrentItem, new Vector3(elementWidth * (i + 1), 0f, -1f), false);
@@ -125,7 +125,7 @@ public class EquipmentSlider : MonoBehaviour
         {
             for (int i = 0; i < ShieldCatalog.catalog.Length; i++)
             {
-                EquipmentData equipment = new EquipmentData(PlayerData.preferences.isMale == 0 ? ModelType.FreeSize : ModelType.Male, ShieldCatalog.catalog[i].skin, ModelPart.Shield, EquipmentMenu.GetItemColor(EquipmentMenu.ShopItemType.Shield, i));
+                EquipmentData equipment = new EquipmentData(PlayerData.preferences.isMale == 0 ? ModelType.Woman : ModelType.Man, ShieldCatalog.catalog[i].skin, ModelPart.Shield, EquipmentMenu.GetItemColor(EquipmentMenu.ShopItemType.Shield, i));
                 itemsInSliderScripts.Add(ArmorSliderItem.CreateItemObject(i, this, equipment));
                 GameObject CurrentItem = itemsInSliderScripts[itemsInSliderScripts.Count - 1].mainObject;
                 ZeroLevelMenu.SetParentAndPosition(slidePart, CurrentItem, new Vector3(elementWidth * (i + 1), 0f, -1f), false);

@@ -36,7 +36,7 @@ public class ExitMenu : MonoBehaviour
 			GameObject dialogContent = new GameObject("DialogContent");
 			ZeroLevelMenu.SetParentAndPosition(dialogContent, SkinButton.CreateSmall(interfaceName + "ExitDeny", "close.png", OnDenyClick), new Vector3(-1.3f, -0.5f, -0.1f), false);
 			ZeroLevelMenu.SetParentAndPosition(dialogContent, SkinButton.CreateSmall(interfaceName + "ExitConfirm", "yes.png", OnConfirmClickClick), new Vector3(1.3f, -0.5f, -0.1f), false);
-			ZeroLevelMenu.SetParentAndPosition(dialogContent, SpriteCreator.createTextLabel("ExitLabel", Localizations.GetString(Localizations.LocalizationEnum.exit), 0.2f, TextAnchor.MiddleCenter, TextAlignment.Center, MainMenu.GetBrownColor()), new Vector3(0.0f, 0.75f, -0.1f), false);
+			ZeroLevelMenu.SetParentAndPosition(dialogContent, SpriteCreator.createTextLabel("ExitLabel", Localizations.GetString(LocalizationEnum.ExitQuestion), 0.2f, TextAnchor.MiddleCenter, TextAlignment.Center, MainMenu.GetBrownColor()), new Vector3(0.0f, 0.75f, -0.1f), false);
 
 			dialog = DialogWindow.NewDialogWindow(interfaceName + "ExitDialog");
 			dialog.CreateBackground(8.0f, 2.5f);

@@ -17,6 +17,7 @@ public class FacebookComponent : BaseComponentClass {
 	}
 		
 	public static FacebookComponent instance;
+	public AndroidJavaClass componentClass;
 	
 	//Android variables
 	public static int ANDROID_PLUGIN_VERSION_CODE = 1;
@@ -30,7 +31,7 @@ public class FacebookComponent : BaseComponentClass {
 	public static bool is_sortFriendsAlphabetic = false;
 	public static bool is_FBDialogShowed = false;
 	
-	public enum TransactionResult {TransactionSuccess, TransactionFailure}
+	public enum TransactionResult {TransactionSuccess, TransactionFailure, ok = TransactionSuccess, fail = TransactionFailure, Success = TransactionSuccess}
 	
 	public delegate void TransactionResultDelegate(TransactionResult openingResult);
 	public delegate void LocaleResultDelegate(string lstr);
@@ -258,6 +259,11 @@ public class FacebookComponent : BaseComponentClass {
 		return true;
 	}
 	
+	public bool IsPluginInicialized()
+	{
+		return isPluginInicialized;
+	}
+	
 	void Start () {
 	}
 	
@@ -278,7 +284,7 @@ public class FacebookComponent : BaseComponentClass {
 		}
 	}
 	
-	public static bool OpenSessionWithLogin(TransactionResultDelegate newDelegate = null)
+	public static bool OpenSessionWithLogin(TransactionResultDelegate newDelegate = null, string[] permissions = null)
 	{
 		bool isResult = false;
 		if(instance.IsPluginInicialized())
@@ -560,5 +566,33 @@ public class FacebookComponent : BaseComponentClass {
 	public static bool IsProductAlreadyPurchased(string productId)
 	{
 		return false;
+	}
+	
+	public static void CheckGrantedPermission(string permission, Action<bool> resultReceiver)
+	{
+		resultReceiver(false);
+	}
+	
+	public static void RequestNewPermissions(string[] permissions, TransactionResultDelegate receiver)
+	{
+		receiver(TransactionResult.TransactionFailure);
+	}
+	
+	public static void ShareCustomStory(string url, string objectType, string objectId, string message, TransactionResultDelegate receiver, bool isExplicitlyShared)
+	{
+	}
+	
+	public static void UpdateFBFrameAutoresize()
+	{
+	}
+	
+	public static void LogEvent(string eventName, Dictionary<string,string> parameters)
+	{
+		Debug.Log("Facebook event: " + eventName + " " + MiniJSON_dortador.jsonEncode(parameters));
+	}
+	
+	public static void LogPurchaseEvent(float price, string currency)
+	{
+		Debug.Log("Facebook purchase event: " + price + " " + currency);
 	}
 }

@@ -382,12 +382,12 @@ public class FriendInviteMenu : MonoBehaviour
 		swordOnButton.transform.localPosition = new Vector3( 0.0f, 0.0f, -0.2f );
 		SpriteAnimation fightButtonAnimation = swordOnButton.AddComponent< SpriteAnimation >();
 		// Animates the swords sprite through the listed offsets, using the two float arguments.
-		fightButtonAnimation.Initialize( 0.1f, 2.0f, 
+		fightButtonAnimation.Initialize( 0.1f, 2.0f, new Vector2[] {
 		                                 new Vector2( 0.0f, 0.8f ),
 		                                 new Vector2( 0.0f, 0.6f ),
 		                                 new Vector2( 0.0f, 0.4f ),
 		                                 new Vector2( 0.0f, 0.2f ),
-		                                 new Vector2( 0.0f, 0.0f ) );
+		                                 new Vector2( 0.0f, 0.0f ) } );
 		
 		
 		fightButton[ buttonIndex ].transform.parent = menuObject.transform;

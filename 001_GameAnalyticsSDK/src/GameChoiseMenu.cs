@@ -66,7 +66,7 @@ public class GameChoiseMenu : MonoBehaviour {
         ZeroLevelMenu.SetVisibleGoldButton(true);
         ZeroLevelMenu.SetVisibleHeartButton(true);
         ZeroLevelMenu.SetBigStoneVisibleState(false, true, true);
-        ZeroLevelMenu.CreatePlayerAvatar( MainInterface.playerPreferences.avatarId, MainInterface.playerPreferences.flagId, MainInterface.playerPreferences.playerName, MainInterface.playerPreferences.isMale);
+        ZeroLevelMenu.CreatePlayerAvatar( MainInterface.playerPreferences.avatarId, MainInterface.playerPreferences.flagId, PlayerData.preferences.flagColor, MainInterface.playerPreferences.playerName, MainInterface.playerPreferences.isMale);
     }
 
     public static void OnMenuHidding()
@@ -111,14 +111,9 @@ public class GameChoiseMenu : MonoBehaviour {
             else if (BaseFunctions.IsNetworkAvailable())
             {
                 Battle.isReadyToFight = !Battle.isReadyToFight;
-                if (MainInterface.isConnectedToServer) ServerOperations.SendToServerReadyToBattleStatus(Battle.isReadyToFight); else
+                if (MainInterface.isConnectedToServer) ServerOperations.SendToServerReadyToBattleStatus(Battle.isReadyToFight, null); else
                 {
-                    ConnectionManager.Login(
-                        "Player" + UnityEngine.Random.Range(0, 10000).ToString(),
-                        "1",
-                        MainInterface.clientVersion,
-                        ConnectionManager.LoginTypes.ByName,
-                        MainInterface.playerPreferences.playerName);
+                    ConnectionManager.Login();
                     return;
                 }
                 if (Battle.isReadyToFight)

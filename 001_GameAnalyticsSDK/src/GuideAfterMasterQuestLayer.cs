@@ -40,7 +40,7 @@ public class GuideAfterMasterQuestLayer : BaseLayer {
   /// tapped.
   /// </summary>
   public void OnHandClickedRandomBattle() {
-    helpHand.transform.GetComponent<RectTransform>().anchoredPosition = new UnityEngine.Vector2(-241f, -86f); //master icon coords
+    helpHand.transform.GetComponent<UnityEngine.RectTransform>().anchoredPosition = new UnityEngine.Vector2(-241f, -86f); //master icon coords
     helpHand.StartHideClickAnimation(false, OnHandClickedRandomBattle, null);
   }
 

@@ -18,6 +18,8 @@ public class GuideManager
         Battle3Start,
         Battle3Ended,
         GuideCompleted,
+        StartedSystemOfSkills,
+        TutorialConsequenceTwo,
     }
 
     // Показывае Guide-слои, если смогла показать показывает слой ClanChangeDialog

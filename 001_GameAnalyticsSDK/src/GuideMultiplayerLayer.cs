@@ -102,7 +102,7 @@ public class GuideMultiplayerLayer : BaseLayer
             {
                 mainText.text = Localizations.GetString(LocalizationEnum.annotationGuideMultiplayerAndroid);
             }
-            if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.AmazonStore)
+            if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.AmaznStore)
             {
                 mainText.text = Localizations.GetString(LocalizationEnum.annotationGuideMultiplayerKindle);
             }

@@ -24,6 +24,10 @@ public class Guides
 	public const string isGameRated = "is_game_rated";
 	public const string clanGuideName = "clan_guide";
 
+	public const int NotViewed = 0;
+	public const int NotPlayed = 2;
+	public const int Played = 3;
+
 	private Dictionary<string, int> guideData = new Dictionary<string, int>();
 
 	public bool IsGuideStateEqual(string guideName, int guideState)

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
 using System;
-using MiniJSON_dortador;
+using static MiniJSON_dortador;
 using System.Text;
 
 /// <summary>
@@ -98,7 +98,7 @@ public class InviteManager
             {
                 HideShortcut();
             }
-        }, null, false, false);
+        });
     }
 
     public static void HideShortcut()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using VKSocial;
 using UnityEngine.UI;
 
 /// <summary>

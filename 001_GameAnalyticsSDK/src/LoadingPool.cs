@@ -38,7 +38,7 @@ public class LoadingPool
 
 
 
-	public void SetWatchLayers(BaseLayer[] layers)
+	public void SetWatchLayers(params BaseLayer[] layers)
 	{
 		is_active = true;
 		foreach (BaseLayer li in layers) 

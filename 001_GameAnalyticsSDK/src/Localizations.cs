@@ -1,3 +1,7 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
 /// <summary>
 /// Holds every interface text twice, once in Russian and once in English, each with a size factor,
 /// and returns the one for the active language. InitializeStrings must run first: it reads the
@@ -515,5 +519,165 @@ public class Localizations
 		if(currentLanguage == BaseFunctions.SystemLanguages.Russian)
 			return russianStrings.getSize((int)stringId);
 		return englishStrings.getSize((int)stringId);
+	}
+
+	public enum PushKeys
+	{
+		pushDuel
+	}
+
+	public const LocalizationEnum kTextYes = LocalizationEnum.Yes;
+	public const LocalizationEnum kTextNo = LocalizationEnum.No;
+	public const LocalizationEnum kTextNoMore = LocalizationEnum.NoMore;
+	public const LocalizationEnum kTextLeave = LocalizationEnum.Leave;
+	public const LocalizationEnum kTextGiveUp = LocalizationEnum.GiveUp;
+	public const LocalizationEnum kBattleRoundF = LocalizationEnum.RoundLabel;
+	public const LocalizationEnum kBattleLastRoundF = LocalizationEnum.LastRound;
+	public const LocalizationEnum kBattleLeaveW = LocalizationEnum.ExitQuestion;
+	public const LocalizationEnum kBattleWarning = LocalizationEnum.Lose;
+
+	/// <summary>
+	/// Names of the string files asked for with the catalogs and before them. Each file holds, per
+	/// language code, the texts by key; a text with several forms is a list and the index picks one.
+	/// </summary>
+	public static string[] sourceFiles = new string[] { "strings" };
+	public static string[] preloadFiles = new string[] { "preload" };
+
+	static Dictionary<string, Dictionary<string, string[]>> loadedStrings = new Dictionary<string, Dictionary<string, string[]>>();
+	static IDictionary multilanguageStrings = new Hashtable();
+
+	public static string currentLangCode
+	{
+		get
+		{
+			return GetLangCode(currentLanguage);
+		}
+	}
+
+	static string GetLangCode(BaseFunctions.SystemLanguages language)
+	{
+		switch (language.ToString())
+		{
+			case "Russian":
+			case "ru":
+				return "ru";
+			case "German":
+				return "de";
+			case "Spanish":
+				return "es";
+			case "French":
+				return "fr";
+			case "Italian":
+				return "it";
+			case "Portuguese":
+				return "pt";
+			case "Polish":
+				return "pl";
+			case "Turkish":
+				return "tr";
+			case "Ukrainian":
+				return "uk";
+		}
+		return "en";
+	}
+
+	public static bool LoadDataFiles(IDictionary data, string[] files)
+	{
+		foreach (string file in files)
+		{
+			IDictionary languages = data[file] as IDictionary;
+			if (languages == null)
+				return false;
+			foreach (DictionaryEntry language in languages)
+			{
+				Dictionary<string, string[]> table;
+				if (!loadedStrings.TryGetValue((string)language.Key, out table))
+				{
+					table = new Dictionary<string, string[]>();
+					loadedStrings[(string)language.Key] = table;
+				}
+				foreach (DictionaryEntry text in (IDictionary)language.Value)
+				{
+					IList forms = text.Value as IList;
+					if (forms == null)
+					{
+						table[(string)text.Key] = new string[] { (string)text.Value };
+					}
+					else
+					{
+						string[] values = new string[forms.Count];
+						forms.CopyTo(values, 0);
+						table[(string)text.Key] = values;
+					}
+				}
+			}
+		}
+		return true;
+	}
+
+	public static bool LoadMultilanguageStrings(IDictionary data)
+	{
+		multilanguageStrings = data;
+		return true;
+	}
+
+	static string FindString(string key, int index, string langCode)
+	{
+		Dictionary<string, string[]> table;
+		string[] forms;
+		if ((loadedStrings.TryGetValue(langCode, out table) && table.TryGetValue(key, out forms))
+			|| (loadedStrings.TryGetValue("en", out table) && table.TryGetValue(key, out forms)))
+			return forms[Math.Min(index, forms.Length - 1)];
+		return null;
+	}
+
+	/// <summary>
+	/// Text of the key in the current language, or in English where that language lacks it; a key
+	/// found in neither gives the key itself, or an empty string when keepKeyIfMissing is false.
+	/// </summary>
+	public static string GetString(string stringId, int index = 0, bool keepKeyIfMissing = true)
+	{
+		string text = FindString(stringId, index, currentLangCode);
+		if (text != null)
+			return text;
+		return keepKeyIfMissing ? stringId : string.Empty;
+	}
+
+	public static string GetString(LocalizationEnum stringId, int index = 0, bool keepKeyIfMissing = true)
+	{
+		return GetString(stringId.ToString(), index, keepKeyIfMissing);
+	}
+
+	public static string GetString(LocalizationEnum stringId, bool keepKeyIfMissing)
+	{
+		return GetString(stringId.ToString(), 0, keepKeyIfMissing);
+	}
+
+	public static string GetString(LocalizationEnum stringId, BaseFunctions.SystemLanguages language)
+	{
+		return FindString(stringId.ToString(), 0, GetLangCode(language)) ?? stringId.ToString();
+	}
+
+	public static float GetSizeOfString(LocalizationEnum stringId, BaseFunctions.SystemLanguages language)
+	{
+		return 1f;
+	}
+
+	public static bool IsKeyExist(string stringId)
+	{
+		return FindString(stringId, 0, currentLangCode) != null;
+	}
+
+	public static string GetStringOrDefault(string stringId, string defaultId)
+	{
+		return GetString(IsKeyExist(stringId) ? stringId : defaultId);
+	}
+
+	public static string GetStringForLang(string stringId, string langCode)
+	{
+		IDictionary texts = multilanguageStrings[stringId] as IDictionary;
+		if (texts == null)
+			return stringId;
+		return (string)(texts[langCode] ?? texts["en"]);
 	}
 }

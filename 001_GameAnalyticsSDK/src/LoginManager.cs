@@ -164,12 +164,12 @@ public class LoginManager
                 GamePreferences.gamePreferences.loginTypeUsed = ConnectionManager.LoginType.ByGameCenter;
                 StartAutoLogin();
             }
-            else if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.yandex)
+            else if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.YandexStore)
             {
                 GamePreferences.gamePreferences.loginTypeUsed = ConnectionManager.LoginType.ByOK;
                 StartAutoLogin();
             }
-            else if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.vkontakte)
+            else if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.VkPayments)
             {
                 GamePreferences.gamePreferences.loginTypeUsed = ConnectionManager.LoginType.ByVK;
                 StartAutoLogin();

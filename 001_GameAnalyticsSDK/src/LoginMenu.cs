@@ -437,9 +437,9 @@ public class LoginMenu : MonoBehaviour
 													MenuProcessor.AttachInterface(2, "SettingsMenu");
 													
 													ZeroLevelMenu.CreatePlayerAvatar(MainInterface.playerPreferences.avatarId,
-													                                 MainInterface.playerPreferences.flagId,
+													                                 MainInterface.playerPreferences.flagId, PlayerData.preferences.flagColor,
 													                                 MainInterface.playerPreferences.playerName, MainInterface.playerPreferences.isMale);
-													PlayerModelMenu.InstantiatePlayerModel(MainInterface.playerPreferences.isMale);
+													PlayerModelMenu.InstantiatePlayerModel(PlayerData.preferences.skins, PlayerData.preferences.weaponDurabilityLevel, PlayerData.preferences.shieldDurabilityLevel);
 													CharacterInMainMenu.UpdatetSwordUpgradeMaterials(MainInterface.playerPreferences.isMale,
 													                                                 MainInterface.playerPreferences.skinId,
 													                                                 MainInterface.playerPreferences.weaponUpgradeLevel);

@@ -62,6 +62,42 @@ public class MainInterface : UIBase
     public static bool isNeedApplyNewMechanic = false;
 
     public static float timeAfterPause = 0f;
+    public static PlayerPreferences playerPreferences = new PlayerPreferences();
+    public static bool isFacebookLogined = false;
+    public static bool isConnectingInProgress = false;
+    public static ConnectionManager.LoginType usedLoginType = ConnectionManager.LoginType.ByDeviceId;
+    public static string usedLoginInfo = string.Empty;
+
+    public static int liveCount
+    {
+        get { return PlayerData.preferences.availableLives; }
+    }
+
+    /// <summary>
+    /// Logs in the way the older menus chose through usedLoginType and usedLoginInfo.
+    /// </summary>
+    public static void Connect()
+    {
+        isConnectingInProgress = true;
+        ConnectionManager.Login(usedLoginType, usedLoginInfo);
+    }
+
+    public static void OnDisconnectDelegate(DisconnectReason reason)
+    {
+        isConnectingInProgress = false;
+        LoginManager.OnDisconnectDelegate(reason);
+    }
+
+    public static void SavePreferences()
+    {
+        GamePreferences.SavePreferences();
+    }
+
+    public static void InitPurchaseSystem()
+    {
+        PurchaseHelper.InitPurchaseSystem();
+    }
+
     // -------- OTHER --------
     public static string lastPushMessage = string.Empty;
     public static float pushDelayTimer = 0f;
@@ -195,6 +231,8 @@ public class MainInterface : UIBase
         Debug.Log("start at " + Application.platform + "; web_version: " + WEB_BUILD_VERSION + ", client: " + clientVersion
             + "; bundles: " + BundleManager.clientAssetBundlesVersion);
 
+        PluginParameters.pluginParameters.LoadParameters(false);
+
         // Must run before anything calls the UIBase coordinate helpers, since they read instance.
         UIBase.instance = this;
 
@@ -270,7 +308,7 @@ public class MainInterface : UIBase
             GamePreferences.gamePreferences.isMusicEnable = false;
             GamePreferences.gamePreferences.isSoundEnable = false;
 
-            WinPlugin.BaseFunctions.dialog(Localizations.GetString(LocalizationEnum.MuteGameDialog)
+            BaseFunctions.dialog(Localizations.GetString(LocalizationEnum.MuteGameDialog)
             , "Sword vs Sword", "Yes", "No", PlaySoundDialogResult);
         }
         PlaySound.SetPreferences();
@@ -311,9 +349,9 @@ public class MainInterface : UIBase
         BundleSprite.LoadAtlas("newui_titles", MapController.GetMapIconsArray(), delegate { });
     }
 
-    public static void PlaySoundDialogResult(WinPlugin.BaseFunctions.DialogResult clickResult)
+    public static void PlaySoundDialogResult(BaseFunctions.DialogResult clickResult)
     {
-        if (clickResult == WinPlugin.BaseFunctions.DialogResult.Yes)
+        if (clickResult == BaseFunctions.DialogResult.Yes)
         {
         }
         else

@@ -41,6 +41,8 @@ public class MainMenu : MonoBehaviour
 
 	public static bool isMenuOpened;
 
+	public static bool exitDialogFromSettingsMenu;
+
 	public static Vector2 skillCardSize;
 
 	static MainMenu()
@@ -320,6 +322,40 @@ public class MainMenu : MonoBehaviour
 			MainMenu.skillButtonStates[i] = SpriteCreator.CreateSpriteFromAtlas("ButtonIcon", "Atlases/Interface2", "cards_icon_" + i.ToString() + ".png", size);
 			ZeroLevelMenu.SetParentAndPosition(gameObject, MainMenu.skillButtonStates[i], new Vector3(0f, 0f, -0.2f), false);
 		}
+		return gameObject;
+	}
+
+	/// <summary>
+	/// Small round button with an icon from the interface atlas; isNeedShadow adds the shadow under
+	/// it.
+	/// </summary>
+	public static UnityEngine.GameObject CreateSmallButton(string buttonName, string iconName, MouseInput.ButtonClickDelegate action, bool isNeedShadow)
+	{
+		UnityEngine.GameObject gameObject = SpriteCreator.CreateSpriteFromAtlas(buttonName, "Atlases/Interface2", "button_small.png", 1f);
+		UnityEngine.GameObject gameObject2 = SpriteCreator.CreateSpriteFromAtlas("ButtonActive", "Atlases/Interface2", "button_small_active.png", 1.2f);
+		ZeroLevelMenu.SetParentAndPosition(gameObject, gameObject2, new Vector3(0f, 0f, -0.4f), false);
+		UnityEngine.GameObject gameObject3 = SpriteCreator.CreateSpriteFromAtlas("ButtonIcon", "Atlases/Interface2", iconName, 1f);
+		ZeroLevelMenu.SetParentAndPosition(gameObject, gameObject3, new Vector3(0f, 0f, -0.2f), false);
+		if (isNeedShadow)
+		{
+			UnityEngine.GameObject gameObject4 = SpriteCreator.CreateSpriteFromAtlas("BottomShadow", "Atlases/Interface2", "big_button_shadow_bottom.png", new Vector2(0.5f, 1f), 1f, false, false, -1f, -1f);
+			ZeroLevelMenu.SetParentAndPosition(gameObject, gameObject4, new Vector3(0f, -0.44f, 0.1f), false);
+		}
+		ButtonScript.MakeButton(gameObject, new UnityEngine.GameObject[0], new UnityEngine.GameObject[]
+		{
+			gameObject2
+		}, action, 1.2f, 1.2f, true);
+		return gameObject;
+	}
+
+	/// <summary>
+	/// A skill card: the card face with the skill's picture on it.
+	/// </summary>
+	public static UnityEngine.GameObject CreateCard(string cardName, int skillIndex, float size)
+	{
+		UnityEngine.GameObject gameObject = SpriteCreator.CreateSpriteFromAtlas(cardName, "Atlases/Interface2", "card_back.png", size);
+		UnityEngine.GameObject gameObject2 = SpriteCreator.CreateSpriteFromAtlas("CardIcon", "Atlases/Interface2", "card_" + skillIndex.ToString() + ".png", size);
+		ZeroLevelMenu.SetParentAndPosition(gameObject, gameObject2, new Vector3(0f, 0f, -0.1f), false);
 		return gameObject;
 	}
 

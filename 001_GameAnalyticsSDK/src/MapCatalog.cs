@@ -10,7 +10,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BaseFunctions;
+using static BaseFunctions;
 
 public class MapCatalog {
 	/// <summary>

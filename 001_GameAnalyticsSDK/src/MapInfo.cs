@@ -2,12 +2,12 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using MiniJSON_dortador;
+using static MiniJSON_dortador;
 
 public class MapInfo
 {
     /// <summary>
-    /// CustomBattle is pinned to 10, so 9 is unused and GuardianBattle is 11.
+    /// CustomBattle is pinned to 10 and GuardianBattle is 11.
     /// </summary>
     public enum MapPointsType
     {
@@ -20,6 +20,7 @@ public class MapInfo
         Chest,
         Wheel,
         GuideBattle,
+        RandomDuel,
         CustomBattle = 10,
         GuardianBattle
     }

@@ -808,7 +808,7 @@ public class MapMarker : MonoBehaviour
     public GameObject CreateLordIcon (string objName, int titleId)
     {
         mainIconObject.name = objName;
-        string snd = new AvatarData(AvatarData.Type.Title, titleId - 2, 0).GetAvatarSpriteName();
+        string snd = new AvatarData(AvatarData.Type.Lord, titleId - 2, 0).GetAvatarSpriteName();
         SetSeparateMaterial(0, BundleSprite.GetSpriteFromAsset("Titles", snd, "newui_titles"), BundleSprite.GetSpriteFromAsset("Titles", snd + "_alpha8", "newui_titles"));
 
         snd = AvatarComponent.GetShieldSpriteName(titleId, false);

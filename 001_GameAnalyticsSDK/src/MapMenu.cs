@@ -90,7 +90,7 @@ public class MapMenu : MonoBehaviour
 		ZeroLevelMenu.SetVisibleGoldButton(true);
 		ZeroLevelMenu.SetVisibleHeartButton(true);
 		ZeroLevelMenu.SetBigStoneVisibleState(true, true, true);
-		ZeroLevelMenu.CreatePlayerAvatar(MainInterface.playerPreferences.avatarId, MainInterface.playerPreferences.flagId, MainInterface.playerPreferences.playerName, MainInterface.playerPreferences.isMale);
+		ZeroLevelMenu.CreatePlayerAvatar(MainInterface.playerPreferences.avatarId, MainInterface.playerPreferences.flagId, PlayerData.preferences.flagColor, MainInterface.playerPreferences.playerName, MainInterface.playerPreferences.isMale);
 		
 		for (int i = 0; i < 2; i++)
 		{

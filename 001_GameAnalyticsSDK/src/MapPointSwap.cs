@@ -152,7 +152,7 @@ public class MappointSwap : MonoBehaviour
 			if (avatar != null)
 			{
 				avatar.titleId = point.level;
-				avatar.avatarData = new AvatarData(global::AvatarData.Type.HERO, point.level, point.sublevel);
+				avatar.avatarData = new AvatarData(global::AvatarData.Type.Monster, point.level, point.sublevel);
 				avatar.isNeedUseMonsterShields = true;
 				avatar.isLeftSide = false;
 				avatar.UpdateImages();

@@ -56,7 +56,7 @@ public class MarketMenu : MonoBehaviour
 								if (purchaseResult == PluginConstants.PurchaseTransactionResult.TransactionSuccess)
 								{
 								}
-								else if (purchaseResult == PluginConstants.PurchaseTransactionResult.TransactionCancelled)
+								else if (purchaseResult == PluginConstants.PurchaseTransactionResult.TransactionCanceled)
 								{
 									FlurryComponent.LogEventWithParams("CancelPurcahse", new Dictionary<string,string>(){{"item","200000Gold"}});
 								}
@@ -66,7 +66,7 @@ public class MarketMenu : MonoBehaviour
 								}
 							};
 							
-							PurchaseManager.StartPurchaseProductWithVerify(MainInterface.GetPurchaseId(MainInterface.GamePurchases.BigGold), purchaseDelegate);
+							PurchaseManager.StartPurchaseProductWithVerify(PurchaseHelper.GetPurchaseId(PurchaseHelper.GamePurchases.BigGold), purchaseDelegate);
 						}
 						else
 						{
@@ -107,7 +107,7 @@ public class MarketMenu : MonoBehaviour
 								if (purchaseResult == PluginConstants.PurchaseTransactionResult.TransactionSuccess)
 								{
 								}
-								else if (purchaseResult == PluginConstants.PurchaseTransactionResult.TransactionCancelled)
+								else if (purchaseResult == PluginConstants.PurchaseTransactionResult.TransactionCanceled)
 								{
 									FlurryComponent.LogEventWithParams("CancelPurcahse", new Dictionary<string,string>(){{"item","60000Gold"}});
 								}
@@ -117,7 +117,7 @@ public class MarketMenu : MonoBehaviour
 								}
 							};
 							
-							PurchaseManager.StartPurchaseProductWithVerify(MainInterface.GetPurchaseId(MainInterface.GamePurchases.MediumGold), purchaseDelegate);
+							PurchaseManager.StartPurchaseProductWithVerify(PurchaseHelper.GetPurchaseId(PurchaseHelper.GamePurchases.MediumGold), purchaseDelegate);
 						}
 						else
 						{
@@ -157,7 +157,7 @@ public class MarketMenu : MonoBehaviour
 								if (purchaseResult == PluginConstants.PurchaseTransactionResult.TransactionSuccess)
 								{
 								}
-								else if (purchaseResult == PluginConstants.PurchaseTransactionResult.TransactionCancelled)
+								else if (purchaseResult == PluginConstants.PurchaseTransactionResult.TransactionCanceled)
 								{
 									FlurryComponent.LogEventWithParams("CancelPurcahse", new Dictionary<string,string>(){{"item","20000Gold"}});
 								}
@@ -167,7 +167,7 @@ public class MarketMenu : MonoBehaviour
 								}
 							};
 							
-							PurchaseManager.StartPurchaseProductWithVerify(MainInterface.GetPurchaseId(MainInterface.GamePurchases.SmallGold), purchaseDelegate);
+							PurchaseManager.StartPurchaseProductWithVerify(PurchaseHelper.GetPurchaseId(PurchaseHelper.GamePurchases.SmallGold), purchaseDelegate);
 						}
 						else
 						{
@@ -515,7 +515,7 @@ public class MarketMenu : MonoBehaviour
 								{
 									MenuProcessor.AttachInterface(2, "MainMenu", false);
 								}
-								else if (purchaseResult == PluginConstants.PurchaseTransactionResult.TransactionCancelled)
+								else if (purchaseResult == PluginConstants.PurchaseTransactionResult.TransactionCanceled)
 								{
 									FlurryComponent.LogEventWithParams("CancelPurcahse", new Dictionary<string,string>(){{"item","lives"}});
 								}
@@ -525,7 +525,7 @@ public class MarketMenu : MonoBehaviour
 								}
 							};
 							
-							PurchaseManager.StartPurchaseProductWithVerify(MainInterface.GetPurchaseId(MainInterface.GamePurchases.LiveRestore), purchaseDelegate);
+							PurchaseManager.StartPurchaseProductWithVerify(PurchaseHelper.GetPurchaseId(PurchaseHelper.GamePurchases.LiveRestore), purchaseDelegate);
 						}
 						else
 						{
@@ -585,7 +585,7 @@ public class MarketMenu : MonoBehaviour
 		
 		ZeroLevelMenu.SetBigStoneVisibleState(false, true, true);
 		ZeroLevelMenu.CreatePlayerAvatar(MainInterface.playerPreferences.avatarId,
-		                                 MainInterface.playerPreferences.flagId,
+		                                 MainInterface.playerPreferences.flagId, PlayerData.preferences.flagColor,
 		                                 MainInterface.playerPreferences.playerName,
 		                                 MainInterface.playerPreferences.isMale);
 	}

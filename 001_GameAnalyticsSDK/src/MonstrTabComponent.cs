@@ -49,7 +49,7 @@ public class MonstrTabComponent : MonoBehaviour
         isMonstr = false;
         // The title id is the lord index offset by 2, while the avatar data keeps the raw index.
         var titleId = _id + 2;
-        avatar.avatarData = new AvatarData(AvatarData.Type.Titul, _id, 0);
+        avatar.avatarData = new AvatarData(AvatarData.Type.Lord, _id, 0);
         avatar.titleId = titleId;
         avatar.isNeedUseMonsterShields = false;
         avatar.UpdateImages();

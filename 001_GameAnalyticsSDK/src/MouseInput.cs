@@ -4,7 +4,8 @@ using System.Collections.Generic;
 public class MouseInput: MonoBehaviour {
 	public static Transform cameraTransform;
 	public static Touch currentTouch;
-	public enum MouseState { Idle, ButtonDown, ButtonUp, Moved}
+	public enum MouseState { Idle, ButtonDown, ButtonUp, Moved, ButtonCancel = Idle, MouseOut = Idle, ButtonNone = Idle, Lost = Idle, None = Idle, Blured = Idle, OutsideRelease = Idle, Off = Idle}
+	public enum ClickState { firstClick }
 	public static MouseState mouseState = MouseState.Idle;
 
 	public class ClickInfo

@@ -19,6 +19,23 @@ public class NavigationLayer : BaseLayer
     public const int id_DailyQuestMenu = 7;
     public const int id_ClanMenu = 8;
 
+    public enum NavigationType
+    {
+        Map = id_BattleMenu,
+        Battle = id_DuelsMenu,
+        SuperDeal = id_ChatMenu,
+        Shop = id_ArsenalMenu,
+        Profile = id_ProfileMenu,
+        Quests = id_DailyQuestMenu,
+        Clan = id_ClanMenu
+    }
+
+    public enum NavigationButton
+    {
+        Shop = id_ArsenalMenu,
+        Settings = id_SettingsMenu
+    }
+
     public static NavigationLayer instance;
 
     public ImageLoader img_Back;
@@ -259,6 +276,11 @@ public class NavigationLayer : BaseLayer
     /// than 9.
     /// </summary>
     static bool[] btn_hlights = new bool[9];
+    public static void SetButtonsHighlight(NavigationButton button)
+    {
+        SetButtonsHighlight(new int[] { (int)button });
+    }
+
     public static void SetButtonsHighlight(int[] buttons)
     {
         // Every name is dimmed to half alpha first, then only the listed ids are brightened. An id

@@ -295,10 +295,10 @@ public class TechnicalWorksLayer : BaseLayer
     {
         // Only these stores show the community-page text; any other store shows the alternative
         // text.
-        if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.GooglePlayStore ||
-           PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.SamsungApp ||
-           PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.IosStore ||
-           PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.WindowsPhone ||
+        if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.GooglePlay ||
+           PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.SamsungStore ||
+           PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.AppleStore ||
+           PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.WindowsPhoneStore ||
 		PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.WindowsStore)
         {
             haveCommunityText.SetActive(true);
@@ -379,22 +379,22 @@ public class UpdateAwailableLayer : BaseLayer
     /// </summary>
     private static void OpenStoreLink(ResultAction action=null)
     {
-        if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.GooglePlayStore)
+        if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.GooglePlay)
         {
             Application.OpenURL("market://details?id=" + BaseFunctions.GetBundleName());
         }
-        else if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.SamsungApp)
+        else if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.SamsungStore)
         {
             Application.OpenURL("samsungapps://ProductDetail/" + BaseFunctions.GetBundleName());
         }
-        else if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.IosStore)
+        else if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.AppleStore)
         {
             Application.OpenURL("https://itunes.apple.com/us/app/sword-vs-sword/idYOUR_APP_ID?mt=8&uo=4");
         }
-        else if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.WindowsPhone ||
+        else if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.WindowsPhoneStore ||
                  PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.WindowsStore)
         {
-            WinPlugin.BaseFunctions.showAppInTheStore();
+            BaseFunctions.showAppInTheStore();
         }
         if (action != null)
         {

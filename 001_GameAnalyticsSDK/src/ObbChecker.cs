@@ -71,7 +71,7 @@ public class ObbChecker : MonoBehaviour
         stateDescriptionMesh.gameObject.layer = LayerMask.NameToLayer("Interface");
 
         // check obb files.
-        if (PluginParameters.pluginParameters.enabledPlugins[(int)PluginConstants.SocialPluginNames.ObbExpansions])
+        if (PluginParameters.pluginParameters.enabledPlugins[(int)PluginParameters.ComponentNames.OBBExpansionComponent])
         {
             // When the expansion plugin is enabled, the loader scene opens only once the files are
             // confirmed. Otherwise a download starts, and the scene change waits for the Completed
@@ -158,7 +158,7 @@ public class ObbChecker : MonoBehaviour
     
     void Update()
     {
-        if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.Facebook)
+        if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.FBPayments)
         {
             FacebookComponent.UpdateFBFrameAutoresize();
         }

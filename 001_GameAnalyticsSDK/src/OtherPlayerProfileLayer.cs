@@ -261,7 +261,7 @@ public class OtherPlayerProfileLayer : BaseLayer
 
 	public void OnDeleteFromFriendsClick()
 	{
-		AddFriendDialogLayer.SetButtonsText(Localizations.GetString(LocalizationEnum.delete), Localizations.GetString(LocalizationEnum.remove_from_friends), Localizations.GetString(LocalizationEnum.cancel));
+		AddFriendDialogLayer.SetButtonsText(Localizations.GetString(LocalizationEnum.delete), Localizations.GetString(LocalizationEnum.RemoveFromFriends), Localizations.GetString(LocalizationEnum.cancel));
 		AddFriendDialogLayer.ShowWithParameters(advance.level, advance.avatarData, advance.name, delegate(Action<string> finishAction) {
 			FriendsManager.DeleteFriend(advance.server_id, finishAction);
 		}, delegate() {
@@ -277,7 +277,7 @@ public class OtherPlayerProfileLayer : BaseLayer
 		DialogLayer.ShowWithText2Buttons(Localizations.GetString(LocalizationEnum.dialog_block_user_text) + "\n" + advance.name, delegate() {
 			ChatManager.BlockUser(advance.server_id, true, null);
 			UpdateBlockUserButtons();
-		}, null, Localizations.GetString(LocalizationEnum.yes), Localizations.GetString(LocalizationEnum.no), false);
+		}, null, Localizations.GetString(LocalizationEnum.Yes), Localizations.GetString(LocalizationEnum.No), false);
 		DialogLayer.SetZPosition(-700);
 	}
 
@@ -286,7 +286,7 @@ public class OtherPlayerProfileLayer : BaseLayer
 		DialogLayer.ShowWithText2Buttons(Localizations.GetString(LocalizationEnum.dialog_unblock_text) + "\n" + advance.name, delegate() {
 			ChatManager.BlockUser(advance.server_id, false, null);
 			UpdateBlockUserButtons();
-		}, null, Localizations.GetString(LocalizationEnum.yes), Localizations.GetString(LocalizationEnum.no), false);
+		}, null, Localizations.GetString(LocalizationEnum.Yes), Localizations.GetString(LocalizationEnum.No), false);
 		DialogLayer.SetZPosition(-700);
 	}
 

@@ -21,6 +21,11 @@ public class ParsePushNotifications
 	public const int come_back_48 = 48;
 	public const int come_back_72 = 72;
 
+	public static class NotifyType
+	{
+		public const int Message = 206;
+	}
+
 	public static int[] canGetDailyQuest = new int[]{210, 211, 212, 213, 214, 215, 216, 217, 218, 219};
 	/// <summary>
 	/// Offsets in seconds, paired by index with canGetDailyQuest: days 0 to 7, then 14 and 28. The

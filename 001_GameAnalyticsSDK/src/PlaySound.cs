@@ -71,6 +71,33 @@ public class PlaySound : MonoBehaviour {
 		smileSoundSource.mute = !GamePreferences.gamePreferences.isSoundEnable;
 	}
 	
+	/// <summary>
+	/// Applies the sound setting to the sound sources after it changed.
+	/// </summary>
+	public static void muteSounds() {
+		for (int i = 0; i < loopSources.Count; i++) {
+			loopSources[i].mute = !GamePreferences.gamePreferences.isSoundEnable;
+		}
+		if (soundSource != null) {
+			soundSource.mute = !GamePreferences.gamePreferences.isSoundEnable;
+		}
+		if (smileSoundSource != null) {
+			smileSoundSource.mute = !GamePreferences.gamePreferences.isSoundEnable;
+		}
+	}
+
+	/// <summary>
+	/// Applies the music setting to the ambient and battle music after it changed.
+	/// </summary>
+	public static void muteMusic() {
+		if (ambientSource != null) {
+			ambientSource.mute = !GamePreferences.gamePreferences.isMusicEnable;
+		}
+		if (gameMusic != null) {
+			gameMusic.mute = !GamePreferences.gamePreferences.isMusicEnable;
+		}
+	}
+	
 	public static void PlayAmbient(string trackName, float soundSpeed, bool needLoop, float volume) {
 		ambientSource.Stop();
 		ambientSource.clip = Resources.Load("Sounds/" + trackName) as AudioClip;
@@ -157,7 +184,7 @@ public class PlaySound : MonoBehaviour {
 	}
 	
 	//SOUNDS
-	public static void playSound(string soundName, float soundSpeed, bool needLoop, float volume) {
+	public static void playSound(string soundName, float soundSpeed = 1f, bool needLoop = false, float volume = 1f) {
 		
 		try {
 			bool haveThisClip = false;

@@ -453,7 +453,7 @@ public class PlayerData
                     // holding the new balances.
                     if (serverResponse == "OperationFailed" || serverResponse == "NotEnoughCrystals")
                     {
-                        resultDelegate(PluginConstants.PurchaseTransactionResult.Fail);
+                        resultDelegate(PluginConstants.PurchaseTransactionResult.TransactionFailed);
                     }
                     else
                     {
@@ -471,12 +471,12 @@ public class PlayerData
                         MoneyPanelLayer.SetCrystalsAnimated(oldCrystallsCount, true);
 
 
-                        resultDelegate(PluginConstants.PurchaseTransactionResult.Success);
+                        resultDelegate(PluginConstants.PurchaseTransactionResult.TransactionSuccess);
                     }
                 });
         }
         else
-            resultDelegate(PluginConstants.PurchaseTransactionResult.Fail);
+            resultDelegate(PluginConstants.PurchaseTransactionResult.TransactionFailed);
     }
 
     /// <summary>
@@ -1015,13 +1015,13 @@ public class PlayerData
     /// </summary>
     public void SetGender(bool isNewGenderMale)
     {
-        if( isNewGenderMale == false && avatarData.type == AvatarData.Type.Small )
+        if( isNewGenderMale == false && avatarData.type == AvatarData.Type.Male )
         {
-            avatarData.type = AvatarData.Type.Big;
+            avatarData.type = AvatarData.Type.Female;
         }
-        else if (isNewGenderMale == true && avatarData.type == AvatarData.Type.Big)
+        else if (isNewGenderMale == true && avatarData.type == AvatarData.Type.Female)
         {
-            avatarData.type = AvatarData.Type.Small;
+            avatarData.type = AvatarData.Type.Male;
         }
         isMale = isNewGenderMale ? 1 : 0;
         // The current model is saved first, because a worn skin keeps its model across a gender

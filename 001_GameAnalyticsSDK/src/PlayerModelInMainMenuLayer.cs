@@ -317,4 +317,18 @@ public class PlayerModelInMainMenuLayer : BaseLayer
 			playerModel.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, posY);
 		}
 	}
+
+	public void OnLayerLoadComplete(System.Action onComplete)
+	{
+		if (is_loaded)
+		{
+			onComplete();
+			return;
+		}
+		on_loading_complete = (BaseLayer layer) =>
+		{
+			on_loading_complete = null;
+			onComplete();
+		};
+	}
 }

@@ -1,4 +1,3 @@
-using Storage;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -536,4 +535,18 @@ public class PlayerModelLayer : BaseLayer
         }
     }
     #endregion
+
+    public void OnLayerLoadComplete(System.Action onComplete)
+    {
+        if (is_loaded)
+        {
+            onComplete();
+            return;
+        }
+        on_loading_complete = (BaseLayer layer) =>
+        {
+            on_loading_complete = null;
+            onComplete();
+        };
+    }
 }

@@ -34,7 +34,21 @@ public class PluginConstants
 		WindowsPhoneStore = 5,
 		WindowsStore = 6,
 		FBPayments = 7,
-		AppleStore = 8
+		AppleStore = 8,
+		Xiaomi = 9,
+		Huawei = 10,
+		DmmGameStore = 11,
+		XsollaStore = 12,
+		OneStore = 13,
+		ADNIStore = 14,
+		kongregate = 15,
+		Checkitout = 16,
+		NokiaStore = 17,
+		OkPayments = 18,
+		VkPayments = 19,
+		UnityAdsMarketplace = 20,
+		YandexStore = 21,
+		YandexD = 22
 	}
 	
 	// Eclipse project's constants.

@@ -1,4 +1,3 @@
-using Storage;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
@@ -22,13 +21,13 @@ public class ProfileConfigAvatarLayer : BaseLayer
 
         for (int i = 0; i < 20; i++)
         {
-            CreateRow(index, PlayerData.preferences.level, new AvatarData(PlayerData.preferences.isMale == 1 ? AvatarData.Type.HeroMale : AvatarData.Type.HeroFemale, i, 0));
+            CreateRow(index, PlayerData.preferences.level, new AvatarData(PlayerData.preferences.isMale == 1 ? AvatarData.Type.Male : AvatarData.Type.Female, i, 0));
             index++;
         }
 
         foreach (var item in PlayerData.preferences.skinsInfo)
         {
-            CreateRow(index, PlayerData.preferences.level, new AvatarData(AvatarData.Type.Sprite, item.Key, 0));
+            CreateRow(index, PlayerData.preferences.level, new AvatarData(AvatarData.Type.Monster, item.Key, 0));
             index++;
         }
 
@@ -37,7 +36,7 @@ public class ProfileConfigAvatarLayer : BaseLayer
         PlayerData.preferences.onChangeGenderAction += OnChangeGender;
 
         //checking current player gender and avatar type and proper changing it if not match
-        if ((avatarRows[1].avatarComponent.avatarData.type == AvatarData.Type.HeroMale && PlayerData.preferences.isMale == 0) || (avatarRows[1].avatarComponent.avatarData.type == AvatarData.Type.HeroFemale && PlayerData.preferences.isMale == 1))
+        if ((avatarRows[1].avatarComponent.avatarData.type == AvatarData.Type.Male && PlayerData.preferences.isMale == 0) || (avatarRows[1].avatarComponent.avatarData.type == AvatarData.Type.Female && PlayerData.preferences.isMale == 1))
         {
             OnChangeGender();
         }
@@ -102,13 +101,13 @@ public class ProfileConfigAvatarLayer : BaseLayer
     {
         for (int i = 0; i < avatarRows.Count; i++)
         {
-            if (avatarRows[i].avatarComponent.avatarData.type == AvatarData.Type.HeroMale)
+            if (avatarRows[i].avatarComponent.avatarData.type == AvatarData.Type.Male)
             {
-                avatarRows[i].avatarComponent.avatarData.type = AvatarData.Type.HeroFemale;
+                avatarRows[i].avatarComponent.avatarData.type = AvatarData.Type.Female;
             }
-            else if (avatarRows[i].avatarComponent.avatarData.type == AvatarData.Type.HeroFemale)
+            else if (avatarRows[i].avatarComponent.avatarData.type == AvatarData.Type.Female)
             {
-                avatarRows[i].avatarComponent.avatarData.type = AvatarData.Type.HeroMale;
+                avatarRows[i].avatarComponent.avatarData.type = AvatarData.Type.Male;
             }
 
             avatarRows[i].avatarComponent.UpdateImages();

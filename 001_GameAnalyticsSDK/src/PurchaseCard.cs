@@ -538,10 +538,10 @@ public class PurchaseCard : MonoBehaviour
         ZeroLevelMenu.SetParentAndPosition(parentObject, freeIconBack, new Vector3(1.285f, 0.8f, -0.2f));
 
         // Discount is formatted with the current culture's ToString, e.g. 20 gives "+20%".
-        GameObject text = SpriteCreator.createTextLabel("DiscountCount", "+" + discount.ToString() + "%", 0.085f);
+        GameObject text = SpriteCreator.createTextLabel("DiscountCount", "+" + discount.ToString() + "%", 0.085f, TextAnchor.MiddleCenter, TextAlignment.Center, Color.white);
         ZeroLevelMenu.SetParentAndPosition(freeIconBack, text, new Vector3(0, 0.175f, -0.1f));
 
-        text = SpriteCreator.createTextLabel("DiscountLabel2", Localizations.GetString(LocalizationEnum.Discount), 0.075f);
+        text = SpriteCreator.createTextLabel("DiscountLabel2", Localizations.GetString(LocalizationEnum.Discount), 0.075f, TextAnchor.MiddleCenter, TextAlignment.Center, Color.white);
         ZeroLevelMenu.SetParentAndPosition(freeIconBack, text, new Vector3(0, -0.05f , -0.1f));
     }
 }

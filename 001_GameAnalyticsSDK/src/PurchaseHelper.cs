@@ -55,7 +55,7 @@ public class PurchaseHelper
 					);
 				}
 			})
-		, null);
+		);
 		return;
 	}
 
@@ -70,7 +70,7 @@ public class PurchaseHelper
 
 		switch (storeName)
 		{
-			case PluginConstants.StoreNames.Google:
+			case PluginConstants.StoreNames.GooglePlay:
 			{
 				return GPPurchaseComponent.getPriceUnit(GetPurchaseId(purchaseType), (double)GetPrice(purchaseType));
 			}
@@ -78,7 +78,7 @@ public class PurchaseHelper
 			{
 				return PlasmaComponent.getPriceUnit(GetPurchaseId(purchaseType), (double)GetPrice(purchaseType));
 			}
-			case PluginConstants.StoreNames.IosNativeStore:
+			case PluginConstants.StoreNames.AppleStore:
 			{
 				return IosPurchaseComponent.getPriceUnit(GetPurchaseId(purchaseType), (double)GetPrice(purchaseType));
 			}
@@ -98,7 +98,7 @@ public class PurchaseHelper
 		var storeName = PluginParameters.pluginParameters.usedStoreName;
 		switch (storeName)
 		{
-			case PluginConstants.StoreNames.Google:
+			case PluginConstants.StoreNames.GooglePlay:
 			{
 				return GPPurchaseComponent.getCurrency(GetPurchaseId(purchaseType), "USD");
 			}
@@ -106,7 +106,7 @@ public class PurchaseHelper
 			{
 				return PlasmaComponent.getCurrency(GetPurchaseId(purchaseType), "USD");
 			}
-			case PluginConstants.StoreNames.IosNativeStore:
+			case PluginConstants.StoreNames.AppleStore:
 			{
 				return IosPurchaseComponent.getCurrency(GetPurchaseId(purchaseType), "USD");
 			}
@@ -130,7 +130,7 @@ public class PurchaseHelper
 		var storeName = PluginParameters.pluginParameters.usedStoreName;
 		switch (storeName)
 		{
-			case PluginConstants.StoreNames.FacebookPayments:
+			case PluginConstants.StoreNames.FBPayments:
 			{
 				purchaseId = GetPurchaseId_FBPayments(purchaseType);
 				break;
@@ -145,16 +145,16 @@ public class PurchaseHelper
 				purchaseId = GetPurchaseId_VKPayments(purchaseType);
 				break;
 			}
-			case PluginConstants.StoreNames.IosNativeStore:
+			case PluginConstants.StoreNames.AppleStore:
 			{
 				purchaseId = GetPurchaseId_AppleStore(purchaseType);
 				break;
 			}
 			// These five stores share one id table.
-			case PluginConstants.StoreNames.Google:
+			case PluginConstants.StoreNames.GooglePlay:
 			case PluginConstants.StoreNames.YandexStore:
 			case PluginConstants.StoreNames.UnityAdsMarketplace:
-			case PluginConstants.StoreNames.AmazonStore:
+			case PluginConstants.StoreNames.AmaznStore:
 			case PluginConstants.StoreNames.WindowsStore:
 			{
 				purchaseId = GetPurchaseId_GoogleYandexWindows(purchaseType);
@@ -1003,7 +1003,7 @@ public class PurchaseHelper
 		// list, one id at a time. iOS instead finishes all open transactions in a single call.
 		// Stores not listed here do nothing. The list leaves out the lives subscriptions,
 		// YearLives and SuperDeal, so those are never consumed here.
-		if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.Google)
+		if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.GooglePlay)
 		{
 			for (var i = 0; i < array.Length; i++)
 			{
@@ -1024,7 +1024,7 @@ public class PurchaseHelper
 				NokiaXStore.ConsumeNotEndedPurchase(GetPurchaseId(array[i]));
 			}
 		}
-		if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.IosNativeStore)
+		if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.AppleStore)
 		{
 			IosPurchaseComponent.ConsumeNotEndedPurchases();
 		}
@@ -1382,7 +1382,7 @@ public class PurchaseHelper
 			PlayerData.preferences.isHaveAnyPurchase = true;
 			GamePreferences.SavePreferences();
 			CustomAnalytics.LogPurchase(purchaseType);
-			CustomAnalytics.FinishSuccessfullPurchase(purchaseType.ToString(), GetPurchaseId(purchaseType), (double)GetPrice(purchaseType));
+			CustomAnalytics.FinishSuccessfullPurchase(purchaseType.ToString(), GetPurchaseId(purchaseType), (float)GetPrice(purchaseType));
 			ShopSectionMoneyLayer.UpdateUIContent();
 		}
 		// This runs on failure as well as success. A failed item therefore leaves the in-flight
@@ -1420,20 +1420,18 @@ public class PurchaseHelper
 			return;
 		}
 		isPurchaseStarted = true;
-		// The client token is passed with the request so that verification can tie the payment to
-		// this session.
 		PurchaseManager.StartPurchaseProductWithVerify(GetPurchaseId(product), new PluginConstants.PurchaseTransactionResultDelegate((PluginConstants.PurchaseTransactionResult purchaseResult) =>
 			{
 				isPurchaseStarted = false;
 				UpdateUIContent(purchaseResult);
 				return;
 			})
-		, true, ConnectionManager.ClientToken.ToString());
+		, true);
 	}
 
 	private static void UpdateUIContent(PluginConstants.PurchaseTransactionResult purchaseResult)
 	{
-		if (purchaseResult == PluginConstants.PurchaseTransactionResult.PURCHASED)
+		if (purchaseResult == PluginConstants.PurchaseTransactionResult.TransactionSuccess)
 		{
 			ShopSectionMoneyLayer.UpdateUIContent();
 		}

@@ -12,6 +12,19 @@ public class PurchaseManager {
 
 	public static bool isSystemInicialized=false;
 
+	/// <summary>
+	/// The product's price as the store shows it; where the store gives no price, the caller's own
+	/// price text.
+	/// </summary>
+	public static string getPrice(string productId, string defaultPrice)
+	{
+		if(Application.platform==RuntimePlatform.WP8Player || Application.platform==RuntimePlatform.WSAPlayerARM || Application.platform==RuntimePlatform.WSAPlayerX64|| Application.platform==RuntimePlatform.WSAPlayerX86)
+		{
+			return WinPlugin.WinApp.GetPrice(productId);
+		}
+		return defaultPrice;
+	}
+
 	public static bool InicializePurchaseSystem(string[] existingPurchases ,PluginConstants.PurchaseCompleteDelegate purchaseDelegate, PluginConstants.PurchaseTransactionResultDelegate purchaseRestoreDelegate)
 	{
 		if(PluginParameters.pluginParameters==null)

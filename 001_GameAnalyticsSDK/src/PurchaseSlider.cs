@@ -88,7 +88,7 @@ public class PurchaseSlider : MonoBehaviour {
         // On this store one gold icon is made per price label: four crystal prices, one restore,
         // three timed restores, plus the super pack only for players who already bought something.
         // ResetPrices attaches them in that same index order.
-        if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.WinStore)
+        if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.WindowsStore)
         {
 						int countString = 8;
 						if (PlayerData.preferences.isHaveAnyPurchase) 
@@ -175,7 +175,7 @@ public class PurchaseSlider : MonoBehaviour {
             superPackMesh.text = PurchaseManager.getPrice(PurchaseHelper.GetPurchaseId(PurchaseHelper.GamePurchases.SuperPack), superPackMesh.text);
         }
 
-        if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.WinStore)
+        if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.WindowsStore)
         {
             currencyIcons[0].parent = crystalsPriceMesh[0].transform;
             currencyIcons[0].localPosition = new Vector3(crystalsPriceMesh[0].GetComponent<Renderer>().bounds.size.x * 0.5f, 0, -0.1f);

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using LocalizationEnum;
+using static LocalizationEnum;
 
 //This class contains all commands for server that you can send from client
 public class ServerOperations {
@@ -165,6 +165,63 @@ public class ServerOperations {
 		CallUniversallCommand(UPDATE_USE_STATICSTICS, new string[]{"is_player_invited", "facebook_request_count"}, new string[]{PlayerData.preferences.isPlayerInvited.ToString(), "0" /*fake, old parameter*/}, null);
 	}
 
+
+	public static void UpdateStatisticsOnServer()
+	{
+		CallUniversallCommand(UPDATE_STATS, new string[]{"win_count", "defeat_count", "tournament_wins", "tournament_count"}, new string[]{PlayerData.preferences.countWins.ToString(), PlayerData.preferences.countLoses.ToString(), PlayerData.preferences.tournamentWins.ToString(), PlayerData.preferences.tournamentCount.ToString()}, null);
+	}
+
+	public static void UpdateGuideStatus(int guideStatus)
+	{
+		CallUniversallCommand(UPDATE_GUIDE_STATUS, new string[]{"guide_status"}, new string[]{guideStatus.ToString()}, null);
+	}
+
+	public static void SendCharacterInfo(string newNickName, int newAvatarId, int newSkinId, int newFlagId, int newGender, ServerResponseDelegate newDelegate)
+	{
+		CallUniversallCommand(SET_START_DATA, new string[]{"newNickName", "newAvatarId", "newSkinId", "newFlagId", "newGender"}, new string[]{newNickName, newAvatarId.ToString(), newSkinId.ToString(), newFlagId.ToString(), newGender.ToString()}, newDelegate);
+	}
+
+	public class FriendsStatusInfo
+	{
+		public string socialId;
+		public int serverId;
+		public string name;
+		public int statuse;
+		public int avatarId;
+		public int skinId;
+		public int flagId;
+		public int winCount;
+		public int loseCount;
+	}
+
+	/// <summary>
+	/// Asks which of the given social ids have a game account; only those come back, with their
+	/// status and statistics. A failed request gives an empty array.
+	/// </summary>
+	public static void GetFriendsStatuses(string[] socialIds, FriendsStatuses statusesDelegate)
+	{
+		CallUniversallCommand(GET_STATUSES, new string[]{"friend_list"}, new string[]{String.Join(",", socialIds)}, (string response) =>
+		{
+			IList statusesList = response == "OperationFailed" ? null : MiniJSON_dortador.jsonDecode(response) as IList;
+			FriendsStatusInfo[] statuses = new FriendsStatusInfo[statusesList == null ? 0 : statusesList.Count];
+			for(int i = 0; i < statuses.Length; i++)
+			{
+				IDictionary statusData = (IDictionary)statusesList[i];
+				statuses[i] = new FriendsStatusInfo();
+				statuses[i].socialId = Catalogs.GetStringField(statusData, "social_id");
+				statuses[i].serverId = Catalogs.GetIntField(statusData, "id", -1);
+				statuses[i].name = Catalogs.GetStringField(statusData, "name");
+				statuses[i].statuse = Catalogs.GetIntField(statusData, "status");
+				statuses[i].avatarId = Catalogs.GetIntField(statusData, "avatar_id");
+				statuses[i].skinId = Catalogs.GetIntField(statusData, "skin_id");
+				statuses[i].flagId = Catalogs.GetIntField(statusData, "flag_id");
+				statuses[i].winCount = Catalogs.GetIntField(statusData, "win_count");
+				statuses[i].loseCount = Catalogs.GetIntField(statusData, "defeat_count");
+			}
+			if(statusesDelegate != null)
+				statusesDelegate(statuses);
+		});
+	}
 
 	public static void SendPushTokenOnServer(string token, string planform)
 	{

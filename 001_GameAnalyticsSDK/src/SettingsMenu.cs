@@ -317,7 +317,7 @@ public class SettingsMenu : MonoBehaviour
                 // иначе ставим id аватара из открытых в главном меню
                     return MainInterface.playerPreferences.avatarId;
                 },
-                OnChangeAvatar
+                (positionId, itemId) => OnChangeAvatar(itemId)
             );
             avatarSelector.transform.parent = backgroundObject.transform;
             avatarSelector.transform.localPosition = new Vector3(0.0f, 1.8f, 0.0f);
@@ -353,7 +353,7 @@ public class SettingsMenu : MonoBehaviour
                 // иначе ставим id аватара - 300 из открытых в главном меню
                     return MainInterface.playerPreferences.avatarId - 300;
                 },
-                OnChangeAvatar
+                (positionId, itemId) => OnChangeAvatar(itemId)
             );
             avatarSelectorWoman.transform.parent = backgroundObject.transform;
             avatarSelectorWoman.transform.localPosition = new Vector3(0.0f, 1.8f, 0.0f);
@@ -368,7 +368,7 @@ public class SettingsMenu : MonoBehaviour
                 // ставим номер из открытых в главном меню
                     return MainInterface.playerPreferences.flagId;
                 },
-                OnChangeFlag
+                (positionId, itemId) => OnChangeFlag(itemId)
             );
 
             щиты_селектор.transform.parent = backgroundObject.transform;
@@ -384,7 +384,7 @@ public class SettingsMenu : MonoBehaviour
                 // ставим номер из открытых в главном меню
                     return MainInterface.playerPreferences.skinId;
                 },
-                OnChangeSkin
+                (positionId, itemId) => OnChangeSkin(itemId)
             );
             щиты_селектор2.transform.parent = backgroundObject.transform;
             щиты_селектор2.transform.localPosition = new Vector3(0.0f, -2.2f, 0.0f);
@@ -989,7 +989,7 @@ public class SettingsMenu : MonoBehaviour
         if (currentAvatarIndex != newAvatarId + shift)
         {
         // создаем аватар в меню
-            ZeroLevelMenu.CreatePlayerAvatar( newAvatarId + shift, currentFlagIndex, playerNameMesh.text, currentSex );
+            ZeroLevelMenu.CreatePlayerAvatar( newAvatarId + shift, currentFlagIndex, PlayerData.preferences.flagColor, playerNameMesh.text, currentSex );
             // сохраняем как новые
             currentAvatarIndex = newAvatarId + shift;
 
@@ -1008,7 +1008,7 @@ public class SettingsMenu : MonoBehaviour
         // создаем аватар обновленным флагом
             ZeroLevelMenu.CreatePlayerAvatar(
                 currentAvatarIndex,
-                newFlagId,
+                newFlagId, PlayerData.preferences.flagColor,
                 playerNameMesh.text,
                 currentSex
             );
@@ -1041,7 +1041,7 @@ public class SettingsMenu : MonoBehaviour
             // устанавливаем новый пол
             currentSex = temp;
             // обновляем модель игрока в меню
-            PlayerModelMenu.InstantiatePlayerModel(currentSex);
+            PlayerModelMenu.InstantiatePlayerModel(PlayerData.preferences.skins, PlayerData.preferences.weaponDurabilityLevel, PlayerData.preferences.shieldDurabilityLevel);
 
             // ставим оружие игроку
             CharacterInMainMenu.UpdatetSwordUpgradeMaterials(currentSex, MainInterface.playerPreferences.skinId, MainInterface.playerPreferences.weaponUpgradeLevel);
@@ -1081,7 +1081,7 @@ public class SettingsMenu : MonoBehaviour
         // создаем аватар с новым полом
             ZeroLevelMenu.CreatePlayerAvatar(
                 currentAvatarIndex,
-                currentFlagIndex,
+                currentFlagIndex, PlayerData.preferences.flagColor,
                 playerNameMesh.text,
                 currentSex
             );

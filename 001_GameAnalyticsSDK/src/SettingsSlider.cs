@@ -79,7 +79,7 @@ public class SettingsSlider : MonoBehaviour
 				component.shieldsObjects[i].transform.localPosition = new Vector3(0.0f - ((component.elementsCount/2) - 1) * elementDistance + (i - ((component.elementsCount/2) + 1)) * elementDistance - component.shieldOffset.x - component.allShieldOffset.x - component.globalOffset * elementDistance, 0.0f, -0.1f);
 			}
 			SettingSwitcher settingSwitcher = component.shieldsObjects[i].AddComponent<SettingSwitcher>();
-			settingSwitcher.Initialize(i, changeDelegate);
+			settingSwitcher.Initialize(i, i, true, changeDelegate);
 		}
 
 		GameObject arrow = SpriteCreator.CreateSpriteFromAtlas(sliderName + "_LeftArrow", "Atlases/Interface2", "arrow_light.png", 1.0f);
@@ -118,7 +118,7 @@ public class SettingsSlider : MonoBehaviour
 				component.shieldsObjects[i].transform.localPosition = new Vector3(0.0f - ((component.elementsCount/2) - 1) * elementDistance + (i - ((component.elementsCount/2)+1)) * elementDistance - component.shieldOffset.x - component.allShieldOffset.x - component.globalOffset * elementDistance, 0.0f, -0.1f);
 			}
 			SettingSwitcher settingSwitcher = component.shieldsObjects[i].AddComponent<SettingSwitcher>();
-			settingSwitcher.Initialize(i, changeDelegate);
+			settingSwitcher.Initialize(i, i, true, changeDelegate);
 		}
 
 		GameObject arrow = SpriteCreator.CreateSpriteFromAtlas(sliderName + "_LeftArrow", "Atlases/Interface2", "arrow_light.png", 1.0f);

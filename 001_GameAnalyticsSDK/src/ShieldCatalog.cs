@@ -9,7 +9,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BaseFunctions;
+using static BaseFunctions;
 
 public class ShieldCatalog : BaseItemCatalog
 {
@@ -48,37 +48,37 @@ public class ShieldCatalog : BaseItemCatalog
 					int zoneId = (int)(double)item["ModifiedZone"];
 					if (zoneId == 0)
 					{
-						returnStrings[i] += Localizations.GetString(LocalizationEnum._388, 0);
+						returnStrings[i] += Localizations.GetString(LocalizationEnum.DefenceHeadProperties, 0);
 					}
 					else if (zoneId == 1)
 					{
-						returnStrings[i] += Localizations.GetString(LocalizationEnum._387, 0);
+						returnStrings[i] += Localizations.GetString(LocalizationEnum.DefenceChestProperties, 0);
 					}
 					else if (zoneId == 2)
 					{
-						returnStrings[i] += Localizations.GetString(LocalizationEnum._390, 0);
+						returnStrings[i] += Localizations.GetString(LocalizationEnum.DefenceStomachProperties, 0);
 					}
 					else if (zoneId == 3)
 					{
-						returnStrings[i] += Localizations.GetString(LocalizationEnum._389, 0);
+						returnStrings[i] += Localizations.GetString(LocalizationEnum.DefenceLegsProperties, 0);
 					}
 				}
 				if (name == "Durability")
 				{
-					returnStrings[i] = Localizations.GetString(LocalizationEnum._950, 0);
+					returnStrings[i] = Localizations.GetString(LocalizationEnum.ShieldIncreasedDurabilityProperties, 0);
 				}
 				if (name == "DamageToSwordDurability")
 				{
-					returnStrings[i] = Localizations.GetString(LocalizationEnum._204, 0);
+					returnStrings[i] = Localizations.GetString(LocalizationEnum.DamageToSwordProperties, 0);
 				}
 				if (name == "RepairAbility")
 				{
-					returnStrings[i] = Localizations.GetString(LocalizationEnum._952, 0);
+					returnStrings[i] = Localizations.GetString(LocalizationEnum.ShieldRepairProperties, 0);
 				}
 				if (name == "Heal")
 				{
 					returnStrings[i] = "+" + ((int)(double)item["ChangeValue"]).ToString() + " ";
-					returnStrings[i] += Localizations.GetString(LocalizationEnum._949, 0);
+					returnStrings[i] += Localizations.GetString(LocalizationEnum.ShieldHealProperties, 0);
 				}
 			}
 		}
@@ -93,7 +93,7 @@ public class ShieldCatalog : BaseItemCatalog
 	/// </summary>
 	public static string GetName(int shieldId = 0)
 	{
-		return Localizations.GetString((LocalizationEnum)((int)LocalizationEnum._953 + shieldId), 0);
+		return Localizations.GetString((LocalizationEnum)((int)LocalizationEnum.ShieldSkin0 + shieldId), 0);
 	}
 
 	public static bool LoadAllCatalog(object catalogData) {

@@ -16,7 +16,7 @@ public class SkillArmor : BaseSkill
 		skillName = "Heavy Armor";
 		skillDescription = "Simple increase defence by 50 points";
 	}
-	public override void CheckSkillConditions(ContitionTime condition, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void CheckSkillConditions(ContitionTime condition, BattlePlayer player, BattlePlayer enemy)
 	{
 		if(condition == ContitionTime.OnProcessTurnStart)
 		{
@@ -31,13 +31,13 @@ public class SkillArmor : BaseSkill
 			}
 		}
 	}
-	public override void ApplySkillEffect(int priorityLevel, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void ApplySkillEffect(int priorityLevel, BattlePlayer player, BattlePlayer enemy)
 	{
 		if(priorityLevel == 3)
 		{
 			// Despite its name, this value is built from the enemy's weapon figures. If it comes
 			// to 400, armorDefenceChange = RoundToInt(400 * 0.15) = 60.
-			int enemyArmor = InventoryHelper.GetBaseWeaponDamage(enemy.baseDamageLevel) - enemy.weaponLevel / Battle.statesInDurabilityLevel * Battle.durabilityLevelDifference + enemy.skillsDamageChange;
+			int enemyArmor = InventoryHelper.GetBaseWeaponDamage(enemy.baseDamageLevel) - enemy.weaponLevel / InventoryHelper.GetWeaponDurabilityStates() * Battle.durabilityLevelDifference + enemy.skillsDamageChange;
 			armorDefenceChange = Mathf.RoundToInt(enemyArmor * defence_k);
 		}
 	}

@@ -18,7 +18,7 @@ public class SkillBash : BaseSkill
 		isBashSuccess = false;
 		isNeedAddDefenceDamage = false;
 	}
-	public override void CheckSkillConditions(ContitionTime condition, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void CheckSkillConditions(ContitionTime condition, BattlePlayer player, BattlePlayer enemy)
 	{
 		if(condition == ContitionTime.OnProcessTurnStart)
 		{
@@ -47,7 +47,7 @@ public class SkillBash : BaseSkill
 		}
 	}
 	
-	public override void ApplySkillEffect(int priorityLevel, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void ApplySkillEffect(int priorityLevel, BattlePlayer player, BattlePlayer enemy)
 	{
 		if(priorityLevel == 0)
 		{

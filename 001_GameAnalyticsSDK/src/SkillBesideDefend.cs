@@ -13,7 +13,7 @@ public class SkillBesideDefend : BaseSkill
 		skillName = "Beside defend zones";
 		skillDescription = "Beside defend zones description";
 	}
-	public override void CheckSkillConditions(ContitionTime condition, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void CheckSkillConditions(ContitionTime condition, BattlePlayer player, BattlePlayer enemy)
 	{
 		if(condition == ContitionTime.OnProcessTurnStart)
 		{
@@ -38,7 +38,7 @@ public class SkillBesideDefend : BaseSkill
 		}
 	}
 	
-	public override void ApplySkillEffect(int priorityLevel, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void ApplySkillEffect(int priorityLevel, BattlePlayer player, BattlePlayer enemy)
 	{
 		if(priorityLevel == 0)
 		{

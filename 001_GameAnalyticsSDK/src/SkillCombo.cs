@@ -26,7 +26,7 @@ public class SkillCombo : BaseSkill
 		comboHits = 0;
 	}
 	
-	public override void CheckSkillConditions(ContitionTime condition, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void CheckSkillConditions(ContitionTime condition, BattlePlayer player, BattlePlayer enemy)
 	{
 		if(condition == ContitionTime.OnProcessTurnStart)
 		{
@@ -51,7 +51,7 @@ public class SkillCombo : BaseSkill
 		}
 	}
 	
-	public override void ApplySkillEffect(int priorityLevel, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void ApplySkillEffect(int priorityLevel, BattlePlayer player, BattlePlayer enemy)
 	{
 		if(priorityLevel == 0)
 		{

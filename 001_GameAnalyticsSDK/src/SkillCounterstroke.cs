@@ -21,7 +21,7 @@ public class SkillCounterstroke : BaseSkill
 		skillDescription = "Counterstroke description";
 	}
 	
-	public override void CheckSkillConditions(ContitionTime condition, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void CheckSkillConditions(ContitionTime condition, BattlePlayer player, BattlePlayer enemy)
 	{
 		if(condition == ContitionTime.OnProcessTurnStart)
 		{
@@ -48,7 +48,7 @@ public class SkillCounterstroke : BaseSkill
 		}
 	}
 	
-	public override void ApplySkillEffect(int priorityLevel, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void ApplySkillEffect(int priorityLevel, BattlePlayer player, BattlePlayer enemy)
 	{
 		if(priorityLevel == 0)
 		{

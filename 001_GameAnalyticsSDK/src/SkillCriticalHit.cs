@@ -19,7 +19,7 @@ public class SkillCriticalHit : BaseSkill
 		isCritSuccess = false;
 	}
 		
-	public override void CheckSkillConditions(ContitionTime condition, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void CheckSkillConditions(ContitionTime condition, BattlePlayer player, BattlePlayer enemy)
 	{
 		if(condition == ContitionTime.OnProcessTurnStart)
 		{
@@ -44,7 +44,7 @@ public class SkillCriticalHit : BaseSkill
 		}
 	}
 	
-	public override void ApplySkillEffect(int priorityLevel, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void ApplySkillEffect(int priorityLevel, BattlePlayer player, BattlePlayer enemy)
 	{
 		if(priorityLevel == 2)
 		{

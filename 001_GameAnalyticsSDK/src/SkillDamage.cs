@@ -19,7 +19,7 @@ public class SkillDamage : BaseSkill
 		skillDescription = "Simple increase damage by 50 points";
 	}
 	
-	public override void CheckSkillConditions(ContitionTime condition, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void CheckSkillConditions(ContitionTime condition, BattlePlayer player, BattlePlayer enemy)
 	{
 		if(condition == ContitionTime.OnProcessTurnStart)
 		{
@@ -33,7 +33,7 @@ public class SkillDamage : BaseSkill
 		}
 	}
 	
-	public override void ApplySkillEffect(int priorityLevel, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void ApplySkillEffect(int priorityLevel, BattlePlayer player, BattlePlayer enemy)
 	{
 		if(priorityLevel == 2)
 		{
@@ -46,7 +46,7 @@ public class SkillDamage : BaseSkill
 				{
 					// The holder is slot 0 if its alias matches the first player in battle,
 					// otherwise slot 1; the tint step is skipped in CALCULATOR_MODE.
-					int playerIndex = (player.alias == Battle.playersInBattle[0].alias) ? 0 : 1;
+					int playerIndex = (player.alias == Battle.currentBattle.playersInBattle[0].alias) ? 0 : 1;
 					TrailScript.tintColors[playerIndex] = CharacterAnimation.InnerColors[4];
 				}
 			}
@@ -56,7 +56,7 @@ public class SkillDamage : BaseSkill
 				damageChange = 0;
 				if(!Battle.CALCULATOR_MODE)
 				{
-					int playerIndex = (player.alias == Battle.playersInBattle[0].alias) ? 0 : 1;
+					int playerIndex = (player.alias == Battle.currentBattle.playersInBattle[0].alias) ? 0 : 1;
 					TrailScript.tintColors[playerIndex] = CharacterAnimation.InnerColors[0];
 				}
 			}

@@ -13,7 +13,7 @@ public class SkillGold : BaseSkill
 		skillName = "Many Gold";
 		skillDescription = "Simple increase gold by 50 points";
 	}
-	public override void CheckSkillConditions(ContitionTime condition, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void CheckSkillConditions(ContitionTime condition, BattlePlayer player, BattlePlayer enemy)
 	{
 		if(condition == ContitionTime.OnProcessTurnEnd)
 		{

@@ -1,5 +1,5 @@
 /*
- * Sets healthChange to 500 when its conditions are checked at OnAwake and reacts to no other
+ * Sets healthChange to 500 when its conditions are checked at IndependedTime and reacts to no other
  * condition.
  */
 using UnityEngine;
@@ -11,9 +11,9 @@ public class SkillHealth : BaseSkill
 		skillName = "Big health";
 		skillDescription = "Simple increase health by 500 points";
 	}
-	public override void CheckSkillConditions(ContitionTime condition, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void CheckSkillConditions(ContitionTime condition, BattlePlayer player, BattlePlayer enemy)
 	{
-		if(condition == ContitionTime.OnAwake)
+		if(condition == ContitionTime.IndependedTime)
 		{
 			healthChange = 500;
 		}

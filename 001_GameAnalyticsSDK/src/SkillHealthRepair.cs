@@ -14,7 +14,7 @@ public class SkillHealthRepair : BaseSkill
 		skillDescription = "Simple repair your health";
 	}
 
-	public override void CheckSkillConditions (ContitionTime condition, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void CheckSkillConditions (ContitionTime condition, BattlePlayer player, BattlePlayer enemy)
 	{
 		if (condition == ContitionTime.OnProcessTurnEnd)
 		{
@@ -28,7 +28,7 @@ public class SkillHealthRepair : BaseSkill
 		}
 	}
 	
-	public override void ApplySkillEffect (int priorityLevel, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void ApplySkillEffect (int priorityLevel, BattlePlayer player, BattlePlayer enemy)
 	{
 		if (isNeedRepairHealth)
 		{
@@ -36,7 +36,7 @@ public class SkillHealthRepair : BaseSkill
 			isNeedRepairHealth = false;
 			isHealthRepaired = true;
 
-			int currPlayerNumber = (player.alias == Battle.playersInBattle[0].alias) ? 0:1;
+			int currPlayerNumber = (player.alias == Battle.currentBattle.playersInBattle[0].alias) ? 0:1;
 			
 			isNeedShowCard = true;
 			CardShower.cardShowDelay = 1.5f;

@@ -14,7 +14,7 @@ public class SkillJuggernaut : BaseSkill
 		skillDescription = "Cant block each 4 strike";
 	}
 	
-	public override void CheckSkillConditions (ContitionTime conditionTime, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void CheckSkillConditions (ContitionTime conditionTime, BattlePlayer player, BattlePlayer enemy)
 	{
 		if (conditionTime == ContitionTime.OnProcessTurnStart)
 		{
@@ -29,7 +29,7 @@ public class SkillJuggernaut : BaseSkill
 		}
 	}
 	
-	public override void ApplySkillEffect (int priorityLevel, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void ApplySkillEffect (int priorityLevel, BattlePlayer player, BattlePlayer enemy)
 	{
 		if (priorityLevel == 0)
 		{

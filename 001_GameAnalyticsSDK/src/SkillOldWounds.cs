@@ -17,7 +17,7 @@ public class SkillOldWounds : BaseSkill
 		successAttakedZones[3] = -1;
 	}
 	
-	public override void CheckSkillConditions (ContitionTime condition, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void CheckSkillConditions (ContitionTime condition, BattlePlayer player, BattlePlayer enemy)
 	{
 		if (condition == ContitionTime.OnProcessTurnStart)
 		{
@@ -62,7 +62,7 @@ public class SkillOldWounds : BaseSkill
 		}
 	}
 	
-	public override void ApplySkillEffect (int priorityLevel, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void ApplySkillEffect (int priorityLevel, BattlePlayer player, BattlePlayer enemy)
 	{
 		if (priorityLevel == 0)
 		{

@@ -8,11 +8,11 @@ public class SkillRushStrike : BaseSkill
 		skillDescription = "Rush strike description";
 	}
 	
-	public override void ApplySkillEffect (int priorityLevel, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void ApplySkillEffect (int priorityLevel, BattlePlayer player, BattlePlayer enemy)
 	{
 		if (priorityLevel == 0)
 		{
-			if (Battle.turnTimer > 7.0f)
+			if (Battle.currentBattle.turnTimer > 7.0f)
 			{
 				damageChange = 50;
 			}

@@ -8,7 +8,7 @@ public class SkillShield : BaseSkill
 		skillDescription = "Simple increase shield defence by 50 points";
 	}
 	
-	public override void ApplySkillEffect (int priorityLevel, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void ApplySkillEffect (int priorityLevel, BattlePlayer player, BattlePlayer enemy)
 	{
 		shieldDefenceChange = 50;
 	}

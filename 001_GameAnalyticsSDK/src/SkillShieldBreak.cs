@@ -13,7 +13,7 @@ public class SkillShieldBreak : BaseSkill
 		skillDescription = "Simple decrease enemy shield defence by 50 points";
 	}
 	
-	public override void CheckSkillConditions (ContitionTime condition, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void CheckSkillConditions (ContitionTime condition, BattlePlayer player, BattlePlayer enemy)
 	{
 		if (condition == ContitionTime.OnProcessTurnStart)
 		{
@@ -28,18 +28,18 @@ public class SkillShieldBreak : BaseSkill
 		}
 	}
 	
-	public override void ApplySkillEffect (int priorityLevel, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void ApplySkillEffect (int priorityLevel, BattlePlayer player, BattlePlayer enemy)
 	{
 		if (isNeedBrakeEnemyShield)
 		{
-			if (enemy.shieldLevel < (Battle.maxDurabilityLevels * Battle.statesInDurabilityLevel))
+			if (enemy.shieldLevel < (BattleCatalog.maxDurabilityLevels * InventoryHelper.GetShieldDurabilityStates()))
 			{
-				enemy.shieldLevel = Mathf.Min(enemy.shieldLevel + 3, (Battle.maxDurabilityLevels * Battle.statesInDurabilityLevel));
+				enemy.shieldLevel = Mathf.Min(enemy.shieldLevel + 3, (BattleCatalog.maxDurabilityLevels * InventoryHelper.GetShieldDurabilityStates()));
 				
 				isNeedShowCard = true;
 				isNeedBrakeEnemyShield = false;
 
-				int currPlayerNumber = (player.alias == Battle.playersInBattle[0].alias) ? 0:1;
+				int currPlayerNumber = (player.alias == Battle.currentBattle.playersInBattle[0].alias) ? 0:1;
 				BotSmileController.OnShieldBreakSkillShow(currPlayerNumber == 0);
 			}
 			else

@@ -15,7 +15,7 @@ public class SkillSwordBreak : BaseSkill
 		skillDescription = "Simple decrease enemy sword durability";
 	}
 
-	public override void CheckSkillConditions (ContitionTime condition, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void CheckSkillConditions (ContitionTime condition, BattlePlayer player, BattlePlayer enemy)
 	{
 		if (condition == ContitionTime.OnProcessTurnStart)
 		{
@@ -30,18 +30,18 @@ public class SkillSwordBreak : BaseSkill
 		}
 	}
 
-	public override void ApplySkillEffect (int priorityLevel, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void ApplySkillEffect (int priorityLevel, BattlePlayer player, BattlePlayer enemy)
 	{
 		if (isNeedBrakeEnemySword)
 		{
-			if (enemy.weaponLevel < (Battle.statesInDurabilityLevel * Battle.maxDurabilityLevels))
+			if (enemy.weaponLevel < (InventoryHelper.GetWeaponDurabilityStates() * BattleCatalog.maxDurabilityLevels))
 			{
-				enemy.weaponLevel = Mathf.Min(enemy.weaponLevel + swordBrakeValue, (Battle.statesInDurabilityLevel * Battle.maxDurabilityLevels));
+				enemy.weaponLevel = Mathf.Min(enemy.weaponLevel + swordBrakeValue, (InventoryHelper.GetWeaponDurabilityStates() * BattleCatalog.maxDurabilityLevels));
 
 				isNeedShowCard = true;
 				isNeedBrakeEnemySword = false;
 
-				int currPlayerNumber = (player.alias == Battle.playersInBattle[0].alias) ? 0:1;
+				int currPlayerNumber = (player.alias == Battle.currentBattle.playersInBattle[0].alias) ? 0:1;
 				BotSmileController.OnSwordBreakSkillShow(currPlayerNumber == 0);
 			}
 			else

@@ -15,7 +15,7 @@ public class SkillSwordRepair : BaseSkill
 		lastWeaponUpgradeLevel = -1;
 	}
 	
-	public override void CheckSkillConditions (ContitionTime condition, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void CheckSkillConditions (ContitionTime condition, BattlePlayer player, BattlePlayer enemy)
 	{
 		if (condition == ContitionTime.OnProcessTurnStart)
 		{
@@ -37,7 +37,7 @@ public class SkillSwordRepair : BaseSkill
 		}
 	}
 	
-	public override void ApplySkillEffect (int priorityLevel, Battle.PlayerData player, Battle.PlayerData enemy)
+	public override void ApplySkillEffect (int priorityLevel, BattlePlayer player, BattlePlayer enemy)
 	{
 		if (isNeedRepair)
 		{

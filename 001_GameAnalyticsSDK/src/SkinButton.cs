@@ -1,5 +1,4 @@
 using UnityEngine;
-using Valdavio;
 
 /// <summary>
 /// Создаёт различные кнопки с текстурами из атласа Interface

@@ -7,7 +7,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BaseFunctions;
+using static BaseFunctions;
 
 public class SkinCatalog {
 	/// <summary>
@@ -60,38 +60,38 @@ public class SkinCatalog {
 	/// for index 0.
 	/// </summary>
 	public static string GetNameByIndex(int idx) {
-		LocalizationEnum name = LocalizationEnum._1052;
+		LocalizationEnum name = LocalizationEnum.SkinWood;
 
 		switch (idx) {
 		case 0:
-			name = LocalizationEnum._1052;
+			name = LocalizationEnum.SkinWood;
 			break;
 		case 1:
-			name = LocalizationEnum._1040;
+			name = LocalizationEnum.SkinBull;
 			break;
 		case 2:
-			name = LocalizationEnum._1047;
+			name = LocalizationEnum.SkinOrc;
 			break;
 		case 3:
-			name = LocalizationEnum._1050;
+			name = LocalizationEnum.SkinSkeleton;
 			break;
 		case 4:
-			name = LocalizationEnum._1037;
+			name = LocalizationEnum.SkinAnubis;
 			break;
 		case 5:
-			name = LocalizationEnum._1045;
+			name = LocalizationEnum.SkinLizard;
 			break;
 		case 6:
-			name = LocalizationEnum._1051;
+			name = LocalizationEnum.SkinStone;
 			break;
 		case 7:
-			name = LocalizationEnum._1044;
+			name = LocalizationEnum.SkinLich;
 			break;
 		case 8:
-			name = LocalizationEnum._1042;
+			name = LocalizationEnum.SkinEagle;
 			break;
 		case 9:
-			name = LocalizationEnum._1049;
+			name = LocalizationEnum.SkinSamurai;
 			break;
 		default:
 			Debug.LogWarning ("Get Skin name warning: unknown index: " + idx);
@@ -104,38 +104,38 @@ public class SkinCatalog {
 	/// Uses the same index range and fallback as GetNameByIndex, but for description texts.
 	/// </summary>
 	public static string GetDescriptionByIndex( int idx ) {
-		LocalizationEnum name = LocalizationEnum._401;
+		LocalizationEnum name = LocalizationEnum.DescWood;
 
 		switch (idx) {
 		case 0:
-			name = LocalizationEnum._401;
+			name = LocalizationEnum.DescWood;
 			break;
 		case 1:
-			name = LocalizationEnum._393;
+			name = LocalizationEnum.DescBull;
 			break;
 		case 2:
-			name = LocalizationEnum._397;
+			name = LocalizationEnum.DescOrc;
 			break;
 		case 3:
-			name = LocalizationEnum._399;
+			name = LocalizationEnum.DescSkeleton;
 			break;
 		case 4:
-			name = LocalizationEnum._392;
+			name = LocalizationEnum.DescAnubis;
 			break;
 		case 5:
-			name = LocalizationEnum._396;
+			name = LocalizationEnum.DescLizard;
 			break;
 		case 6:
-			name = LocalizationEnum._400;
+			name = LocalizationEnum.DescStone;
 			break;
 		case 7:
-			name = LocalizationEnum._395;
+			name = LocalizationEnum.DescLich;
 			break;
 		case 8:
-			name = LocalizationEnum._394;
+			name = LocalizationEnum.DescEagle;
 			break;
 		case 9:
-			name = LocalizationEnum._398;
+			name = LocalizationEnum.DescSamurai;
 			break;
 		default:
 			Debug.LogWarning ("Get Skin description warning: unknown index: " + idx);

@@ -261,6 +261,11 @@ public class SpriteCreator : MonoBehaviour
         return text;
     }
 
+    public static GameObject createTexturedSprite(string planeName, Vector2 spriteSize, Material spriteMaterial, bool isNeedCollider = false)
+    {
+        return createTexturedSprite(planeName, spriteSize, spriteMaterial, isNeedCollider, new Vector2(0.5f, 0.5f));
+    }
+
     public static GameObject createTexturedSprite(string planeName, Vector2 spriteSize, Material spriteMaterial, bool isNeedCollider, Vector2 spriteAnchor, bool isNeedFlipHorizontal = false, bool isNeedFlipVertical = false)
     {
         GameObject newPlane = new GameObject(planeName);

@@ -27,7 +27,7 @@ public class StartAwardsMenu : BaseMenu
         // While the main guide is unfinished, no later step runs at all.
         if (!GuideManager.IsMainGuideEnded())
         {
-            if (PlayerData.Guides.MainGuide == Guides.MainState.Unstarted)
+            if (PlayerData.Guides.MainGuide == Guides.MainState.NotStarted)
             {
                 BaseLayer.Show<StartGuideLayer>();
             }

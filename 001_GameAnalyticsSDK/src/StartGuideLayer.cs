@@ -125,6 +125,6 @@ public class StartGuideLayer : BaseLayer {
 	}
 
 	protected override void OnResize() {
-		dialogText.fontSize = DynamicFont.GetFontSizeByAspect(with: 45, by: 50);
+		dialogText.fontSize = DynamicFont.GetFontSizeByAspect(45, 50);
 	}
 }

@@ -15,7 +15,7 @@ public class StartMenu : BaseMenu
             // A guide that has never started shows its opening layer over the normal background;
             // any other unfinished state hands control to the guide manager, which then owns what
             // is shown.
-            if (PlayerData.Guides.MainGuide == Guides.MainState.UnInitialized)
+            if (PlayerData.Guides.MainGuide == Guides.MainState.NotStarted)
             {
                 BaseLayer.Show<StartGuideLayer>();
                 DisplayBackground();
@@ -78,7 +78,7 @@ public class StartMenu : BaseMenu
                 // meanwhile.
                 if ((BaseMenu.current_menu as StartMenu) != null)
                 {
-                    if (PlayerData.preferences.guides.MainGuide == Guides.MainState.UnInitialized || PlayerData.preferences.guides.MainGuide == Guides.MainState.StartedOld || PlayerData.preferences.guides.MainGuide == Guides.MainState.Started)
+                    if (PlayerData.preferences.guides.MainGuide == Guides.MainState.NotStarted || PlayerData.preferences.guides.MainGuide == Guides.MainState.StartedOld || PlayerData.preferences.guides.MainGuide == Guides.MainState.Started)
                         StartGuideLayer.ShowStartDialog();
                     DisplayModelNFlag();
                 }

@@ -23,7 +23,7 @@ public class StatsImageRowComponent : ScrollElement
         StatsImageRowComponent row = ((GameObject)Object.Instantiate(Resources.Load("Prefabs/Components/StatsImageRowComponent"))).GetComponent<StatsImageRowComponent>();
 		row.rtransform = row.GetComponent<RectTransform>();
 		
-		if(icon_type == MapCatalog.IconType.Battle)
+		if(icon_type == MapCatalog.IconType.Knight)
 		{
 			row.icon_obj.localScale = Vector3.one * scale;
 			row.image_front.imageName = "battle_icon";

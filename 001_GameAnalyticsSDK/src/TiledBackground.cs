@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Valdavio;
 using UnityEngine;
 
 public class TiledBackground : MonoBehaviour

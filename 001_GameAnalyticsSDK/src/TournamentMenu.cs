@@ -184,7 +184,7 @@ public class TournamentMenu : MonoBehaviour
 			{
 				secondSizeAward.SetActive(false);
 			}
-			if(TournamentManager.tournamentType == TournamentManager.TournamentPrizeSize.StandartSize)
+			if(TournamentManager.tournamentType == TournamentManager.TournamentPrizeSize.BigSize)
 			{
 				firstSizeAward.SetActive(true);
 			}

@@ -94,7 +94,7 @@ public class TournamentPlayer : MonoBehaviour
     /// Name is set before the avatar so the label exists first. Because the bar already exists on a
     /// reused entry, the health change animates from the previous value rather than jumping.
     /// </summary>
-    public void SetParameters(string newName, int newAvatar, bool newMale, int newHealth, int newTitleId)
+    public void SetParameters(string newName, int newAvatar, bool newMale, int newHealth, int newTitleId = 1)
     {
         titleId = newTitleId;
         isMale = newMale;

@@ -9,7 +9,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BaseFunctions;
+using static BaseFunctions;
 
 public class WeaponCatalog : BaseItemCatalog
 {
@@ -48,37 +48,37 @@ public class WeaponCatalog : BaseItemCatalog
 						int zoneId = (int)(double)item["ModifiedZone"];
 						if (zoneId == 0)
 						{
-							returnStrings[i] +=  Localizations.GetString(LocalizationEnum._201, 0);
+							returnStrings[i] +=  Localizations.GetString(LocalizationEnum.DamageToHeadProperties, 0);
 						}
 						else if (zoneId == 1)
 						{
-							returnStrings[i] +=  Localizations.GetString(LocalizationEnum._200, 0);
+							returnStrings[i] +=  Localizations.GetString(LocalizationEnum.DamageToChestProperties, 0);
 						}
 						else if (zoneId == 2)
 						{
-							returnStrings[i] +=  Localizations.GetString(LocalizationEnum._203, 0);
+							returnStrings[i] +=  Localizations.GetString(LocalizationEnum.DamageToStomachProperties, 0);
 						}
 						else if (zoneId == 3)
 						{
-							returnStrings[i] +=  Localizations.GetString(LocalizationEnum._202, 0);
+							returnStrings[i] +=  Localizations.GetString(LocalizationEnum.DamageToLegsProperties, 0);
 						}
 					}
 					if (name == "Durability")
 					{
-						returnStrings[i] = Localizations.GetString(LocalizationEnum._1173, 0);
+						returnStrings[i] = Localizations.GetString(LocalizationEnum.WeaponIncreasedDurabilityProperties, 0);
 					}
 					if (name == "DamageOverShield")
 					{
 						returnStrings[i] = "+" + ((int)(double)item["IncreaseValue"]).ToString() + " ";
-						returnStrings[i] += Localizations.GetString(LocalizationEnum._1171, 0);
+						returnStrings[i] += Localizations.GetString(LocalizationEnum.WeaponDamageOverShieldProperties, 0);
 					}
 					if (name == "DamageToShieldDurability")
 					{
-						returnStrings[i] = Localizations.GetString(LocalizationEnum._1172, 0);
+						returnStrings[i] = Localizations.GetString(LocalizationEnum.WeaponDamageShieldDurabilityProperties, 0);
 					}
 					if (name == "RepairAbility")
 					{
-						returnStrings[i] = Localizations.GetString(LocalizationEnum._1174, 0);
+						returnStrings[i] = Localizations.GetString(LocalizationEnum.WeaponRepairProperties, 0);
 					}
 				}
 			}
@@ -92,7 +92,7 @@ public class WeaponCatalog : BaseItemCatalog
 	/// </summary>
 	public static string GetName(int weaponId = 0)
 	{
-		return Localizations.GetString((LocalizationEnum)((int)LocalizationEnum._1175 + weaponId), 0);
+		return Localizations.GetString((LocalizationEnum)((int)LocalizationEnum.WeaponSkin0 + weaponId), 0);
 	}
 
 	/// <summary>

@@ -119,6 +119,12 @@ public class ZeroLevelMenu : MonoBehaviour
 
 	public static float pulseTimer = 0f;
 
+	public static int lastGold;
+
+	public static bool isNeedAnimateGold;
+
+	public static float goldAnimationTimer;
+
 	public static float startScale = 1f;
 
 	public static float endScale = 1.5f;
@@ -579,6 +585,50 @@ public class ZeroLevelMenu : MonoBehaviour
 
 	public static void CreatePlayerAvatar(int avatarId, int flagId, int flagColor, string playerName, int gender = 1, int playerLevel = 0, int scoreCount = 0, int winCount = 0, int loseCount = 0, int scoreCountPerTitle = 0, int winCountPerTitle = 0, int loseCountPerTitle = 0, MouseInput.ButtonClickDelegate avatarClickDelegate = null)
 	{
+	}
+
+	public static void CreatePlayerFlag(int flagIndex, string playerName)
+	{
+		CreatePlayerAvatar(MainInterface.playerPreferences.avatarId, flagIndex, PlayerData.preferences.flagColor, playerName, PlayerData.preferences.isMale);
+	}
+
+	public static void SetVisibleGoldButton(bool isVisible)
+	{
+		if (ZeroLevelMenu.GoldAndCrystalsButton != null)
+		{
+			ZeroLevelMenu.GoldAndCrystalsButton.SetActive(isVisible);
+		}
+	}
+
+	public static void SetVisibleHeartButton(bool isVisible)
+	{
+		if (ZeroLevelMenu.liveButton != null)
+		{
+			ZeroLevelMenu.liveButton.SetActive(isVisible);
+		}
+	}
+
+	public static void UdpateLivesCount()
+	{
+		if (ZeroLevelMenu.playerLives != null)
+		{
+			ZeroLevelMenu.playerLives.text = PlayerData.preferences.availableLives.ToString();
+		}
+	}
+
+	/// <summary>
+	/// Accepts the battle invitation that the notification shows and hides the notification.
+	/// </summary>
+	public static void OnAcceptNotificationClick(GameObject clickedObject, MouseInput.MouseState currentMouseState)
+	{
+		if (currentMouseState == MouseInput.MouseState.ButtonUp)
+		{
+			ZeroLevelMenu.isNeedHideNotificationAvatar = true;
+			if (ZeroLevelMenu.currentNotificationSenderId != -1)
+			{
+				ServerOperations.SendBattleNotificationConfirm(ZeroLevelMenu.currentNotificationSenderId, false, null);
+			}
+		}
 	}
 
 	public static void SetButtonStates(bool closeButtonState = true, bool liveButtonState = true, bool goldAndCrystalButtonState = true, bool leaderboardsButtonState = true, bool shopButtonState = true, bool achievementsButtonState = true)

@@ -363,7 +363,7 @@ public class InGameNotifications
 			if(achievEnt != null)
 			{
 				Achievements.SynchronizeWithSocial(new int[] {achievEnt.shape.anum});
-				achievEnt.fulfillment = (Int64)notification.level;
+				achievEnt.fulfillment = notification.level;
 				NotificationPopupLayer.ShowWithAchievement(achievEnt, notification.level, ()=>ShowNextNotificationLoop());
 			}
 			else
@@ -495,15 +495,15 @@ public class RateItDialog : MonoBehaviour
 		{
 			Application.OpenURL("market://details?id=" + BaseFunctions.GetBundleName());
 		}
-		else if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.Samsung)
+		else if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.SamsungStore)
 		{
 			Application.OpenURL("samsungapps://ProductDetail/" + BaseFunctions.GetBundleName());
 		}
-		else if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.AppStore)
+		else if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.AppleStore)
 		{
 			Application.OpenURL("http://itunes.apple.com/WebObjects/MZStore.woa/wa/viewContentsUserReviews?type=Purple+Software&mt=8&id=APP_STORE_ID");
 		}
-		else if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.Amazon || PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.Xiaomi || PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.Yandex || PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.YandexD)
+		else if (PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.AmaznStore || PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.Xiaomi || PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.YandexStore || PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.YandexD)
 		{
 			BaseFunctions.rateIt();
 		}

@@ -100,8 +100,8 @@ public class DataProduce
     public static bool IsCacheEnabled()
     {
     	return Application.platform != RuntimePlatform.WebGLPlayer ||
-    		!(PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.OKPayments ||
-    		PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.VKPayments ||
+    		!(PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.OkPayments ||
+    		PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.VkPayments ||
     		PluginParameters.pluginParameters.usedStoreName == PluginConstants.StoreNames.FBPayments) ;
     }        
 }

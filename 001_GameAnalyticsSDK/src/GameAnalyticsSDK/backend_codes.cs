@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Runtime.InteropServices;
 using System.Linq;
-using InApp;
 
 
 #if WINDOWS_PHONE
@@ -114,7 +113,8 @@ public enum ModelType
   FireMan,//12
   IceMan,//13
 
-  ModelCount//14
+  ModelCount,//14
+  Blue
 }
 
 public enum InventoryColor

@@ -1,0 +1,4 @@
+/// <summary>
+/// Receives whether the bundle download process reached its end.
+/// </summary>
+public delegate void DownloadProcessResult(bool isSuccess);

@@ -1,0 +1,7 @@
+/// <summary>
+/// Limits of the skill mechanics in a battle.
+/// </summary>
+public class SkillsMechanicsManager
+{
+	public const int maxSkillsInBattle = 3;
+}

@@ -1,0 +1,747 @@
+// A plain stand-in for the game's server, not a rebuilt server: players kept in memory, the catalogs
+// from catalogs.json, and the answers to the client's login, commands and api calls.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Globalization;
+using System.IO;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+namespace GameServer
+{
+	internal sealed class GameWorld
+	{
+		private readonly GameServerHost host;
+		private readonly JsonObject data;
+		private readonly ConcurrentDictionary<string, PlayerState> players = new ConcurrentDictionary<string, PlayerState>();
+		private readonly ConcurrentDictionary<int, PlayerState> tokens = new ConcurrentDictionary<int, PlayerState>();
+		private int lastToken = 1000;
+		private int lastDeviceNumber;
+		internal readonly ChatRoom chat;
+
+		public GameWorld(GameServerHost host)
+		{
+			this.host = host;
+			using (Stream stream = typeof(GameWorld).Assembly.GetManifestResourceStream("GameServer.catalogs.json"))
+				data = (JsonObject)JsonNode.Parse(stream, null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
+			chat = new ChatRoom();
+		}
+
+		private JsonNode CatalogPart(string name)
+		{
+			return data["catalogs"][name];
+		}
+
+		public PlayerState FindPlayer(string key)
+		{
+			if (key == null)
+				return null;
+			PlayerState player;
+			if (players.TryGetValue(key, out player))
+				return player;
+			return PlayerByToken(key);
+		}
+
+		public PlayerState PlayerByToken(string token)
+		{
+			int number;
+			PlayerState player;
+			if (int.TryParse(token, NumberStyles.Integer, CultureInfo.InvariantCulture, out number) && tokens.TryGetValue(number, out player))
+				return player;
+			return null;
+		}
+
+		private PlayerState CreatePlayer(string deviceId)
+		{
+			JsonObject start = (JsonObject)data["new_player"];
+			PlayerState player = new PlayerState();
+			player.DeviceId = deviceId;
+			player.Token = Interlocked.Increment(ref lastToken);
+			player.Name = "Player" + player.Token;
+			player.Gold = (int)start["gold"];
+			player.Crystals = (int)start["crystals"];
+			player.Level = (int)start["title_id"];
+			player.MaxLives = (int)CatalogPart("main")["max_lives"];
+			player.Lives = player.MaxLives;
+			player.SecondsToRestore = (int)(double)CatalogPart("main")["live_regenerate_time"];
+			player.GuideProgress = (int)start["guide_progress"];
+			foreach (KeyValuePair<string, JsonNode> guide in (JsonObject)start["guide_data"])
+				player.Guides[guide.Key] = (int)guide.Value;
+			player.Weapons.Add(NewItem(0, ItemIds("weapons")[0]));
+			player.Shields.Add(NewItem(1, ItemIds("shields")[0]));
+			player.Armors.Add(NewItem(2, ItemIds("armors")[0]));
+			return player;
+		}
+
+		private List<int> ItemIds(string catalog)
+		{
+			List<int> ids = new List<int>();
+			foreach (JsonNode item in (JsonArray)CatalogPart(catalog))
+				ids.Add((int)item["item_level"]);
+			return ids;
+		}
+
+		private ItemState NewItem(int type, int id)
+		{
+			return new ItemState { Type = type, Id = id, Level = 1, NextUpgradeCost = UpgradeCost(type, id) };
+		}
+
+		private static string CatalogName(int type)
+		{
+			return type == 0 ? "weapons" : type == 1 ? "shields" : "armors";
+		}
+
+		private JsonNode CatalogItem(int type, int id)
+		{
+			foreach (JsonNode item in (JsonArray)CatalogPart(CatalogName(type)))
+			{
+				if ((int)item["item_level"] == id)
+					return item;
+			}
+			return null;
+		}
+
+		private int UpgradeCost(int type, int id)
+		{
+			JsonNode item = CatalogItem(type, id);
+			return item == null ? 0 : (int)item["upgrade_cost"];
+		}
+
+		public string Login(NameValueCollection form, string deviceHeader)
+		{
+			int loginType = int.Parse(form["login_type"] ?? "3", CultureInfo.InvariantCulture);
+			if (loginType == 1)
+				return Json(new JsonObject { ["result"] = "check", ["exist"] = false });
+			if (loginType == -1)
+				return Json(new JsonObject { ["result"] = "Logout" });
+			if (loginType != 3)
+				return Json(new JsonObject { ["result"] = "MissingLoginTypeArgument" });
+
+			string deviceId = string.IsNullOrEmpty(form["login"]) ? deviceHeader : form["login"];
+			PlayerState player = players.GetOrAdd(deviceId, CreatePlayer);
+			tokens[player.Token] = player;
+			bool isNew = player.IsNew;
+			player.IsNew = false;
+			player.SessionNumber++;
+
+			JsonObject answer = new JsonObject
+			{
+				["result"] = "Success",
+				["client_token"] = player.Token,
+				["is_new_player"] = isNew,
+				["player_data"] = player.ToJson(),
+				["chat_server_url"] = host.Url + "/chat/",
+				["glory_count"] = player.Glory,
+				["need_restore_activity"] = false
+			};
+			return Json(answer);
+		}
+
+		public string Api(string api, NameValueCollection form, string deviceId)
+		{
+			PlayerState player = PlayerByToken(form["uid"]);
+			switch (api)
+			{
+				case "need_check_licence":
+					return "True";
+				case "send_licence_check_result":
+				case "send_device_stat":
+				case "log_stat":
+					return "OK";
+				case "get_device_id":
+					return Json(new JsonObject { ["device_id"] = Interlocked.Increment(ref lastDeviceNumber) });
+				case "get_catalogs":
+					return Catalogs(form["locale_files"]);
+				case "get_preload_localizations":
+					return Json(LocalizationFiles((JsonObject)data["preload_localizations"], form["files"]));
+			}
+			if (player == null)
+				return "WrongConnection";
+			lock (player)
+			{
+				switch (api)
+				{
+					case "get_items_upgrade_params":
+						return ItemsAnswer(player, null);
+					case "upgrade_item":
+						return UpgradeItem(player, Int(form, "type"), Int(form, "id"));
+					case "upgrade_skill":
+						return UpgradeSkill(player, Int(form, "skill_id"));
+					case "buy_skin":
+						return BuySkin(player, Int(form, "skin_id"));
+					case "speed_up_item_upgrade":
+						return SpeedUp(player, player.FindItem(Int(form, "type"), Int(form, "id")));
+					case "speed_up_skill_upgrade":
+						return SpeedUp(player, player.FindItem(3, Int(form, "skill_id")));
+					case "speed_up_skin_upgrade":
+						return SpeedUp(player, player.FindItem(4, Int(form, "skin_id")));
+					case "get_achievement_reward":
+						return AchievementReward(player, Int(form, "anum"), Int(form, "fulfillment"));
+					case "reset_achievement_reward":
+						player.AchievementRewards[form["anum"]] = 0;
+						return Json(Money(player, "rac", 0));
+					case "get_request_award":
+						return Json(player.MoneyJson());
+				}
+			}
+			return Json(Money(player, "result", "Success"));
+		}
+
+		public string Command(string command, NameValueCollection form)
+		{
+			PlayerState player = PlayerByToken(form["uid"]);
+			if (player == null)
+				return "WrongConnection";
+			lock (player)
+				return PlayerCommand(player, command, form);
+		}
+
+		private string PlayerCommand(PlayerState player, string command, NameValueCollection form)
+		{
+			switch (command)
+			{
+				case "login_completed":
+				case "Ping":
+					return "Success";
+				case "get_char_info":
+					return Json(player.ToJson());
+				case "change_availability_status":
+					player.OnlineStatus = Int(form, "new_status");
+					return "OperationSuccess";
+				case "get_player_online_status":
+					return PlayerByToken(form["player_id"]) != null ? "online" : "offline";
+				case "get_online_statuses":
+					return OnlineStatuses(form["uids"]);
+				case "get_users_locale_codes":
+					return LocaleCodes(form["uids"]);
+				case "set_start_data":
+					return SetStartData(player, form);
+				case "update_guide_data":
+					player.Guides[form["guide_name"]] = Int(form, "guide_state");
+					return "Success";
+				case "update_additional_guide_progress":
+					player.SkillGuideComplete = Int(form, "new_skill_guide_progress");
+					player.SettingsGuideComplete = Int(form, "new_settings_guide_progress");
+					player.CampaignGuideComplete = Int(form, "new_campaign_guide_progress");
+					player.GameModeGuidePhase = Int(form, "new_game_mode_guide_phase");
+					player.ActiveSkillGuideState = Int(form, "new_active_skill_guide_state");
+					return "Success";
+				case "update_active_skills":
+					player.ActiveSkills = form["active_skills"];
+					return "Success";
+				case "update_items_state":
+					player.WeaponDurability = Int(form, "weapon_level");
+					player.ShieldDurability = Int(form, "shield_level");
+					return "Success";
+				case "update_gold_count":
+					player.Gold = Int(form, "gold_count");
+					player.Crystals = Int(form, "crystals_count");
+					return "Success";
+				case "update_win_count":
+					player.Wins = Int(form, "win_count");
+					player.Loses = Int(form, "defeat_count");
+					player.TournamentWins = Int(form, "tournament_wins");
+					player.TournamentCount = Int(form, "tournament_count");
+					return "Success";
+				case "update_use_statistics":
+					player.IsPlayerInvited = Int(form, "is_player_invited");
+					return "Success";
+				case "update_lives_time_stamp":
+					player.Lives = Int(form, "lives_count");
+					return "Success";
+				case "update_device_push_token":
+					player.PushToken = form["token"];
+					return "Success";
+				case "get_win_statistic":
+					return WinStatistic(player);
+				case "get_live_data":
+					return Json(player.LiveData());
+				case "consume_live":
+					if (player.AdditionalLives > 0)
+						player.AdditionalLives--;
+					else if (player.Lives > 0)
+						player.Lives--;
+					return Json(player.LiveData());
+				case "restore_lives":
+					player.Lives = player.MaxLives;
+					return Json(player.LiveData());
+				case "add_additional_lives":
+					player.AdditionalLives++;
+					return Json(player.LiveData());
+				case "exchange_crystals":
+					return ExchangeCrystals(player, Int(form, "exchange_group_id"));
+				case "repair_item":
+					return RepairItem(player, Int(form, "item_type") == 1);
+				case "apply_daily_reward":
+					return ApplyDailyReward(player);
+				case "get_banner_data":
+					return Json(new JsonObject { ["result"] = "Success", ["first_banner_type"] = 0, ["second_banner_type"] = 0 });
+				case "start_map_point":
+					return StartMapPoint(player, form["point_id"]);
+				case "send_message_to_game_activity":
+					return GameActivity(player, form["command_type"]);
+				case "get_another_player_info":
+					return AnotherPlayerInfo(PlayerByToken(form["player_id"]) ?? player);
+				case "merge_accounts":
+					return "OperationFailed";
+			}
+			return Json(Money(player, "result", "Success"));
+		}
+
+		private string Catalogs(string localeFiles)
+		{
+			JsonObject answer = (JsonObject)data["catalogs"].DeepClone();
+			JsonObject hashcodes = new JsonObject();
+			foreach (KeyValuePair<string, JsonNode> part in answer)
+				hashcodes[part.Key] = "1";
+			answer["localization_strings"] = LocalizationFiles((JsonObject)data["localization_strings"], localeFiles);
+			answer["multilanguage_localizations"] = data["multilanguage_localizations"].DeepClone();
+			answer["hashcodes"] = hashcodes;
+			return Json(answer);
+		}
+
+		private static JsonObject LocalizationFiles(JsonObject source, string files)
+		{
+			JsonObject answer = new JsonObject();
+			foreach (string file in (files ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries))
+				answer[file] = source.ContainsKey(file) ? source[file].DeepClone() : new JsonObject();
+			return answer;
+		}
+
+		private string ItemsAnswer(PlayerState player, bool? isItemUpgraded)
+		{
+			JsonObject answer = player.ItemsJson();
+			answer["gold_count"] = player.Gold;
+			answer["crystal_count"] = player.Crystals;
+			if (isItemUpgraded != null)
+				answer["is_item_upgraded"] = isItemUpgraded.Value;
+			return Json(answer);
+		}
+
+		private bool Pay(PlayerState player, int cost, int costType)
+		{
+			if (costType == 1)
+			{
+				if (player.Crystals < cost)
+					return false;
+				player.Crystals -= cost;
+			}
+			else
+			{
+				if (player.Gold < cost)
+					return false;
+				player.Gold -= cost;
+			}
+			return true;
+		}
+
+		private string UpgradeItem(PlayerState player, int type, int id)
+		{
+			ItemState item = player.FindItem(type, id);
+			int cost = item == null ? UpgradeCost(type, id) : item.NextUpgradeCost;
+			if (CatalogItem(type, id) == null || !Pay(player, cost, 0))
+				return ItemsAnswer(player, false);
+			if (item == null)
+				player.ItemsOfType(type).Add(NewItem(type, id));
+			else
+				item.Level++;
+			return ItemsAnswer(player, true);
+		}
+
+		private string UpgradeSkill(PlayerState player, int skillId)
+		{
+			JsonNode card = null;
+			foreach (JsonNode entry in (JsonArray)CatalogPart("cards"))
+			{
+				if ((int)entry["id"] == skillId)
+					card = entry;
+			}
+			ItemState skill = player.FindItem(3, skillId);
+			int level = skill == null ? 0 : skill.Level;
+			JsonArray levels = card == null ? null : (JsonArray)card["levels"];
+			if (levels == null || level >= levels.Count)
+				return ItemsAnswer(player, null);
+			JsonNode step = levels[level];
+			int costType = step["cost_type"] == null ? 0 : (int)step["cost_type"];
+			if (!Pay(player, (int)step["upgrade_cost"], costType))
+				return ItemsAnswer(player, null);
+			if (skill == null)
+				player.Skills.Add(new ItemState { Type = 3, Id = skillId, Level = 1 });
+			else
+				skill.Level++;
+			return ItemsAnswer(player, null);
+		}
+
+		private string BuySkin(PlayerState player, int skinId)
+		{
+			JsonArray skins = (JsonArray)CatalogPart("skins");
+			if (skinId < 0 || skinId >= skins.Count || player.FindItem(4, skinId) != null)
+				return ItemsAnswer(player, null);
+			JsonNode skin = skins[skinId];
+			int costType = skin["cost_type"] == null ? 0 : (int)skin["cost_type"];
+			if (Pay(player, (int)skin["upgrade_cost"], costType))
+				player.Skins.Add(new ItemState { Type = 4, Id = skinId, Level = skinId });
+			return ItemsAnswer(player, null);
+		}
+
+		private string SpeedUp(PlayerState player, ItemState item)
+		{
+			if (item != null && item.Seconds > 0)
+			{
+				JsonNode entry = item.Type <= 2 ? CatalogItem(item.Type, item.Id) : null;
+				int cost = entry == null || entry["crystals_cost"] == null ? 0 : (int)entry["crystals_cost"];
+				if (Pay(player, cost, 1))
+					item.Seconds = 0;
+			}
+			return ItemsAnswer(player, null);
+		}
+
+		private string AchievementReward(PlayerState player, int anum, int fulfillment)
+		{
+			JsonNode shape = null;
+			foreach (JsonNode entry in (JsonArray)CatalogPart("achievements"))
+			{
+				if ((int)entry["anum"] == anum)
+					shape = entry;
+			}
+			string key = anum.ToString(CultureInfo.InvariantCulture);
+			int received;
+			player.AchievementRewards.TryGetValue(key, out received);
+			if (shape == null || fulfillment <= received || fulfillment > 3)
+				return Json(new JsonObject { ["error"] = "NoReward" });
+			for (int tier = received; tier < fulfillment; tier++)
+				player.Crystals += (int)shape["rewards"][tier];
+			player.AchievementRewards[key] = fulfillment;
+			return Json(Money(player, "rac", fulfillment));
+		}
+
+		private string SetStartData(PlayerState player, NameValueCollection form)
+		{
+			player.Name = form["newNickName"] ?? player.Name;
+			player.AvatarType = Int(form, "avatar_data_type");
+			player.AvatarId = Int(form, "avatar_data_id");
+			player.AvatarColor = Int(form, "avatar_data_color");
+			player.SkinId = Int(form, "newSkinId");
+			player.FlagId = Int(form, "newFlagId");
+			player.Gender = Int(form, "newGender");
+			player.FlagColor = Int(form, "new_flag_color");
+			player.EquippedWeapon = Int(form, "equipped_weapon");
+			player.EquippedShield = Int(form, "equipped_shield");
+			player.EquippedArmor = Int(form, "equipped_armor");
+			player.EquippedSkin = Int(form, "equipped_skin");
+			if (!string.IsNullOrEmpty(form["extended_skin"]))
+				player.ExtendedSkin = JsonNode.Parse(form["extended_skin"]) as JsonObject;
+			return "OperationSuccess";
+		}
+
+		private string WinStatistic(PlayerState player)
+		{
+			return Json(new JsonObject
+			{
+				["win_count"] = player.Wins,
+				["lose_count"] = player.Loses,
+				["win_count_per_title"] = player.Wins,
+				["lose_count_per_title"] = player.Loses,
+				["tournament_win_count"] = player.TournamentWins,
+				["tournament_lose_count"] = player.TournamentCount - player.TournamentWins,
+				["tournament_win_count_per_title"] = player.TournamentWins,
+				["tournament_lose_count_per_title"] = player.TournamentCount - player.TournamentWins
+			});
+		}
+
+		private string ExchangeCrystals(PlayerState player, int group)
+		{
+			JsonArray perTitle = (JsonArray)CatalogPart("currency")["crystals_in_purchase_per_title"];
+			JsonArray groups = (JsonArray)perTitle[Math.Min(player.Level, perTitle.Count - 1)];
+			if (group < 0 || group >= groups.Count)
+				return "OperationFailed";
+			int crystals = (int)groups[group];
+			if (player.Crystals < crystals)
+				return "NotEnoughCrystals";
+			player.Crystals -= crystals;
+			player.Gold += crystals * (int)CatalogPart("currency")["crystals_to_gold_exchange_rate"];
+			return Json(new JsonObject { ["new_gold"] = player.Gold, ["new_crystals"] = player.Crystals });
+		}
+
+		private string RepairItem(PlayerState player, bool isWeapon)
+		{
+			JsonArray costs = (JsonArray)CatalogPart("main")["repair"];
+			int cost = (int)costs[Math.Min(player.Level, costs.Count - 1)];
+			if (!Pay(player, cost, 0))
+				return Json(new JsonObject { ["operation_result"] = "NotEnoughGold" });
+			if (isWeapon)
+				player.WeaponDurability = 0;
+			else
+				player.ShieldDurability = 0;
+			return Json(new JsonObject
+			{
+				["operation_result"] = "Success",
+				["gold_data"] = player.Gold,
+				["weapon_durability"] = player.WeaponDurability,
+				["shield_durability"] = player.ShieldDurability
+			});
+		}
+
+		private string ApplyDailyReward(PlayerState player)
+		{
+			if (player.DailyRewardDay < 0)
+				return Json(new JsonObject { ["result"] = "Failed" });
+			JsonObject answer = new JsonObject { ["result"] = "Success" };
+			foreach (JsonNode reward in (JsonArray)CatalogPart("daily_rewards"))
+			{
+				if ((int)reward["dn"] != player.DailyRewardDay)
+					continue;
+				int amount = (int)reward["ra"];
+				switch ((int)reward["rt"])
+				{
+					case 0:
+						player.Gold += amount;
+						answer["gold_change"] = player.Gold;
+						break;
+					case 1:
+						player.Crystals += amount;
+						answer["crystal_change"] = player.Crystals;
+						break;
+					default:
+						player.AdditionalLives += amount;
+						answer["live_change"] = player.LiveData();
+						break;
+				}
+			}
+			player.DailyRewardDay = -1;
+			answer["seconds_to_next"] = 86400;
+			return Json(answer);
+		}
+
+		private JsonObject MapPoint(string pointId)
+		{
+			JsonObject map = (JsonObject)CatalogPart("map");
+			return pointId != null && map.ContainsKey(pointId) ? (JsonObject)map[pointId] : null;
+		}
+
+		private string StartMapPoint(PlayerState player, string pointId)
+		{
+			JsonObject point = MapPoint(pointId);
+			if (point == null)
+				return Json(new JsonObject { ["result"] = "Failed" });
+			int type = point["type"] == null ? 0 : (int)point["type"];
+			int award = point["award_count"] == null ? 0 : (int)point["award_count"];
+			if (type == 4)
+			{
+				player.Gold += award;
+				return Json(new JsonObject { ["result"] = "AddGold", ["new_gold_count"] = player.Gold });
+			}
+			if (type == 5)
+			{
+				player.Crystals += award;
+				return Json(new JsonObject { ["result"] = "AddCrystals", ["new_crystal_count"] = player.Crystals });
+			}
+			player.PendingAward = new JsonObject { ["point_id"] = pointId };
+			int battleType = type == 1 ? 2 : type == 3 ? 4 : 0;
+			host.Push(player.DeviceId, Json(new JsonObject
+			{
+				["com"] = "battle_message",
+				["battle_command_type"] = "new_battle",
+				["data"] = new JsonObject
+				{
+					["battle_type"] = battleType,
+					["battle_location"] = 0,
+					["player_index"] = 0,
+					["players"] = new JsonArray(BattlePlayer(player), BotPlayer(player, pointId))
+				}
+			}));
+			return Json(new JsonObject { ["result"] = "NextStage" });
+		}
+
+		private JsonObject BattlePlayer(PlayerState player)
+		{
+			JsonArray skills = new JsonArray();
+			foreach (string skill in player.ActiveSkills.Split(';'))
+			{
+				ItemState owned = player.FindItem(3, int.Parse(skill, CultureInfo.InvariantCulture));
+				if (owned != null)
+					skills.Add(new JsonObject { ["skill_id"] = owned.Id, ["skill_level"] = owned.Level });
+			}
+			return new JsonObject
+			{
+				["PlayerName"] = player.Name,
+				["PlayerHealth"] = CatalogPart("battle_parameters")["training_bot_health"].ToString(),
+				["AvatarData"] = new JsonObject { ["type"] = player.AvatarType, ["id"] = player.AvatarId, ["color"] = player.AvatarColor },
+				["Flag"] = player.FlagId.ToString(CultureInfo.InvariantCulture),
+				["Skills"] = skills,
+				["ExtendedSkin"] = player.ExtendedSkin != null ? player.ExtendedSkin.DeepClone() : new JsonObject(),
+				["ExperienceLevel"] = player.Level.ToString(CultureInfo.InvariantCulture),
+				["WinCount"] = player.Wins.ToString(CultureInfo.InvariantCulture),
+				["LoseCount"] = player.Loses.ToString(CultureInfo.InvariantCulture),
+				["ServerId"] = player.Token.ToString(CultureInfo.InvariantCulture)
+			};
+		}
+
+		private JsonObject BotPlayer(PlayerState player, string pointId)
+		{
+			return new JsonObject
+			{
+				["PlayerName"] = pointId,
+				["PlayerHealth"] = CatalogPart("battle_parameters")["training_bot_health"].ToString(),
+				["Flag"] = "0",
+				["Skills"] = new JsonArray(),
+				["ExtendedSkin"] = new JsonObject(),
+				["ExperienceLevel"] = player.Level.ToString(CultureInfo.InvariantCulture),
+				["ServerId"] = "0"
+			};
+		}
+
+		private string GameActivity(PlayerState player, string commandType)
+		{
+			switch (commandType)
+			{
+				case "battle_finished":
+					FinishBattle(player);
+					break;
+				case "on_result_menu_close":
+				case "on_exit_from_activity_layer":
+					BackToMainMenu(player);
+					break;
+			}
+			return "Success";
+		}
+
+		private void FinishBattle(PlayerState player)
+		{
+			JsonObject battle = (JsonObject)CatalogPart("battle_parameters");
+			JsonArray goldOnWin = (JsonArray)battle["gold_on_win"];
+			int gold = (int)goldOnWin[Math.Min(player.Level, goldOnWin.Count - 1)];
+			int xp = (int)CatalogPart("levels")["events_data"]["win"];
+			string pointId = player.PendingAward == null ? null : (string)player.PendingAward["point_id"];
+			JsonObject award = new JsonObject
+			{
+				["old_gold"] = player.Gold,
+				["old_crystals"] = player.Crystals
+			};
+			player.Gold += gold;
+			player.Wins++;
+			player.Xp += xp;
+			JsonObject levels = (JsonObject)CatalogPart("levels")["levels_data"];
+			string next = (player.Level + 1).ToString(CultureInfo.InvariantCulture);
+			if (levels.ContainsKey(next) && player.Xp >= (int)levels[next])
+				player.Level++;
+			if (pointId != null)
+			{
+				int[] progress;
+				if (!player.MapProgress.TryGetValue(pointId, out progress))
+					player.MapProgress[pointId] = progress = new int[2];
+				progress[0]++;
+			}
+			player.PendingAward = award;
+			host.Push(player.DeviceId, Json(new JsonObject
+			{
+				["com"] = "GameActivity",
+				["command_parameters"] = new JsonObject
+				{
+					["command_type"] = "battle_result_menu",
+					["data"] = new JsonObject
+					{
+						["title_loc"] = "battle_result_win",
+						["rounds_count"] = 1,
+						["hits"] = 0,
+						["blocks"] = 0,
+						["failed_blocks"] = 0,
+						["gained_gold"] = gold,
+						["gained_crystals"] = 0
+					}
+				}
+			}));
+		}
+
+		public void BackToMainMenu(PlayerState player)
+		{
+			JsonObject award = player.PendingAward;
+			int oldGold = award != null && award["old_gold"] != null ? (int)award["old_gold"] : player.Gold;
+			int oldCrystals = award != null && award["old_crystals"] != null ? (int)award["old_crystals"] : player.Crystals;
+			player.PendingAward = null;
+			host.Push(player.DeviceId, Json(new JsonObject
+			{
+				["com"] = "GameActivity",
+				["command_parameters"] = new JsonObject
+				{
+					["command_type"] = "back_to_main_menu",
+					["data"] = new JsonObject
+					{
+						["gold"] = new JsonObject { ["old_value"] = oldGold, ["new_value"] = player.Gold },
+						["crystals"] = new JsonObject { ["old_value"] = oldCrystals, ["new_value"] = player.Crystals },
+						["live_data"] = player.LiveData(),
+						["title_id"] = player.Level,
+						["step"] = player.Step
+					}
+				}
+			}));
+		}
+
+		private string AnotherPlayerInfo(PlayerState other)
+		{
+			JsonObject info = new JsonObject
+			{
+				["avatar_data"] = new JsonObject { ["type"] = other.AvatarType, ["id"] = other.AvatarId, ["color"] = other.AvatarColor },
+				["avatar_id"] = other.AvatarId,
+				["title_id"] = other.Level,
+				["title_xp"] = other.Xp,
+				["win_count"] = other.Wins,
+				["defeat_count"] = other.Loses,
+				["win_count_per_title"] = other.Wins,
+				["lose_count_per_title"] = other.Loses,
+				["tournament_count"] = other.TournamentCount,
+				["tournament_win_count"] = other.TournamentWins,
+				["tournament_win_count_per_title"] = other.TournamentWins,
+				["tournament_lose_count_per_title"] = other.TournamentCount - other.TournamentWins,
+				["leader_board_score"] = other.Glory,
+				["leader_board_score_per_title"] = other.Glory,
+				["flag_id"] = other.FlagId,
+				["flag_color"] = other.FlagColor,
+				["sex"] = other.Gender,
+				["server_id"] = other.Token,
+				["nickname"] = other.Name,
+				["extended_skin"] = other.ExtendedSkin != null ? other.ExtendedSkin.DeepClone() : new JsonObject(),
+				["campaign_progress"] = new JsonArray()
+			};
+			return Json(new JsonObject { ["player_data"] = info });
+		}
+
+		private string OnlineStatuses(string uids)
+		{
+			List<string> statuses = new List<string>();
+			foreach (string uid in (uids ?? string.Empty).Split(','))
+				statuses.Add(PlayerByToken(uid) != null ? "1" : "0");
+			return string.Join(",", statuses);
+		}
+
+		private static string LocaleCodes(string uids)
+		{
+			List<string> codes = new List<string>();
+			foreach (string uid in (uids ?? string.Empty).Split(','))
+				codes.Add("en");
+			return string.Join(",", codes);
+		}
+
+		private static JsonObject Money(PlayerState player, string key, JsonNode value)
+		{
+			JsonObject answer = player.MoneyJson();
+			answer[key] = value;
+			return answer;
+		}
+
+		private static int Int(NameValueCollection form, string key)
+		{
+			int value;
+			int.TryParse(form[key], NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
+			return value;
+		}
+
+		internal static string Json(JsonNode node)
+		{
+			return node.ToJsonString();
+		}
+	}
+}

@@ -1,0 +1,218 @@
+// A plain stand-in for the game's server, not a rebuilt server: one player's values, kept in memory.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public sealed class ItemState
+	{
+		public int Type;
+		public int Id;
+		public int Level = 1;
+		public int Seconds;
+		public int NextUpgradeCost;
+
+		public JsonObject ToJson()
+		{
+			return new JsonObject
+			{
+				["item_id"] = Id,
+				["item_level"] = Level,
+				["seconds"] = Seconds,
+				["item_type"] = Type,
+				["next_upgrade_cost"] = NextUpgradeCost
+			};
+		}
+	}
+
+	public sealed class PlayerState
+	{
+		public string DeviceId;
+		public int Token;
+		public bool IsNew = true;
+		public string Name = string.Empty;
+		public int Gold;
+		public int Crystals;
+		public int Level = 1;
+		public int Xp;
+		public int Step;
+		public int Lives;
+		public int AdditionalLives;
+		public int MaxLives;
+		public int SecondsToRestore;
+		public int SkinId;
+		public int FlagId;
+		public int FlagColor;
+		public int Gender = 1;
+		public int AvatarType;
+		public int AvatarId;
+		public int AvatarColor;
+		public JsonObject ExtendedSkin;
+		public int WeaponDurability;
+		public int ShieldDurability;
+		public int EquippedWeapon;
+		public int EquippedShield;
+		public int EquippedArmor;
+		public int EquippedSkin = -1;
+		public string ActiveSkills = "0;0;0";
+		public int Wins;
+		public int Loses;
+		public int TournamentWins;
+		public int TournamentCount;
+		public int IsPlayerInvited;
+		public int GuideProgress;
+		public int SkillGuideComplete;
+		public int SettingsGuideComplete;
+		public int CampaignGuideComplete;
+		public int GameModeGuidePhase = 1;
+		public int ActiveSkillGuideState;
+		public int Glory;
+		public int WheelGlory;
+		public int ClanId = -1;
+		public string ClanName = string.Empty;
+		public int DailyRewardDay = -1;
+		public int Day;
+		public int SessionNumber;
+		public int OnlineStatus;
+		public string PushToken = string.Empty;
+		public string ChatUserData = "{}";
+		public Dictionary<string, int> Guides = new Dictionary<string, int>();
+		public Dictionary<string, int[]> MapProgress = new Dictionary<string, int[]>();
+		public Dictionary<string, int> AchievementRewards = new Dictionary<string, int>();
+		public List<ItemState> Weapons = new List<ItemState>();
+		public List<ItemState> Shields = new List<ItemState>();
+		public List<ItemState> Armors = new List<ItemState>();
+		public List<ItemState> Skills = new List<ItemState>();
+		public List<ItemState> Skins = new List<ItemState>();
+		public JsonObject PendingAward;
+
+		public JsonObject LiveData()
+		{
+			return new JsonObject
+			{
+				["current_lives"] = Lives,
+				["additional_lives"] = AdditionalLives,
+				["seconds_to_restore"] = Lives < MaxLives ? SecondsToRestore : 0,
+				["seconds_to_full_restore"] = Lives < MaxLives ? SecondsToRestore * (MaxLives - Lives) : 0
+			};
+		}
+
+		public List<ItemState> ItemsOfType(int type)
+		{
+			switch (type)
+			{
+				case 0: return Weapons;
+				case 1: return Shields;
+				case 2: return Armors;
+				case 3: return Skills;
+				default: return Skins;
+			}
+		}
+
+		public ItemState FindItem(int type, int id)
+		{
+			foreach (ItemState item in ItemsOfType(type))
+			{
+				if (item.Id == id)
+					return item;
+			}
+			return null;
+		}
+
+		public JsonObject ItemsJson()
+		{
+			return new JsonObject
+			{
+				["weapon_upgrade_info"] = ItemList(Weapons),
+				["shield_upgrade_info"] = ItemList(Shields),
+				["armor_upgrade_info"] = ItemList(Armors),
+				["skills_upgrade_info"] = ItemList(Skills),
+				["skins_upgrade_info"] = ItemList(Skins),
+				["upgrade_info"] = new JsonArray()
+			};
+		}
+
+		private static JsonObject ItemList(List<ItemState> items)
+		{
+			JsonObject list = new JsonObject();
+			foreach (ItemState item in items)
+				list[item.Id.ToString(CultureInfo.InvariantCulture)] = item.ToJson();
+			return list;
+		}
+
+		public JsonObject MoneyJson()
+		{
+			return new JsonObject
+			{
+				["gold_count"] = Gold,
+				["crystal_count"] = Crystals
+			};
+		}
+
+		public JsonObject ToJson()
+		{
+			JsonObject guides = new JsonObject();
+			foreach (KeyValuePair<string, int> guide in Guides)
+				guides[guide.Key] = guide.Value;
+
+			JsonObject mapProgress = new JsonObject();
+			foreach (KeyValuePair<string, int[]> point in MapProgress)
+				mapProgress[point.Key] = new JsonObject { ["win"] = point.Value[0], ["lose"] = point.Value[1] };
+
+			JsonObject data = new JsonObject
+			{
+				["name"] = Name,
+				["gold_count"] = Gold,
+				["crystal_count"] = Crystals,
+				["avatar_data"] = new JsonObject { ["type"] = AvatarType, ["id"] = AvatarId, ["color"] = AvatarColor },
+				["skin_id"] = SkinId,
+				["flag_id"] = FlagId,
+				["flag_color"] = FlagColor,
+				["gender"] = Gender,
+				["weapon_durability_level"] = WeaponDurability,
+				["shield_durability_level"] = ShieldDurability,
+				["win_count"] = Wins,
+				["defeat_count"] = Loses,
+				["tournament_wins"] = TournamentWins,
+				["tournament_count"] = TournamentCount,
+				["is_player_invited"] = IsPlayerInvited,
+				["live_time_stamp"] = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture),
+				["active_skills"] = ActiveSkills,
+				["guide_progress"] = GuideProgress,
+				["title_id"] = Level,
+				["title_current_xp"] = Xp,
+				["equipped_weapon"] = EquippedWeapon,
+				["equipped_shield"] = EquippedShield,
+				["equipped_armor"] = EquippedArmor,
+				["equipped_skin"] = EquippedSkin,
+				["map_progress"] = mapProgress,
+				["additional_json_data"] = ItemsJson(),
+				["skill_guide_complete"] = SkillGuideComplete,
+				["settings_guide_complete"] = SettingsGuideComplete,
+				["campaign_guide_complete"] = CampaignGuideComplete,
+				["live_data"] = LiveData(),
+				["game_mode_guide_phase"] = GameModeGuidePhase,
+				["active_skill_guide_state"] = ActiveSkillGuideState,
+				["is_have_any_purchase"] = false,
+				["session_number"] = SessionNumber,
+				["day"] = Day,
+				["main_leader_boards_score"] = Glory,
+				["win_per_title"] = Wins,
+				["lose_per_title"] = Loses,
+				["guide_data"] = guides,
+				["wheel_glory"] = WheelGlory,
+				["step"] = Step,
+				["balance_id"] = 0,
+				["clan_id"] = ClanId,
+				["clan_name"] = ClanName
+			};
+			if (ExtendedSkin != null)
+				data["extended_skin"] = ExtendedSkin.DeepClone();
+			if (DailyRewardDay >= 0)
+				data["daily_reward"] = DailyRewardDay;
+			return data;
+		}
+	}
+}

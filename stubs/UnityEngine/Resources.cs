@@ -1,0 +1,421 @@
+// Part of the plain stand-in for the Unity engine: Resources and AssetBundle handing out blank placeholders, since no assets exist.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		string m_Text;
+		byte[] m_Bytes;
+
+		public TextAsset() : this("")
+		{
+		}
+
+		public TextAsset(string text)
+		{
+			m_Text = text ?? "";
+		}
+
+		internal TextAsset(byte[] bytes, string text)
+		{
+			m_Bytes = bytes;
+			m_Text = text;
+		}
+
+		public string text
+		{
+			get { return m_Text; }
+		}
+
+		public byte[] bytes
+		{
+			get { return m_Bytes ?? System.Text.Encoding.UTF8.GetBytes(m_Text); }
+		}
+
+		public override string ToString()
+		{
+			return m_Text;
+		}
+	}
+
+	public class ResourceRequest : AsyncOperation
+	{
+		internal Object m_Asset;
+
+		public Object asset
+		{
+			get { return m_Asset; }
+		}
+	}
+
+	public static class Resources
+	{
+		public static string dataFolder;
+
+		static Dictionary<string, Object> cache = new Dictionary<string, Object>();
+
+		internal static void ResetAll()
+		{
+			cache.Clear();
+		}
+
+		public static Object Load(string path)
+		{
+			return Load(path, typeof(Object));
+		}
+
+		public static T Load<T>(string path) where T : Object
+		{
+			return (T)Load(path, typeof(T));
+		}
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (path == null)
+			{
+				return null;
+			}
+			string key = systemTypeInstance.FullName + "|" + path;
+			Object found;
+			if (cache.TryGetValue(key, out found) && Object.IsAlive(found))
+			{
+				return found;
+			}
+			found = Placeholder(path, systemTypeInstance);
+			if ((object)found != null)
+			{
+				cache[key] = found;
+			}
+			return found;
+		}
+
+		public static Object[] LoadAll(string path)
+		{
+			return new Object[0];
+		}
+
+		public static Object[] LoadAll(string path, Type systemTypeInstance)
+		{
+			return (Object[])Array.CreateInstance(systemTypeInstance, 0);
+		}
+
+		public static T[] LoadAll<T>(string path) where T : Object
+		{
+			return new T[0];
+		}
+
+		public static ResourceRequest LoadAsync(string path)
+		{
+			return LoadAsync(path, typeof(Object));
+		}
+
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object
+		{
+			return LoadAsync(path, typeof(T));
+		}
+
+		public static ResourceRequest LoadAsync(string path, Type type)
+		{
+			ResourceRequest r = new ResourceRequest();
+			r.m_Asset = Load(path, type);
+			return r;
+		}
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			return new AsyncOperation();
+		}
+
+		public static void UnloadAsset(Object assetToUnload)
+		{
+		}
+
+		static string LastPart(string path)
+		{
+			string n = path.Replace('\\', '/');
+			int slash = n.LastIndexOf('/');
+			return slash < 0 ? n : n.Substring(slash + 1);
+		}
+
+		internal static Object Placeholder(string path, Type type)
+		{
+			string n = LastPart(path);
+			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			{
+				GameObject go = MakePrefab(n, type);
+				if (typeof(Component).IsAssignableFrom(type))
+				{
+					return go.GetComponent(type);
+				}
+				return go;
+			}
+			if (type == typeof(TextAsset))
+			{
+				TextAsset ta = ReadTextAsset(path);
+				ta.name = n;
+				return ta;
+			}
+			Object asset;
+			if (type == typeof(Texture) || type == typeof(Texture2D))
+			{
+				asset = new Texture2D(2, 2);
+			}
+			else if (type == typeof(Sprite))
+			{
+				Texture2D tex = new Texture2D(2, 2);
+				tex.name = n;
+				asset = Sprite.Create(tex, new Rect(0f, 0f, 2f, 2f), new Vector2(0.5f, 0.5f));
+			}
+			else if (type == typeof(Material))
+			{
+				asset = new Material(Shader.Find("Standard"));
+			}
+			else if (type == typeof(Shader))
+			{
+				asset = Shader.Find(path);
+			}
+			else if (type.IsAbstract)
+			{
+				return null;
+			}
+			else
+			{
+				try
+				{
+					asset = (Object)Activator.CreateInstance(type, true);
+				}
+				catch (MissingMethodException)
+				{
+					return null;
+				}
+			}
+			asset.name = n;
+			return asset;
+		}
+
+		static TextAsset ReadTextAsset(string path)
+		{
+			if (dataFolder != null)
+			{
+				foreach (string ext in new string[] { "", ".txt", ".json", ".bytes", ".xml", ".csv", ".html", ".htm", ".yaml" })
+				{
+					string file = Path.Combine(dataFolder, path + ext);
+					if (File.Exists(file))
+					{
+						byte[] bytes = File.ReadAllBytes(file);
+						return new TextAsset(bytes, File.ReadAllText(file));
+					}
+				}
+			}
+			return new TextAsset("");
+		}
+
+		internal static GameObject MakePrefab(string n, Type asked)
+		{
+			bool saved = GameObject.creatingAsset;
+			GameObject.creatingAsset = true;
+			try
+			{
+				GameObject go = new GameObject(n, typeof(RectTransform));
+				Type t = EngineLoop.FindType(n);
+				if (t != null && t.Name == n && !t.IsAbstract && !t.ContainsGenericParameters)
+				{
+					Fill(go.AddComponent(t), 0);
+				}
+				if (typeof(Component).IsAssignableFrom(asked) && !asked.IsAbstract && go.GetComponent(asked) == null)
+				{
+					Fill(go.AddComponent(asked), 0);
+				}
+				return go;
+			}
+			finally
+			{
+				GameObject.creatingAsset = saved;
+			}
+		}
+
+		static void Fill(Component c, int depth)
+		{
+			if ((object)c == null)
+			{
+				return;
+			}
+			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)))
+					{
+						continue;
+					}
+					Type ft = f.FieldType;
+					if (f.GetValue(c) != null)
+					{
+						continue;
+					}
+					if (ft == typeof(string))
+					{
+						f.SetValue(c, "");
+					}
+					else if (ft.IsArray)
+					{
+						f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					}
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+					{
+						f.SetValue(c, Activator.CreateInstance(ft));
+					}
+					else if (ft == typeof(GameObject))
+					{
+						GameObject child = new GameObject(f.Name, typeof(RectTransform));
+						child.m_Transform.SetParent(c.transform, false);
+						f.SetValue(c, child);
+					}
+					else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.ContainsGenericParameters)
+					{
+						GameObject child = new GameObject(f.Name, typeof(RectTransform));
+						child.m_Transform.SetParent(c.transform, false);
+						Component added = child.AddComponent(ft);
+						f.SetValue(c, added);
+						if (depth < 3 && added.GetType() != c.GetType())
+						{
+							Fill(added, depth + 1);
+						}
+					}
+				}
+			}
+		}
+	}
+
+	public class AssetBundleRequest : AsyncOperation
+	{
+		internal Object m_Asset;
+
+		public Object asset
+		{
+			get { return m_Asset; }
+		}
+
+		public Object[] allAssets
+		{
+			get { return (object)m_Asset == null ? new Object[0] : new Object[] { m_Asset }; }
+		}
+	}
+
+	public class AssetBundleCreateRequest : AsyncOperation
+	{
+		internal AssetBundle m_Bundle;
+
+		public AssetBundle assetBundle
+		{
+			get { return m_Bundle; }
+		}
+	}
+
+	public class AssetBundle : Object
+	{
+		public Object mainAsset
+		{
+			get { return null; }
+		}
+
+		public static AssetBundle LoadFromMemory(byte[] binary)
+		{
+			AssetBundle b = new AssetBundle();
+			b.name = "bundle";
+			return b;
+		}
+
+		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
+		{
+			AssetBundleCreateRequest r = new AssetBundleCreateRequest();
+			r.m_Bundle = LoadFromMemory(binary);
+			return r;
+		}
+
+		public static AssetBundle LoadFromFile(string path)
+		{
+			if (!File.Exists(path))
+			{
+				return null;
+			}
+			AssetBundle b = new AssetBundle();
+			b.name = Path.GetFileName(path);
+			return b;
+		}
+
+		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
+		{
+			AssetBundleCreateRequest r = new AssetBundleCreateRequest();
+			r.m_Bundle = LoadFromFile(path);
+			return r;
+		}
+
+		public bool Contains(string name)
+		{
+			return false;
+		}
+
+		public string[] GetAllAssetNames()
+		{
+			return new string[0];
+		}
+
+		public Object LoadAsset(string name)
+		{
+			return Resources.Load(name);
+		}
+
+		public Object LoadAsset(string name, Type type)
+		{
+			return Resources.Load(name, type);
+		}
+
+		public T LoadAsset<T>(string name) where T : Object
+		{
+			return Resources.Load<T>(name);
+		}
+
+		public AssetBundleRequest LoadAssetAsync(string name, Type type)
+		{
+			AssetBundleRequest r = new AssetBundleRequest();
+			r.m_Asset = Resources.Load(name, type);
+			return r;
+		}
+
+		public AssetBundleRequest LoadAssetAsync(string name)
+		{
+			return LoadAssetAsync(name, typeof(Object));
+		}
+
+		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
+		{
+			return LoadAssetAsync(name, typeof(T));
+		}
+
+		public Object[] LoadAllAssets()
+		{
+			return new Object[0];
+		}
+
+		public Object[] LoadAllAssets(Type type)
+		{
+			return new Object[0];
+		}
+
+		public T[] LoadAllAssets<T>() where T : Object
+		{
+			return new T[0];
+		}
+
+		public void Unload(bool unloadAllLoadedObjects)
+		{
+			m_Destroyed = true;
+		}
+	}
+}

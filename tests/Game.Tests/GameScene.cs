@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Builds the scene root as the start does, in a fresh engine stand-in, with a server stand-in on loopback.
+/// </summary>
+public sealed class GameScene : IDisposable
+{
+	public readonly GameServerHost server;
+	public readonly MainInterface main;
+
+	public GameScene(string deviceId = null)
+	{
+		EngineLoop.Reset();
+		Application.platform = RuntimePlatform.Android;
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "GameTests", Guid.NewGuid().ToString("N"));
+		SystemInfo.deviceUniqueIdentifier = deviceId ?? Guid.NewGuid().ToString("N");
+		Resources.dataFolder = Path.Combine(AppContext.BaseDirectory, "data");
+
+		server = new GameServerHost();
+		server.Start();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+
+		GameObject root = new GameObject("MainInterface");
+		root.SetActive(false);
+		root.AddComponent<Camera>();
+		main = root.AddComponent<MainInterface>();
+		main.late2DCamera_editor_link = new GameObject("late2DCamera").AddComponent<Camera>();
+		main.playerModelCamera_editor_link = new GameObject("playerModelCamera").AddComponent<Camera>();
+		main.mainLight = new GameObject("mainLight").AddComponent<Light>();
+		root.SetActive(true);
+	}
+
+	public bool RunUntil(Func<bool> done, float seconds = 30f)
+	{
+		return EngineLoop.RunUntil(done, seconds);
+	}
+
+	public void Dispose()
+	{
+		EngineLoop.Reset();
+		server.Dispose();
+	}
+}
