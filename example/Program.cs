@@ -17,6 +17,7 @@ public static class Program
         {
             server.Start();
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+            Application.platform = RuntimePlatform.Android;
             Resources.dataFolder = Path.Combine(AppContext.BaseDirectory, "data");
 
             BuildScene();
@@ -31,6 +32,7 @@ public static class Program
         GameObject root = new GameObject("MainInterface");
         root.SetActive(false);
         root.AddComponent<Camera>();
+        root.AddComponent<ConnectionManager>();
         MainInterface main = root.AddComponent<MainInterface>();
         main.late2DCamera_editor_link = new GameObject("late2DCamera").AddComponent<Camera>();
         main.playerModelCamera_editor_link = new GameObject("playerModelCamera").AddComponent<Camera>();

@@ -69,6 +69,7 @@ namespace UnityEngine
 			GameObject go = source.m_Transform is RectTransform ? new GameObject(source.name, typeof(RectTransform)) : new GameObject(source.name);
 			go.m_Active = (object)parentCopy == null ? false : source.m_Active;
 			go.tag = source.tag;
+			go.m_Placeholder = source.m_Placeholder;
 			go.layer = source.layer;
 			go.isStatic = source.isStatic;
 			Transform t = go.m_Transform;

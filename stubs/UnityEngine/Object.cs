@@ -257,6 +257,7 @@ namespace UnityEngine
 		internal Transform m_Transform;
 		internal bool m_Active = true;
 		internal bool m_IsAssetRoot;
+		internal bool m_Placeholder;
 		string m_Tag = "Untagged";
 
 		internal static bool creatingAsset;
@@ -273,6 +274,7 @@ namespace UnityEngine
 		{
 			this.name = name;
 			m_IsAssetRoot = creatingAsset;
+			m_Placeholder = creatingAsset;
 			bool rect = Array.IndexOf(components, typeof(RectTransform)) >= 0;
 			m_Transform = (Transform)CreateComponent(rect ? typeof(RectTransform) : typeof(Transform));
 			m_Components.Add(m_Transform);
@@ -451,6 +453,16 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type)
 		{
+			return FindComponent(type) ?? PlaceholderPart(type);
+		}
+
+		public T GetComponent<T>()
+		{
+			return (T)(object)GetComponent(typeof(T));
+		}
+
+		Component FindComponent(Type type)
+		{
 			foreach (Component c in m_Components)
 			{
 				if (IsAlive(c) && type.IsInstanceOfType(c))
@@ -461,16 +473,15 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T GetComponent<T>()
+		// A placeholder prefab stands for parts that no asset describes: it answers a lookup of a
+		// missing component with a blank one, so that screens built on it can run.
+		Component PlaceholderPart(Type type)
 		{
-			foreach (Component c in m_Components)
+			if (!m_Placeholder || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters)
 			{
-				if (IsAlive(c) && c is T)
-				{
-					return (T)(object)c;
-				}
+				return null;
 			}
-			return default(T);
+			return AddComponent(type);
 		}
 
 		public Component GetComponent(string type)
@@ -528,7 +539,13 @@ namespace UnityEngine
 			{
 				return null;
 			}
-			Component c = GetComponent(type);
+			Component c = FindInChildren(type, includeInactive);
+			return c != null ? c : PlaceholderPart(type);
+		}
+
+		Component FindInChildren(Type type, bool includeInactive)
+		{
+			Component c = FindComponent(type);
 			if (c != null)
 			{
 				return c;
@@ -539,7 +556,7 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				c = child.m_GameObject.GetComponentInChildren(type, includeInactive);
+				c = child.m_GameObject.FindInChildren(type, includeInactive);
 				if (c != null)
 				{
 					return c;

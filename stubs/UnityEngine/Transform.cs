@@ -220,6 +220,13 @@ namespace UnityEngine
 						}
 					}
 				}
+				if ((object)next == null && current.m_GameObject.m_Placeholder && part != "..")
+				{
+					GameObject part_go = new GameObject(part, typeof(RectTransform));
+					part_go.m_Placeholder = true;
+					part_go.m_Transform.SetParent(current, false);
+					next = part_go.m_Transform;
+				}
 				if ((object)next == null)
 				{
 					return null;

@@ -29,6 +29,7 @@ public sealed class GameScene : IDisposable
 		GameObject root = new GameObject("MainInterface");
 		root.SetActive(false);
 		root.AddComponent<Camera>();
+		root.AddComponent<ConnectionManager>();
 		main = root.AddComponent<MainInterface>();
 		main.late2DCamera_editor_link = new GameObject("late2DCamera").AddComponent<Camera>();
 		main.playerModelCamera_editor_link = new GameObject("playerModelCamera").AddComponent<Camera>();
