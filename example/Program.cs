@@ -33,10 +33,17 @@ public static class Program
         root.SetActive(false);
         root.AddComponent<Camera>();
         root.AddComponent<ConnectionManager>();
+        root.AddComponent<PlaySound>();
+        root.AddComponent<CharacterAnimation>();
         MainInterface main = root.AddComponent<MainInterface>();
         main.late2DCamera_editor_link = new GameObject("late2DCamera").AddComponent<Camera>();
         main.playerModelCamera_editor_link = new GameObject("playerModelCamera").AddComponent<Camera>();
         main.mainLight = new GameObject("mainLight").AddComponent<Light>();
+        GameObject mainCamera = new GameObject("Main Camera");
+        mainCamera.tag = "MainCamera";
+        mainCamera.AddComponent<Camera>();
+        mainCamera.AddComponent<CameraPosition>();
+        mainCamera.AddComponent<CameraTurnAnimation>();
         root.SetActive(true);
         return main;
     }

@@ -397,7 +397,7 @@ namespace UnityEngine
 			Component.constructingFor = this;
 			try
 			{
-				return (Component)Activator.CreateInstance(type, true);
+				return SerializedDefaults((Component)Activator.CreateInstance(type, true));
 			}
 			catch (TargetInvocationException e)
 			{
@@ -407,6 +407,38 @@ namespace UnityEngine
 			{
 				Component.constructingFor = saved;
 			}
+		}
+
+		// As the engine's serializer does, a component's serialized fields of plain serializable
+		// types (strings, arrays, lists, curves, serializable classes) start filled, never null.
+		static Component SerializedDefaults(Component c)
+		{
+			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (f.IsInitOnly || f.IsNotSerialized || ft.IsValueType || typeof(Object).IsAssignableFrom(ft) || typeof(Delegate).IsAssignableFrom(ft) || f.GetValue(c) != null
+						|| (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)))
+					{
+						continue;
+					}
+					if (ft == typeof(string))
+					{
+						f.SetValue(c, "");
+					}
+					else if (ft.IsArray && ft.GetArrayRank() == 1)
+					{
+						f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					}
+					else if ((ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+						|| (ft.IsSerializable && ft.Assembly != typeof(object).Assembly && !ft.IsAbstract && !ft.IsInterface && !ft.IsGenericTypeDefinition && ft.GetConstructor(Type.EmptyTypes) != null))
+					{
+						f.SetValue(c, Activator.CreateInstance(ft));
+					}
+				}
+			}
+			return c;
 		}
 
 		public Component AddComponent(Type componentType)

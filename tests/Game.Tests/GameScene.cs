@@ -30,11 +30,31 @@ public sealed class GameScene : IDisposable
 		root.SetActive(false);
 		root.AddComponent<Camera>();
 		root.AddComponent<ConnectionManager>();
+		root.AddComponent<PlaySound>();
+		root.AddComponent<CharacterAnimation>();
 		main = root.AddComponent<MainInterface>();
 		main.late2DCamera_editor_link = new GameObject("late2DCamera").AddComponent<Camera>();
 		main.playerModelCamera_editor_link = new GameObject("playerModelCamera").AddComponent<Camera>();
 		main.mainLight = new GameObject("mainLight").AddComponent<Light>();
+		GameObject mainCamera = new GameObject("Main Camera");
+		mainCamera.tag = "MainCamera";
+		mainCamera.AddComponent<Camera>();
+		mainCamera.AddComponent<CameraPosition>();
+		mainCamera.AddComponent<CameraTurnAnimation>();
 		root.SetActive(true);
+	}
+
+	/// <summary>
+	/// Runs the start into the licence refusal, then goes on behind it as a licensed start would:
+	/// the loader's end action (InitGame), the login screen's play button, and the main menu.
+	/// </summary>
+	public void LogIn()
+	{
+		Assert.True(RunUntil(() => BaseLayer.IsDisplayed<UpdateAwailableLayer>()));
+		MainInterface.InitGame();
+		Assert.True(RunUntil(() => BaseMenu.current_menu is LoginMenuUI));
+		UnityEngine.Object.FindObjectOfType<LoginLayer>().OnUdidLoginButtonPressed();
+		Assert.True(RunUntil(() => BaseMenu.current_menu is StartMenu, 60f));
 	}
 
 	public bool RunUntil(Func<bool> done, float seconds = 30f)
