@@ -35,6 +35,8 @@ public static class Program
         root.AddComponent<ConnectionManager>();
         root.AddComponent<PlaySound>();
         root.AddComponent<CharacterAnimation>();
+        root.AddComponent<SceneLoader>();
+        root.AddComponent<MouseInput>();
         MainInterface main = root.AddComponent<MainInterface>();
         main.late2DCamera_editor_link = new GameObject("late2DCamera").AddComponent<Camera>();
         main.playerModelCamera_editor_link = new GameObject("playerModelCamera").AddComponent<Camera>();

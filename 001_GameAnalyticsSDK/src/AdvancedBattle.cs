@@ -409,15 +409,15 @@ public class AdvancedBattle
 	}
 
 	/// <summary>
-	/// win_players is in server order and is copied into isPlayerWin by index, with no inverse
-	/// mapping applied. The loser's health is set to zero so the result screen shows a defeat.
+	/// win_players is in server order and is mirrored into isPlayerWin as the round data is. The
+	/// loser's health is set to zero so the result screen shows a defeat.
 	/// </summary>
 	public void LeaveConfirmedOnServer(IDictionary finishData)
 	{
 		IList iList = (IList)finishData["win_players"];
 		for (int i = 0; i < iList.Count; i++)
 		{
-			CharacterAnimation.isPlayerWin[i] = (bool)iList[i];
+			CharacterAnimation.isPlayerWin[i] = (bool)iList[isNeedInverseServerData ? (1 - i) : i];
 		}
 		if (CharacterAnimation.isPlayerWin[0])
 		{

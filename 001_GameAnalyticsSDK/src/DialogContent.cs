@@ -22,7 +22,7 @@ public class DialogContent : BaseComponent
     public static readonly float[] FONTSIZE_BUTTONS = { 35.0f, 40.0f };
     public static float[] FONTSIZE_TEXTS = { 40.0f, 45.0f };
 
-    public virtual void Resize()
+    public override void Resize()
     {
     }
 }

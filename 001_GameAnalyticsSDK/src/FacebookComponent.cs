@@ -287,7 +287,14 @@ public class FacebookComponent : BaseComponentClass {
 	public static bool OpenSessionWithLogin(TransactionResultDelegate newDelegate = null, string[] permissions = null)
 	{
 		bool isResult = false;
-		if(instance.IsPluginInicialized())
+		if(instance == null || !instance.IsPluginInicialized())
+		{
+			if(newDelegate != null)
+			{
+				newDelegate(TransactionResult.TransactionFailure);
+			}
+		}
+		else
 		{
 			if(UnityEngine.Application.platform == RuntimePlatform.OSXEditor ||
 				UnityEngine.Application.platform == RuntimePlatform.WindowsEditor)

@@ -38,9 +38,9 @@ public class FriendRowClass
 	/// friendInfo is the social network's record of the friend (its idInSocialNetwork is the
 	/// friend's social id).
 	/// </summary>
-	public void CreateRow(int index, Transform parent, dynamic friendInfo)
+	public void CreateRow(int index, Transform parent, FacebookData.UserBaseInfo friendInfo)
 	{
-		socialId = (string)friendInfo.idInSocialNetwork;
+		socialId = friendInfo.idInSocialNetwork;
 
 		GameObject row = new GameObject("FriendRow" + index);
 		rowTransform = row.transform;

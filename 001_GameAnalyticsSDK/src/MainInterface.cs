@@ -233,6 +233,8 @@ public class MainInterface : UIBase
 
         PluginParameters.pluginParameters.LoadParameters(false);
 
+        Localizations.InitializeStrings();
+
         // Must run before anything calls the UIBase coordinate helpers, since they read instance.
         UIBase.instance = this;
 

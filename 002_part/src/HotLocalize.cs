@@ -50,7 +50,7 @@ public class HotLocalize : MonoBehaviour
 			stringIdEnum = (LocalizationEnum) Enum.Parse(typeof(LocalizationEnum), stringIdText);
 
 			/* Получаем локализованную строку с компонента в виде перечислителя из строки. */
-			string rawString = Localizations.GetString(stringIdEnum, BaseFunctions.SystemLanguages.English);
+			string rawString = Localizations.GetString(stringIdEnum, languageForHotLocalize);
 
 			// Upper case applies first, so setting both flags gives lower case.
 			if (forced_UpperCase)
@@ -72,7 +72,7 @@ public class HotLocalize : MonoBehaviour
 
 			// The scale comes from the localization table and multiplies originalScale, so repeat
 			// calls do not compound.
-			float scaleFactor = Localizations.GetSizeOfString(stringIdEnum, BaseFunctions.SystemLanguages.English);
+			float scaleFactor = Localizations.GetSizeOfString(stringIdEnum, languageForHotLocalize);
 			((RectTransform)controlledText.transform).localScale = originalScale * scaleFactor;
 		}
 	}

@@ -23,6 +23,7 @@ namespace GameServer
 		internal readonly GameWorld world;
 
 		public TimeSpan PollWait = TimeSpan.FromSeconds(1);
+		public string SuperDealJson;
 
 		public GameServerHost(int port = 0)
 		{
@@ -56,6 +57,27 @@ namespace GameServer
 		public void PushCommand(string playerKey, string commandType, string dataJson)
 		{
 			Push(playerKey, "{\"com\":\"GameActivity\",\"command_parameters\":{\"command_type\":\"" + commandType + "\",\"data\":" + dataJson + "}}");
+		}
+
+		public void OfferChest(string playerKey, int gold)
+		{
+			PlayerState player = world.FindPlayer(playerKey);
+			lock (player)
+				world.OfferChest(player, gold);
+		}
+
+		public void PushAchievementProgress(string playerKey, int anum, int counter, int fulfillment)
+		{
+			PlayerState player = world.FindPlayer(playerKey);
+			int received;
+			player.AchievementRewards.TryGetValue(anum.ToString(), out received);
+			string progress = "{\"progress\":[{\"anum\":" + anum + ",\"cn\":" + counter + ",\"ffm\":" + fulfillment + ",\"rca\":" + received + "}]}";
+			Push(playerKey, "{\"com\":\"achievements_updates\",\"achievements_data\":" + System.Text.Json.JsonSerializer.Serialize(progress) + "}");
+		}
+
+		public void PushDailyQuest(string playerKey)
+		{
+			Push(playerKey, "{\"com\":\"DailyQuestUpdate\",\"daily_quest\":" + world.FindPlayer(playerKey).DailyQuestJson().ToJsonString() + "}");
 		}
 
 		public PlayerState GetPlayer(string deviceId)

@@ -12,7 +12,7 @@ using System.Threading;
 
 namespace GameServer
 {
-	internal sealed class GameWorld
+	internal sealed partial class GameWorld
 	{
 		private readonly GameServerHost host;
 		private readonly JsonObject data;
@@ -137,6 +137,8 @@ namespace GameServer
 				["glory_count"] = player.Glory,
 				["need_restore_activity"] = false
 			};
+			if (host.SuperDealJson != null)
+				answer["player_data"]["superdeal_update"] = new JsonObject { ["superdeal_data"] = JsonNode.Parse(host.SuperDealJson) };
 			return Json(answer);
 		}
 
@@ -275,6 +277,14 @@ namespace GameServer
 					return ExchangeCrystals(player, Int(form, "exchange_group_id"));
 				case "repair_item":
 					return RepairItem(player, Int(form, "item_type") == 1);
+				case "get_daily_quest_award":
+					if (player.QuestProgress >= 3 && !player.QuestAwardTaken)
+					{
+						player.QuestAwardTaken = true;
+						player.Gold += 200;
+						host.Push(player.DeviceId, Json(new JsonObject { ["com"] = "DailyQuestUpdate", ["get_award"] = player.MoneyJson() }));
+					}
+					return "Success";
 				case "apply_daily_reward":
 					return ApplyDailyReward(player);
 				case "get_banner_data":
@@ -282,12 +292,19 @@ namespace GameServer
 				case "start_map_point":
 					return StartMapPoint(player, form["point_id"]);
 				case "send_message_to_game_activity":
-					return GameActivity(player, form["command_type"]);
+					return GameActivity(player, form["command_type"], form["data"]);
 				case "get_another_player_info":
 					return AnotherPlayerInfo(PlayerByToken(form["player_id"]) ?? player);
 				case "merge_accounts":
 					return "OperationFailed";
+				case "invite_friend_for_battle":
+					return InviteForBattle(player, PlayerByToken(form["friend_id"]));
+				case "invite_friend_for_battle_confirm":
+					return ConfirmInvite(player, PlayerByToken(form["opponent_id"]));
 			}
+			string social = SocialCommand(player, command, form);
+			if (social != null)
+				return social;
 			return Json(Money(player, "result", "Success"));
 		}
 
@@ -539,6 +556,8 @@ namespace GameServer
 				player.Crystals += award;
 				return Json(new JsonObject { ["result"] = "AddCrystals", ["new_crystal_count"] = player.Crystals });
 			}
+			if (type == 0 || type == 2 || type == 11)
+				return StartModeGrid(player, pointId, type);
 			player.PendingAward = new JsonObject { ["point_id"] = pointId };
 			int battleType = type == 1 ? 2 : type == 3 ? 4 : 0;
 			host.Push(player.DeviceId, Json(new JsonObject
@@ -556,14 +575,52 @@ namespace GameServer
 			return Json(new JsonObject { ["result"] = "NextStage" });
 		}
 
+		private string StartModeGrid(PlayerState player, string pointId, int type)
+		{
+			JsonArray players = new JsonArray();
+			for (int i = 0; i < (type == 2 ? 8 : 3); i++)
+			{
+				players.Add(new JsonObject
+				{
+					["name"] = i == 0 && type == 2 ? player.Name : pointId + "_" + i,
+					["title_id"] = player.Level,
+					["avatar_data"] = new JsonObject { ["type"] = player.AvatarType, ["id"] = player.AvatarId, ["color"] = player.AvatarColor },
+					["flag_border_id"] = 0,
+					["award_data"] = new JsonObject { ["count"] = 100 * (i + 1), ["award_type"] = 0, ["is_award_received"] = false },
+					["is_bot_defeated"] = i < player.GuardianRound
+				});
+			}
+			if (type == 2)
+				host.PushCommand(player.DeviceId, "start_tournament", Json(new JsonObject { ["point"] = pointId, ["round"] = 0, ["players_data"] = players }));
+			else if (type == 11)
+				host.PushCommand(player.DeviceId, "start_guardian_battle", Json(new JsonObject { ["round"] = player.GuardianRound, ["players_data"] = players }));
+			else
+			{
+				if (player.Lives > 0)
+					player.Lives--;
+				host.Push(player.DeviceId, Json(new JsonObject { ["com"] = "GameActivity", ["command_parameters"] = new JsonObject { ["command_type"] = "update_lives", ["live_data"] = player.LiveData() } }));
+				JsonArray awards = new JsonArray();
+				for (int i = 0; i < 16; i++)
+					awards.Add(new JsonObject { ["type"] = i % 2, ["count"] = 10 * (i + 1) });
+				host.PushCommand(player.DeviceId, "start_multiplayer_layer", Json(new JsonObject { ["awards"] = awards }));
+			}
+			return Json(new JsonObject { ["result"] = "NextStage" });
+		}
+
+		private void GuardianAward(PlayerState player)
+		{
+			int oldGold = player.Gold;
+			player.Gold += 100 * player.GuardianRound;
+			host.PushCommand(player.DeviceId, "award_applied_on_guardian_mode", Json(new JsonObject { ["gold"] = new JsonObject { ["old_value"] = oldGold, ["new_value"] = player.Gold } }));
+		}
+
 		private JsonObject BattlePlayer(PlayerState player)
 		{
 			JsonArray skills = new JsonArray();
 			foreach (string skill in player.ActiveSkills.Split(';'))
 			{
 				ItemState owned = player.FindItem(3, int.Parse(skill, CultureInfo.InvariantCulture));
-				if (owned != null)
-					skills.Add(new JsonObject { ["skill_id"] = owned.Id, ["skill_level"] = owned.Level });
+				skills.Add(owned != null ? new JsonObject { ["skill_id"] = owned.Id, ["skill_level"] = owned.Level } : new JsonObject { ["skill_id"] = 0, ["skill_level"] = 1 });
 			}
 			return new JsonObject
 			{
@@ -587,19 +644,32 @@ namespace GameServer
 				["PlayerName"] = pointId,
 				["PlayerHealth"] = CatalogPart("battle_parameters")["training_bot_health"].ToString(),
 				["Flag"] = "0",
-				["Skills"] = new JsonArray(),
+				["Skills"] = new JsonArray(new JsonObject { ["skill_id"] = 0, ["skill_level"] = 1 }, new JsonObject { ["skill_id"] = 0, ["skill_level"] = 1 }, new JsonObject { ["skill_id"] = 0, ["skill_level"] = 1 }),
 				["ExtendedSkin"] = new JsonObject(),
 				["ExperienceLevel"] = player.Level.ToString(CultureInfo.InvariantCulture),
 				["ServerId"] = "0"
 			};
 		}
 
-		private string GameActivity(PlayerState player, string commandType)
+		private string GameActivity(PlayerState player, string commandType, string data)
 		{
 			switch (commandType)
 			{
+				case "turn_data":
+					BattleRound(player, data);
+					break;
+				case "player_want_leave":
+					bool leaverFirst = player.PendingAward == null || player.PendingAward["player_index"] == null || (int)player.PendingAward["player_index"] == 0;
+					host.Push(player.DeviceId, Json(new JsonObject { ["com"] = "battle_message", ["battle_command_type"] = "leave_accepted", ["data"] = new JsonObject { ["win_players"] = new JsonArray(!leaverFirst, leaverFirst) } }));
+					break;
 				case "battle_finished":
 					FinishBattle(player);
+					break;
+				case "get_award_in_main_grid":
+					GuardianAward(player);
+					break;
+				case "chest_award_get":
+					ChestAward(player);
 					break;
 				case "on_result_menu_close":
 				case "on_exit_from_activity_layer":
@@ -607,6 +677,109 @@ namespace GameServer
 					break;
 			}
 			return "Success";
+		}
+
+		private const int HitDamage = 1000;
+
+		// One round against the bot, which defends zones 0 and 1 and attacks zone 0: a blow on a
+		// zone that is not defended takes HitDamage; the first at zero health loses.
+		private void BattleRound(PlayerState player, string turn)
+		{
+			JsonObject move = (JsonObject)JsonNode.Parse(turn);
+			JsonArray attack = (JsonArray)JsonNode.Parse((string)move["attack_zones"]);
+			JsonArray defend = (JsonArray)JsonNode.Parse((string)move["defend_zones"]);
+			int start = int.Parse(CatalogPart("battle_parameters")["training_bot_health"].ToString(), CultureInfo.InvariantCulture);
+			if (player.PendingAward == null)
+				player.PendingAward = new JsonObject();
+			if (player.PendingAward["health"] == null)
+				player.PendingAward["health"] = new JsonArray(start, start);
+			JsonArray health = (JsonArray)player.PendingAward["health"];
+			bool playerHits = attack.Count > 0 && (int)attack[0] != 0 && (int)attack[0] != 1;
+			bool botHits = true;
+			foreach (JsonNode zone in defend)
+				botHits &= (int)zone != 0;
+			int oldPlayerHealth = (int)health[0];
+			int oldBotHealth = (int)health[1];
+			int playerHealth = Math.Max(0, oldPlayerHealth - (botHits ? HitDamage : 0));
+			int botHealth = Math.Max(0, oldBotHealth - (playerHits ? HitDamage : 0));
+			health[0] = playerHealth;
+			health[1] = botHealth;
+			host.Push(player.DeviceId, Json(new JsonObject
+			{
+				["com"] = "battle_message",
+				["battle_command_type"] = "round_data",
+				["data"] = new JsonObject
+				{
+					["is_first_player"] = true,
+					["attack_animations"] = new JsonArray(0, 0),
+					["block_animations"] = new JsonArray(0, 0),
+					["receive_damage_animations"] = new JsonArray(0, 0),
+					["players"] = new JsonArray(
+						new JsonObject { ["skill_id"] = -1, ["defend_zones"] = defend.DeepClone(), ["attack_zones"] = attack.DeepClone() },
+						new JsonObject { ["skill_id"] = -1, ["defend_zones"] = new JsonArray(0, 1), ["attack_zones"] = new JsonArray(0) }),
+					["turn_dump"] = new JsonObject
+					{
+						["is_hit_success"] = new JsonArray(playerHits, botHits),
+						["is_player_win"] = new JsonArray(botHealth == 0, playerHealth == 0 && botHealth > 0),
+						["hits"] = new JsonArray(
+							new JsonArray(new JsonObject(), new JsonObject { ["health"] = botHealth - oldBotHealth, ["control_health"] = botHealth }),
+							new JsonArray(new JsonObject { ["health"] = playerHealth - oldPlayerHealth, ["control_health"] = playerHealth }, new JsonObject())),
+						["on_round_end"] = new JsonArray(new JsonObject(), new JsonObject())
+					}
+				}
+			}));
+		}
+
+		private string InviteForBattle(PlayerState player, PlayerState friend)
+		{
+			if (friend == null)
+				return "PlayerOffline";
+			host.Push(friend.DeviceId, Json(new JsonObject
+			{
+				["com"] = "invite_command",
+				["invite_type"] = 1,
+				["player_data"] = new JsonObject
+				{
+					["id"] = player.Token,
+					["name"] = player.Name,
+					["title_id"] = player.Level,
+					["sex"] = player.Gender,
+					["avatar_data"] = new JsonObject { ["type"] = player.AvatarType, ["id"] = player.AvatarId, ["color"] = player.AvatarColor },
+					["flag_color_id"] = player.FlagColor,
+					["leader_boards_score"] = player.Glory,
+					["win_count"] = player.Wins,
+					["defeat_count"] = player.Loses,
+					["main_leader_board_score_per_title"] = player.Glory,
+					["win_count_per_title"] = player.Wins,
+					["defeat_count_per_title"] = player.Loses
+				}
+			}));
+			return "InviteSuccess";
+		}
+
+		// The accepted invite starts a battle of the two players, listed inviter first.
+		private string ConfirmInvite(PlayerState player, PlayerState inviter)
+		{
+			if (inviter == null)
+				return "PlayerOffline";
+			foreach (PlayerState side in new[] { player, inviter })
+			{
+				side.PendingAward = new JsonObject { ["player_index"] = side == player ? 1 : 0 };
+				host.Push(side.DeviceId, Json(new JsonObject
+				{
+					["com"] = "battle_message",
+					["battle_command_type"] = "new_battle",
+					["data"] = new JsonObject
+					{
+						["battle_type"] = 1,
+						["battle_location"] = 0,
+						["is_direct_invite"] = true,
+						["player_index"] = side == player ? 1 : 0,
+						["players"] = new JsonArray(BattlePlayer(inviter), BattlePlayer(player))
+					}
+				}));
+			}
+			return "InviteSuccess";
 		}
 
 		private void FinishBattle(PlayerState player)
@@ -654,6 +827,25 @@ namespace GameServer
 					}
 				}
 			}));
+		}
+
+		public void OfferChest(PlayerState player, int gold)
+		{
+			player.PendingAward = new JsonObject { ["old_gold"] = player.Gold, ["old_crystals"] = player.Crystals, ["chest_gold"] = gold };
+			host.PushCommand(player.DeviceId, "chest_menu", Json(new JsonObject
+			{
+				["chest_count"] = 3,
+				["select_count"] = 1,
+				["win_awards"] = new JsonArray(new JsonObject { ["gold"] = gold }),
+				["other_awards"] = new JsonArray(new JsonObject { ["gold"] = gold / 2 }, new JsonObject { ["crystals"] = 5 })
+			}));
+		}
+
+		private void ChestAward(PlayerState player)
+		{
+			if (player.PendingAward != null && player.PendingAward["chest_gold"] != null)
+				player.Gold += (int)player.PendingAward["chest_gold"];
+			BackToMainMenu(player);
 		}
 
 		public void BackToMainMenu(PlayerState player)

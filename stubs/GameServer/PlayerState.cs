@@ -58,6 +58,7 @@ namespace GameServer
 		public int EquippedSkin = -1;
 		public string ActiveSkills = "0;0;0";
 		public int Wins;
+		public int GuardianRound;
 		public int Loses;
 		public int TournamentWins;
 		public int TournamentCount;
@@ -87,6 +88,23 @@ namespace GameServer
 		public List<ItemState> Skills = new List<ItemState>();
 		public List<ItemState> Skins = new List<ItemState>();
 		public JsonObject PendingAward;
+		public int QuestProgress;
+		public bool QuestAwardTaken;
+
+		public JsonObject DailyQuestJson()
+		{
+			JsonArray quests = new JsonArray();
+			for (int i = 1; i <= 3; i++)
+				quests.Add(new JsonObject { ["id"] = i, ["current_progress"] = Math.Min(QuestProgress, i), ["target_progress"] = i, ["localization_key"] = "daily_quest_" + i });
+			return new JsonObject
+			{
+				["award_data"] = new JsonObject { ["award_type"] = 0, ["count"] = 200 },
+				["is_locked_quest"] = false,
+				["is_new_quest"] = false,
+				["date_end"] = 3600,
+				["quests"] = quests
+			};
+		}
 
 		public JsonObject LiveData()
 		{
@@ -206,7 +224,8 @@ namespace GameServer
 				["step"] = Step,
 				["balance_id"] = 0,
 				["clan_id"] = ClanId,
-				["clan_name"] = ClanName
+				["clan_name"] = ClanName,
+				["daily_quest"] = DailyQuestJson()
 			};
 			if (ExtendedSkin != null)
 				data["extended_skin"] = ExtendedSkin.DeepClone();

@@ -332,7 +332,10 @@ namespace UnityEngine
 				AnimationState s;
 				if (!m_States.TryGetValue(name, out s))
 				{
-					return null;
+					// No clips are written: a clip the code names is a blank one that ends at once.
+					s = new AnimationState();
+					s.name = name;
+					m_States[name] = s;
 				}
 				return s;
 			}

@@ -513,7 +513,9 @@ namespace UnityEngine
 			{
 				return null;
 			}
-			return AddComponent(type);
+			Component part = AddComponent(type);
+			Resources.Fill(part, 0);
+			return part;
 		}
 
 		public Component GetComponent(string type)

@@ -145,6 +145,14 @@ namespace UnityEngine
 		internal static Object Placeholder(string path, Type type)
 		{
 			string n = LastPart(path);
+			if (type == typeof(Object) && n.EndsWith("Material", StringComparison.Ordinal))
+			{
+				type = typeof(Material);
+			}
+			if (type == typeof(Object) && path.StartsWith("Sounds/", StringComparison.Ordinal))
+			{
+				type = typeof(AudioClip);
+			}
 			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				GameObject go = MakePrefab(n, type);
@@ -239,7 +247,7 @@ namespace UnityEngine
 			}
 		}
 
-		static void Fill(Component c, int depth)
+		internal static void Fill(Component c, int depth)
 		{
 			if ((object)c == null)
 			{
@@ -249,12 +257,12 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)))
+					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || PrefabEmptyFields.Contains(t.Name + "." + f.Name))
 					{
 						continue;
 					}
 					Type ft = f.FieldType;
-					if (f.GetValue(c) != null)
+					if (f.GetValue(c) != null && !(ft.IsArray && (((Array)f.GetValue(c)).Length == 0 || (!ft.GetElementType().IsValueType && Array.IndexOf((Array)f.GetValue(c), null) >= 0))))
 					{
 						continue;
 					}
@@ -264,7 +272,7 @@ namespace UnityEngine
 					}
 					else if (ft.IsArray)
 					{
-						f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+						f.SetValue(c, BlankArray(c, f.Name, ft.GetElementType(), depth));
 					}
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
 					{
@@ -282,6 +290,11 @@ namespace UnityEngine
 						child.m_Transform.SetParent(c.transform, false);
 						Component added = child.AddComponent(ft);
 						f.SetValue(c, added);
+						// A blank label reads as a zero count, as the number labels of the screens start.
+						if (added is UI.Text)
+						{
+							((UI.Text)added).text = "0";
+						}
 						if (depth < 3 && added.GetType() != c.GetType())
 						{
 							Fill(added, depth + 1);
@@ -289,6 +302,49 @@ namespace UnityEngine
 					}
 				}
 			}
+		}
+
+		// A prefab's arrays of parts (buttons, labels, tabs) hold as many blank parts as the screens index.
+		const int BlankArrayLength = 9;
+
+		// Arrays whose prefab holds fewer parts, as the screens' own tables for them say.
+		static readonly Dictionary<string, int> PrefabArrayLengths = new Dictionary<string, int>
+		{
+			{ "BattleMapLayer.mapScrollImages", 3 },
+		};
+
+		// Fields that a prefab leaves empty, since the screen's own code sets them.
+		static readonly HashSet<string> PrefabEmptyFields = new HashSet<string>
+		{
+			"PlayerModelLayer.playerModel",
+		};
+
+		static Array BlankArray(Component c, string name, Type element, int depth)
+		{
+			bool parts = element == typeof(GameObject) || (typeof(Component).IsAssignableFrom(element) && !element.IsAbstract && !element.ContainsGenericParameters);
+			int length;
+			if (!PrefabArrayLengths.TryGetValue(c.GetType().Name + "." + name, out length))
+			{
+				length = BlankArrayLength;
+			}
+			Array array = Array.CreateInstance(element, parts && depth < 2 ? length : 0);
+			for (int i = 0; i < array.Length; i++)
+			{
+				GameObject child = new GameObject(name + i, typeof(RectTransform));
+				child.m_Transform.SetParent(c.transform, false);
+				if (element == typeof(GameObject))
+				{
+					array.SetValue(child, i);
+					continue;
+				}
+				Component added = child.AddComponent(element);
+				array.SetValue(added, i);
+				if (added.GetType() != c.GetType())
+				{
+					Fill(added, depth + 1);
+				}
+			}
+			return array;
 		}
 	}
 
@@ -338,12 +394,9 @@ namespace UnityEngine
 			return r;
 		}
 
+		// No bundle files are written: a missing one loads as a blank bundle, as missing art does.
 		public static AssetBundle LoadFromFile(string path)
 		{
-			if (!File.Exists(path))
-			{
-				return null;
-			}
 			AssetBundle b = new AssetBundle();
 			b.name = Path.GetFileName(path);
 			return b;

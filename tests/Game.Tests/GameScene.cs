@@ -17,6 +17,8 @@ public sealed class GameScene : IDisposable
 	public GameScene(string deviceId = null)
 	{
 		EngineLoop.Reset();
+		BundleManager.loadedBundles.Clear();
+		BundleManager.loadingQueue.Clear();
 		Application.platform = RuntimePlatform.Android;
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "GameTests", Guid.NewGuid().ToString("N"));
 		SystemInfo.deviceUniqueIdentifier = deviceId ?? Guid.NewGuid().ToString("N");
@@ -26,22 +28,7 @@ public sealed class GameScene : IDisposable
 		server.Start();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 
-		GameObject root = new GameObject("MainInterface");
-		root.SetActive(false);
-		root.AddComponent<Camera>();
-		root.AddComponent<ConnectionManager>();
-		root.AddComponent<PlaySound>();
-		root.AddComponent<CharacterAnimation>();
-		main = root.AddComponent<MainInterface>();
-		main.late2DCamera_editor_link = new GameObject("late2DCamera").AddComponent<Camera>();
-		main.playerModelCamera_editor_link = new GameObject("playerModelCamera").AddComponent<Camera>();
-		main.mainLight = new GameObject("mainLight").AddComponent<Light>();
-		GameObject mainCamera = new GameObject("Main Camera");
-		mainCamera.tag = "MainCamera";
-		mainCamera.AddComponent<Camera>();
-		mainCamera.AddComponent<CameraPosition>();
-		mainCamera.AddComponent<CameraTurnAnimation>();
-		root.SetActive(true);
+		main = Program.BuildScene();
 	}
 
 	/// <summary>

@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.Net.Http;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+	[Fact]
+	public void BotBattleFromTheMap()
+	{
+		using (GameScene scene = new GameScene())
+		{
+			scene.LogIn();
+			MapInfo.ProcessInterface("Master_0");
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>()));
+			Assert.Equal(2600, Battle.currentBattle.enemy.health);
+
+			ZoneButtonsComponent zones = BattleLayer.instance.zoneButtonsComponent;
+			zones.OnDefendZoneSelected(1);
+			zones.OnDefendZoneSelected(2);
+			zones.OnDefendZoneSelected(3);
+			zones.OnAttackZoneSelected(0);
+			zones.OnAttackZoneSelected(3);
+			scene.RunUntil(() => false, 1f);
+			BattleLayer.instance.OnFightButtonClick();
+			Assert.True(scene.RunUntil(() => Battle.currentBattle.player.turns.Count == 1));
+
+			Assert.Equal(new[] { 3 }, Battle.currentBattle.player.GetCurrentTurn().attackZones);
+			Assert.Equal(new[] { 2, 3 }, Battle.currentBattle.player.GetCurrentTurn().defendZones);
+			Assert.Equal(2600 - 1000, Battle.currentBattle.enemy.controlHealth);
+			Assert.Equal(2600 - 1000, Battle.currentBattle.player.controlHealth);
+		}
+	}
+
+	[Fact]
+	public void BattleResultAwardsReachTheMoneyPanelAndThePlayer()
+	{
+		using (GameScene scene = new GameScene())
+		{
+			scene.LogIn();
+			string deviceId = SystemInfo.deviceUniqueIdentifier;
+			int goldBefore = scene.server.GetGold(deviceId);
+			MapInfo.ProcessInterface("Master_0");
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>()));
+
+			BattleLayer.instance.OnLeaveButtonClick();
+			BattleLayer.instance.OnConfirmLeave();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleResultMenu, 30f));
+			Assert.True(Battle.currentBattle.isBattleFinished);
+			BattleResultLayer result = UnityEngine.Object.FindObjectOfType<BattleResultLayer>();
+			Assert.Equal((scene.server.GetGold(deviceId) - goldBefore).ToString(), result.gainedGoldCountText.text);
+
+			result.OnGetAwardButtonClick();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleMapMenu));
+			int goldAfter = scene.server.GetGold(deviceId);
+			Assert.True(goldAfter > goldBefore);
+			Assert.Equal(goldAfter, PlayerData.preferences.goldCount);
+			Assert.True(scene.RunUntil(() => UnityEngine.Object.FindObjectOfType<MoneyPanelLayer>().text_gold.text == goldAfter.ToString("### ### ##0").Trim()));
+		}
+	}
+
+	[Fact]
+	public void AnInviteFromAnotherPlayerArrivesAndStartsTheirBattle()
+	{
+		using (GameScene scene = new GameScene())
+		using (HttpClient other = new HttpClient())
+		{
+			scene.LogIn();
+			int myId = scene.server.GetPlayer(SystemInfo.deviceUniqueIdentifier).Token;
+			other.PostAsync(scene.server.Url + "/login/", new FormUrlEncodedContent(new Dictionary<string, string> { { "login_type", "3" }, { "login", "other-device" } })).Result.EnsureSuccessStatusCode();
+			GameServer.PlayerState inviter = scene.server.GetPlayer("other-device");
+			string answer = other.PostAsync(scene.server.Url + "/command/", new FormUrlEncodedContent(new Dictionary<string, string> { { "com", "invite_friend_for_battle" }, { "uid", inviter.Token.ToString() }, { "friend_id", myId.ToString() } })).Result.Content.ReadAsStringAsync().Result;
+			Assert.Equal("InviteSuccess", answer);
+
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<IncomingBattleRequestLayer>()));
+			IncomingBattleRequestLayer request = UnityEngine.Object.FindObjectOfType<IncomingBattleRequestLayer>();
+			Assert.Equal(inviter.Name, request.flag.playerName);
+
+			request.OnButtonAccept();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>()));
+			Assert.True(Battle.currentBattle.isOnLineBattle);
+			Assert.Equal(inviter.Name, Battle.currentBattle.enemy.alias);
+			Assert.Equal(inviter.Token, Battle.currentBattle.enemy.serverId);
+		}
+	}
+
+	[Fact]
+	public void LeavingABattleWithAnotherPlayerGivesThemTheWin()
+	{
+		using (GameScene scene = new GameScene())
+		using (HttpClient other = new HttpClient())
+		{
+			scene.LogIn();
+			int myId = scene.server.GetPlayer(SystemInfo.deviceUniqueIdentifier).Token;
+			other.PostAsync(scene.server.Url + "/login/", new FormUrlEncodedContent(new Dictionary<string, string> { { "login_type", "3" }, { "login", "other-device" } })).Result.EnsureSuccessStatusCode();
+			GameServer.PlayerState inviter = scene.server.GetPlayer("other-device");
+			other.PostAsync(scene.server.Url + "/command/", new FormUrlEncodedContent(new Dictionary<string, string> { { "com", "invite_friend_for_battle" }, { "uid", inviter.Token.ToString() }, { "friend_id", myId.ToString() } })).Result.EnsureSuccessStatusCode();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<IncomingBattleRequestLayer>()));
+			UnityEngine.Object.FindObjectOfType<IncomingBattleRequestLayer>().OnButtonAccept();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>()));
+
+			BattleLayer.instance.OnLeaveButtonClick();
+			BattleLayer.instance.OnConfirmLeave();
+			Assert.True(scene.RunUntil(() => Battle.currentBattle.isBattleFinished));
+			Assert.Equal(inviter.Name, Battle.currentBattle.winnerName);
+			Assert.Equal(0, Battle.currentBattle.player.health);
+		}
+	}
+}

@@ -1,0 +1,87 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class MapTests
+{
+	[Fact]
+	public void TheMapShowsTheServersGoldAndCrystalsAndTheNavigationOpensItsScreens()
+	{
+		string deviceId = Guid.NewGuid().ToString("N");
+		using (GameScene scene = new GameScene(deviceId))
+		{
+			scene.LogIn();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<NavigationLayer>()));
+
+			NavigationLayer.instance.OnButtonBattle();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<BattleMapLayer>()));
+			Assert.IsType<BattleMapMenu>(BaseMenu.current_menu);
+			MoneyPanelLayer money = UnityEngine.Object.FindObjectOfType<MoneyPanelLayer>();
+			Assert.Equal("1 000", money.text_gold.text);
+			Assert.Equal(1000, scene.server.GetGold(deviceId));
+			Assert.Equal(scene.server.GetCrystals(deviceId).ToString(), money.text_crystals.text);
+
+			NavigationLayer.instance.OnButtonShop();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<EquipLayer>()));
+			NavigationLayer.instance.OnButtonFriends();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<MultiplayerLayer>()));
+			NavigationLayer.instance.OnButtonClansClick();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<NoClanLayer>()));
+			NavigationLayer.instance.OnButtonSettings();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<SettingsLayer>()));
+		}
+	}
+
+	[Fact]
+	public void AFailedFacebookSignInTellsTheLoginScreenAndThePlayerStillPlaysByDeviceId()
+	{
+		string deviceId = Guid.NewGuid().ToString("N");
+		using (GameScene scene = new GameScene(deviceId))
+		{
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<UpdateAwailableLayer>()));
+			MainInterface.InitGame();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is LoginMenuUI));
+			LoginLayer login = UnityEngine.Object.FindObjectOfType<LoginLayer>();
+
+			login.StartFacebookLogin();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<DisconnectDialogLayer>()));
+			Assert.True(login.playButton.activeSelf);
+			Assert.False(LoginManager.isFacebookLogined);
+
+			login.OnUdidLoginButtonPressed();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is StartMenu, 60f));
+			Assert.NotNull(scene.server.GetPlayer(deviceId));
+			Assert.Equal(ConnectionManager.LoginType.ByDeviceId, GamePreferences.gamePreferences.loginTypeUsed);
+		}
+	}
+
+	[Fact]
+	public void TheBackActionInTheMainMenuAsksAndLeavesTheGame()
+	{
+		using (GameScene scene = new GameScene())
+		{
+			scene.LogIn();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<NavigationLayer>()));
+			NavigationLayer.instance.OnButtonBack();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ExitDialogLayer>()));
+			Assert.False(EngineLoop.QuitRequested);
+
+			UnityEngine.Object.FindObjectOfType<ExitDialogLayer>().OnOkClick();
+			Assert.True(scene.RunUntil(() => EngineLoop.QuitRequested, 2f));
+		}
+	}
+
+	[Fact]
+	public void FromTheUpdateMessageTheBackActionLeadsToTheExitDialogAndQuitting()
+	{
+		using (GameScene scene = new GameScene())
+		{
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<UpdateAwailableLayer>()));
+			BaseMenu.BackActionApply();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ExitDialogLayer>()));
+
+			UnityEngine.Object.FindObjectOfType<ExitDialogLayer>().OnOkClick();
+			Assert.True(scene.RunUntil(() => EngineLoop.QuitRequested, 2f));
+		}
+	}
+}
