@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -17,8 +21,7 @@ public sealed class GameScene : IDisposable
 	public GameScene(string deviceId = null)
 	{
 		EngineLoop.Reset();
-		BundleManager.loadedBundles.Clear();
-		BundleManager.loadingQueue.Clear();
+		ResetStatics();
 		Application.platform = RuntimePlatform.Android;
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "GameTests", Guid.NewGuid().ToString("N"));
 		SystemInfo.deviceUniqueIdentifier = deviceId ?? Guid.NewGuid().ToString("N");
@@ -31,6 +34,88 @@ public sealed class GameScene : IDisposable
 		main = Program.BuildScene();
 	}
 
+	static List<KeyValuePair<FieldInfo, object>> initialStatics;
+
+	/// <summary>
+	/// Gives every test the game's statics as a fresh process has them: the first scene records the
+	/// value each static field of the game's assembly starts with, and every later scene puts those
+	/// values back (collections as copies of what they first held).
+	/// </summary>
+	static void ResetStatics()
+	{
+		if (initialStatics == null)
+		{
+			initialStatics = new List<KeyValuePair<FieldInfo, object>>();
+			foreach (Type type in typeof(MainInterface).Assembly.GetTypes())
+			{
+				if (type.ContainsGenericParameters)
+				{
+					continue;
+				}
+				try
+				{
+					RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+				}
+				catch (TypeInitializationException)
+				{
+					continue;
+				}
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!field.IsLiteral)
+					{
+						initialStatics.Add(new KeyValuePair<FieldInfo, object>(field, Copy(field.GetValue(null))));
+					}
+				}
+			}
+			return;
+		}
+		foreach (KeyValuePair<FieldInfo, object> initial in initialStatics)
+		{
+			if (!initial.Key.IsInitOnly)
+			{
+				initial.Key.SetValue(null, Copy(initial.Value));
+			}
+			else if (initial.Value is IList && !(initial.Value is Array))
+			{
+				IList list = (IList)initial.Key.GetValue(null);
+				list.Clear();
+				foreach (object item in (IList)initial.Value)
+				{
+					list.Add(item);
+				}
+			}
+			else if (initial.Value is IDictionary)
+			{
+				IDictionary dictionary = (IDictionary)initial.Key.GetValue(null);
+				dictionary.Clear();
+				foreach (DictionaryEntry entry in (IDictionary)initial.Value)
+				{
+					dictionary.Add(entry.Key, entry.Value);
+				}
+			}
+		}
+	}
+
+	static object Copy(object value)
+	{
+		if (value is Array)
+		{
+			return ((Array)value).Clone();
+		}
+		if (value is ICollection && value.GetType().IsGenericType || value is ArrayList || value is Hashtable)
+		{
+			try
+			{
+				return Activator.CreateInstance(value.GetType(), value);
+			}
+			catch (MissingMethodException)
+			{
+			}
+		}
+		return value;
+	}
+
 	/// <summary>
 	/// Runs the start into the licence refusal, then goes on behind it as a licensed start would:
 	/// the loader's end action (InitGame), the login screen's play button, and the main menu.
@@ -41,7 +126,7 @@ public sealed class GameScene : IDisposable
 		MainInterface.InitGame();
 		Assert.True(RunUntil(() => BaseMenu.current_menu is LoginMenuUI));
 		UnityEngine.Object.FindObjectOfType<LoginLayer>().OnUdidLoginButtonPressed();
-		Assert.True(RunUntil(() => BaseMenu.current_menu is StartMenu, 60f));
+		Assert.True(RunUntil(() => BaseMenu.current_menu is StartMenu && BaseLayer.IsDisplayed<NavigationLayer>(), 60f));
 	}
 
 	public bool RunUntil(Func<bool> done, float seconds = 30f)
