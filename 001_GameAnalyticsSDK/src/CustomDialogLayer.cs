@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Dialog of the map points that have no dialog of their own. The zero-lives panel is shown only in
-/// the LivesEnded state; Repeat processes the same point again.
+/// the LivesEnded state; Repeat sends the point to the server.
 /// </summary>
 public class CustomDialogLayer : BaseLayer
 {
@@ -59,7 +59,7 @@ public class CustomDialogLayer : BaseLayer
 
 	public void Repeat()
 	{
-		MapInfo.ProcessInterface(currentPoint.id);
+		MapInfo.ProcessMapPoint(currentPoint.id);
 	}
 
 	public void CloseDialog(Action onClosed = null)

@@ -631,7 +631,7 @@ public class BundleManager : MonoBehaviour
 
 		// A second start for the name already loading ends here, so each name is loaded once at a
 		// time.
-		if (bundleName == currentLoadingBundleName) {
+		if (isBundleLoadingNow && bundleName == currentLoadingBundleName) {
 			yield break;
 		}
 		// Freezes all unload timers until the queue empties.

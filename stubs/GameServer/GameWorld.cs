@@ -305,6 +305,9 @@ namespace GameServer
 			string social = SocialCommand(player, command, form);
 			if (social != null)
 				return social;
+			string friends = FriendsCommand(player, command, form);
+			if (friends != null)
+				return friends;
 			return Json(Money(player, "result", "Success"));
 		}
 

@@ -81,6 +81,7 @@ namespace GameServer
 		public string ChatUserData = "{}";
 		public Dictionary<string, int> Guides = new Dictionary<string, int>();
 		public Dictionary<string, int[]> MapProgress = new Dictionary<string, int[]>();
+		public List<int> Friends = new List<int>();
 		public Dictionary<string, int> AchievementRewards = new Dictionary<string, int>();
 		public List<ItemState> Weapons = new List<ItemState>();
 		public List<ItemState> Shields = new List<ItemState>();

@@ -118,11 +118,12 @@ public sealed class GameScene : IDisposable
 
 	/// <summary>
 	/// Runs the start into the licence refusal, then goes on behind it as a licensed start would:
-	/// the loader's end action (InitGame), the login screen's play button, and the main menu.
+	/// the loader's end action (bundles loaded, InitGame), the login screen's play button, and the main menu.
 	/// </summary>
 	public void LogIn()
 	{
 		Assert.True(RunUntil(() => BaseLayer.IsDisplayed<UpdateAwailableLayer>()));
+		MainInterface.isBundlesLoaded = true;
 		MainInterface.InitGame();
 		Assert.True(RunUntil(() => BaseMenu.current_menu is LoginMenuUI));
 		UnityEngine.Object.FindObjectOfType<LoginLayer>().OnUdidLoginButtonPressed();
