@@ -38,7 +38,8 @@ public class FriendsTests
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<MultiplayerLayer>()));
 			Object.FindObjectOfType<MultiplayerLayer>().OnButtonLeaderboards();
 			LeaderBoardRowComponent row = null;
-			Assert.True(scene.RunUntil(() => (row = Object.FindObjectsOfType<LeaderBoardRowComponent>().FirstOrDefault(r => r.serverId == rivalId)) != null));
+			Assert.True(scene.RunUntil(() => LeaderBoardLayer.instance != null && LeaderBoardLayer.instance.leaderboardTabs.Count == 3
+				&& (row = Object.FindObjectsOfType<LeaderBoardRowComponent>().FirstOrDefault(r => r.serverId == rivalId)) != null));
 			row.OnProfileButtonClick();
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<OtherPlayerProfileLayer>() && OtherPlayerProfileLayer.instance.addFriendButton.activeSelf));
 			Assert.True(scene.RunUntil(() => OtherPlayerProfileLayer.instance.onlineStatusText.text == "online"));
