@@ -44,7 +44,7 @@ public class BaseLayer : MonoBehaviour
 				}
 				if (canvas_object.GetComponent<Canvas>() == null)
 				{
-					canvas_object.AddComponent<Canvas>();
+					canvas_object.AddComponent<Canvas>().worldCamera = UIBase.instance.GetComponent<Camera>();
 				}
 				DontDestroyOnLoad(canvas_object);
 				MetaMenu.canvasRect = main_canvas;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class TopClanMatesComponent : LeaderBoardHorizontalComponent
@@ -9,6 +10,37 @@ public class TopClanMatesComponent : LeaderBoardHorizontalComponent
         {
             operationDelegate(MainInterface.AsyncOperationResult.OperationComplete);
         }
+    }
+
+    /// <summary>
+    /// Lists the members of the shown clan by their score in its daily quest, best first.
+    /// </summary>
+    public override void GetTabData(MainInterface.AsyncOperationDelegate operationDelegate)
+    {
+        ClearBoard();
+        contentTansform.sizeDelta = new Vector2(0, 130);
+
+        Clan clan = ClanMenu.currentClan;
+        List<ClanMember> members = new List<ClanMember>(clan.members);
+        for (int i = 0; i < members.Count; i++)
+        {
+            int score = 0;
+            if (clan.quest != null)
+            {
+                clan.quest.topUsers.TryGetValue(members[i].userId, out score);
+            }
+            members[i].currentQuestScore = score;
+        }
+        members.Sort((a, b) => b.currentQuestScore.CompareTo(a.currentQuestScore));
+
+        for (int i = 0; i < members.Count; i++)
+        {
+            CreateRowAsync(members[i], i, members[i].userId == ConnectionManager.ClientToken, delegate(LeaderboardShortRowComponent rowScript)
+            {
+                OnLoad(operationDelegate);
+            });
+        }
+        OnLoad(operationDelegate);
     }
 
     /// <summary>

@@ -1,5 +1,5 @@
 // A plain stand-in for the game's server, not a rebuilt server: the friends answers, keeping each
-// player's friends list plainly.
+// player's friends list plainly, and whether a player is in the game (from his login to his logout).
 using System.Collections.Specialized;
 using System.Text.Json.Nodes;
 
@@ -24,6 +24,33 @@ namespace GameServer
 					player.Friends.Remove(Int(form, "friend_id"));
 					return "Success";
 			}
+			return null;
+		}
+
+		private const int InBattle = 3;
+
+		private static bool IsOnline(PlayerState player)
+		{
+			return player != null && player.OnlineStatus != 0;
+		}
+
+		private static void LeaveGame(PlayerState player)
+		{
+			if (player != null)
+				player.OnlineStatus = 0;
+		}
+
+		// A player who can't take the invite now: the answer carries after '#' the push text the
+		// inviter sends him instead.
+		private string InviteRefusal(PlayerState friend)
+		{
+			string pushText = "#" + (string)data["multilanguage_localizations"]["GaveYouFight"]["en"];
+			if (friend == null)
+				return "WrongId" + pushText;
+			if (!IsOnline(friend))
+				return "PlayerOffline" + pushText;
+			if (friend.OnlineStatus == InBattle)
+				return "PlayerBusy";
 			return null;
 		}
 

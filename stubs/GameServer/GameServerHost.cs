@@ -69,10 +69,8 @@ namespace GameServer
 		public void PushAchievementProgress(string playerKey, int anum, int counter, int fulfillment)
 		{
 			PlayerState player = world.FindPlayer(playerKey);
-			int received;
-			player.AchievementRewards.TryGetValue(anum.ToString(), out received);
-			string progress = "{\"progress\":[{\"anum\":" + anum + ",\"cn\":" + counter + ",\"ffm\":" + fulfillment + ",\"rca\":" + received + "}]}";
-			Push(playerKey, "{\"com\":\"achievements_updates\",\"achievements_data\":" + System.Text.Json.JsonSerializer.Serialize(progress) + "}");
+			lock (player)
+				world.AchievementProgress(player, anum, counter, fulfillment);
 		}
 
 		public void PushDailyQuest(string playerKey)

@@ -27,7 +27,7 @@ namespace GameServer
 			this.host = host;
 			using (Stream stream = typeof(GameWorld).Assembly.GetManifestResourceStream("GameServer.catalogs.json"))
 				data = (JsonObject)JsonNode.Parse(stream, null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
-			chat = new ChatRoom();
+			chat = new ChatRoom(host);
 		}
 
 		private JsonNode CatalogPart(string name)
@@ -116,7 +116,10 @@ namespace GameServer
 			if (loginType == 1)
 				return Json(new JsonObject { ["result"] = "check", ["exist"] = false });
 			if (loginType == -1)
+			{
+				LeaveGame(PlayerByToken(form["login"]));
 				return Json(new JsonObject { ["result"] = "Logout" });
+			}
 			if (loginType != 3)
 				return Json(new JsonObject { ["result"] = "MissingLoginTypeArgument" });
 
@@ -126,6 +129,7 @@ namespace GameServer
 			bool isNew = player.IsNew;
 			player.IsNew = false;
 			player.SessionNumber++;
+			player.OnlineStatus = 1;
 
 			JsonObject answer = new JsonObject
 			{
@@ -137,8 +141,11 @@ namespace GameServer
 				["glory_count"] = player.Glory,
 				["need_restore_activity"] = false
 			};
+			answer["player_data"]["clan_info"] = PlayerClanInfo(player);
 			if (host.SuperDealJson != null)
 				answer["player_data"]["superdeal_update"] = new JsonObject { ["superdeal_data"] = JsonNode.Parse(host.SuperDealJson) };
+			if (achievementProgress.ContainsKey(player.DeviceId))
+				answer["player_data"]["achievements_data"] = AchievementsJson(player);
 			return Json(answer);
 		}
 
@@ -214,7 +221,7 @@ namespace GameServer
 					player.OnlineStatus = Int(form, "new_status");
 					return "OperationSuccess";
 				case "get_player_online_status":
-					return PlayerByToken(form["player_id"]) != null ? "online" : "offline";
+					return IsOnline(PlayerByToken(form["player_id"])) ? "online" : "offline";
 				case "get_online_statuses":
 					return OnlineStatuses(form["uids"]);
 				case "get_users_locale_codes":
@@ -290,7 +297,7 @@ namespace GameServer
 				case "get_banner_data":
 					return Json(new JsonObject { ["result"] = "Success", ["first_banner_type"] = 0, ["second_banner_type"] = 0 });
 				case "start_map_point":
-					return StartMapPoint(player, form["point_id"]);
+					return TrainingBattle(player, form["point_id"]) ?? StartMapPoint(player, form["point_id"]);
 				case "send_message_to_game_activity":
 					return GameActivity(player, form["command_type"], form["data"]);
 				case "get_another_player_info":
@@ -371,7 +378,8 @@ namespace GameServer
 			return ItemsAnswer(player, true);
 		}
 
-		private string UpgradeSkill(PlayerState player, int skillId)
+		// The card's step from the given level to the next one, or null at its last level.
+		private JsonNode CardLevel(int skillId, int level)
 		{
 			JsonNode card = null;
 			foreach (JsonNode entry in (JsonArray)CatalogPart("cards"))
@@ -379,19 +387,25 @@ namespace GameServer
 				if ((int)entry["id"] == skillId)
 					card = entry;
 			}
-			ItemState skill = player.FindItem(3, skillId);
-			int level = skill == null ? 0 : skill.Level;
 			JsonArray levels = card == null ? null : (JsonArray)card["levels"];
-			if (levels == null || level >= levels.Count)
+			return levels == null || level >= levels.Count ? null : levels[level];
+		}
+
+		private string UpgradeSkill(PlayerState player, int skillId)
+		{
+			ItemState skill = player.FindItem(3, skillId);
+			JsonNode step = CardLevel(skillId, skill == null ? 0 : skill.Level);
+			if (step == null || skill != null && skill.Upgrading)
 				return ItemsAnswer(player, null);
-			JsonNode step = levels[level];
 			int costType = step["cost_type"] == null ? 0 : (int)step["cost_type"];
 			if (!Pay(player, (int)step["upgrade_cost"], costType))
 				return ItemsAnswer(player, null);
 			if (skill == null)
-				player.Skills.Add(new ItemState { Type = 3, Id = skillId, Level = 1 });
-			else
-				skill.Level++;
+			{
+				skill = new ItemState { Type = 3, Id = skillId, Level = 0 };
+				player.Skills.Add(skill);
+			}
+			skill.StartUpgrade(skill.Level + 1, step["upgrade_time"] == null ? 0 : (int)step["upgrade_time"]);
 			return ItemsAnswer(player, null);
 		}
 
@@ -411,7 +425,7 @@ namespace GameServer
 		{
 			if (item != null && item.Seconds > 0)
 			{
-				JsonNode entry = item.Type <= 2 ? CatalogItem(item.Type, item.Id) : null;
+				JsonNode entry = item.Type <= 2 ? CatalogItem(item.Type, item.Id) : item.Type == 3 ? CardLevel(item.Id, item.Level) : null;
 				int cost = entry == null || entry["crystals_cost"] == null ? 0 : (int)entry["crystals_cost"];
 				if (Pay(player, cost, 1))
 					item.Seconds = 0;
@@ -594,9 +608,9 @@ namespace GameServer
 				});
 			}
 			if (type == 2)
-				host.PushCommand(player.DeviceId, "start_tournament", Json(new JsonObject { ["point"] = pointId, ["round"] = 0, ["players_data"] = players }));
+				StartTournament(player, pointId, players);
 			else if (type == 11)
-				host.PushCommand(player.DeviceId, "start_guardian_battle", Json(new JsonObject { ["round"] = player.GuardianRound, ["players_data"] = players }));
+				StartGuardians(player, players);
 			else
 			{
 				if (player.Lives > 0)
@@ -666,16 +680,31 @@ namespace GameServer
 					host.Push(player.DeviceId, Json(new JsonObject { ["com"] = "battle_message", ["battle_command_type"] = "leave_accepted", ["data"] = new JsonObject { ["win_players"] = new JsonArray(!leaverFirst, leaverFirst) } }));
 					break;
 				case "battle_finished":
-					FinishBattle(player);
+					if (!FinishModeBattle(player))
+						FinishBattle(player);
+					break;
+				case "get_next_battle":
+					NextModeBattle(player);
 					break;
 				case "get_award_in_main_grid":
-					GuardianAward(player);
+					TakeGuardianAward(player);
+					break;
+				case "on_guardian_mode_finished":
+					FinishGuardians(player);
+					break;
+				case "winner_viewed":
+				case "player_want_exit_from_tournament":
+					EndTournament(player);
 					break;
 				case "chest_award_get":
 					ChestAward(player);
 					break;
 				case "on_result_menu_close":
+					if (!ReturnToModeGrid(player))
+						BackToMainMenu(player);
+					break;
 				case "on_exit_from_activity_layer":
+					LeaveGuardians(player);
 					BackToMainMenu(player);
 					break;
 			}
@@ -735,8 +764,9 @@ namespace GameServer
 
 		private string InviteForBattle(PlayerState player, PlayerState friend)
 		{
-			if (friend == null)
-				return "PlayerOffline";
+			string refusal = InviteRefusal(friend);
+			if (refusal != null)
+				return refusal;
 			host.Push(friend.DeviceId, Json(new JsonObject
 			{
 				["com"] = "invite_command",
@@ -763,7 +793,7 @@ namespace GameServer
 		// The accepted invite starts a battle of the two players, listed inviter first.
 		private string ConfirmInvite(PlayerState player, PlayerState inviter)
 		{
-			if (inviter == null)
+			if (!IsOnline(inviter))
 				return "PlayerOffline";
 			foreach (PlayerState side in new[] { player, inviter })
 			{
@@ -811,6 +841,7 @@ namespace GameServer
 					player.MapProgress[pointId] = progress = new int[2];
 				progress[0]++;
 			}
+			ClanBattleFinished(player, award);
 			player.PendingAward = award;
 			host.Push(player.DeviceId, Json(new JsonObject
 			{
@@ -869,7 +900,8 @@ namespace GameServer
 						["crystals"] = new JsonObject { ["old_value"] = oldCrystals, ["new_value"] = player.Crystals },
 						["live_data"] = player.LiveData(),
 						["title_id"] = player.Level,
-						["step"] = player.Step
+						["step"] = player.Step,
+						["is_need_return_to_clan_quets"] = award != null && award["clan_quest"] != null
 					}
 				}
 			}));
@@ -899,7 +931,9 @@ namespace GameServer
 				["server_id"] = other.Token,
 				["nickname"] = other.Name,
 				["extended_skin"] = other.ExtendedSkin != null ? other.ExtendedSkin.DeepClone() : new JsonObject(),
-				["campaign_progress"] = new JsonArray()
+				["campaign_progress"] = new JsonArray(),
+				["map_progress"] = other.ToJson()["map_progress"].DeepClone(),
+				["achieve"] = AchievementsJson(other)
 			};
 			return Json(new JsonObject { ["player_data"] = info });
 		}
@@ -908,7 +942,7 @@ namespace GameServer
 		{
 			List<string> statuses = new List<string>();
 			foreach (string uid in (uids ?? string.Empty).Split(','))
-				statuses.Add(PlayerByToken(uid) != null ? "1" : "0");
+				statuses.Add(IsOnline(PlayerByToken(uid)) ? "1" : "0");
 			return string.Join(",", statuses);
 		}
 

@@ -11,8 +11,24 @@ namespace GameServer
 		public int Type;
 		public int Id;
 		public int Level = 1;
-		public int Seconds;
 		public int NextUpgradeCost;
+		public bool Upgrading;
+		public int LevelAfterUpgrade;
+		public DateTime UpgradeEnds;
+
+		// Seconds left of a running upgrade; setting it moves the upgrade's end.
+		public int Seconds
+		{
+			get { return Upgrading ? Math.Max(0, (int)Math.Ceiling((UpgradeEnds - DateTime.UtcNow).TotalSeconds)) : 0; }
+			set { UpgradeEnds = DateTime.UtcNow.AddSeconds(value); }
+		}
+
+		public void StartUpgrade(int level, int seconds)
+		{
+			Upgrading = true;
+			LevelAfterUpgrade = level;
+			Seconds = seconds;
+		}
 
 		public JsonObject ToJson()
 		{
@@ -140,8 +156,22 @@ namespace GameServer
 			return null;
 		}
 
+		// Upgrades that have run out end here and are told to the client once, in upgrade_info.
 		public JsonObject ItemsJson()
 		{
+			JsonArray finished = new JsonArray();
+			for (int type = 0; type <= 4; type++)
+			{
+				foreach (ItemState item in ItemsOfType(type))
+				{
+					if (item.Upgrading && item.Seconds == 0)
+					{
+						item.Upgrading = false;
+						item.Level = item.LevelAfterUpgrade;
+						finished.Add(new JsonObject { ["item_type"] = item.Type, ["item_id"] = item.Id });
+					}
+				}
+			}
 			return new JsonObject
 			{
 				["weapon_upgrade_info"] = ItemList(Weapons),
@@ -149,7 +179,7 @@ namespace GameServer
 				["armor_upgrade_info"] = ItemList(Armors),
 				["skills_upgrade_info"] = ItemList(Skills),
 				["skins_upgrade_info"] = ItemList(Skins),
-				["upgrade_info"] = new JsonArray()
+				["upgrade_info"] = finished
 			};
 		}
 

@@ -1,5 +1,5 @@
-// A plain stand-in for the game's server, not a rebuilt server: the leaderboards, clans and friends
-// answers, changing the players' values plainly.
+// A plain stand-in for the game's server, not a rebuilt server: the leaderboards and clans answers
+// (join requests, the clan's daily quests and its battles), changing the players' values plainly.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -18,12 +18,24 @@ namespace GameServer
 		public int Points;
 		public int LeaderToken;
 		public List<int> Members = new List<int>();
+		public List<ClanInvite> Invites = new List<ClanInvite>();
+		public int[] QuestProgress;
+		public Dictionary<int, int> QuestScores = new Dictionary<int, int>();
+		public Dictionary<string, int[]> Battles = new Dictionary<string, int[]>();
+	}
+
+	public sealed class ClanInvite
+	{
+		public int Id;
+		public int Token;
+		public DateTime Sent;
 	}
 
 	internal sealed partial class GameWorld
 	{
 		private readonly Dictionary<int, ClanState> clans = new Dictionary<int, ClanState>();
 		private int lastClanId;
+		private int lastInviteId;
 
 		public ClanState FindClan(int clanId)
 		{
@@ -49,6 +61,14 @@ namespace GameServer
 					return shown == null ? Json(new JsonObject { ["result"] = "Failed" }) : Json(ClanInfo(shown));
 				case "process_kick_player":
 					return KickPlayer(Int(form, "clan_id"), Int(form, "user_id"));
+				case "add_clan_invite_request":
+					return AddInvite(player, FindClan(Int(form, "clan_id")));
+				case "process_invite_request":
+					return ProcessInvite(player, FindClan(Int(form, "clan_id")), Int(form, "invite_id"), form["action"] == "accept");
+				case "on_player_start_clan_battle":
+					return StartClanBattle(player, FindClan(Int(form, "clan_id")), Int(form, "quest_id"));
+				case "get_clan_battles_statistic":
+					return ClanBattles(FindClan(Int(form, "clan_id")));
 			}
 			return null;
 		}
@@ -124,8 +144,168 @@ namespace GameServer
 					["clan_points"] = clan.Points,
 					["flag"] = clan.Flag.DeepClone()
 				},
-				["clan_members"] = members
+				["clan_members"] = members,
+				["daily_quest_info"] = ClanQuest(clan)
 			};
+		}
+
+		private JsonNode PlayerClanInfo(PlayerState player)
+		{
+			ClanState clan = FindClan(player.ClanId);
+			return clan == null ? null : ClanInfo(clan);
+		}
+
+		private JsonObject ClanQuest(ClanState clan)
+		{
+			JsonArray definitions = (JsonArray)data["clan_quests"];
+			if (clan.QuestProgress == null)
+				clan.QuestProgress = new int[definitions.Count];
+			JsonArray quests = new JsonArray();
+			int done = 0;
+			int target = 0;
+			for (int i = 0; i < definitions.Count; i++)
+			{
+				int needed = (int)definitions[i]["target_progress"];
+				done += Math.Min(clan.QuestProgress[i], needed);
+				target += needed;
+				quests.Add(new JsonObject
+				{
+					["pointId"] = (string)definitions[i]["point_id"],
+					["current_progress"] = clan.QuestProgress[i],
+					["target_progress"] = needed,
+					["localization_key"] = (string)definitions[i]["localization_key"]
+				});
+			}
+			JsonObject top = new JsonObject();
+			foreach (KeyValuePair<int, int> score in clan.QuestScores)
+				top[score.Key.ToString(CultureInfo.InvariantCulture)] = score.Value;
+			return new JsonObject
+			{
+				["date_end"] = (int)(86400 - DateTime.UtcNow.TimeOfDay.TotalSeconds),
+				["complete"] = target == 0 ? 0 : done * 100 / target,
+				["quests"] = quests,
+				["top"] = top
+			};
+		}
+
+		private string StartClanBattle(PlayerState player, ClanState clan, int quest)
+		{
+			JsonArray definitions = (JsonArray)data["clan_quests"];
+			if (clan == null || !clan.Members.Contains(player.Token) || quest < 0 || quest >= definitions.Count)
+				return Json(new JsonObject { ["result"] = "Failed" });
+			string answer = StartMapPoint(player, (string)definitions[quest]["point_id"]);
+			if (player.PendingAward != null)
+				player.PendingAward["clan_quest"] = quest;
+			return answer;
+		}
+
+		// A finished battle of a clan quest counts for the quest and for the clan's battles, as the
+		// server counts it for the player: won.
+		private void ClanBattleFinished(PlayerState player, JsonObject award)
+		{
+			ClanState clan = FindClan(player.ClanId);
+			if (clan == null || player.PendingAward == null || player.PendingAward["clan_quest"] == null)
+				return;
+			int quest = (int)player.PendingAward["clan_quest"];
+			string pointId = (string)player.PendingAward["point_id"];
+			lock (clans)
+			{
+				ClanQuest(clan);
+				clan.QuestProgress[quest]++;
+				int score;
+				clan.QuestScores.TryGetValue(player.Token, out score);
+				clan.QuestScores[player.Token] = score + 1;
+				int[] battles;
+				if (!clan.Battles.TryGetValue(pointId, out battles))
+					clan.Battles[pointId] = battles = new int[2];
+				battles[0]++;
+			}
+			award["clan_quest"] = quest;
+		}
+
+		private string ClanBattles(ClanState clan)
+		{
+			if (clan == null)
+				return Json(new JsonObject { ["result"] = "Failed" });
+			JsonObject statistic = new JsonObject();
+			lock (clans)
+			{
+				foreach (KeyValuePair<string, int[]> point in clan.Battles)
+					statistic[point.Key] = new JsonObject { ["win_count"] = point.Value[0], ["lose_count"] = point.Value[1] };
+			}
+			return Json(new JsonObject { ["result"] = "Success", ["battles_statistic"] = statistic });
+		}
+
+		private string AddInvite(PlayerState player, ClanState clan)
+		{
+			if (clan == null || player.ClanId != -1)
+				return Json(new JsonObject { ["result"] = "Failed" });
+			lock (clans)
+			{
+				clan.Invites.RemoveAll(i => i.Token == player.Token);
+				clan.Invites.Add(new ClanInvite { Id = ++lastInviteId, Token = player.Token, Sent = DateTime.UtcNow });
+			}
+			PushClanMessage(clan.LeaderToken, new JsonObject { ["invite_list"] = InviteList(clan) });
+			return Json(new JsonObject { ["result"] = "Success" });
+		}
+
+		private JsonArray InviteList(ClanState clan)
+		{
+			JsonArray invites = new JsonArray();
+			lock (clans)
+			{
+				foreach (ClanInvite invite in clan.Invites)
+				{
+					PlayerState asking = PlayerByToken(invite.Token.ToString(CultureInfo.InvariantCulture));
+					invites.Add(new JsonObject
+					{
+						["user_id"] = asking.Token,
+						["invite_request_id"] = invite.Id,
+						["user_name"] = asking.Name,
+						["title_id"] = asking.Level,
+						["sex"] = asking.Gender,
+						["avatar_data"] = new JsonObject { ["type"] = asking.AvatarType, ["id"] = asking.AvatarId, ["color"] = asking.AvatarColor },
+						["time_has_passed"] = (int)(DateTime.UtcNow - invite.Sent).TotalSeconds
+					});
+				}
+			}
+			return invites;
+		}
+
+		private string ProcessInvite(PlayerState player, ClanState clan, int inviteId, bool accepted)
+		{
+			ClanInvite invite;
+			lock (clans)
+			{
+				invite = clan == null || clan.LeaderToken != player.Token ? null : clan.Invites.Find(i => i.Id == inviteId);
+				if (invite == null)
+					return Json(new JsonObject { ["result"] = "Failed" });
+				clan.Invites.Remove(invite);
+			}
+			PlayerState joining = PlayerByToken(invite.Token.ToString(CultureInfo.InvariantCulture));
+			if (accepted && joining.ClanId == -1 && clan.Members.Count < (int)CatalogPart("clans")["max_members_in_clan"])
+			{
+				lock (clans)
+					clan.Members.Add(joining.Token);
+				joining.ClanId = clan.Id;
+				joining.ClanName = clan.Name;
+				PushClanMessage(joining.Token, new JsonObject
+				{
+					["on_clan_id_changed"] = new JsonObject { ["clan_id"] = clan.Id, ["cause"] = 1 },
+					["on_clan_data_changed"] = new JsonObject { ["clan_id"] = clan.Id, ["clan_info"] = ClanInfo(clan) }
+				});
+			}
+			PushClanMessage(player.Token, new JsonObject
+			{
+				["invite_list"] = InviteList(clan),
+				["on_clan_data_changed"] = new JsonObject { ["clan_id"] = clan.Id, ["clan_info"] = ClanInfo(clan) }
+			});
+			return Json(new JsonObject { ["result"] = "Success" });
+		}
+
+		private void PushClanMessage(int token, JsonObject message)
+		{
+			host.Push(token.ToString(CultureInfo.InvariantCulture), Json(new JsonObject { ["com"] = "clan_manager", ["message_data"] = message }));
 		}
 
 		private string CreateClan(PlayerState player, string name, string description, string flagData)

@@ -900,9 +900,25 @@ namespace UnityEngine
 		public static bool GetKeyDown(string name) { return false; }
 		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static bool GetKeyUp(string name) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		static bool[] s_MouseButtons = new bool[3];
+		static int[] s_MouseButtonFrames = { -1, -1, -1 };
+
+		// The host presses or releases a mouse button; the next frame sees the change.
+		public static void SetMouseButton(int button, bool down)
+		{
+			s_MouseButtons[button] = down;
+			s_MouseButtonFrames[button] = Time.frameCount + 1;
+		}
+
+		internal static void ResetAll()
+		{
+			s_MouseButtons = new bool[3];
+			s_MouseButtonFrames = new int[] { -1, -1, -1 };
+		}
+
+		public static bool GetMouseButton(int button) { return s_MouseButtons[button]; }
+		public static bool GetMouseButtonDown(int button) { return s_MouseButtons[button] && s_MouseButtonFrames[button] == Time.frameCount; }
+		public static bool GetMouseButtonUp(int button) { return !s_MouseButtons[button] && s_MouseButtonFrames[button] == Time.frameCount; }
 		public static bool GetButton(string buttonName) { return false; }
 		public static bool GetButtonDown(string buttonName) { return false; }
 		public static bool GetButtonUp(string buttonName) { return false; }

@@ -130,6 +130,7 @@ namespace UnityEngine
 			requestsInFlight = 0;
 			QuitRequested = false;
 			Time.ResetAll();
+			Input.ResetAll();
 			Resources.ResetAll();
 		}
 

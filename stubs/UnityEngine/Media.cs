@@ -61,7 +61,19 @@ namespace UnityEngine
 
 	public class MeshFilter : Component
 	{
-		public Mesh mesh { get; set; }
+		// As in the engine, reading mesh when none is set gives a new one.
+		public Mesh mesh
+		{
+			get
+			{
+				if (sharedMesh == null)
+				{
+					sharedMesh = new Mesh();
+				}
+				return sharedMesh;
+			}
+			set { sharedMesh = value; }
+		}
 		public Mesh sharedMesh { get; set; }
 	}
 

@@ -280,13 +280,15 @@ namespace UnityEngine
 					}
 					else if (ft == typeof(GameObject))
 					{
-						GameObject child = new GameObject(f.Name, typeof(RectTransform));
+						GameObject child = new GameObject(PartName(t, f), typeof(RectTransform));
 						child.m_Transform.SetParent(c.transform, false);
 						f.SetValue(c, child);
 					}
 					else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.ContainsGenericParameters)
 					{
-						GameObject child = new GameObject(f.Name, typeof(RectTransform));
+						// The part wakes once its own parts are filled, as a loaded prefab's parts do.
+						GameObject child = new GameObject(PartName(t, f), typeof(RectTransform));
+						child.SetActive(false);
 						child.m_Transform.SetParent(c.transform, false);
 						Component added = child.AddComponent(ft);
 						f.SetValue(c, added);
@@ -299,6 +301,7 @@ namespace UnityEngine
 						{
 							Fill(added, depth + 1);
 						}
+						child.SetActive(true);
 					}
 				}
 			}
@@ -307,16 +310,43 @@ namespace UnityEngine
 		// A prefab's arrays of parts (buttons, labels, tabs) hold as many blank parts as the screens index.
 		const int BlankArrayLength = 9;
 
-		// Arrays whose prefab holds fewer parts, as the screens' own tables for them say.
+		// Arrays whose prefab holds another number of parts, as the screens' own tables for them say.
 		static readonly Dictionary<string, int> PrefabArrayLengths = new Dictionary<string, int>
 		{
 			{ "BattleMapLayer.mapScrollImages", 3 },
+			{ "TournamentGridLayer.playersName", 15 },
+			{ "TournamentGridLayer.avatars", 15 },
+			{ "TournamentGridLayer.winIcons", 15 },
+			{ "TournamentGridLayer.loseIcons", 15 },
+			{ "GuardianGridLayer.guardianFlags", 10 },
+			{ "BattlePlayerUIComponent.playerSkills", 3 },
+			{ "SkillsSlotsLayer.buttonSlots", 3 },
+			{ "SkillsSlotsLayer.skill_rtransforms", 3 },
+			{ "SkillsSlotsLayer.skill_main_imageLoaders", 3 },
+			{ "SkillsSlotsLayer.skill_bottom_imageLoaders", 3 },
+			{ "SkillsSlotsLayer.skill_level", 3 },
+			{ "SkillsSlotsLayer.skill_description", 3 },
 		};
+
+		// Parts that the screens' code finds by a name of their own.
+		static readonly Dictionary<string, string> PrefabPartNames = new Dictionary<string, string>
+		{
+			{ "BattleLayer.leaveButtonTransform", "LeaveButton" },
+		};
+
+		static string PartName(Type t, FieldInfo f)
+		{
+			string name;
+			return PrefabPartNames.TryGetValue(t.Name + "." + f.Name, out name) ? name : f.Name;
+		}
 
 		// Fields that a prefab leaves empty, since the screen's own code sets them.
 		static readonly HashSet<string> PrefabEmptyFields = new HashSet<string>
 		{
 			"PlayerModelLayer.playerModel",
+			"PlayerModelInMainMenuLayer.playerModel",
+			"ScrollElement.owner",
+			"ScrollComponent.selected",
 		};
 
 		static Array BlankArray(Component c, string name, Type element, int depth)
@@ -337,12 +367,14 @@ namespace UnityEngine
 					array.SetValue(child, i);
 					continue;
 				}
+				child.SetActive(false);
 				Component added = child.AddComponent(element);
 				array.SetValue(added, i);
 				if (added.GetType() != c.GetType())
 				{
 					Fill(added, depth + 1);
 				}
+				child.SetActive(true);
 			}
 			return array;
 		}

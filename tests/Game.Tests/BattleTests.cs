@@ -106,4 +106,36 @@ public class BattleTests
 			Assert.Equal(0, Battle.currentBattle.player.health);
 		}
 	}
+
+	[Fact]
+	public void TheWelcomeGuidesStartButtonOpensTheTrainingBattle()
+	{
+		string deviceId = "new-player";
+		using (GameScene scene = new GameScene(deviceId))
+		{
+			LogInBeforeTheMainGuide(scene, deviceId);
+			((StartGuideLayer)BaseLayer.registered_layers[typeof(StartGuideLayer)]).OnStartGameButtonClick();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<GuideTrainingBattleLayer>()));
+			Assert.True(BaseLayer.IsDisplayed<BattleLayer>());
+			Assert.Equal("Monster_0_0", Battle.currentBattle.enemy.alias);
+			Assert.False(BattleLayer.instance.leaveButtonTransform.gameObject.activeSelf);
+			Assert.True(scene.RunUntil(() => scene.server.GetPlayer(deviceId).Guides[Guides.mainGuideName] == (int)Guides.MainState.Started));
+		}
+	}
+
+	// A player who has logged in before but not yet begun the main guide: the start shows its welcome guide.
+	static void LogInBeforeTheMainGuide(GameScene scene, string deviceId)
+	{
+		using (HttpClient client = new HttpClient())
+		{
+			client.PostAsync(scene.server.Url + "/login/", new FormUrlEncodedContent(new Dictionary<string, string> { { "login_type", "3" }, { "login", deviceId } })).Result.EnsureSuccessStatusCode();
+		}
+		scene.server.GetPlayer(deviceId).Guides[Guides.mainGuideName] = (int)Guides.MainState.NotStarted;
+		Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<UpdateAwailableLayer>()));
+		MainInterface.isBundlesLoaded = true;
+		MainInterface.InitGame();
+		Assert.True(scene.RunUntil(() => BaseMenu.current_menu is LoginMenuUI));
+		UnityEngine.Object.FindObjectOfType<LoginLayer>().OnUdidLoginButtonPressed();
+		Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<StartGuideLayer>(), 60f));
+	}
 }

@@ -1,21 +1,37 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class FriendsTests
 {
-	static int LogInAnotherPlayer(GameScene scene, string deviceId)
+	static string Post(GameScene scene, string path, Dictionary<string, string> form)
 	{
 		using (HttpClient client = new HttpClient())
 		{
-			FormUrlEncodedContent form = new FormUrlEncodedContent(new Dictionary<string, string> { ["login_type"] = "3", ["login"] = deviceId });
-			client.PostAsync(scene.server.Url + "/login/", form).Result.EnsureSuccessStatusCode();
+			HttpResponseMessage answer = client.PostAsync(scene.server.Url + path, new FormUrlEncodedContent(form)).Result;
+			answer.EnsureSuccessStatusCode();
+			return answer.Content.ReadAsStringAsync().Result;
 		}
-		scene.server.GetPlayer(deviceId).Name = "Rival";
-		return scene.server.GetPlayer(deviceId).Token;
+	}
+
+	static PlayerState LogInAnotherPlayer(GameScene scene, string deviceId)
+	{
+		Post(scene, "/login/", new Dictionary<string, string> { ["login_type"] = "3", ["login"] = deviceId });
+		PlayerState player = scene.server.GetPlayer(deviceId);
+		player.Name = "Rival";
+		return player;
+	}
+
+	static void OpenFriends(GameScene scene)
+	{
+		NavigationLayer.instance.OnButtonFriends();
+		Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<MultiplayerLayer>()));
+		Object.FindObjectOfType<MultiplayerLayer>().OnButtonFriends();
+		Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<FriendsLayer>()));
 	}
 
 	[Fact]
@@ -24,13 +40,9 @@ public class FriendsTests
 		string deviceId = System.Guid.NewGuid().ToString("N");
 		using (GameScene scene = new GameScene(deviceId))
 		{
-			int rivalId = LogInAnotherPlayer(scene, System.Guid.NewGuid().ToString("N"));
+			int rivalId = LogInAnotherPlayer(scene, System.Guid.NewGuid().ToString("N")).Token;
 			scene.LogIn();
-			Assert.True(scene.RunUntil(() => NavigationLayer.instance != null));
-			NavigationLayer.instance.OnButtonFriends();
-			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<MultiplayerLayer>()));
-			Object.FindObjectOfType<MultiplayerLayer>().OnButtonFriends();
-			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<FriendsLayer>()));
+			OpenFriends(scene);
 			Assert.IsType<FriendsMenu>(BaseMenu.current_menu);
 			Assert.Empty(FriendsLayer.scroll_component.elements);
 
@@ -52,12 +64,37 @@ public class FriendsTests
 			Assert.False(OtherPlayerProfileLayer.instance.addFriendButton.activeSelf);
 			Assert.Equal(new List<int> { rivalId }, scene.server.GetPlayer(deviceId).Friends);
 
-			NavigationLayer.instance.OnButtonFriends();
-			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<MultiplayerLayer>()));
-			Object.FindObjectOfType<MultiplayerLayer>().OnButtonFriends();
-			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<FriendsLayer>()));
+			OpenFriends(scene);
 			ScrollElement shown = Assert.Single(FriendsLayer.scroll_component.elements);
 			Assert.StartsWith("Rival", shown.GetComponentInChildren<Text>().text);
+		}
+	}
+
+	[Fact]
+	public void AFriendIsChallengedFromHisProfileOnTheFriendsListAndShownOfflineWhenHeLeaves()
+	{
+		string deviceId = System.Guid.NewGuid().ToString("N");
+		using (GameScene scene = new GameScene(deviceId))
+		{
+			PlayerState rival = LogInAnotherPlayer(scene, System.Guid.NewGuid().ToString("N"));
+			Post(scene, "/login/", new Dictionary<string, string> { ["login_type"] = "3", ["login"] = deviceId });
+			scene.server.GetPlayer(deviceId).Friends.Add(rival.Token);
+			scene.LogIn();
+			OpenFriends(scene);
+			FriendsLayer.scroll_component.SelectElement(Assert.Single(FriendsLayer.scroll_component.elements));
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<OtherPlayerProfileLayer>() && OtherPlayerProfileLayer.instance.onlineStatusText.text == "online"));
+			Assert.True(OtherPlayerProfileLayer.instance.fightButton.activeSelf);
+
+			OtherPlayerProfileLayer.instance.OnFightButtonClick();
+			Assert.True(scene.RunUntil(() => OtherPlayerProfileLayer.instance.inviteStatusLabel.gameObject.activeSelf));
+			Assert.Equal("request sent", OtherPlayerProfileLayer.instance.inviteStatusLabel.text);
+			Assert.False(OtherPlayerProfileLayer.instance.fightButton.activeSelf);
+			string invite = Post(scene, "/listen/", new Dictionary<string, string> { ["uid"] = rival.Token.ToString() });
+			Assert.Contains("\"invite_command\"", invite);
+			Assert.Contains("\"id\":" + ConnectionManager.ClientToken, invite);
+
+			Post(scene, "/login/", new Dictionary<string, string> { ["login_type"] = "-1", ["login"] = rival.Token.ToString() });
+			Assert.True(scene.RunUntil(() => OtherPlayerProfileLayer.instance.onlineStatusText.text == "offline"));
 		}
 	}
 }

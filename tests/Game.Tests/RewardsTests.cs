@@ -65,7 +65,11 @@ public class RewardsTests
 			scene.LogIn();
 			int crystals = scene.server.GetCrystals("achievement-player");
 			scene.server.PushAchievementProgress("achievement-player", 1, 1, 1);
-			Assert.True(scene.RunUntil(() => Achievements.achievement_list.Any(a => a.shape.anum == 1 && a.IsRewardAvailable()), 60f));
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<NotificationPopupLayer>(), 60f));
+			AchievementComponent notice = Layer<NotificationPopupLayer>().achievement_component;
+			Assert.Equal(1, notice.achievement.shape.anum);
+			Assert.True(notice.stars[0].gameObject.activeSelf && !notice.stars[1].gameObject.activeSelf);
+			Assert.Contains(Achievements.achievement_list, a => a.shape.anum == 1 && a.IsRewardAvailable());
 			NavigationLayer.instance.OnButtonProfile();
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ProfileButtonsLayer>()));
 			Layer<ProfileButtonsLayer>().OnButtonAchievements();

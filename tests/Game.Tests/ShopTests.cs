@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class ShopTests
@@ -70,6 +71,115 @@ public class ShopTests
 			Assert.False(ItemDetailsLayer.instance.button_equip.gameObject.activeSelf);
 			Assert.True(scene.RunUntil(() => scene.server.GetPlayer("shop-equip").EquippedWeapon == 1));
 		}
+	}
+
+	[Fact]
+	public void DraggingABoughtSkillIntoASlotEquipsItOnBothSides()
+	{
+		using (GameScene scene = new GameScene("shop-skill-slot"))
+		{
+			scene.LogIn();
+			BuySkillInDetails(scene, 1);
+			SkillsSlotsLayer slots = SkillsSlotsLayer.instance;
+			Assert.False(slots.skill_rtransforms[0].gameObject.activeSelf);
+
+			Input.SetMouseButton(0, true);
+			ItemSkillDeailsLayer.instance.pointer_hook.onPointerDown(new PointerEventData(null));
+			Assert.True(scene.RunUntil(() => slots.flowSkill_rtransform.gameObject.activeSelf, 5f));
+			Input.SetMouseButton(0, false);
+
+			Assert.True(scene.RunUntil(() => scene.server.GetPlayer("shop-skill-slot").ActiveSkills == "1;0;0"));
+			Assert.True(slots.skill_rtransforms[0].gameObject.activeSelf);
+			Assert.Equal(EquipmentData.DataForSkill(1).GetLocalizedName(), slots.skill_description[0].text);
+			Assert.False(slots.flowSkill_rtransform.gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void UpgradingASkillRunsOnATimerThatCrystalsEndAtOnce()
+	{
+		using (GameScene scene = new GameScene("shop-skill-upgrade"))
+		{
+			scene.LogIn();
+			BuySkillInDetails(scene, 1);
+			ItemSkillDeailsLayer.instance.OnTradeButton();
+			DialogLayer dialog = (DialogLayer)BaseLayer.registered_layers[typeof(DialogLayer)];
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<DialogLayer>() && dialog.dialog.is_showed));
+			Assert.Equal("400", dialog.content_trade_operation.text_cost.text);
+			dialog.content_trade_operation.button_ok.onClick.Invoke();
+
+			Assert.True(scene.RunUntil(() => PlayerData.preferences.skillsInfo[1].is_upgrading && dialog.dialog.is_showed && dialog.content_trade_operation.text_cost.text != "400"));
+			GameServer.ItemState skill = scene.server.GetPlayer("shop-skill-upgrade").FindItem(3, 1);
+			Assert.True(skill.Seconds > 500);
+			Assert.Equal(1, skill.Level);
+			Assert.Equal(400, scene.server.GetGold("shop-skill-upgrade"));
+			dialog.content_trade_operation.button_ok.onClick.Invoke();
+
+			Assert.True(scene.RunUntil(() => !PlayerData.preferences.skillsInfo[1].is_upgrading && PlayerData.preferences.skillsInfo[1].level == 2));
+			Assert.Equal(2, skill.Level);
+			Assert.Equal(0, skill.Seconds);
+			Assert.True(PlayerData.preferences.crystallsCount < 50);
+			Assert.Equal(scene.server.GetCrystals("shop-skill-upgrade"), PlayerData.preferences.crystallsCount);
+			Assert.StartsWith("2 ", ItemSkillDeailsLayer.instance.text_level.text);
+		}
+	}
+
+	[Fact]
+	public void ShortOfCrystalsThePlayerIsOfferedCrystalPacksAndTheMoneySectionSellsThemUnpaid()
+	{
+		using (GameScene scene = new GameScene("shop-crystals"))
+		{
+			scene.LogIn();
+			OpenSkills(scene);
+			ShopSkillScrollElement skill = ShopSectionSkillsLayer.scroll_component.elements.Cast<ShopSkillScrollElement>().First(e => e.edata.itemId == 3);
+			Assert.Equal("60", skill.text_cost.text);
+			Assert.True(skill.img_money_crystals.gameObject.activeSelf);
+			skill.OnTradeButton();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<NotEnoughCrystalsDialogLayer>()));
+			MoneyScrollElement[] offers = NotEnoughCrystalsDialogLayer.instance.purchaseElements;
+			Assert.Equal(CurrencyCatalog.order_crystals.Take(4), offers.Take(4).Select(o => o.product));
+			Assert.Equal("1.99 USD", offers[0].text_price.text);
+			BaseMenu.BackActionApply();
+			Assert.True(scene.RunUntil(() => !BaseLayer.IsDisplayed<NotEnoughCrystalsDialogLayer>()));
+
+			NavigationLayer.instance.OnButtonShop();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is EquipMenu));
+			EquipLayer.instance.buttonResources.onClick.Invoke();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is ShopSectionMoneyMenu && BaseLayer.IsDisplayed<ShopSectionMoneyLayer>()));
+			MoneyScrollElement[] rows = ShopSectionMoneyLayer.scroll_component.elements.Cast<MoneyScrollElement>().ToArray();
+			Assert.Equal(new[] { 0, 0, 0, 0, 1, 1, 1, 1, 2, 2, 2, 2 }, rows.Select(r => r.row));
+			Assert.Equal(CurrencyCatalog.order_crystals, rows.Where(r => r.row == 2).Select(r => r.product));
+			rows[8].button.onClick.Invoke();
+			scene.RunUntil(() => false, 1f);
+
+			Assert.Equal(50, PlayerData.preferences.crystallsCount);
+			Assert.Equal(50, scene.server.GetCrystals("shop-crystals"));
+			Assert.Empty(GamePreferences.gamePreferences.unprocessedPurchases);
+			Assert.IsType<ShopSectionMoneyMenu>(BaseMenu.current_menu);
+		}
+	}
+
+	static void OpenSkills(GameScene scene)
+	{
+		Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<NavigationLayer>()));
+		NavigationLayer.instance.OnButtonShop();
+		Assert.True(scene.RunUntil(() => BaseMenu.current_menu is EquipMenu));
+		EquipLayer.instance.buttonSkills.onClick.Invoke();
+		Assert.True(scene.RunUntil(() => BaseMenu.current_menu is ShopSectionSkillsMenu && BaseLayer.registered_layers[typeof(ShopSectionSkillsLayer)].is_loaded));
+	}
+
+	static void BuySkillInDetails(GameScene scene, int skillId)
+	{
+		OpenSkills(scene);
+		ShopSectionSkillsLayer.scroll_component.elements.Cast<ShopSkillScrollElement>().First(e => e.edata.itemId == skillId).button.onClick.Invoke();
+		Assert.True(scene.RunUntil(() => BaseMenu.current_menu is ShopDetailsSkillsMenu && ItemSkillDeailsLayer.instance.edata != null && ItemSkillDeailsLayer.instance.edata.itemId == skillId));
+		Assert.Equal(Localizations.GetString(LocalizationEnum.gen_purchase), ItemSkillDeailsLayer.instance.text_trade.text);
+		ItemSkillDeailsLayer.instance.OnTradeButton();
+		DialogLayer dialog = (DialogLayer)BaseLayer.registered_layers[typeof(DialogLayer)];
+		Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<DialogLayer>() && dialog.dialog.is_showed));
+		dialog.content_trade_operation.button_ok.onClick.Invoke();
+		Assert.True(scene.RunUntil(() => scene.server.GetPlayer(SystemInfo.deviceUniqueIdentifier).FindItem(3, skillId) != null));
+		Assert.True(scene.RunUntil(() => ItemSkillDeailsLayer.instance.text_trade.text == Localizations.GetString(LocalizationEnum.equip).ToLower() && !BaseLayer.IsDisplayed<DialogLayer>()));
 	}
 
 	static void BuyFirstSword(GameScene scene)

@@ -38,9 +38,29 @@ namespace UnityEngine.UI
 			set { m_Color = value; }
 		}
 
+		private static Material s_DefaultUI;
+
+		// A graphic without a material of its own draws with the shared default one, as the engine's does.
+		public static Material defaultGraphicMaterial
+		{
+			get
+			{
+				if (s_DefaultUI == null)
+				{
+					s_DefaultUI = new Material(Shader.Find("UI/Default"));
+				}
+				return s_DefaultUI;
+			}
+		}
+
+		public virtual Material defaultMaterial
+		{
+			get { return defaultGraphicMaterial; }
+		}
+
 		public virtual Material material
 		{
-			get { return m_Material; }
+			get { return m_Material != null ? m_Material : defaultMaterial; }
 			set { m_Material = value; }
 		}
 
