@@ -17,6 +17,7 @@ public static class Program
         {
             server.Start();
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+            Environment.SetEnvironmentVariable("GAME_BUNDLES_URL", server.Url + "/bundles/");
             Application.platform = RuntimePlatform.Android;
             Resources.dataFolder = Path.Combine(AppContext.BaseDirectory, "data");
 
@@ -35,7 +36,9 @@ public static class Program
         root.AddComponent<ConnectionManager>();
         root.AddComponent<PlaySound>();
         root.AddComponent<CharacterAnimation>();
-        root.AddComponent<SceneLoader>();
+        SceneLoader sceneLoader = root.AddComponent<SceneLoader>();
+        sceneLoader.isNeedLoadFromAssetBundle = true;
+        sceneLoader.lowQualityScenePath = sceneLoader.midQualityScenePath = sceneLoader.highQualityScenePath = "Stages/MainMap/Prefabs/MapController";
         root.AddComponent<MouseInput>();
         MainInterface main = root.AddComponent<MainInterface>();
         main.late2DCamera_editor_link = new GameObject("late2DCamera").AddComponent<Camera>();

@@ -35,8 +35,10 @@ public class TopClanMatesComponent : LeaderBoardHorizontalComponent
 
         for (int i = 0; i < members.Count; i++)
         {
-            CreateRowAsync(members[i], i, members[i].userId == ConnectionManager.ClientToken, delegate(LeaderboardShortRowComponent rowScript)
+            int index = i;
+            CreateRowAsync(members[i], index, members[i].userId == ConnectionManager.ClientToken, delegate(LeaderboardShortRowComponent rowScript)
             {
+                leaderBoardRows[index] = rowScript;
                 OnLoad(operationDelegate);
             });
         }

@@ -504,6 +504,9 @@ public class BundleManager : MonoBehaviour
         {
 			asset_link = @"https://debug.example/SwordVsSwordBundles/";
         }
+        string bundles_server = System.Environment.GetEnvironmentVariable("GAME_BUNDLES_URL");
+        if (!string.IsNullOrEmpty(bundles_server))
+            asset_link = bundles_server;
 
         asset_link += GetPlatformName() + "/";
 

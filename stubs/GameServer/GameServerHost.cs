@@ -177,6 +177,8 @@ namespace GameServer
 				case "/chat/api/":
 					return world.chat.Api(form["com"], form);
 			}
+			if (path.StartsWith("/bundles/", StringComparison.Ordinal))
+				return world.Bundle(path);
 			return string.Empty;
 		}
 

@@ -31,6 +31,8 @@ namespace UnityEngine
 		static Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
 		static Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
 		internal static int requestsInFlight;
+		// Counts the resets, so that a request of an earlier scene ending after a reset leaves the count alone.
+		internal static int requestsGeneration;
 
 		public static bool QuitRequested { get; internal set; }
 
@@ -128,6 +130,7 @@ namespace UnityEngine
 			invokes.Clear();
 			pendingDestroys.Clear();
 			requestsInFlight = 0;
+			requestsGeneration++;
 			QuitRequested = false;
 			Time.ResetAll();
 			Input.ResetAll();

@@ -129,6 +129,7 @@ namespace UnityEngine
 		byte[] m_Bytes = new byte[0];
 		Dictionary<string, string> m_Headers = new Dictionary<string, string>();
 		bool m_Counted;
+		int m_Generation;
 
 		public WWW(string url)
 		{
@@ -232,6 +233,7 @@ namespace UnityEngine
 			{
 				EngineLoop.requestsInFlight++;
 				m_Counted = true;
+				m_Generation = EngineLoop.requestsGeneration;
 			}
 			Task.Run(() => Send(request));
 		}
@@ -277,7 +279,10 @@ namespace UnityEngine
 				if (m_Counted)
 				{
 					m_Counted = false;
-					EngineLoop.requestsInFlight--;
+					if (m_Generation == EngineLoop.requestsGeneration)
+					{
+						EngineLoop.requestsInFlight--;
+					}
 				}
 			}
 			m_IsDone = true;

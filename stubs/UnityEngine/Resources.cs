@@ -235,6 +235,11 @@ namespace UnityEngine
 				{
 					Fill(go.AddComponent(t), 0);
 				}
+				string companion;
+				if (PrefabCompanions.TryGetValue(n, out companion))
+				{
+					Fill(go.AddComponent(EngineLoop.FindType(companion)), 0);
+				}
 				if (typeof(Component).IsAssignableFrom(asked) && !asked.IsAbstract && go.GetComponent(asked) == null)
 				{
 					Fill(go.AddComponent(asked), 0);
@@ -252,6 +257,11 @@ namespace UnityEngine
 			if ((object)c == null)
 			{
 				return;
+			}
+			// A part that renders carries a blank material, as missing art is a blank placeholder.
+			if (c is Renderer && ((Renderer)c).material == null)
+			{
+				((Renderer)c).material = new Material(Shader.Find("Standard"));
 			}
 			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 			{
@@ -339,6 +349,13 @@ namespace UnityEngine
 			string name;
 			return PrefabPartNames.TryGetValue(t.Name + "." + f.Name, out name) ? name : f.Name;
 		}
+
+		// Components that a prefab carries beside the one its name gives, as the code that finds them needs:
+		// the map scene's prefab holds the visual effects that MapController.Show turns with the wheel.
+		static readonly Dictionary<string, string> PrefabCompanions = new Dictionary<string, string>
+		{
+			{ "MapController", "VisualEffectsController" },
+		};
 
 		// Fields that a prefab leaves empty, since the screen's own code sets them.
 		static readonly HashSet<string> PrefabEmptyFields = new HashSet<string>
@@ -451,25 +468,31 @@ namespace UnityEngine
 			return new string[0];
 		}
 
+		// An asset of a bundle is named by its file without the extension, as an asset of Resources is.
+		static string AssetPath(string name)
+		{
+			return name == null ? null : Path.ChangeExtension(name, null);
+		}
+
 		public Object LoadAsset(string name)
 		{
-			return Resources.Load(name);
+			return Resources.Load(AssetPath(name));
 		}
 
 		public Object LoadAsset(string name, Type type)
 		{
-			return Resources.Load(name, type);
+			return Resources.Load(AssetPath(name), type);
 		}
 
 		public T LoadAsset<T>(string name) where T : Object
 		{
-			return Resources.Load<T>(name);
+			return Resources.Load<T>(AssetPath(name));
 		}
 
 		public AssetBundleRequest LoadAssetAsync(string name, Type type)
 		{
 			AssetBundleRequest r = new AssetBundleRequest();
-			r.m_Asset = Resources.Load(name, type);
+			r.m_Asset = Resources.Load(AssetPath(name), type);
 			return r;
 		}
 

@@ -131,10 +131,7 @@ public class BattleTests
 			client.PostAsync(scene.server.Url + "/login/", new FormUrlEncodedContent(new Dictionary<string, string> { { "login_type", "3" }, { "login", deviceId } })).Result.EnsureSuccessStatusCode();
 		}
 		scene.server.GetPlayer(deviceId).Guides[Guides.mainGuideName] = (int)Guides.MainState.NotStarted;
-		Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<UpdateAwailableLayer>()));
-		MainInterface.isBundlesLoaded = true;
-		MainInterface.InitGame();
-		Assert.True(scene.RunUntil(() => BaseMenu.current_menu is LoginMenuUI));
+		scene.LoadBundles();
 		UnityEngine.Object.FindObjectOfType<LoginLayer>().OnUdidLoginButtonPressed();
 		Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<StartGuideLayer>(), 60f));
 	}

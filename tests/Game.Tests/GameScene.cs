@@ -30,6 +30,7 @@ public sealed class GameScene : IDisposable
 		server = new GameServerHost();
 		server.Start();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+		Environment.SetEnvironmentVariable("GAME_BUNDLES_URL", server.Url + "/bundles/");
 
 		main = Program.BuildScene();
 	}
@@ -117,17 +118,42 @@ public sealed class GameScene : IDisposable
 	}
 
 	/// <summary>
+	/// The bundle folder of the first start that downloaded its bundles; later starts find them on
+	/// the device, as a device that has started before does.
+	/// </summary>
+	static string downloadedBundles;
+
+	/// <summary>
 	/// Runs the start into the licence refusal, then goes on behind it as a licensed start would:
-	/// the loader's end action (bundles loaded, InitGame), the login screen's play button, and the main menu.
+	/// the loader's own loading (manifest, bundles from the server, InitGame), the login screen's
+	/// play button, and the main menu.
 	/// </summary>
 	public void LogIn()
 	{
-		Assert.True(RunUntil(() => BaseLayer.IsDisplayed<UpdateAwailableLayer>()));
-		MainInterface.isBundlesLoaded = true;
-		MainInterface.InitGame();
-		Assert.True(RunUntil(() => BaseMenu.current_menu is LoginMenuUI));
+		LoadBundles();
 		UnityEngine.Object.FindObjectOfType<LoginLayer>().OnUdidLoginButtonPressed();
 		Assert.True(RunUntil(() => BaseMenu.current_menu is StartMenu && BaseLayer.IsDisplayed<NavigationLayer>(), 60f));
+	}
+
+	/// <summary>
+	/// Runs the start into the licence refusal and goes on behind it up to the login screen.
+	/// </summary>
+	public void LoadBundles()
+	{
+		Assert.True(RunUntil(() => BaseLayer.IsDisplayed<UpdateAwailableLayer>()));
+		string bundles = Path.Combine(BundleManager.GetDevicePath(), BundleManager.clientAssetBundlesVersion.ToString());
+		if (downloadedBundles != null && Directory.Exists(downloadedBundles))
+		{
+			Directory.CreateDirectory(bundles);
+			foreach (string file in Directory.GetFiles(downloadedBundles))
+			{
+				File.Copy(file, Path.Combine(bundles, Path.GetFileName(file)), true);
+			}
+		}
+		UnityEngine.Object.FindObjectOfType<AssetBundleLoaderMenu>().StartLoading();
+		Assert.True(RunUntil(() => MainInterface.isBundlesLoaded, 60f));
+		downloadedBundles = bundles;
+		Assert.True(RunUntil(() => BaseMenu.current_menu is LoginMenuUI));
 	}
 
 	public bool RunUntil(Func<bool> done, float seconds = 30f)

@@ -38,9 +38,7 @@ public class MapTests
 		string deviceId = Guid.NewGuid().ToString("N");
 		using (GameScene scene = new GameScene(deviceId))
 		{
-			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<UpdateAwailableLayer>()));
-			MainInterface.InitGame();
-			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is LoginMenuUI));
+			scene.LoadBundles();
 			LoginLayer login = UnityEngine.Object.FindObjectOfType<LoginLayer>();
 
 			login.StartFacebookLogin();

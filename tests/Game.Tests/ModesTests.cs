@@ -28,9 +28,7 @@ public class ModesTests
 		using (GameScene scene = new GameScene(deviceId))
 		{
 			scene.server.SuperDealJson = "{\"offer_last\":250,\"offer_duration\":360,\"gold_count\":7500,\"crystals_count\":130,\"subscription_days_count\":5,\"bonus_percent\":79}";
-			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<UpdateAwailableLayer>()));
-			MainInterface.InitGame();
-			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is LoginMenuUI));
+			scene.LoadBundles();
 			Object.FindObjectOfType<LoginLayer>().OnUdidLoginButtonPressed();
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<SuperDealDialogLayer>(), 60f));
 			SuperDealDialogLayer deal = Object.FindObjectOfType<SuperDealDialogLayer>();

@@ -65,6 +65,7 @@ public class SocialTests
 	{
 		return (JsonArray)JsonNode.Parse(Post(scene, "/chat/api/", "com", "read_channel", "user_id", reader.Token, "chan_name", channel))["messages"];
 	}
+
 	[Fact]
 	public void TheLeaderboardOpensFromTheDuelsScreenWithThePlayersRow()
 	{

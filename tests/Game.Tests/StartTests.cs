@@ -15,12 +15,14 @@ public class StartTests
 	}
 
 	[Fact]
-	public void BehindTheLicenceCheckTheGameLogsInByDeviceId()
+	public void BehindTheLicenceCheckTheGameLogsInByDeviceIdAndLoadsTheMapSceneFromItsBundle()
 	{
 		using (GameScene scene = new GameScene())
 		{
 			scene.LogIn();
 			Assert.True(LoginManager.isConnectedToServer);
+			NavigationLayer.instance.OnButtonBattle();
+			Assert.True(scene.RunUntil(() => MapController.instance != null));
 		}
 	}
 }
