@@ -1,14 +1,39 @@
 // The bundle files of the server stand-in: the art bundles the client downloads, each a blank file of
-// the size that the client's bundle manifest (embedded from data/PluginParams) gives for it.
+// the size that the client's bundle manifest (embedded from data/PluginParams) gives for it, or, for an
+// atlas listed in bundle_assets.txt, a placeholder holding only the paths of the sprites it names.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 
 namespace GameServer
 {
 	internal sealed partial class GameWorld
 	{
 		private static readonly Lazy<Dictionary<string, long>> bundleSizes = new Lazy<Dictionary<string, long>>(ReadBundleManifest);
+		private static readonly Lazy<Dictionary<string, string>> bundleAssets = new Lazy<Dictionary<string, string>>(ReadBundleAssets);
+
+		// Each line "bundle sprite sprite ..." becomes the bundle's file: "assets/<bundle>/<sprite>.png", one a line.
+		private static Dictionary<string, string> ReadBundleAssets()
+		{
+			Dictionary<string, string> files = new Dictionary<string, string>();
+			using (Stream stream = typeof(GameWorld).Assembly.GetManifestResourceStream("GameServer.bundle_assets.txt"))
+			using (StreamReader reader = new StreamReader(stream))
+			{
+				string line;
+				while ((line = reader.ReadLine()) != null)
+				{
+					string[] row = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					if (row.Length == 0 || row[0].StartsWith("#", StringComparison.Ordinal))
+						continue;
+					StringBuilder file = new StringBuilder();
+					for (int i = 1; i < row.Length; i++)
+						file.Append("assets/").Append(row[0]).Append('/').Append(row[i]).Append(".png\n");
+					files[row[0]] = file.ToString();
+				}
+			}
+			return files;
+		}
 
 		private static Dictionary<string, long> ReadBundleManifest()
 		{
@@ -32,8 +57,12 @@ namespace GameServer
 		public string Bundle(string path)
 		{
 			long size;
-			if (!bundleSizes.Value.TryGetValue(path.Substring(path.LastIndexOf('/') + 1), out size))
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			if (!bundleSizes.Value.TryGetValue(name, out size))
 				return string.Empty;
+			string assets;
+			if (bundleAssets.Value.TryGetValue(name, out assets))
+				return assets;
 			return new string('\0', (int)size);
 		}
 	}

@@ -424,15 +424,33 @@ namespace UnityEngine
 
 	public class AssetBundle : Object
 	{
+		// A placeholder bundle file holds only the paths of its assets, one a line; a blank file names none.
+		string[] m_AssetNames = new string[0];
+
 		public Object mainAsset
 		{
 			get { return null; }
+		}
+
+		static string[] ReadAssetNames(byte[] binary)
+		{
+			List<string> names = new List<string>();
+			foreach (string line in System.Text.Encoding.UTF8.GetString(binary ?? new byte[0]).Split('\n'))
+			{
+				string n = line.Trim();
+				if (n.Length > 0 && n.IndexOf('\0') < 0)
+				{
+					names.Add(n);
+				}
+			}
+			return names.ToArray();
 		}
 
 		public static AssetBundle LoadFromMemory(byte[] binary)
 		{
 			AssetBundle b = new AssetBundle();
 			b.name = "bundle";
+			b.m_AssetNames = ReadAssetNames(binary);
 			return b;
 		}
 
@@ -443,11 +461,15 @@ namespace UnityEngine
 			return r;
 		}
 
-		// No bundle files are written: a missing one loads as a blank bundle, as missing art does.
+		// A missing bundle file loads as a blank bundle, as missing art does.
 		public static AssetBundle LoadFromFile(string path)
 		{
 			AssetBundle b = new AssetBundle();
 			b.name = Path.GetFileName(path);
+			if (File.Exists(path))
+			{
+				b.m_AssetNames = ReadAssetNames(File.ReadAllBytes(path));
+			}
 			return b;
 		}
 
@@ -465,7 +487,7 @@ namespace UnityEngine
 
 		public string[] GetAllAssetNames()
 		{
-			return new string[0];
+			return (string[])m_AssetNames.Clone();
 		}
 
 		// An asset of a bundle is named by its file without the extension, as an asset of Resources is.
@@ -508,17 +530,22 @@ namespace UnityEngine
 
 		public Object[] LoadAllAssets()
 		{
-			return new Object[0];
+			return LoadAllAssets(typeof(Object));
 		}
 
 		public Object[] LoadAllAssets(Type type)
 		{
-			return new Object[0];
+			Object[] all = (Object[])Array.CreateInstance(type, m_AssetNames.Length);
+			for (int i = 0; i < all.Length; i++)
+			{
+				all[i] = Resources.Load(AssetPath(m_AssetNames[i]), type);
+			}
+			return all;
 		}
 
 		public T[] LoadAllAssets<T>() where T : Object
 		{
-			return new T[0];
+			return (T[])LoadAllAssets(typeof(T));
 		}
 
 		public void Unload(bool unloadAllLoadedObjects)

@@ -22,6 +22,23 @@ public class RewardsTests
 	}
 
 	[Fact]
+	public void AChestsAwardIsTakenToTheMoneyPanelAndTheServer()
+	{
+		using (GameScene scene = new GameScene("chest-award-player"))
+		{
+			scene.LogIn();
+			int gold = scene.server.GetGold("chest-award-player");
+			scene.server.OfferChest("chest-award-player", 150);
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is ChestMenu && BaseLayer.IsDisplayed<ChestLayer>(), 60f));
+			Layer<ChestLayer>().OnChestClick(0);
+			Assert.Contains(Object.FindObjectsOfType<SpriteRenderer>(), r => r.name == "icon" && r.sprite.name == "icon_gold");
+			string shown = (gold + 150).ToString("### ### ##0").Trim();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<MoneyPanelLayer>() && Layer<MoneyPanelLayer>().text_gold.text == shown, 60f));
+			Assert.Equal(gold + 150, scene.server.GetGold("chest-award-player"));
+		}
+	}
+
+	[Fact]
 	public void TheDailyRewardIsShownAtLoginAndTaken()
 	{
 		using (GameScene scene = new GameScene("reward-player"))
