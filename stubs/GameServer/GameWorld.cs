@@ -369,13 +369,14 @@ namespace GameServer
 		{
 			ItemState item = player.FindItem(type, id);
 			int cost = item == null ? UpgradeCost(type, id) : item.NextUpgradeCost;
-			if (CatalogItem(type, id) == null || !Pay(player, cost, 0))
+			JsonNode entry = CatalogItem(type, id);
+			if (entry == null || item != null && item.Upgrading || !Pay(player, cost, 0))
 				return ItemsAnswer(player, false);
+			int level = item == null ? 1 : item.Level + 1;
 			if (item == null)
-				player.ItemsOfType(type).Add(NewItem(type, id));
-			else
-				item.Level++;
-			return ItemsAnswer(player, true);
+				player.ItemsOfType(type).Add(item = NewItem(type, id));
+			item.StartUpgrade(level, (int)entry["seconds_to_upgrade"]);
+			return ItemsAnswer(player, item.Seconds == 0);
 		}
 
 		// The card's step from the given level to the next one, or null at its last level.
@@ -426,11 +427,31 @@ namespace GameServer
 			if (item != null && item.Seconds > 0)
 			{
 				JsonNode entry = item.Type <= 2 ? CatalogItem(item.Type, item.Id) : item.Type == 3 ? CardLevel(item.Id, item.Level) : null;
-				int cost = entry == null || entry["crystals_cost"] == null ? 0 : (int)entry["crystals_cost"];
+				int cost = entry == null || entry["crystals_cost"] == null ? 0 : SpeedUpCost((int)entry["crystals_cost"], (int)(entry["seconds_to_upgrade"] ?? entry["upgrade_time"]), item.Seconds);
 				if (Pay(player, cost, 1))
 					item.Seconds = 0;
 			}
 			return ItemsAnswer(player, null);
+		}
+
+		// The crystals that end an upgrade of fullSeconds early with the given seconds left, priced
+		// as the client prices it: a line between whole-crystal prices at a minute, an hour, a day
+		// and a week left, scaled by the main catalog's portions.
+		private int SpeedUpCost(float fullCost, float fullSeconds, float seconds)
+		{
+			if (fullSeconds == 0)
+				return 0;
+			JsonNode main = CatalogPart("main");
+			float[] marks = { 60f, 3600f, 86400f, 604800f };
+			float[] portions = { (float)main["minute_portion"], (float)main["hour_portion"], (float)main["day_portion"], (float)main["week_portion"] };
+			int span = fullSeconds <= marks[1] ? 0 : fullSeconds <= marks[2] ? 1 : 2;
+			float full = fullCost / ((fullSeconds - marks[span]) * (portions[span + 1] - portions[span]) / (marks[span + 1] - marks[span]) + portions[span]);
+			if (seconds < marks[0])
+				return (int)Math.Ceiling(full * portions[0]);
+			int step = seconds < marks[1] ? 0 : seconds < marks[2] ? 1 : 2;
+			float low = (float)Math.Ceiling(full * portions[step]);
+			float high = (float)Math.Ceiling(full * portions[step + 1]);
+			return (int)Math.Ceiling((high - low) / (marks[step + 1] - marks[step]) * (seconds - marks[step]) + low);
 		}
 
 		private string AchievementReward(PlayerState player, int anum, int fulfillment)

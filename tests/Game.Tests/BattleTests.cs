@@ -123,14 +123,9 @@ public class BattleTests
 		}
 	}
 
-	// A player who has logged in before but not yet begun the main guide: the start shows its welcome guide.
+	// A new account: the start shows its welcome guide.
 	static void LogInBeforeTheMainGuide(GameScene scene, string deviceId)
 	{
-		using (HttpClient client = new HttpClient())
-		{
-			client.PostAsync(scene.server.Url + "/login/", new FormUrlEncodedContent(new Dictionary<string, string> { { "login_type", "3" }, { "login", deviceId } })).Result.EnsureSuccessStatusCode();
-		}
-		scene.server.GetPlayer(deviceId).Guides[Guides.mainGuideName] = (int)Guides.MainState.NotStarted;
 		scene.LoadBundles();
 		UnityEngine.Object.FindObjectOfType<LoginLayer>().OnUdidLoginButtonPressed();
 		Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<StartGuideLayer>(), 60f));

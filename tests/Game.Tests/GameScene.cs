@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using GameServer;
@@ -126,11 +127,12 @@ public sealed class GameScene : IDisposable
 	/// <summary>
 	/// Runs the start into the licence refusal, then goes on behind it as a licensed start would:
 	/// the loader's own loading (manifest, bundles from the server, InitGame), the login screen's
-	/// play button, and the main menu.
+	/// play button, and the main menu of an account whose guides have ended.
 	/// </summary>
 	public void LogIn()
 	{
 		LoadBundles();
+		EndGuides(SystemInfo.deviceUniqueIdentifier);
 		UnityEngine.Object.FindObjectOfType<LoginLayer>().OnUdidLoginButtonPressed();
 		Assert.True(RunUntil(() => BaseMenu.current_menu is StartMenu && BaseLayer.IsDisplayed<NavigationLayer>(), 60f));
 	}
@@ -154,6 +156,24 @@ public sealed class GameScene : IDisposable
 		Assert.True(RunUntil(() => MainInterface.isBundlesLoaded, 60f));
 		downloadedBundles = bundles;
 		Assert.True(RunUntil(() => BaseMenu.current_menu is LoginMenuUI));
+	}
+
+	/// <summary>
+	/// Signs the account in on the server and ends its guides there, as a player who has played them has them.
+	/// </summary>
+	public void EndGuides(string deviceId)
+	{
+		using (HttpClient client = new HttpClient())
+		{
+			client.PostAsync(server.Url + "/login/", new FormUrlEncodedContent(new Dictionary<string, string> { { "login_type", "3" }, { "login", deviceId } })).Result.EnsureSuccessStatusCode();
+		}
+		PlayerState player = server.GetPlayer(deviceId);
+		player.GuideProgress = (int)GuideManager.GuideState.GuideCompleted;
+		foreach (string guide in new[] { Guides.chestGuideName, Guides.skillGuideName, Guides.crixusAlertGuideName, Guides.multiplayerGuideName, Guides.chatGuideName, Guides.equipSkillGuideName, Guides.achievementGuideName, Guides.profileSettingsGuideName, Guides.clanGuideName })
+		{
+			player.Guides[guide] = Guides.NotPlayed;
+		}
+		player.Guides[Guides.mainGuideName] = (int)Guides.MainState.Ended;
 	}
 
 	public bool RunUntil(Func<bool> done, float seconds = 30f)

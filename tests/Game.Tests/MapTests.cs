@@ -39,6 +39,7 @@ public class MapTests
 		using (GameScene scene = new GameScene(deviceId))
 		{
 			scene.LoadBundles();
+			scene.EndGuides(deviceId);
 			LoginLayer login = UnityEngine.Object.FindObjectOfType<LoginLayer>();
 
 			login.StartFacebookLogin();
@@ -48,7 +49,7 @@ public class MapTests
 
 			login.OnUdidLoginButtonPressed();
 			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is StartMenu, 60f));
-			Assert.NotNull(scene.server.GetPlayer(deviceId));
+			Assert.Equal(scene.server.GetPlayer(deviceId).Token, ConnectionManager.ClientToken);
 			Assert.Equal(ConnectionManager.LoginType.ByDeviceId, GamePreferences.gamePreferences.loginTypeUsed);
 		}
 	}

@@ -29,6 +29,7 @@ public class ModesTests
 		{
 			scene.server.SuperDealJson = "{\"offer_last\":250,\"offer_duration\":360,\"gold_count\":7500,\"crystals_count\":130,\"subscription_days_count\":5,\"bonus_percent\":79}";
 			scene.LoadBundles();
+			scene.EndGuides(deviceId);
 			Object.FindObjectOfType<LoginLayer>().OnUdidLoginButtonPressed();
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<SuperDealDialogLayer>(), 60f));
 			SuperDealDialogLayer deal = Object.FindObjectOfType<SuperDealDialogLayer>();

@@ -33,8 +33,8 @@ public class ShopTests
 		using (GameScene scene = new GameScene("shop-money"))
 		{
 			scene.LogIn();
-			BuyFirstSword(scene);
-			Assert.True(scene.RunUntil(() => PlayerData.preferences.goldCount == 700 && !BaseLayer.IsDisplayed<DialogLayer>()));
+			BuyFirstSword(scene).content_trade_operation.button_ok.onClick.Invoke();
+			Assert.True(scene.RunUntil(() => PlayerData.preferences.goldCount == 700 && !ItemDetailsLayer.edata.isUpgradingNow && !BaseLayer.IsDisplayed<DialogLayer>()));
 
 			BaseMenu.BackActionApply();
 			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is ShopSectionSwordsMenu));
@@ -57,19 +57,27 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void EquippingABoughtSwordChangesWhatIsEquippedOnBothSides()
+	public void ABoughtSwordUpgradesOnItsTimerThatCrystalsEndAtOnceAndEquippingChangesWhatIsEquippedOnBothSides()
 	{
 		using (GameScene scene = new GameScene("shop-equip"))
 		{
 			scene.LogIn();
-			BuyFirstSword(scene);
-			Assert.True(scene.RunUntil(() => ItemDetailsLayer.instance.button_equip.gameObject.activeSelf));
+			DialogLayer dialog = BuyFirstSword(scene);
+			Assert.True(scene.server.GetPlayer("shop-equip").FindItem(0, 13).Seconds > 30);
 			Assert.Equal(0, PlayerData.preferences.equippedWeapon);
+			int cost = int.Parse(dialog.content_trade_operation.text_cost.text);
+			dialog.content_trade_operation.button_ok.onClick.Invoke();
+			Assert.True(scene.RunUntil(() => !ItemDetailsLayer.edata.isUpgradingNow && PlayerData.preferences.equippedWeapon == 1));
+			Assert.Equal(50 - cost, scene.server.GetCrystals("shop-equip"));
+			Assert.True(scene.RunUntil(() => scene.server.GetPlayer("shop-equip").EquippedWeapon == 1 && !BaseLayer.IsDisplayed<DialogLayer>()));
 
+			BaseMenu.BackActionApply();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is ShopSectionSwordsMenu));
+			ShopSectionSwordsLayer.scroll_component.elements.Cast<ShopAmmunitionScrollElement>().First(e => e.edata.itemId == 0).button.onClick.Invoke();
+			Assert.True(scene.RunUntil(() => ItemDetailsLayer.edata.itemId == 0 && ItemDetailsLayer.instance.button_equip.gameObject.activeSelf));
 			ItemDetailsLayer.instance.OnEquipButton();
-			Assert.Equal(1, PlayerData.preferences.equippedWeapon);
-			Assert.False(ItemDetailsLayer.instance.button_equip.gameObject.activeSelf);
-			Assert.True(scene.RunUntil(() => scene.server.GetPlayer("shop-equip").EquippedWeapon == 1));
+			Assert.Equal(0, PlayerData.preferences.equippedWeapon);
+			Assert.True(scene.RunUntil(() => scene.server.GetPlayer("shop-equip").EquippedWeapon == 0));
 		}
 	}
 
@@ -113,12 +121,13 @@ public class ShopTests
 			Assert.True(skill.Seconds > 500);
 			Assert.Equal(1, skill.Level);
 			Assert.Equal(400, scene.server.GetGold("shop-skill-upgrade"));
+			int cost = int.Parse(dialog.content_trade_operation.text_cost.text);
 			dialog.content_trade_operation.button_ok.onClick.Invoke();
 
 			Assert.True(scene.RunUntil(() => !PlayerData.preferences.skillsInfo[1].is_upgrading && PlayerData.preferences.skillsInfo[1].level == 2));
 			Assert.Equal(2, skill.Level);
 			Assert.Equal(0, skill.Seconds);
-			Assert.True(PlayerData.preferences.crystallsCount < 50);
+			Assert.Equal(50 - cost, PlayerData.preferences.crystallsCount);
 			Assert.Equal(scene.server.GetCrystals("shop-skill-upgrade"), PlayerData.preferences.crystallsCount);
 			Assert.StartsWith("2 ", ItemSkillDeailsLayer.instance.text_level.text);
 		}
@@ -182,13 +191,16 @@ public class ShopTests
 		Assert.True(scene.RunUntil(() => ItemSkillDeailsLayer.instance.text_trade.text == Localizations.GetString(LocalizationEnum.equip).ToLower() && !BaseLayer.IsDisplayed<DialogLayer>()));
 	}
 
-	static void BuyFirstSword(GameScene scene)
+	// Buys the first sword; the dialog then offers to end its upgrade with crystals.
+	static DialogLayer BuyFirstSword(GameScene scene)
 	{
 		OpenSwordDetails(scene, 13);
 		ItemDetailsLayer.instance.OnTradeButton();
 		DialogLayer dialog = (DialogLayer)BaseLayer.registered_layers[typeof(DialogLayer)];
 		Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<DialogLayer>() && dialog.dialog.is_showed));
 		dialog.content_trade_operation.button_ok.onClick.Invoke();
+		Assert.True(scene.RunUntil(() => ItemDetailsLayer.edata.isUpgradingNow && dialog.dialog.is_showed && dialog.content_trade_operation.text_cost.text != "300"));
+		return dialog;
 	}
 
 	static void OpenSwordDetails(GameScene scene, int swordId)
