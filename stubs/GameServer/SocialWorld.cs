@@ -51,9 +51,9 @@ namespace GameServer
 			switch (command)
 			{
 				case "get_leader_board":
-					return LeaderBoard();
+					return LeaderBoard(player, Int(form, "board_type"));
 				case "get_clan_leaderboard":
-					return ClanLeaderBoard();
+					return ClanLeaderBoard(FindClan(player.ClanId), Int(form, "league_number"));
 				case "create_clan":
 					return CreateClan(player, form["clan_name"], form["description"], form["flag_data"]);
 				case "get_clan_info":
@@ -73,10 +73,11 @@ namespace GameServer
 			return null;
 		}
 
-		private string LeaderBoard()
+		// Board type 2 is the player's friends' board: the player and his friends only.
+		private string LeaderBoard(PlayerState player, int boardType)
 		{
 			JsonArray rows = new JsonArray();
-			foreach (PlayerState other in tokens.Values.Distinct().OrderByDescending(p => p.Glory))
+			foreach (PlayerState other in tokens.Values.Distinct().Where(p => boardType != 2 || p == player || player.Friends.Contains(p.Token)).OrderByDescending(p => p.Glory))
 			{
 				rows.Add(new JsonObject
 				{
@@ -93,25 +94,52 @@ namespace GameServer
 			return Json(new JsonObject { ["result"] = "UpdatedData", ["data"] = rows });
 		}
 
-		private string ClanLeaderBoard()
+		// The clans of the asked league; the player's clan, when it is in another league, comes apart.
+		private string ClanLeaderBoard(ClanState own, int league)
 		{
 			JsonArray rows = new JsonArray();
 			lock (clans)
 			{
 				foreach (ClanState clan in clans.Values.OrderByDescending(c => c.Points))
 				{
-					rows.Add(new JsonObject
-					{
-						["id"] = clan.Id,
-						["clan_name"] = clan.Name,
-						["clan_points"] = clan.Points,
-						["league"] = 0,
-						["rank"] = 0,
-						["flag_data"] = clan.Flag.DeepClone()
-					});
+					JsonObject row = ClanRow(clan);
+					if ((int)row["league"] == league)
+						rows.Add(row);
 				}
 			}
-			return Json(new JsonObject { ["result"] = "Success", ["data"] = rows });
+			JsonObject answer = new JsonObject { ["result"] = "Success", ["data"] = rows };
+			if (own != null && (int)ClanRow(own)["league"] != league)
+				answer["current_clan"] = ClanRow(own);
+			return Json(answer);
+		}
+
+		// The league is the last one whose first rank the clan's points reach, the rank the last of
+		// that league's ranks they reach (both from 1), by the catalog's rank points.
+		private JsonObject ClanRow(ClanState clan)
+		{
+			JsonArray table = (JsonArray)CatalogPart("clans")["rank_points_per_rank"];
+			int league = 0;
+			int rank = 0;
+			for (int i = 0; i < table.Count; i++)
+			{
+				for (int j = 0; j < ((JsonArray)table[i]).Count; j++)
+				{
+					if (clan.Points >= (int)table[i][j])
+					{
+						league = i + 1;
+						rank = j + 1;
+					}
+				}
+			}
+			return new JsonObject
+			{
+				["id"] = clan.Id,
+				["clan_name"] = clan.Name,
+				["clan_points"] = clan.Points,
+				["league"] = league,
+				["rank"] = rank,
+				["flag_data"] = clan.Flag.DeepClone()
+			};
 		}
 
 		private JsonObject ClanInfo(ClanState clan)

@@ -67,10 +67,11 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void TheLeaderboardOpensFromTheDuelsScreenWithThePlayersRow()
+	public void TheLeaderboardOpensFromTheDuelsScreenWithThePlayersRowAndItsFriendsTabListsNoStranger()
 	{
 		using (GameScene scene = new GameScene())
 		{
+			int stranger = LogInPlayer(scene, "stranger", "Stranger").Token;
 			scene.LogIn();
 			Assert.True(scene.RunUntil(() => NavigationLayer.instance != null));
 			NavigationLayer.instance.OnButtonFriends();
@@ -79,8 +80,12 @@ public class SocialTests
 
 			Assert.IsType<LeaderboardMenu>(BaseMenu.current_menu);
 			Assert.True(scene.RunUntil(() => LeaderBoardLayer.instance.leaderboardTabs.Count == 3
-				&& LeaderBoardLayer.instance.leaderboardTabs[0].tabRecords.Count == 1));
-			Assert.Equal((double)ConnectionManager.ClientToken, LeaderBoardLayer.instance.leaderboardTabs[0].tabRecords[0]["id"]);
+				&& LeaderBoardLayer.instance.leaderboardTabs[0].tabRecords.Count == 2));
+			Assert.Contains(LeaderBoardLayer.instance.leaderboardTabs[0].tabRecords, r => (double)r["id"] == stranger);
+
+			LeaderBoardLayer.instance.OnTabClick(1);
+			Assert.True(scene.RunUntil(() => LeaderBoardLayer.instance.leaderboardTabs[1].tabRecords.Count > 0));
+			Assert.Equal((double)ConnectionManager.ClientToken, Assert.Single(LeaderBoardLayer.instance.leaderboardTabs[1].tabRecords)["id"]);
 		}
 	}
 
