@@ -44,6 +44,8 @@ public class MapTests
 
 			login.StartFacebookLogin();
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<DisconnectDialogLayer>()));
+			DisconnectDialogLayer notice = UnityEngine.Object.FindObjectOfType<DisconnectDialogLayer>();
+			Assert.True(scene.RunUntil(() => notice.disconnectText.text == Localizations.GetString(LocalizationEnum.GUI_403).Split('\n')[1], 5f));
 			Assert.True(login.playButton.activeSelf);
 			Assert.False(LoginManager.isFacebookLogined);
 
