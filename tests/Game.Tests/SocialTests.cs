@@ -141,6 +141,22 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void TheClanLeaderboardListsTheClansOfTheLeagueShown()
+	{
+		using (GameScene scene = new GameScene())
+		{
+			CreateClan(scene, LogInPlayer(scene, "lions-leader", "Rival"), "Lions");
+			scene.LogIn();
+			NavigationLayer.instance.OnButtonClansClick();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<NoClanLayer>()));
+			Object.FindObjectOfType<NoClanLayer>().OnFindClanClick();
+			Assert.True(scene.RunUntil(() => ClanLeaderboardsLayer.instance != null && ClanLeaderboardsLayer.instance.scrollComponent.elements.Count == 1));
+			ClanLeaderboardsLayer.instance.OnChangeLeagueClick(2);
+			Assert.True(scene.RunUntil(() => ClanLeaderboardsLayer.instance.scrollComponent.elements.Count == 0));
+		}
+	}
+
+	[Fact]
 	public void APlayerAsksToJoinAnotherPlayersClanAndIsListedAmongItsMembersOnceTheLeaderAccepts()
 	{
 		string deviceId = System.Guid.NewGuid().ToString("N");
