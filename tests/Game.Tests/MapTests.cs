@@ -39,16 +39,19 @@ public class MapTests
 		using (GameScene scene = new GameScene(deviceId))
 		{
 			scene.LoadBundles();
+			scene.EndGuides(deviceId);
 			LoginLayer login = UnityEngine.Object.FindObjectOfType<LoginLayer>();
 
 			login.StartFacebookLogin();
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<DisconnectDialogLayer>()));
+			DisconnectDialogLayer notice = UnityEngine.Object.FindObjectOfType<DisconnectDialogLayer>();
+			Assert.True(scene.RunUntil(() => notice.disconnectText.text == Localizations.GetString(LocalizationEnum.GUI_403).Split('\n')[1], 5f));
 			Assert.True(login.playButton.activeSelf);
 			Assert.False(LoginManager.isFacebookLogined);
 
 			login.OnUdidLoginButtonPressed();
 			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is StartMenu, 60f));
-			Assert.NotNull(scene.server.GetPlayer(deviceId));
+			Assert.Equal(scene.server.GetPlayer(deviceId).Token, ConnectionManager.ClientToken);
 			Assert.Equal(ConnectionManager.LoginType.ByDeviceId, GamePreferences.gamePreferences.loginTypeUsed);
 		}
 	}
