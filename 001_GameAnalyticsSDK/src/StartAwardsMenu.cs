@@ -53,7 +53,7 @@ public class StartAwardsMenu : BaseMenu
             return true;
         }
 
-        if (SuperDealData.is_vse_dorogi_vedut_v_superdeal && SuperDealData.ShowUIDialog())
+        if (SuperDealData.is_vse_dorogi_vedut_v_superdeal && SuperDealData.ShowUIDialog(true))
         {
             return true;
         }

@@ -22,7 +22,7 @@ public class ModesTests
 	}
 
 	[Fact]
-	public void TheSuperDealOpensAtTheStartAndStaysUnpaid()
+	public void TheSuperDealOpensAtTheStartStaysUnpaidAndClosesToTheMap()
 	{
 		string deviceId = "deal-device";
 		using (GameScene scene = new GameScene(deviceId))
@@ -39,6 +39,10 @@ public class ModesTests
 			scene.RunUntil(() => false, 3f);
 			Assert.Equal(crystals, scene.server.GetCrystals(deviceId));
 			Assert.True(SuperDealData.IsAvailable());
+
+			Assert.True(scene.RunUntil(() => deal.dialog_content.is_showed && !BaseLayer.IsDisplayed<PurchaseProcessDialogLayer>()));
+			deal.OnButtonBack();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is StartMenu && BaseLayer.IsDisplayed<NavigationLayer>()));
 		}
 	}
 }
