@@ -33,9 +33,10 @@ public class DailyQuestLayer : BaseLayer
 
     protected override void OnShow()
     {
-        HandleBackAction();
         // In simple mode the layer lies over another screen and closes itself; in the menu the
         // navigation leads away.
+        if (DailyQuestMenu.isSimpleMode)
+            HandleBackAction();
         closeButton.gameObject.SetActive(DailyQuestMenu.isSimpleMode);
 
         CopyToVisualizedQuestInfo();
