@@ -82,7 +82,9 @@ public class RandomBattleGridLayer : BaseLayer
 	}
 
 	/// <summary>
-	/// data holds the opponent's name, title_id and avatar_data.
+	/// data holds the opponent's name, title_id and avatar_data; prize_index, when sent, is the
+	/// server's answer to the fight button: the wheel spins to that sector, and once it stops the
+	/// battle is asked for.
 	/// </summary>
 	public static void UpdateEnemyAvatar(IDictionary data)
 	{
@@ -97,6 +99,13 @@ public class RandomBattleGridLayer : BaseLayer
 			instance.enemyAvatar.avatarData = new AvatarData((IDictionary)data["avatar_data"]);
 		}
 		instance.enemyAvatar.UpdateImages();
+		if (data.Contains("prize_index"))
+		{
+			instance.wheel.StartRotating((int)(double)data["prize_index"], delegate
+			{
+				GameActivity.SendMessageToGameActivity("get_next_battle", string.Empty);
+			});
+		}
 	}
 
 	public void OnFightButtonClick()

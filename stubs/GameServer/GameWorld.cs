@@ -619,7 +619,8 @@ namespace GameServer
 				JsonArray awards = new JsonArray();
 				for (int i = 0; i < 16; i++)
 					awards.Add(new JsonObject { ["type"] = i % 2, ["count"] = 10 * (i + 1) });
-				host.PushCommand(player.DeviceId, "start_multiplayer_layer", Json(new JsonObject { ["awards"] = awards }));
+				randomBattles[player.DeviceId] = new RandomBattle { PointId = pointId, Awards = awards };
+				host.PushCommand(player.DeviceId, "start_multiplayer_layer", Json(new JsonObject { ["awards"] = awards.DeepClone() }));
 			}
 			return Json(new JsonObject { ["result"] = "NextStage" });
 		}

@@ -1,5 +1,5 @@
-// The tournament and guardian modes of the server stand-in: the grids the client shows, the battles
-// they start, and where the player goes after each result.
+// The tournament, guardian and random battle modes of the server stand-in: the grids the client shows,
+// the battles they start, and where the player goes after each result.
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -27,10 +27,20 @@ namespace GameServer
 			public bool Active;
 		}
 
+		// The random battle's wheel: the first ask for a battle turns it to a sector, whose award the
+		// player gets, and finds the opponent; the ask after the wheel stops starts the battle.
+		private sealed class RandomBattle
+		{
+			public string PointId;
+			public JsonArray Awards;
+			public JsonObject Opponent;
+		}
+
 		private static readonly int[] RoundStart = { 0, 8, 12, 14 };
 
 		private readonly ConcurrentDictionary<string, Tournament> tournaments = new ConcurrentDictionary<string, Tournament>();
 		private readonly ConcurrentDictionary<string, Guardians> guardians = new ConcurrentDictionary<string, Guardians>();
+		private readonly ConcurrentDictionary<string, RandomBattle> randomBattles = new ConcurrentDictionary<string, RandomBattle>();
 
 		private void StartTournament(PlayerState player, string pointId, JsonArray players)
 		{
@@ -106,6 +116,7 @@ namespace GameServer
 		{
 			Tournament tournament;
 			Guardians mode;
+			RandomBattle random = null;
 			string kind;
 			JsonNode opponent;
 			if (tournaments.TryGetValue(player.DeviceId, out tournament) && !tournament.Defeated && tournament.Round < 3)
@@ -118,21 +129,50 @@ namespace GameServer
 				kind = "guardian";
 				opponent = mode.Players[mode.Defeated.Count];
 			}
+			else if (randomBattles.TryGetValue(player.DeviceId, out random) && random.Opponent == null)
+			{
+				SpinWheel(player, random);
+				return;
+			}
+			else if (randomBattles.TryRemove(player.DeviceId, out random))
+			{
+				kind = "random";
+				opponent = random.Opponent;
+			}
 			else
 				return;
-			player.PendingAward = new JsonObject { ["mode"] = kind };
+			player.PendingAward = kind == "random" ? new JsonObject { ["point_id"] = random.PointId } : new JsonObject { ["mode"] = kind };
 			host.Push(player.DeviceId, Json(new JsonObject
 			{
 				["com"] = "battle_message",
 				["battle_command_type"] = "new_battle",
 				["data"] = new JsonObject
 				{
-					["battle_type"] = kind == "tournament" ? 3 : 9,
+					["battle_type"] = kind == "tournament" ? 3 : kind == "guardian" ? 9 : 0,
 					["battle_location"] = 0,
 					["player_index"] = 0,
 					["players"] = new JsonArray(BattlePlayer(player), BotPlayer(player, (string)opponent["name"]))
 				}
 			}));
+		}
+
+		private void SpinWheel(PlayerState player, RandomBattle random)
+		{
+			int prize = System.Random.Shared.Next(random.Awards.Count);
+			int type = (int)random.Awards[prize]["type"];
+			int count = (int)random.Awards[prize]["count"];
+			if (type < 4)
+				player.Gold += count;
+			else if (type < 8)
+				player.Crystals += count;
+			random.Opponent = new JsonObject
+			{
+				["name"] = random.PointId + "_" + prize,
+				["title_id"] = player.Level,
+				["avatar_data"] = new JsonObject { ["type"] = player.AvatarType, ["id"] = player.AvatarId, ["color"] = player.AvatarColor },
+				["prize_index"] = prize
+			};
+			host.PushCommand(player.DeviceId, "update_enemy_avatar", Json(random.Opponent));
 		}
 
 		// A mode battle is won when the bot's health reached zero; leaving it loses it.

@@ -145,7 +145,7 @@ namespace UnityEngine
 		internal static Object Placeholder(string path, Type type)
 		{
 			string n = LastPart(path);
-			if (type == typeof(Object) && n.EndsWith("Material", StringComparison.Ordinal))
+			if (type == typeof(Object) && n.Contains("Material"))
 			{
 				type = typeof(Material);
 			}

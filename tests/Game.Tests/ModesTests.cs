@@ -1,10 +1,11 @@
+using System.Collections;
 using UnityEngine;
 using Xunit;
 
 public class ModesTests
 {
 	[Fact]
-	public void ARandomBattleSpendsALifeAndShowsTheWheel()
+	public void ARandomBattleSpendsALifeSpinsTheWheelAndReturnsWithItsAward()
 	{
 		string deviceId = "random-device";
 		using (GameScene scene = new GameScene(deviceId))
@@ -18,6 +19,22 @@ public class ModesTests
 			Assert.IsType<RandomBattleMenu>(BaseMenu.current_menu);
 			Assert.Equal(lives - 1, scene.server.GetPlayer(deviceId).Lives);
 			Assert.True(scene.RunUntil(() => PlayerData.preferences.LivesCount == lives - 1));
+
+			int gold = scene.server.GetGold(deviceId);
+			WheelControl wheel = RandomBattleGridLayer.instance.wheel;
+			RandomBattleGridLayer.instance.fightButton.onClick.Invoke();
+			Assert.True(scene.RunUntil(() => wheel.isNeedRotate));
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>()));
+			int prize = ((Mathf.RoundToInt((wheel.wheelObject.transform.localEulerAngles.z - 90) / 22.5f) % 16) + 16) % 16;
+			IDictionary award = (IDictionary)((IList)RandomBattleGridLayer.gridParameters["awards"])[prize];
+			Assert.Equal(gold + (int)(double)award["count"], scene.server.GetGold(deviceId));
+
+			BattleLayer.instance.OnLeaveButtonClick();
+			BattleLayer.instance.OnConfirmLeave();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleResultMenu));
+			Object.FindObjectOfType<BattleResultLayer>().OnGetAwardButtonClick();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleMapMenu));
+			Assert.Equal(scene.server.GetGold(deviceId), PlayerData.preferences.goldCount);
 		}
 	}
 
