@@ -515,6 +515,7 @@ namespace UnityEngine
 			}
 			Component part = AddComponent(type);
 			Resources.Fill(part, 0);
+			Resources.SetPartValues(part);
 			return part;
 		}
 

@@ -357,6 +357,41 @@ namespace UnityEngine
 			{ "MapController", "VisualEffectsController" },
 		};
 
+		// The values that prefabs set on a part beside another component, from the placeholder data
+		// prefab_parts.txt: "Owner Part.field value" a line.
+		static Dictionary<string, string> prefabPartValues;
+
+		internal static void SetPartValues(Component part)
+		{
+			if (prefabPartValues == null)
+			{
+				prefabPartValues = new Dictionary<string, string>();
+				using (StreamReader reader = new StreamReader(typeof(Resources).Assembly.GetManifestResourceStream("UnityEngine.prefab_parts.txt")))
+				{
+					string line;
+					while ((line = reader.ReadLine()) != null)
+					{
+						string[] row = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+						if (row.Length == 3 && !row[0].StartsWith("#", StringComparison.Ordinal))
+						{
+							prefabPartValues[row[0] + " " + row[1]] = row[2];
+						}
+					}
+				}
+			}
+			foreach (Component owner in part.gameObject.GetComponents<Component>())
+			{
+				foreach (FieldInfo f in part.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+				{
+					string value;
+					if (f.FieldType == typeof(string) && prefabPartValues.TryGetValue(owner.GetType().Name + " " + part.GetType().Name + "." + f.Name, out value))
+					{
+						f.SetValue(part, value);
+					}
+				}
+			}
+		}
+
 		// Fields that a prefab leaves empty, since the screen's own code sets them.
 		static readonly HashSet<string> PrefabEmptyFields = new HashSet<string>
 		{

@@ -108,7 +108,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void TheWelcomeGuidesStartButtonOpensTheTrainingBattle()
+	public void TheWelcomeGuidesStartButtonOpensTheTrainingBattleAndItsDemoStrike()
 	{
 		string deviceId = "new-player";
 		using (GameScene scene = new GameScene(deviceId))
@@ -120,6 +120,7 @@ public class BattleTests
 			Assert.Equal("Monster_0_0", Battle.currentBattle.enemy.alias);
 			Assert.False(BattleLayer.instance.leaveButtonTransform.gameObject.activeSelf);
 			Assert.True(scene.RunUntil(() => scene.server.GetPlayer(deviceId).Guides[Guides.mainGuideName] == (int)Guides.MainState.Started));
+			Assert.True(scene.RunUntil(() => Battle.currentBattle.player.turns.Count == 1));
 		}
 	}
 
