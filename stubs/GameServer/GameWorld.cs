@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -676,8 +677,7 @@ namespace GameServer
 					BattleRound(player, data);
 					break;
 				case "player_want_leave":
-					bool leaverFirst = player.PendingAward == null || player.PendingAward["player_index"] == null || (int)player.PendingAward["player_index"] == 0;
-					host.Push(player.DeviceId, Json(new JsonObject { ["com"] = "battle_message", ["battle_command_type"] = "leave_accepted", ["data"] = new JsonObject { ["win_players"] = new JsonArray(!leaverFirst, leaverFirst) } }));
+					LeaveBattle(player);
 					break;
 				case "battle_finished":
 					if (!FinishModeBattle(player))
@@ -713,53 +713,107 @@ namespace GameServer
 
 		private const int HitDamage = 1000;
 
-		// One round against the bot, which defends zones 0 and 1 and attacks zone 0: a blow on a
-		// zone that is not defended takes HitDamage; the first at zero health loses.
+		// One round against the bot, which defends zones 0 and 1 and attacks zone 0, or between two
+		// players once both have sent their turn: a blow on a zone that is not defended takes
+		// HitDamage; the first at zero health loses. The battle's health and turns are kept with the
+		// first player, each side's own count and outcome with that side.
 		private void BattleRound(PlayerState player, string turn)
 		{
 			JsonObject move = (JsonObject)JsonNode.Parse(turn);
-			JsonArray attack = (JsonArray)JsonNode.Parse((string)move["attack_zones"]);
-			JsonArray defend = (JsonArray)JsonNode.Parse((string)move["defend_zones"]);
-			int start = int.Parse(CatalogPart("battle_parameters")["training_bot_health"].ToString(), CultureInfo.InvariantCulture);
 			if (player.PendingAward == null)
 				player.PendingAward = new JsonObject();
-			if (player.PendingAward["health"] == null)
-				player.PendingAward["health"] = new JsonArray(start, start);
-			JsonArray health = (JsonArray)player.PendingAward["health"];
-			bool playerHits = attack.Count > 0 && (int)attack[0] != 0 && (int)attack[0] != 1;
-			bool botHits = true;
-			foreach (JsonNode zone in defend)
-				botHits &= (int)zone != 0;
-			int oldPlayerHealth = (int)health[0];
-			int oldBotHealth = (int)health[1];
-			int playerHealth = Math.Max(0, oldPlayerHealth - (botHits ? HitDamage : 0));
-			int botHealth = Math.Max(0, oldBotHealth - (playerHits ? HitDamage : 0));
-			health[0] = playerHealth;
-			health[1] = botHealth;
-			host.Push(player.DeviceId, Json(new JsonObject
+			int index = player.PendingAward["player_index"] == null ? 0 : (int)player.PendingAward["player_index"];
+			PlayerState opponent = Opponent(player);
+			PlayerState[] sides = opponent == null ? new[] { player } : index == 0 ? new[] { player, opponent } : new[] { opponent, player };
+			lock (sides[0])
 			{
-				["com"] = "battle_message",
-				["battle_command_type"] = "round_data",
-				["data"] = new JsonObject
+				JsonObject battle = sides[0].PendingAward;
+				if (battle == null || sides[sides.Length - 1].PendingAward == null)
+					return;
+				battle["turn_" + index] = new JsonObject { ["skill_id"] = -1, ["defend_zones"] = JsonNode.Parse((string)move["defend_zones"]), ["attack_zones"] = JsonNode.Parse((string)move["attack_zones"]) };
+				if (opponent == null)
+					battle["turn_1"] = new JsonObject { ["skill_id"] = -1, ["defend_zones"] = new JsonArray(0, 1), ["attack_zones"] = new JsonArray(0) };
+				else if (battle["turn_" + (1 - index)] == null)
+					return;
+				JsonArray turns = new JsonArray(battle["turn_0"].DeepClone(), battle["turn_1"].DeepClone());
+				battle.Remove("turn_0");
+				battle.Remove("turn_1");
+				int start = int.Parse(CatalogPart("battle_parameters")["training_bot_health"].ToString(), CultureInfo.InvariantCulture);
+				if (battle["health"] == null)
+					battle["health"] = new JsonArray(start, start);
+				JsonArray health = (JsonArray)battle["health"];
+				bool[] hits = new bool[2];
+				int[] oldHealth = { (int)health[0], (int)health[1] };
+				for (int i = 0; i < 2; i++)
 				{
-					["is_first_player"] = true,
-					["attack_animations"] = new JsonArray(0, 0),
-					["block_animations"] = new JsonArray(0, 0),
-					["receive_damage_animations"] = new JsonArray(0, 0),
-					["players"] = new JsonArray(
-						new JsonObject { ["skill_id"] = -1, ["defend_zones"] = defend.DeepClone(), ["attack_zones"] = attack.DeepClone() },
-						new JsonObject { ["skill_id"] = -1, ["defend_zones"] = new JsonArray(0, 1), ["attack_zones"] = new JsonArray(0) }),
-					["turn_dump"] = new JsonObject
-					{
-						["is_hit_success"] = new JsonArray(playerHits, botHits),
-						["is_player_win"] = new JsonArray(botHealth == 0, playerHealth == 0 && botHealth > 0),
-						["hits"] = new JsonArray(
-							new JsonArray(new JsonObject(), new JsonObject { ["health"] = botHealth - oldBotHealth, ["control_health"] = botHealth }),
-							new JsonArray(new JsonObject { ["health"] = playerHealth - oldPlayerHealth, ["control_health"] = playerHealth }, new JsonObject())),
-						["on_round_end"] = new JsonArray(new JsonObject(), new JsonObject())
-					}
+					JsonArray attack = (JsonArray)turns[i]["attack_zones"];
+					hits[i] = attack.Count > 0 && !((JsonArray)turns[1 - i]["defend_zones"]).Any(zone => (int)zone == (int)attack[0]);
 				}
-			}));
+				health[0] = Math.Max(0, oldHealth[0] - (hits[1] ? HitDamage : 0));
+				health[1] = Math.Max(0, oldHealth[1] - (hits[0] ? HitDamage : 0));
+				bool[] wins = { (int)health[1] == 0, (int)health[0] == 0 && (int)health[1] > 0 };
+				for (int i = 0; i < sides.Length; i++)
+				{
+					JsonObject side = sides[i].PendingAward;
+					Count(side, "rounds_count", true);
+					Count(side, "hits", hits[i]);
+					Count(side, "blocks", !hits[1 - i]);
+					Count(side, "failed_blocks", hits[1 - i]);
+					side["won"] = wins[i];
+				}
+				string round = Json(new JsonObject
+				{
+					["com"] = "battle_message",
+					["battle_command_type"] = "round_data",
+					["data"] = new JsonObject
+					{
+						["is_first_player"] = true,
+						["attack_animations"] = new JsonArray(0, 0),
+						["block_animations"] = new JsonArray(0, 0),
+						["receive_damage_animations"] = new JsonArray(0, 0),
+						["players"] = turns,
+						["turn_dump"] = new JsonObject
+						{
+							["is_hit_success"] = new JsonArray(hits[0], hits[1]),
+							["is_player_win"] = new JsonArray(wins[0], wins[1]),
+							["hits"] = new JsonArray(
+								new JsonArray(new JsonObject(), new JsonObject { ["health"] = (int)health[1] - oldHealth[1], ["control_health"] = (int)health[1] }),
+								new JsonArray(new JsonObject { ["health"] = (int)health[0] - oldHealth[0], ["control_health"] = (int)health[0] }, new JsonObject())),
+							["on_round_end"] = new JsonArray(new JsonObject(), new JsonObject())
+						}
+					}
+				});
+				foreach (PlayerState side in sides)
+					host.Push(side.DeviceId, round);
+			}
+		}
+
+		private static void Count(JsonObject side, string key, bool counted)
+		{
+			side[key] = (side[key] == null ? 0 : (int)side[key]) + (counted ? 1 : 0);
+		}
+
+		private PlayerState Opponent(PlayerState player)
+		{
+			return player.PendingAward == null || player.PendingAward["opponent"] == null ? null : PlayerByToken(player.PendingAward["opponent"].ToString());
+		}
+
+		// The leaver loses; the other player, if any, is told and wins.
+		private void LeaveBattle(PlayerState player)
+		{
+			bool leaverFirst = player.PendingAward == null || player.PendingAward["player_index"] == null || (int)player.PendingAward["player_index"] == 0;
+			string message = Json(new JsonObject { ["com"] = "battle_message", ["battle_command_type"] = "leave_accepted", ["data"] = new JsonObject { ["win_players"] = new JsonArray(!leaverFirst, leaverFirst) } });
+			PlayerState opponent = Opponent(player);
+			lock (leaverFirst || opponent == null ? player : opponent)
+			{
+				if (player.PendingAward != null)
+					player.PendingAward["won"] = false;
+				if (opponent != null && opponent.PendingAward != null)
+					opponent.PendingAward["won"] = true;
+			}
+			host.Push(player.DeviceId, message);
+			if (opponent != null)
+				host.Push(opponent.DeviceId, message);
 		}
 
 		private string InviteForBattle(PlayerState player, PlayerState friend)
@@ -797,7 +851,7 @@ namespace GameServer
 				return "PlayerOffline";
 			foreach (PlayerState side in new[] { player, inviter })
 			{
-				side.PendingAward = new JsonObject { ["player_index"] = side == player ? 1 : 0 };
+				side.PendingAward = new JsonObject { ["player_index"] = side == player ? 1 : 0, ["opponent"] = (side == player ? inviter : player).Token };
 				host.Push(side.DeviceId, Json(new JsonObject
 				{
 					["com"] = "battle_message",
@@ -815,20 +869,31 @@ namespace GameServer
 			return "InviteSuccess";
 		}
 
+		// The result of the battle as it went for this player: its gold, xp and glory, won or lost.
 		private void FinishBattle(PlayerState player)
 		{
 			JsonObject battle = (JsonObject)CatalogPart("battle_parameters");
-			JsonArray goldOnWin = (JsonArray)battle["gold_on_win"];
-			int gold = (int)goldOnWin[Math.Min(player.Level, goldOnWin.Count - 1)];
-			int xp = (int)CatalogPart("levels")["events_data"]["win"];
-			string pointId = player.PendingAward == null ? null : (string)player.PendingAward["point_id"];
+			JsonObject result = player.PendingAward ?? new JsonObject();
+			bool won = result["won"] != null && (bool)result["won"];
+			JsonArray goldPerTitle = (JsonArray)battle[won ? "gold_on_win" : "gold_on_lose"];
+			JsonArray gloryPerTitle = (JsonArray)battle[won ? "glory_on_win" : "glory_on_lose"];
+			int gold = (int)goldPerTitle[Math.Min(player.Level, goldPerTitle.Count - 1)];
+			int glory = (int)gloryPerTitle[Math.Min(player.Level, gloryPerTitle.Count - 1)];
+			if (!won)
+				glory = -Math.Min(player.Glory, glory);
+			int xp = (int)CatalogPart("levels")["events_data"][won ? "win" : "lose"];
+			string pointId = (string)result["point_id"];
 			JsonObject award = new JsonObject
 			{
 				["old_gold"] = player.Gold,
 				["old_crystals"] = player.Crystals
 			};
 			player.Gold += gold;
-			player.Wins++;
+			player.Glory += glory;
+			if (won)
+				player.Wins++;
+			else
+				player.Loses++;
 			player.Xp += xp;
 			JsonObject levels = (JsonObject)CatalogPart("levels")["levels_data"];
 			string next = (player.Level + 1).ToString(CultureInfo.InvariantCulture);
@@ -839,9 +904,9 @@ namespace GameServer
 				int[] progress;
 				if (!player.MapProgress.TryGetValue(pointId, out progress))
 					player.MapProgress[pointId] = progress = new int[2];
-				progress[0]++;
+				progress[won ? 0 : 1]++;
 			}
-			ClanBattleFinished(player, award);
+			ClanBattleFinished(player, award, won);
 			player.PendingAward = award;
 			host.Push(player.DeviceId, Json(new JsonObject
 			{
@@ -851,13 +916,14 @@ namespace GameServer
 					["command_type"] = "battle_result_menu",
 					["data"] = new JsonObject
 					{
-						["title_loc"] = "battle_result_win",
-						["rounds_count"] = 1,
-						["hits"] = 0,
-						["blocks"] = 0,
-						["failed_blocks"] = 0,
+						["title_loc"] = "BattleResults",
+						["rounds_count"] = result["rounds_count"] == null ? 0 : (int)result["rounds_count"],
+						["hits"] = result["hits"] == null ? 0 : (int)result["hits"],
+						["blocks"] = result["blocks"] == null ? 0 : (int)result["blocks"],
+						["failed_blocks"] = result["failed_blocks"] == null ? 0 : (int)result["failed_blocks"],
 						["gained_gold"] = gold,
-						["gained_crystals"] = 0
+						["gained_crystals"] = 0,
+						["glory_count"] = glory
 					}
 				}
 			}));

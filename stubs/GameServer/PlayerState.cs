@@ -54,10 +54,32 @@ namespace GameServer
 		public int Level = 1;
 		public int Xp;
 		public int Step;
-		public int Lives;
 		public int AdditionalLives;
 		public int MaxLives;
 		public int SecondsToRestore;
+		private int lives;
+		private DateTime restoreStarted = DateTime.UtcNow;
+
+		// Lives come back one each SecondsToRestore, counted from the time the lives fell below
+		// MaxLives, up to MaxLives.
+		public int Lives
+		{
+			get { RestoreLives(); return lives; }
+			set { RestoreLives(); lives = value; }
+		}
+
+		private void RestoreLives()
+		{
+			if (lives >= MaxLives || SecondsToRestore <= 0)
+			{
+				restoreStarted = DateTime.UtcNow;
+				return;
+			}
+			int restored = Math.Min(MaxLives - lives, (int)((DateTime.UtcNow - restoreStarted).TotalSeconds / SecondsToRestore));
+			lives += restored;
+			restoreStarted = restoreStarted.AddSeconds(restored * SecondsToRestore);
+		}
+
 		public int SkinId;
 		public int FlagId;
 		public int FlagColor;
@@ -125,12 +147,13 @@ namespace GameServer
 
 		public JsonObject LiveData()
 		{
+			int secondsLeft = Lives < MaxLives ? Math.Max(0, SecondsToRestore - (int)(DateTime.UtcNow - restoreStarted).TotalSeconds) : 0;
 			return new JsonObject
 			{
 				["current_lives"] = Lives,
 				["additional_lives"] = AdditionalLives,
-				["seconds_to_restore"] = Lives < MaxLives ? SecondsToRestore : 0,
-				["seconds_to_full_restore"] = Lives < MaxLives ? SecondsToRestore * (MaxLives - Lives) : 0
+				["seconds_to_restore"] = secondsLeft,
+				["seconds_to_full_restore"] = Lives < MaxLives ? secondsLeft + SecondsToRestore * (MaxLives - Lives - 1) : 0
 			};
 		}
 

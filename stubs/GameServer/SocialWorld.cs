@@ -59,8 +59,10 @@ namespace GameServer
 				case "get_clan_info":
 					ClanState shown = FindClan(Int(form, "clan_id"));
 					return shown == null ? Json(new JsonObject { ["result"] = "Failed" }) : Json(ClanInfo(shown));
+				case "change_clan_settings":
+					return ChangeClanSettings(player, FindClan(Int(form, "clan_id")), form["description"], form["flag_data"]);
 				case "process_kick_player":
-					return KickPlayer(Int(form, "clan_id"), Int(form, "user_id"));
+					return KickPlayer(player, Int(form, "clan_id"), Int(form, "user_id"));
 				case "add_clan_invite_request":
 					return AddInvite(player, FindClan(Int(form, "clan_id")));
 				case "process_invite_request":
@@ -199,9 +201,9 @@ namespace GameServer
 			return answer;
 		}
 
-		// A finished battle of a clan quest counts for the quest and for the clan's battles, as the
-		// server counts it for the player: won.
-		private void ClanBattleFinished(PlayerState player, JsonObject award)
+		// A finished battle of a clan quest counts for the clan's battles as won or lost, and a won
+		// one for the quest.
+		private void ClanBattleFinished(PlayerState player, JsonObject award, bool won)
 		{
 			ClanState clan = FindClan(player.ClanId);
 			if (clan == null || player.PendingAward == null || player.PendingAward["clan_quest"] == null)
@@ -211,14 +213,17 @@ namespace GameServer
 			lock (clans)
 			{
 				ClanQuest(clan);
-				clan.QuestProgress[quest]++;
-				int score;
-				clan.QuestScores.TryGetValue(player.Token, out score);
-				clan.QuestScores[player.Token] = score + 1;
+				if (won)
+				{
+					clan.QuestProgress[quest]++;
+					int score;
+					clan.QuestScores.TryGetValue(player.Token, out score);
+					clan.QuestScores[player.Token] = score + 1;
+				}
 				int[] battles;
 				if (!clan.Battles.TryGetValue(pointId, out battles))
 					clan.Battles[pointId] = battles = new int[2];
-				battles[0]++;
+				battles[won ? 0 : 1]++;
 			}
 			award["clan_quest"] = quest;
 		}
@@ -326,6 +331,18 @@ namespace GameServer
 			}
 		}
 
+		private string ChangeClanSettings(PlayerState player, ClanState clan, string description, string flagData)
+		{
+			if (clan == null || clan.LeaderToken != player.Token)
+				return Json(new JsonObject { ["result"] = "Failed" });
+			lock (clans)
+			{
+				clan.Description = description ?? string.Empty;
+				clan.Flag = Flag(flagData);
+				return Json(new JsonObject { ["result"] = "Success", ["clan_info"] = ClanInfo(clan) });
+			}
+		}
+
 		private static JsonObject Flag(string flagData)
 		{
 			JsonObject sent = string.IsNullOrEmpty(flagData) ? new JsonObject() : (JsonObject)JsonNode.Parse(flagData);
@@ -341,7 +358,8 @@ namespace GameServer
 			return flag;
 		}
 
-		private string KickPlayer(int clanId, int userToken)
+		// The kicked player is told with cause 2 (kicked out), the leader gets the clan without him.
+		private string KickPlayer(PlayerState player, int clanId, int userToken)
 		{
 			ClanState clan = FindClan(clanId);
 			PlayerState member = PlayerByToken(userToken.ToString(CultureInfo.InvariantCulture));
@@ -352,8 +370,9 @@ namespace GameServer
 			host.Push(member.DeviceId, Json(new JsonObject
 			{
 				["com"] = "clan_manager",
-				["message_data"] = new JsonObject { ["on_clan_id_changed"] = new JsonObject { ["clan_id"] = -1, ["cause"] = 0 } }
+				["message_data"] = new JsonObject { ["on_clan_id_changed"] = new JsonObject { ["clan_id"] = -1, ["cause"] = 2 } }
 			}));
+			PushClanMessage(player.Token, new JsonObject { ["on_clan_data_changed"] = new JsonObject { ["clan_id"] = clan.Id, ["clan_info"] = ClanInfo(clan) } });
 			return Json(new JsonObject { ["result"] = "Success" });
 		}
 	}

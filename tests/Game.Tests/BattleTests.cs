@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -49,6 +50,9 @@ public class BattleTests
 			Assert.True(Battle.currentBattle.isBattleFinished);
 			BattleResultLayer result = UnityEngine.Object.FindObjectOfType<BattleResultLayer>();
 			Assert.Equal((scene.server.GetGold(deviceId) - goldBefore).ToString(), result.gainedGoldCountText.text);
+			Assert.Equal(Localizations.GetString(LocalizationEnum.BattleResults), result.statisticTitleText.text);
+			Assert.Equal(1, scene.server.GetPlayer(deviceId).Loses);
+			Assert.Equal(0, scene.server.GetPlayer(deviceId).Wins);
 
 			result.OnGetAwardButtonClick();
 			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleMapMenu));
@@ -85,7 +89,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void LeavingABattleWithAnotherPlayerGivesThemTheWin()
+	public void TurnsOfABattleWithAnotherPlayerReachBothAndLeavingItGivesThemTheWin()
 	{
 		using (GameScene scene = new GameScene())
 		using (HttpClient other = new HttpClient())
@@ -94,17 +98,57 @@ public class BattleTests
 			int myId = scene.server.GetPlayer(SystemInfo.deviceUniqueIdentifier).Token;
 			other.PostAsync(scene.server.Url + "/login/", new FormUrlEncodedContent(new Dictionary<string, string> { { "login_type", "3" }, { "login", "other-device" } })).Result.EnsureSuccessStatusCode();
 			GameServer.PlayerState inviter = scene.server.GetPlayer("other-device");
-			other.PostAsync(scene.server.Url + "/command/", new FormUrlEncodedContent(new Dictionary<string, string> { { "com", "invite_friend_for_battle" }, { "uid", inviter.Token.ToString() }, { "friend_id", myId.ToString() } })).Result.EnsureSuccessStatusCode();
+			Command(scene, other, inviter, "invite_friend_for_battle", "friend_id", myId.ToString());
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<IncomingBattleRequestLayer>()));
 			UnityEngine.Object.FindObjectOfType<IncomingBattleRequestLayer>().OnButtonAccept();
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>()));
+
+			ZoneButtonsComponent zones = BattleLayer.instance.zoneButtonsComponent;
+			zones.OnDefendZoneSelected(2);
+			zones.OnDefendZoneSelected(3);
+			zones.OnAttackZoneSelected(3);
+			scene.RunUntil(() => false, 1f);
+			BattleLayer.instance.OnFightButtonClick();
+			Command(scene, other, inviter, "send_message_to_game_activity", "command_type", "turn_data", "data", "{\"attack_zones\":\"[1]\",\"defend_zones\":\"[0,3]\"}");
+			Assert.True(scene.RunUntil(() => Battle.currentBattle.enemy.turns.Count == 1));
+			Assert.Equal(new[] { 1 }, Battle.currentBattle.enemy.GetCurrentTurn().attackZones);
+			Assert.Equal(2600 - 1000, Battle.currentBattle.player.controlHealth);
+			Assert.Equal(2600, Battle.currentBattle.enemy.controlHealth);
+			Assert.Equal("[3]", Listen(scene, other, inviter, "round_data")["data"]["players"][1]["attack_zones"].ToJsonString());
 
 			BattleLayer.instance.OnLeaveButtonClick();
 			BattleLayer.instance.OnConfirmLeave();
 			Assert.True(scene.RunUntil(() => Battle.currentBattle.isBattleFinished));
 			Assert.Equal(inviter.Name, Battle.currentBattle.winnerName);
 			Assert.Equal(0, Battle.currentBattle.player.health);
+			Assert.Equal("[true,false]", Listen(scene, other, inviter, "leave_accepted")["data"]["win_players"].ToJsonString());
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleResultMenu, 30f));
+			Assert.Equal(1, scene.server.GetPlayer(SystemInfo.deviceUniqueIdentifier).Loses);
+			Command(scene, other, inviter, "send_message_to_game_activity", "command_type", "battle_finished", "data", "");
+			Assert.Equal(1, (int)Listen(scene, other, inviter, "battle_result_menu")["command_parameters"]["data"]["hits"]);
+			Assert.Equal(1, inviter.Wins);
 		}
+	}
+
+	static void Command(GameScene scene, HttpClient client, GameServer.PlayerState player, string command, params string[] fields)
+	{
+		Dictionary<string, string> form = new Dictionary<string, string> { { "com", command }, { "uid", player.Token.ToString() } };
+		for (int i = 0; i < fields.Length; i += 2)
+			form[fields[i]] = fields[i + 1];
+		client.PostAsync(scene.server.Url + "/command/", new FormUrlEncodedContent(form)).Result.EnsureSuccessStatusCode();
+	}
+
+	// Waits on the player's long poll for a battle message or a command of the given type.
+	static JsonNode Listen(GameScene scene, HttpClient client, GameServer.PlayerState player, string type)
+	{
+		for (int i = 0; i < 10; i++)
+		{
+			string text = client.PostAsync(scene.server.Url + "/listen/", new FormUrlEncodedContent(new Dictionary<string, string> { { "uid", player.Token.ToString() } })).Result.Content.ReadAsStringAsync().Result;
+			JsonNode message = text.StartsWith("{") ? JsonNode.Parse(text) : null;
+			if (message != null && ((string)message["battle_command_type"] == type || message["command_parameters"] != null && (string)message["command_parameters"]["command_type"] == type))
+				return message;
+		}
+		return null;
 	}
 
 	[Fact]

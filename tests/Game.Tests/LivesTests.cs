@@ -25,7 +25,6 @@ public class LivesTests
 			Assert.IsNotType<RandomBattleMenu>(BaseMenu.current_menu);
 			Assert.Equal(0, PlayerData.preferences.LivesCount);
 
-			player.Lives = 1;
 			Assert.True(scene.RunUntil(() => !BaseLayer.IsDisplayed<NotEnoughBattlesDialogLayer>() && PlayerData.preferences.LivesCount == 1, 10f));
 			Assert.False(BaseLayer.IsDisplayed<BannerOnNotEnoughLivesLayer>());
 			Assert.Equal(1, scene.server.GetPlayer(deviceId).Lives);

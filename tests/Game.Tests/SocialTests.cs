@@ -178,7 +178,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void AClanQuestBattleCountsForTheQuestAndForTheClansBattles()
+	public void ALostClanQuestBattleCountsForTheClansBattlesAndNotForTheQuest()
 	{
 		string deviceId = System.Guid.NewGuid().ToString("N");
 		using (GameScene scene = new GameScene(deviceId))
@@ -190,26 +190,25 @@ public class SocialTests
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanLayer>()));
 			ClanLayer.instance.OnClanDailyQuestClick();
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanDailyQuestLayer>()));
-			Assert.Equal("clan_quest_monster_1", ClanDailyQuestLayer.instance.questConditionText[0].text);
-			Assert.Equal("0 / 3", ClanDailyQuestLayer.instance.questProgressBars[0].barTextComponent.text);
+			Assert.Equal("clan_quest_monster_2", ClanDailyQuestLayer.instance.questConditionText[1].text);
+			Assert.Equal("0 / 2", ClanDailyQuestLayer.instance.questProgressBars[1].barTextComponent.text);
 
-			ClanDailyQuestLayer.instance.StartQuestMission(0);
+			ClanDailyQuestLayer.instance.StartQuestMission(1);
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>()));
-			Assert.Equal("Monster_1", Battle.currentBattle.enemy.alias);
+			Assert.Equal("Monster_2", Battle.currentBattle.enemy.alias);
 			BattleLayer.instance.OnLeaveButtonClick();
 			BattleLayer.instance.OnConfirmLeave();
 			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleResultMenu));
 			Object.FindObjectOfType<BattleResultLayer>().OnGetAwardButtonClick();
-			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanDailyQuestLayer>()
-				&& ClanDailyQuestLayer.instance.questProgressBars[0].barTextComponent.text == "1 / 3"));
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanDailyQuestLayer>()));
 			Assert.IsType<ClanDailyQuestMenu>(BaseMenu.current_menu);
-			Assert.True(scene.RunUntil(() => Object.FindObjectsOfType<LeaderboardShortRowComponent>().Any(r => r.nickname == "Hero" && r.score == 1)));
+			Assert.Equal("0 / 2", ClanDailyQuestLayer.instance.questProgressBars[1].barTextComponent.text);
 
 			NavigationLayer.instance.OnButtonClansClick();
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanLayer>()));
 			ClanLayer.instance.OnClanStatisticsClick();
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanBattleDetailLayer>() && ClanBattleDetailLayer.instance.allBattlesCount.text == "1"));
-			Assert.Equal("1", ClanBattleDetailLayer.instance.allWinsCount.text);
+			Assert.Equal("0", ClanBattleDetailLayer.instance.allWinsCount.text);
 			Assert.Single(ClanBattleDetailLayer.instance.monsterRows);
 		}
 	}
