@@ -82,12 +82,12 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void DraggingABoughtSkillIntoASlotEquipsItOnBothSides()
+	public void ABoughtSkillDraggedIntoASlotIsEquippedOnBothSidesAndFillsThatSlotInBattle()
 	{
 		using (GameScene scene = new GameScene("shop-skill-slot"))
 		{
 			scene.LogIn();
-			BuySkillInDetails(scene, 1);
+			BuySkillInDetails(scene, 14);
 			SkillsSlotsLayer slots = SkillsSlotsLayer.instance;
 			Assert.False(slots.skill_rtransforms[0].gameObject.activeSelf);
 
@@ -96,10 +96,19 @@ public class ShopTests
 			Assert.True(scene.RunUntil(() => slots.flowSkill_rtransform.gameObject.activeSelf, 5f));
 			Input.SetMouseButton(0, false);
 
-			Assert.True(scene.RunUntil(() => scene.server.GetPlayer("shop-skill-slot").ActiveSkills == "1;0;0"));
+			Assert.True(scene.RunUntil(() => scene.server.GetPlayer("shop-skill-slot").ActiveSkills == "14;0;0"));
 			Assert.True(slots.skill_rtransforms[0].gameObject.activeSelf);
-			Assert.Equal(EquipmentData.DataForSkill(1).GetLocalizedName(), slots.skill_description[0].text);
+			string name = BaseSkill.GetSkillName(BaseSkill.SkillsNames.SkillActiveThrust);
+			Assert.NotEqual(BaseSkill.GetSkillName(BaseSkill.SkillsNames.SkillActiveHeal), name);
+			Assert.Equal(name, slots.skill_description[0].text);
 			Assert.False(slots.flowSkill_rtransform.gameObject.activeSelf);
+
+			MapInfo.ProcessInterface("Master_0");
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>()));
+			ActiveSkillsComponent battleSlots = BattleLayer.instance.activeSkillsComponent;
+			Assert.True(battleSlots.activeSkills[0].gameObject.activeSelf);
+			Assert.Equal(name, battleSlots.activeSkills[0].skillNametext.text);
+			Assert.False(battleSlots.emptySlots[0].activeSelf);
 		}
 	}
 
@@ -109,22 +118,22 @@ public class ShopTests
 		using (GameScene scene = new GameScene("shop-skill-upgrade"))
 		{
 			scene.LogIn();
-			BuySkillInDetails(scene, 1);
+			BuySkillInDetails(scene, 14);
 			ItemSkillDeailsLayer.instance.OnTradeButton();
 			DialogLayer dialog = (DialogLayer)BaseLayer.registered_layers[typeof(DialogLayer)];
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<DialogLayer>() && dialog.dialog.is_showed));
 			Assert.Equal("400", dialog.content_trade_operation.text_cost.text);
 			dialog.content_trade_operation.button_ok.onClick.Invoke();
 
-			Assert.True(scene.RunUntil(() => PlayerData.preferences.skillsInfo[1].is_upgrading && dialog.dialog.is_showed && dialog.content_trade_operation.text_cost.text != "400"));
-			GameServer.ItemState skill = scene.server.GetPlayer("shop-skill-upgrade").FindItem(3, 1);
+			Assert.True(scene.RunUntil(() => PlayerData.preferences.skillsInfo[14].is_upgrading && dialog.dialog.is_showed && dialog.content_trade_operation.text_cost.text != "400"));
+			GameServer.ItemState skill = scene.server.GetPlayer("shop-skill-upgrade").FindItem(3, 14);
 			Assert.True(skill.Seconds > 500);
 			Assert.Equal(1, skill.Level);
 			Assert.Equal(400, scene.server.GetGold("shop-skill-upgrade"));
 			int cost = int.Parse(dialog.content_trade_operation.text_cost.text);
 			dialog.content_trade_operation.button_ok.onClick.Invoke();
 
-			Assert.True(scene.RunUntil(() => !PlayerData.preferences.skillsInfo[1].is_upgrading && PlayerData.preferences.skillsInfo[1].level == 2));
+			Assert.True(scene.RunUntil(() => !PlayerData.preferences.skillsInfo[14].is_upgrading && PlayerData.preferences.skillsInfo[14].level == 2));
 			Assert.Equal(2, skill.Level);
 			Assert.Equal(0, skill.Seconds);
 			Assert.Equal(50 - cost, PlayerData.preferences.crystallsCount);
@@ -140,7 +149,7 @@ public class ShopTests
 		{
 			scene.LogIn();
 			OpenSkills(scene);
-			ShopSkillScrollElement skill = ShopSectionSkillsLayer.scroll_component.elements.Cast<ShopSkillScrollElement>().First(e => e.edata.itemId == 3);
+			ShopSkillScrollElement skill = ShopSectionSkillsLayer.scroll_component.elements.Cast<ShopSkillScrollElement>().First(e => e.edata.itemId == 16);
 			Assert.Equal("60", skill.text_cost.text);
 			Assert.True(skill.img_money_crystals.gameObject.activeSelf);
 			skill.OnTradeButton();
