@@ -108,6 +108,12 @@ public class SocialTests
 			Assert.Equal(10, scene.server.GetCrystals(deviceId));
 			Assert.Equal(10, PlayerData.preferences.crystallsCount);
 
+			ClanLayer.instance.OnClanSettingsClick();
+			settings = Object.FindObjectOfType<ClanSettingsLayer>();
+			settings.descriptionInput.text = "Steel first";
+			settings.OnApplyClick();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanLayer>() && ClanLayer.instance.clanDescription.text == "Steel first"));
+
 			ClanLayer.instance.LeaveClan();
 			Assert.True(scene.RunUntil(() => PlayerData.preferences.clanId == -1));
 			Assert.Equal(-1, scene.server.GetPlayer(deviceId).ClanId);
@@ -174,6 +180,37 @@ public class SocialTests
 			Assert.Equal(new[] { "Rival", scene.server.GetPlayer(deviceId).Name }, rows.Select(r => r.nicknameLabel.text));
 			Assert.True(rows[0].leaderIcon.activeSelf && rows[0].profileButtonObject.activeSelf);
 			Assert.False(rows[1].leaderIcon.activeSelf || rows[1].kickButtonObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void TheLeaderKicksAMemberWhoIsToldSoAndLeavesTheLeadersList()
+	{
+		string deviceId = System.Guid.NewGuid().ToString("N");
+		using (GameScene scene = new GameScene(deviceId))
+		{
+			PlayerState leader = LogInPlayer(scene, deviceId, "Hero");
+			CreateClan(scene, leader, "Lions");
+			PlayerState member = LogInPlayer(scene, System.Guid.NewGuid().ToString("N"), "Rival");
+			AcceptIntoClan(scene, leader, member);
+			Assert.Equal(1, (int)ClanMessage(scene, member, "on_clan_id_changed")["cause"]);
+			scene.LogIn();
+			NavigationLayer.instance.OnButtonClansClick();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanLayer>()));
+			ClanLayer.instance.OnClanMembersClick();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanMembersLayer>() && ClanMembersLayer.instance.scrollComponent.elements.Count == 2));
+			ClanMembersLayer.instance.scrollComponent.elements.Cast<ClanMemberRowComponent>().Last().OnKickButtonClick();
+			Object.FindObjectOfType<DialogLayer>().OnButtonOk();
+			Assert.Equal(2, (int)ClanMessage(scene, member, "on_clan_id_changed")["cause"]);
+			Assert.True(scene.RunUntil(() => PlayerData.preferences.clan.members.Count == 1));
+
+			NavigationLayer.instance.OnButtonBattle();
+			Assert.True(scene.RunUntil(() => !BaseLayer.IsDisplayed<ClanLayer>()));
+			NavigationLayer.instance.OnButtonClansClick();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanLayer>()));
+			ClanLayer.instance.OnClanMembersClick();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanMembersLayer>()));
+			Assert.Equal(new[] { "Hero" }, ClanMembersLayer.instance.scrollComponent.elements.Cast<ClanMemberRowComponent>().Select(r => r.nicknameLabel.text));
 		}
 	}
 
