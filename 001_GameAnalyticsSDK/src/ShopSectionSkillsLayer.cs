@@ -41,15 +41,17 @@ public class ShopSectionSkillsLayer : BaseLayer {
 	}
 
 	private void ElementAsyncLoad(){
-		// Skills are listed by card index, which is also the skill's catalog index.
-		EquipmentData ed = EquipmentData.DataForSkill (loaded_id);
-		ShopSkillScrollElement curEl = ShopSkillScrollElement.Create ();
-		curEl.SetEquipmentData (ed);
-		curEl.is_unify_size = true;
-		scroll_component.AddElement (curEl);
-		if (IsDisplayed<ShopSectionSkillsLayer> ()) {
-			if (BaseMenu.current_menu != null && BaseMenu.current_menu.loading_pool != null) {
-				BaseMenu.current_menu.loading_pool.AddImageLoadersFrom (curEl.gameObject);
+		// Skills are listed by card index, which is also the skill's catalog index; the catalog's gaps hold no levels.
+		if (CardsCatalog.cards [loaded_id].levels != null) {
+			EquipmentData ed = EquipmentData.DataForSkill (loaded_id);
+			ShopSkillScrollElement curEl = ShopSkillScrollElement.Create ();
+			curEl.SetEquipmentData (ed);
+			curEl.is_unify_size = true;
+			scroll_component.AddElement (curEl);
+			if (IsDisplayed<ShopSectionSkillsLayer> ()) {
+				if (BaseMenu.current_menu != null && BaseMenu.current_menu.loading_pool != null) {
+					BaseMenu.current_menu.loading_pool.AddImageLoadersFrom (curEl.gameObject);
+				}
 			}
 		}
 		loaded_id++;
