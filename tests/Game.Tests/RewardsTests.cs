@@ -75,6 +75,18 @@ public class RewardsTests
 	}
 
 	[Fact]
+	public void TheDailyQuestsOpenedFromTheNavigationShowNoBackButton()
+	{
+		using (GameScene scene = new GameScene())
+		{
+			scene.LogIn();
+			NavigationLayer.instance.OnButtonDailyQuestClick();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<DailyQuestLayer>()));
+			Assert.False(NavigationLayer.instance.button_Back.gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
 	public void AReachedAchievementIsClaimedFromTheProfile()
 	{
 		using (GameScene scene = new GameScene("achievement-player"))
