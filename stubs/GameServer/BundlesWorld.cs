@@ -1,10 +1,12 @@
 // The bundle files of the server stand-in: the art bundles the client downloads, each a blank file of
 // the size that the client's bundle manifest (embedded from data/PluginParams) gives for it, or, for an
-// atlas listed in bundle_assets.txt, a placeholder holding only the paths of the sprites it names.
+// atlas listed in bundle_assets.txt, a placeholder holding only the paths of the sprites it names, and for
+// a character bundle that animator_controllers.txt names, the placeholder animator controllers it holds.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace GameServer
 {
@@ -12,6 +14,7 @@ namespace GameServer
 	{
 		private static readonly Lazy<Dictionary<string, long>> bundleSizes = new Lazy<Dictionary<string, long>>(ReadBundleManifest);
 		private static readonly Lazy<Dictionary<string, string>> bundleAssets = new Lazy<Dictionary<string, string>>(ReadBundleAssets);
+		private static readonly Lazy<List<KeyValuePair<Regex, StringBuilder>>> bundleControllers = new Lazy<List<KeyValuePair<Regex, StringBuilder>>>(ReadBundleControllers);
 
 		// Each line "bundle sprite sprite ..." becomes the bundle's file: "assets/<bundle>/<sprite>.png", one a line.
 		private static Dictionary<string, string> ReadBundleAssets()
@@ -35,6 +38,34 @@ namespace GameServer
 			return files;
 		}
 
+		// Each "controller <path> <bundle> ..." and the lines below it become "assets/resources/<path>.controller"
+		// followed by those lines, indented, in each bundle whose name matches a <bundle>.
+		private static List<KeyValuePair<Regex, StringBuilder>> ReadBundleControllers()
+		{
+			List<KeyValuePair<Regex, StringBuilder>> controllers = new List<KeyValuePair<Regex, StringBuilder>>();
+			StringBuilder file = null;
+			using (Stream stream = typeof(GameWorld).Assembly.GetManifestResourceStream("GameServer.animator_controllers.txt"))
+			using (StreamReader reader = new StreamReader(stream))
+			{
+				string line;
+				while ((line = reader.ReadLine()) != null)
+				{
+					string[] row = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					if (row.Length == 0 || row[0].StartsWith("#", StringComparison.Ordinal))
+						continue;
+					if (row[0] == "controller")
+					{
+						file = new StringBuilder("assets/resources/" + row[1].ToLowerInvariant() + ".controller\n");
+						for (int i = 2; i < row.Length; i++)
+							controllers.Add(new KeyValuePair<Regex, StringBuilder>(new Regex("^" + Regex.Escape(row[i]).Replace("\\*", ".*") + "$"), file));
+						continue;
+					}
+					file.Append('\t').Append(line).Append('\n');
+				}
+			}
+			return controllers;
+		}
+
 		private static Dictionary<string, long> ReadBundleManifest()
 		{
 			Dictionary<string, long> sizes = new Dictionary<string, long>();
@@ -53,7 +84,7 @@ namespace GameServer
 		}
 
 		// The path ends in the bundle's name (bundles/<platform>/<version>/<name>); a name the manifest
-		// doesn't list has no file.
+		// doesn't list has no file, and one that holds no placeholder assets is a blank file.
 		public string Bundle(string path)
 		{
 			long size;
@@ -61,9 +92,11 @@ namespace GameServer
 			if (!bundleSizes.Value.TryGetValue(name, out size))
 				return string.Empty;
 			string assets;
-			if (bundleAssets.Value.TryGetValue(name, out assets))
-				return assets;
-			return new string('\0', (int)size);
+			bundleAssets.Value.TryGetValue(name, out assets);
+			foreach (KeyValuePair<Regex, StringBuilder> controller in bundleControllers.Value)
+				if (controller.Key.IsMatch(name))
+					assets += controller.Value.ToString();
+			return assets ?? new string('\0', (int)size);
 		}
 	}
 }

@@ -1,4 +1,5 @@
-// Part of the plain stand-in for the Unity engine: animation, sound, text meshes, colliders, physics and input that simulate nothing.
+// Part of the plain stand-in for the Unity engine: animation, sound, text meshes, colliders, physics and input that simulate nothing,
+// but for an animator that runs the states of a placeholder controller.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -279,8 +280,59 @@ namespace UnityEngine
 		public override int GetHashCode() { return ToString().GetHashCode(); }
 	}
 
+	// A placeholder controller runs the lines of its asset: "default <state>", "clip <seconds>" and
+	// "[stay] <bool> [<int>=<value> ...] -> <state>" (see the bundle placeholders of the server stand-in).
 	public class RuntimeAnimatorController : Object
 	{
+		internal sealed class State
+		{
+			public string name;
+			public bool stay;
+			public string flag;
+			public Dictionary<string, int> integers = new Dictionary<string, int>();
+		}
+
+		internal List<State> states = new List<State>();
+		internal string defaultState;
+		internal float clip;
+
+		public RuntimeAnimatorController()
+		{
+		}
+
+		internal RuntimeAnimatorController(string text)
+		{
+			foreach (string line in text.Split('\n'))
+			{
+				int arrow = line.IndexOf(" -> ", StringComparison.Ordinal);
+				if (line.StartsWith("default ", StringComparison.Ordinal))
+				{
+					defaultState = line.Substring(8);
+				}
+				else if (line.StartsWith("clip ", StringComparison.Ordinal))
+				{
+					clip = float.Parse(line.Substring(5), System.Globalization.CultureInfo.InvariantCulture);
+				}
+				else if (arrow > 0)
+				{
+					State s = new State();
+					s.name = line.Substring(arrow + 4);
+					List<string> conditions = new List<string>(line.Substring(0, arrow).Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+					s.stay = conditions[0] == "stay";
+					if (s.stay)
+					{
+						conditions.RemoveAt(0);
+					}
+					s.flag = conditions[0];
+					for (int i = 1; i < conditions.Count; i++)
+					{
+						string[] pair = conditions[i].Split('=');
+						s.integers[pair[0]] = int.Parse(pair[1]);
+					}
+					states.Add(s);
+				}
+			}
+		}
 	}
 
 	public class AnimationClip : Object
@@ -399,7 +451,8 @@ namespace UnityEngine
 
 		public bool IsName(string name)
 		{
-			return false;
+			int h = Animator.StringToHash(name);
+			return h == fullPathHash || h == shortNameHash;
 		}
 
 		public bool IsTag(string tag)
@@ -414,7 +467,20 @@ namespace UnityEngine
 
 		Dictionary<int, object> m_Parameters = new Dictionary<int, object>();
 
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+		RuntimeAnimatorController m_Controller;
+		RuntimeAnimatorController.State m_State;
+		string m_StateName;
+		float m_Entered;
+
+		public RuntimeAnimatorController runtimeAnimatorController
+		{
+			get { return m_Controller; }
+			set
+			{
+				m_Controller = value;
+				Rebind();
+			}
+		}
 		public float speed { get; set; } = 1f;
 		public bool applyRootMotion { get; set; }
 		public int layerCount { get { return 1; } }
@@ -460,9 +526,61 @@ namespace UnityEngine
 		public void Play(int stateNameHash, int layer, float normalizedTime) { }
 		public void CrossFade(string stateName, float transitionDuration) { }
 		public void CrossFade(string stateName, float transitionDuration, int layer) { }
-		public void Rebind() { }
+		public void Rebind()
+		{
+			m_State = null;
+			m_StateName = (object)m_Controller == null ? null : m_Controller.defaultState;
+			m_Entered = Time.time;
+		}
+
 		public void Update(float deltaTime) { }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+
+		// The controller runs by the game's clock: a state other than the default one goes back to it
+		// once its clip has played, unless it stays, and in the default state a set bool moves it on.
+		void Advance()
+		{
+			if (m_StateName == null || !enabled)
+			{
+				return;
+			}
+			if (m_State != null && !m_State.stay && Time.time - m_Entered >= m_Controller.clip)
+			{
+				m_State = null;
+				m_StateName = m_Controller.defaultState;
+			}
+			if (m_State != null)
+			{
+				return;
+			}
+			foreach (RuntimeAnimatorController.State s in m_Controller.states)
+			{
+				bool match = GetBool(s.flag);
+				foreach (KeyValuePair<string, int> i in s.integers)
+				{
+					match = match && GetInteger(i.Key) == i.Value;
+				}
+				if (match)
+				{
+					m_State = s;
+					m_StateName = s.name;
+					m_Entered = Time.time;
+					return;
+				}
+			}
+		}
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			Advance();
+			AnimatorStateInfo info = new AnimatorStateInfo();
+			if (m_StateName != null)
+			{
+				info.fullPathHash = StringToHash(m_StateName);
+				info.nameHash = info.fullPathHash;
+				info.shortNameHash = StringToHash(m_StateName.Substring(m_StateName.IndexOf('.') + 1));
+			}
+			return info;
+		}
 		public bool HasState(int layerIndex, int stateID) { return false; }
 	}
 

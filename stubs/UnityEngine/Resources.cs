@@ -62,6 +62,7 @@ namespace UnityEngine
 		internal static void ResetAll()
 		{
 			cache.Clear();
+			AssetBundle.s_Loaded.Clear();
 		}
 
 		public static Object Load(string path)
@@ -79,6 +80,11 @@ namespace UnityEngine
 			if (path == null)
 			{
 				return null;
+			}
+			Object held = AssetBundle.LoadHeld(path, systemTypeInstance);
+			if ((object)held != null)
+			{
+				return held;
 			}
 			string key = systemTypeInstance.FullName + "|" + path;
 			Object found;
@@ -425,33 +431,71 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		// A placeholder bundle file holds only the paths of its assets, one a line; a blank file names none.
+		// An animator controller's lines follow its path, indented.
 		string[] m_AssetNames = new string[0];
+		Dictionary<string, Object> m_Held = new Dictionary<string, Object>();
+		internal static List<AssetBundle> s_Loaded = new List<AssetBundle>();
 
 		public Object mainAsset
 		{
 			get { return null; }
 		}
 
-		static string[] ReadAssetNames(byte[] binary)
+		static AssetBundle Read(string name, byte[] binary)
 		{
+			AssetBundle b = new AssetBundle();
+			b.name = name;
 			List<string> names = new List<string>();
+			Dictionary<string, string> texts = new Dictionary<string, string>();
 			foreach (string line in System.Text.Encoding.UTF8.GetString(binary ?? new byte[0]).Split('\n'))
 			{
 				string n = line.Trim();
-				if (n.Length > 0 && n.IndexOf('\0') < 0)
+				if (line.StartsWith("\t", StringComparison.Ordinal) && names.Count > 0)
+				{
+					texts[names[names.Count - 1]] += n + "\n";
+				}
+				else if (n.Length > 0 && n.IndexOf('\0') < 0)
 				{
 					names.Add(n);
+					texts[n] = "";
 				}
 			}
-			return names.ToArray();
+			foreach (string n in names)
+			{
+				if (n.EndsWith(".controller", StringComparison.Ordinal))
+				{
+					b.m_Held[AssetPath(n)] = new RuntimeAnimatorController(texts[n]);
+				}
+			}
+			b.m_AssetNames = names.ToArray();
+			if (b.m_Held.Count > 0)
+			{
+				s_Loaded.Add(b);
+			}
+			return b;
+		}
+
+		// An asset that a loaded bundle holds, asked for by the end of its path.
+		internal static Object LoadHeld(string path, Type type)
+		{
+			string end = "/" + path.ToLowerInvariant();
+			s_Loaded.RemoveAll(b => b.m_Destroyed);
+			foreach (AssetBundle b in s_Loaded)
+			{
+				foreach (KeyValuePair<string, Object> held in b.m_Held)
+				{
+					if (held.Key.EndsWith(end, StringComparison.Ordinal) && type.IsInstanceOfType(held.Value))
+					{
+						return held.Value;
+					}
+				}
+			}
+			return null;
 		}
 
 		public static AssetBundle LoadFromMemory(byte[] binary)
 		{
-			AssetBundle b = new AssetBundle();
-			b.name = "bundle";
-			b.m_AssetNames = ReadAssetNames(binary);
-			return b;
+			return Read("bundle", binary);
 		}
 
 		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
@@ -464,13 +508,7 @@ namespace UnityEngine
 		// A missing bundle file loads as a blank bundle, as missing art does.
 		public static AssetBundle LoadFromFile(string path)
 		{
-			AssetBundle b = new AssetBundle();
-			b.name = Path.GetFileName(path);
-			if (File.Exists(path))
-			{
-				b.m_AssetNames = ReadAssetNames(File.ReadAllBytes(path));
-			}
-			return b;
+			return Read(Path.GetFileName(path), File.Exists(path) ? File.ReadAllBytes(path) : null);
 		}
 
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path)

@@ -11,6 +11,8 @@ public class BattleTests
 		using (GameScene scene = new GameScene())
 		{
 			scene.LogIn();
+			string deviceId = SystemInfo.deviceUniqueIdentifier;
+			int goldBefore = scene.server.GetGold(deviceId);
 			MapInfo.ProcessInterface("Master_0");
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>()));
 			Assert.Equal(2600, Battle.currentBattle.enemy.health);
@@ -29,7 +31,49 @@ public class BattleTests
 			Assert.Equal(new[] { 2, 3 }, Battle.currentBattle.player.GetCurrentTurn().defendZones);
 			Assert.Equal(2600 - 1000, Battle.currentBattle.enemy.controlHealth);
 			Assert.Equal(2600 - 1000, Battle.currentBattle.player.controlHealth);
+
+			PlayTurn(scene, 3, 0, 1);
+			PlayTurn(scene, 3, 0, 1);
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleResultMenu, 30f));
+			Assert.Equal(Battle.currentBattle.player.alias, Battle.currentBattle.winnerName);
+			BattleResultLayer result = UnityEngine.Object.FindObjectOfType<BattleResultLayer>();
+			Assert.Equal((scene.server.GetGold(deviceId) - goldBefore).ToString(), result.gainedGoldCountText.text);
+			result.OnGetAwardButtonClick();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleMapMenu));
+			Assert.True(scene.RunUntil(() => UnityEngine.Object.FindObjectOfType<MoneyPanelLayer>().text_gold.text == scene.server.GetGold(deviceId).ToString("### ### ##0").Trim()));
 		}
+	}
+
+	[Fact]
+	public void BotBattleLostFromTheMap()
+	{
+		using (GameScene scene = new GameScene())
+		{
+			scene.LogIn();
+			MapInfo.ProcessInterface("Master_0");
+			for (int turn = 0; turn < 3; turn++)
+			{
+				PlayTurn(scene, 0, 2, 3);
+			}
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleResultMenu, 30f));
+			Assert.Equal(Battle.currentBattle.enemy.alias, Battle.currentBattle.winnerName);
+			Assert.Equal(0, Battle.currentBattle.player.health);
+		}
+	}
+
+	// One turn through the battle screen: defend and attack zones, then the fight button, once the player's turn comes.
+	static void PlayTurn(GameScene scene, int attack, params int[] defend)
+	{
+		Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>() && BattleLayer.instance.IsPlayerTurn, 30f));
+		int turns = Battle.currentBattle.player.turns.Count;
+		foreach (int zone in defend)
+		{
+			BattleLayer.instance.zoneButtonsComponent.OnDefendZoneSelected(zone);
+		}
+		BattleLayer.instance.zoneButtonsComponent.OnAttackZoneSelected(attack);
+		scene.RunUntil(() => false, 1f);
+		BattleLayer.instance.OnFightButtonClick();
+		Assert.True(scene.RunUntil(() => Battle.currentBattle.player.turns.Count == turns + 1));
 	}
 
 	[Fact]
