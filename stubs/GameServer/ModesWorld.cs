@@ -206,11 +206,11 @@ namespace GameServer
 			player.PendingAward = new JsonObject { ["mode"] = kind, ["old_gold"] = player.Gold, ["old_crystals"] = player.Crystals };
 			host.PushCommand(player.DeviceId, "battle_result_menu", Json(new JsonObject
 			{
-				["title_loc"] = won ? "battle_result_win" : "battle_result_lose",
-				["rounds_count"] = 1,
-				["hits"] = 0,
-				["blocks"] = 0,
-				["failed_blocks"] = 0,
+				["title_loc"] = kind == "tournament" ? "TournamentResults" : "BattleResults",
+				["rounds_count"] = battle["rounds_count"] == null ? 0 : (int)battle["rounds_count"],
+				["hits"] = battle["hits"] == null ? 0 : (int)battle["hits"],
+				["blocks"] = battle["blocks"] == null ? 0 : (int)battle["blocks"],
+				["failed_blocks"] = battle["failed_blocks"] == null ? 0 : (int)battle["failed_blocks"],
 				["gained_gold"] = 0,
 				["gained_crystals"] = 0
 			}));

@@ -24,6 +24,7 @@ public class TournamentTests
 			LoseBattle(scene);
 			Assert.Equal(BattleType.TOURNAMENT_BATTLE, Battle.currentBattle.battleType);
 			Assert.Equal("Tournament_1_1", Battle.currentBattle.enemy.alias);
+			Assert.Equal(Localizations.GetString(LocalizationEnum.TournamentResults), Object.FindObjectOfType<BattleResultLayer>().statisticTitleText.text);
 			Object.FindObjectOfType<BattleResultLayer>().OnGetAwardButtonClick();
 
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<TournamentGridLayer>() && grid.winnerName.text == "Tournament_1_1"));
