@@ -49,6 +49,9 @@ public static class Program
         mainCamera.AddComponent<Camera>();
         mainCamera.AddComponent<CameraPosition>();
         mainCamera.AddComponent<CameraTurnAnimation>();
+        GameObject camera2D = new GameObject("2DCamera");
+        camera2D.AddComponent<Camera>().orthographic = true;
+        camera2D.AddComponent<SpriteCreator>();
         root.SetActive(true);
         return main;
     }

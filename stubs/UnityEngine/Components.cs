@@ -13,6 +13,7 @@ namespace UnityEngine
 		Right
 	}
 
+	[RequireComponent(typeof(MeshRenderer))]
 	public class TextMesh : Component
 	{
 		public string text { get; set; } = "";

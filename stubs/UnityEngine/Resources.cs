@@ -159,6 +159,10 @@ namespace UnityEngine
 			{
 				type = typeof(AudioClip);
 			}
+			if (type == typeof(Object) && path.StartsWith("Fonts/", StringComparison.Ordinal))
+			{
+				type = typeof(Font);
+			}
 			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				GameObject go = MakePrefab(n, type);

@@ -33,6 +33,21 @@ public class MapTests
 	}
 
 	[Fact]
+	public void AGoldPointsAwardRisesOverItsMarker()
+	{
+		using (GameScene scene = new GameScene())
+		{
+			scene.LogIn();
+			int goldBefore = scene.server.GetGold(SystemInfo.deviceUniqueIdentifier);
+			NavigationLayer.instance.OnButtonBattle();
+			Assert.True(scene.RunUntil(() => GameObject.Find("MapPoint_Gold_1") != null));
+			MapInfo.ProcessInterface("Gold_1");
+			Assert.True(scene.RunUntil(() => GameObject.Find("AwardCount") != null));
+			Assert.Equal((scene.server.GetGold(SystemInfo.deviceUniqueIdentifier) - goldBefore).ToString(), GameObject.Find("AwardCount").GetComponent<TextMesh>().text);
+		}
+	}
+
+	[Fact]
 	public void AFailedFacebookSignInTellsTheLoginScreenAndThePlayerStillPlaysByDeviceId()
 	{
 		string deviceId = Guid.NewGuid().ToString("N");
