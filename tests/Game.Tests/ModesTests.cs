@@ -22,6 +22,7 @@ public class ModesTests
 
 			int gold = scene.server.GetGold(deviceId);
 			WheelControl wheel = RandomBattleGridLayer.instance.wheel;
+			Assert.NotNull(wheel.awardObjects[15]);
 			RandomBattleGridLayer.instance.fightButton.onClick.Invoke();
 			Assert.True(scene.RunUntil(() => wheel.isNeedRotate));
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>()));
