@@ -20,22 +20,28 @@ namespace GameServer
 		private static Dictionary<string, string> ReadBundleAssets()
 		{
 			Dictionary<string, string> files = new Dictionary<string, string>();
-			using (Stream stream = typeof(GameWorld).Assembly.GetManifestResourceStream("GameServer.bundle_assets.txt"))
+			foreach (string line in PlaceholderLines("GameServer.bundle_assets.txt"))
+			{
+				string[] row = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+				StringBuilder file = new StringBuilder();
+				for (int i = 1; i < row.Length; i++)
+					file.Append("assets/").Append(row[0]).Append('/').Append(row[i]).Append(".png\n");
+				files[row[0]] = file.ToString();
+			}
+			return files;
+		}
+
+		// The lines of an embedded placeholder file, less blank lines and "#" comments.
+		private static IEnumerable<string> PlaceholderLines(string resource)
+		{
+			using (Stream stream = typeof(GameWorld).Assembly.GetManifestResourceStream(resource))
 			using (StreamReader reader = new StreamReader(stream))
 			{
 				string line;
 				while ((line = reader.ReadLine()) != null)
-				{
-					string[] row = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-					if (row.Length == 0 || row[0].StartsWith("#", StringComparison.Ordinal))
-						continue;
-					StringBuilder file = new StringBuilder();
-					for (int i = 1; i < row.Length; i++)
-						file.Append("assets/").Append(row[0]).Append('/').Append(row[i]).Append(".png\n");
-					files[row[0]] = file.ToString();
-				}
+					if (line.Trim().Length > 0 && !line.TrimStart().StartsWith("#", StringComparison.Ordinal))
+						yield return line;
 			}
-			return files;
 		}
 
 		// Each "controller <path> <bundle> ..." and the lines below it become "assets/resources/<path>.controller"
@@ -44,24 +50,17 @@ namespace GameServer
 		{
 			List<KeyValuePair<Regex, StringBuilder>> controllers = new List<KeyValuePair<Regex, StringBuilder>>();
 			StringBuilder file = null;
-			using (Stream stream = typeof(GameWorld).Assembly.GetManifestResourceStream("GameServer.animator_controllers.txt"))
-			using (StreamReader reader = new StreamReader(stream))
+			foreach (string line in PlaceholderLines("GameServer.animator_controllers.txt"))
 			{
-				string line;
-				while ((line = reader.ReadLine()) != null)
+				string[] row = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+				if (row[0] == "controller")
 				{
-					string[] row = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-					if (row.Length == 0 || row[0].StartsWith("#", StringComparison.Ordinal))
-						continue;
-					if (row[0] == "controller")
-					{
-						file = new StringBuilder("assets/resources/" + row[1].ToLowerInvariant() + ".controller\n");
-						for (int i = 2; i < row.Length; i++)
-							controllers.Add(new KeyValuePair<Regex, StringBuilder>(new Regex("^" + Regex.Escape(row[i]).Replace("\\*", ".*") + "$"), file));
-						continue;
-					}
-					file.Append('\t').Append(line).Append('\n');
+					file = new StringBuilder("assets/resources/" + row[1].ToLowerInvariant() + ".controller\n");
+					for (int i = 2; i < row.Length; i++)
+						controllers.Add(new KeyValuePair<Regex, StringBuilder>(new Regex("^" + Regex.Escape(row[i]).Replace("\\*", ".*") + "$"), file));
+					continue;
 				}
+				file.Append('\t').Append(line).Append('\n');
 			}
 			return controllers;
 		}

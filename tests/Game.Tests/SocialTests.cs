@@ -191,12 +191,7 @@ public class SocialTests
 			Assert.Equal(leader.ClanId, PlayerData.preferences.clanId);
 			Assert.True(ClanLayer.instance.exitFromClan.gameObject.activeSelf);
 
-			NavigationLayer.instance.OnButtonBattle();
-			Assert.True(scene.RunUntil(() => !BaseLayer.IsDisplayed<ClanLayer>()));
-			NavigationLayer.instance.OnButtonClansClick();
-			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanLayer>()));
-			ClanLayer.instance.OnClanMembersClick();
-			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanMembersLayer>()));
+			ReopenClanMembers(scene);
 			List<ClanMemberRowComponent> rows = ClanMembersLayer.instance.scrollComponent.elements.Cast<ClanMemberRowComponent>().ToList();
 			Assert.Equal(new[] { "Rival", scene.server.GetPlayer(deviceId).Name }, rows.Select(r => r.nicknameLabel.text));
 			Assert.True(rows[0].leaderIcon.activeSelf && rows[0].profileButtonObject.activeSelf);
@@ -225,12 +220,7 @@ public class SocialTests
 			Assert.Equal(2, (int)ClanMessage(scene, member, "on_clan_id_changed")["cause"]);
 			Assert.True(scene.RunUntil(() => PlayerData.preferences.clan.members.Count == 1));
 
-			NavigationLayer.instance.OnButtonBattle();
-			Assert.True(scene.RunUntil(() => !BaseLayer.IsDisplayed<ClanLayer>()));
-			NavigationLayer.instance.OnButtonClansClick();
-			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanLayer>()));
-			ClanLayer.instance.OnClanMembersClick();
-			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanMembersLayer>()));
+			ReopenClanMembers(scene);
 			Assert.Equal(new[] { "Hero" }, ClanMembersLayer.instance.scrollComponent.elements.Cast<ClanMemberRowComponent>().Select(r => r.nicknameLabel.text));
 		}
 	}
@@ -329,5 +319,16 @@ public class SocialTests
 			Assert.True(scene.RunUntil(() => ChannelMessages(scene, rival, channel).Count == 2));
 			Assert.Equal("anytime", (string)ChannelMessages(scene, rival, channel)[0]["txt"]);
 		}
+	}
+
+	// Leaves the clan screens for the map and opens the clan's members again.
+	static void ReopenClanMembers(GameScene scene)
+	{
+		NavigationLayer.instance.OnButtonBattle();
+		Assert.True(scene.RunUntil(() => !BaseLayer.IsDisplayed<ClanLayer>()));
+		NavigationLayer.instance.OnButtonClansClick();
+		Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanLayer>()));
+		ClanLayer.instance.OnClanMembersClick();
+		Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<ClanMembersLayer>()));
 	}
 }
