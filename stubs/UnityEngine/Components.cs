@@ -291,6 +291,7 @@ namespace UnityEngine
 			public bool stay;
 			public string flag;
 			public Dictionary<string, int> integers = new Dictionary<string, int>();
+			public Dictionary<string, float[]> floats = new Dictionary<string, float[]>();
 		}
 
 		internal List<State> states = new List<State>();
@@ -317,7 +318,13 @@ namespace UnityEngine
 				else if (arrow > 0)
 				{
 					State s = new State();
-					s.name = line.Substring(arrow + 4);
+					string[] curves = line.Substring(arrow + 4).Split(new string[] { " | " }, StringSplitOptions.None);
+					s.name = curves[0];
+					foreach (string curve in curves.Length > 1 ? curves[1].Split(' ') : new string[0])
+					{
+						string[] window = curve.Split('@', '-');
+						s.floats[window[0]] = new float[] { float.Parse(window[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(window[2], System.Globalization.CultureInfo.InvariantCulture) };
+					}
 					List<string> conditions = new List<string>(line.Substring(0, arrow).Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
 					s.stay = conditions[0] == "stay";
 					if (s.stay)
@@ -517,7 +524,17 @@ namespace UnityEngine
 		public int GetInteger(int id) { return Get<int>(id); }
 		public void SetFloat(string name, float value) { m_Parameters[StringToHash(name)] = value; }
 		public void SetFloat(int id, float value) { m_Parameters[id] = value; }
-		public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
+		public float GetFloat(string name)
+		{
+			float[] window;
+			Advance();
+			if (m_State != null && m_State.floats.TryGetValue(name, out window))
+			{
+				float t = Time.time - m_Entered;
+				return t >= window[0] && t <= window[1] ? 1f : 0f;
+			}
+			return Get<float>(StringToHash(name));
+		}
 		public float GetFloat(int id) { return Get<float>(id); }
 		public void Play(string stateName) { }
 		public void Play(string stateName, int layer) { }

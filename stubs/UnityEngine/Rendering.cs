@@ -556,7 +556,7 @@ namespace UnityEngine
 			this.name = name;
 		}
 
-		public Material material { get; set; }
+		public Material material { get; set; } = new Material((Shader)null);
 
 		public bool dynamic
 		{

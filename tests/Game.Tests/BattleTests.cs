@@ -32,6 +32,7 @@ public class BattleTests
 			Assert.Equal(new[] { 2, 3 }, Battle.currentBattle.player.GetCurrentTurn().defendZones);
 			Assert.Equal(2600 - 1000, Battle.currentBattle.enemy.controlHealth);
 			Assert.Equal(2600 - 1000, Battle.currentBattle.player.controlHealth);
+			Assert.True(scene.RunUntil(() => Battle.currentBattle.enemy.health == 2600 - 1000 && Battle.currentBattle.player.health == 2600 - 1000));
 
 			PlayTurn(scene, 3, 0, 1);
 			PlayTurn(scene, 3, 0, 1);
