@@ -196,7 +196,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void TheWelcomeGuidesStartButtonOpensTheTrainingBattleAndItsDemoStrike()
+	public void TheWelcomeGuidesStartButtonOpensTheTrainingBattleAndItsDemoStrikeAndLeadsToTheShopGuide()
 	{
 		string deviceId = "new-player";
 		using (GameScene scene = new GameScene(deviceId))
@@ -209,6 +209,26 @@ public class BattleTests
 			Assert.False(BattleLayer.instance.leaveButtonTransform.gameObject.activeSelf);
 			Assert.True(scene.RunUntil(() => scene.server.GetPlayer(deviceId).Guides[Guides.mainGuideName] == (int)Guides.MainState.Started));
 			Assert.True(scene.RunUntil(() => Battle.currentBattle.player.turns.Count == 1));
+
+			GuideTrainingBattleLayer guide = GuideTrainingBattleLayer.instance;
+			Assert.True(scene.RunUntil(() => BattleLayer.instance.IsPlayerTurn, 30f));
+			scene.RunUntil(() => false, 1f);
+			guide.OnDefendZoneSelected(1);
+			guide.OnDefendZoneSelected(3);
+			guide.OnAttackZoneSelected(2);
+			Assert.True(scene.RunUntil(() => !BaseLayer.IsDisplayed<GuideTrainingBattleLayer>()));
+			BattleLayer.instance.OnFightButtonClick();
+			Assert.True(scene.RunUntil(() => Battle.currentBattle.player.turns.Count == 2));
+			while (Battle.currentBattle.enemy.controlHealth > 0)
+				PlayTurn(scene, 2, 1, 3);
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleResultMenu, 30f));
+			Assert.Equal(Battle.currentBattle.player.alias, Battle.currentBattle.winnerName);
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<GuideEndBattle>()));
+			UnityEngine.Object.FindObjectOfType<GuideEndBattle>().OnGetAwardClick();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<GuideGoToPurchaseSkillLayer>(), 30f));
+			UnityEngine.Object.FindObjectOfType<GuideGoToPurchaseSkillLayer>().OnShopButtonClick();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is EquipMenu && BaseLayer.IsDisplayed<GuideGoSkillShopLayer>(), 30f));
+			Assert.Equal((int)Guides.MainState.GoToShop, scene.server.GetPlayer(deviceId).Guides[Guides.mainGuideName]);
 		}
 	}
 
