@@ -228,7 +228,7 @@ public class BattleTests
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<GuideGoToPurchaseSkillLayer>(), 30f));
 			UnityEngine.Object.FindObjectOfType<GuideGoToPurchaseSkillLayer>().OnShopButtonClick();
 			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is EquipMenu && BaseLayer.IsDisplayed<GuideGoSkillShopLayer>(), 30f));
-			Assert.Equal((int)Guides.MainState.GoToShop, scene.server.GetPlayer(deviceId).Guides[Guides.mainGuideName]);
+			Assert.True(scene.RunUntil(() => scene.server.GetPlayer(deviceId).Guides[Guides.mainGuideName] == (int)Guides.MainState.GoToShop));
 		}
 	}
 
