@@ -230,6 +230,8 @@ public class BattleTests
 			UnityEngine.Object.FindObjectOfType<GuideGoToPurchaseSkillLayer>().OnShopButtonClick();
 			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is EquipMenu && BaseLayer.IsDisplayed<GuideGoSkillShopLayer>(), 30f));
 			Assert.True(scene.RunUntil(() => scene.server.GetPlayer(deviceId).Guides[Guides.mainGuideName] == (int)Guides.MainState.GoToShop));
+			UnityEngine.Object.FindObjectOfType<GuideGoSkillShopLayer>().OnSkillSectionButtonClick();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<GuidePurchaseSkillLayer>(), 30f));
 		}
 	}
 
