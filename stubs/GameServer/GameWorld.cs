@@ -812,7 +812,12 @@ namespace GameServer
 
 		private static void Count(JsonObject side, string key, bool counted)
 		{
-			side[key] = (side[key] == null ? 0 : (int)side[key]) + (counted ? 1 : 0);
+			side[key] = Tally(side, key) + (counted ? 1 : 0);
+		}
+
+		private static int Tally(JsonObject side, string key)
+		{
+			return side[key] == null ? 0 : (int)side[key];
 		}
 
 		private PlayerState Opponent(PlayerState player)
@@ -939,10 +944,10 @@ namespace GameServer
 					["data"] = new JsonObject
 					{
 						["title_loc"] = "BattleResults",
-						["rounds_count"] = result["rounds_count"] == null ? 0 : (int)result["rounds_count"],
-						["hits"] = result["hits"] == null ? 0 : (int)result["hits"],
-						["blocks"] = result["blocks"] == null ? 0 : (int)result["blocks"],
-						["failed_blocks"] = result["failed_blocks"] == null ? 0 : (int)result["failed_blocks"],
+						["rounds_count"] = Tally(result, "rounds_count"),
+						["hits"] = Tally(result, "hits"),
+						["blocks"] = Tally(result, "blocks"),
+						["failed_blocks"] = Tally(result, "failed_blocks"),
 						["gained_gold"] = gold,
 						["gained_crystals"] = 0,
 						["glory_count"] = glory

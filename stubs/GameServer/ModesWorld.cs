@@ -207,10 +207,10 @@ namespace GameServer
 			host.PushCommand(player.DeviceId, "battle_result_menu", Json(new JsonObject
 			{
 				["title_loc"] = kind == "tournament" ? "TournamentResults" : "BattleResults",
-				["rounds_count"] = battle["rounds_count"] == null ? 0 : (int)battle["rounds_count"],
-				["hits"] = battle["hits"] == null ? 0 : (int)battle["hits"],
-				["blocks"] = battle["blocks"] == null ? 0 : (int)battle["blocks"],
-				["failed_blocks"] = battle["failed_blocks"] == null ? 0 : (int)battle["failed_blocks"],
+				["rounds_count"] = Tally(battle, "rounds_count"),
+				["hits"] = Tally(battle, "hits"),
+				["blocks"] = Tally(battle, "blocks"),
+				["failed_blocks"] = Tally(battle, "failed_blocks"),
 				["gained_gold"] = 0,
 				["gained_crystals"] = 0
 			}));

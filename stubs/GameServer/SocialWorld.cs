@@ -110,8 +110,9 @@ namespace GameServer
 				}
 			}
 			JsonObject answer = new JsonObject { ["result"] = "Success", ["data"] = rows };
-			if (own != null && (int)ClanRow(own)["league"] != league)
-				answer["current_clan"] = ClanRow(own);
+			JsonObject ownRow = own == null ? null : ClanRow(own);
+			if (ownRow != null && (int)ownRow["league"] != league)
+				answer["current_clan"] = ownRow;
 			return Json(answer);
 		}
 
