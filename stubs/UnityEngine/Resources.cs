@@ -155,6 +155,10 @@ namespace UnityEngine
 			{
 				type = typeof(Material);
 			}
+			if (type == typeof(Object) && path.Contains("Materials/"))
+			{
+				type = typeof(Material);
+			}
 			if (type == typeof(Object) && path.StartsWith("Sounds/", StringComparison.Ordinal))
 			{
 				type = typeof(AudioClip);

@@ -27,6 +27,7 @@ public class BattleTests
 			scene.RunUntil(() => false, 1f);
 			BattleLayer.instance.OnFightButtonClick();
 			Assert.True(scene.RunUntil(() => Battle.currentBattle.player.turns.Count == 1));
+			Assert.True(scene.RunUntil(() => System.Array.Exists(UnityEngine.Object.FindObjectsOfType<HideByTimer>(), blood => blood.GetComponent<MeshFilter>().mesh.vertices.Length == 4 && blood.GetComponent<Renderer>().material != null)));
 
 			Assert.Equal(new[] { 3 }, Battle.currentBattle.player.GetCurrentTurn().attackZones);
 			Assert.Equal(new[] { 2, 3 }, Battle.currentBattle.player.GetCurrentTurn().defendZones);
