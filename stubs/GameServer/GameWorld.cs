@@ -597,6 +597,11 @@ namespace GameServer
 			}
 			if (type == 0 || type == 2 || type == 11)
 				return StartModeGrid(player, pointId, type);
+			int mainGuide;
+			player.Guides.TryGetValue("main_guide", out mainGuide);
+			// Until the main guide ends, a lord gives his quest in his dialog and no battle.
+			if (type == 3 && mainGuide != MainGuideEnded)
+				return Json(new JsonObject { ["result"] = "NextStage" });
 			player.PendingAward = new JsonObject { ["point_id"] = pointId };
 			int battleType = type == 1 ? 2 : type == 3 ? 4 : 0;
 			host.Push(player.DeviceId, Json(new JsonObject

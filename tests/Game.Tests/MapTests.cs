@@ -48,6 +48,39 @@ public class MapTests
 	}
 
 	[Fact]
+	public void TheMastersDialogLeadsTheMainGuideToTheFirstKnightAndItsEnd()
+	{
+		string deviceId = Guid.NewGuid().ToString("N");
+		using (GameScene scene = new GameScene(deviceId))
+		{
+			scene.LoadBundles();
+			scene.EndGuides(deviceId);
+			scene.server.GetPlayer(deviceId).Guides[Guides.mainGuideName] = (int)Guides.MainState.SkillEquipped;
+			UnityEngine.Object.FindObjectOfType<LoginLayer>().OnUdidLoginButtonPressed();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<GuideShowBossAndStartBattleLayer>(), 60f));
+			GuideShowBossAndStartBattleLayer boss = UnityEngine.Object.FindObjectOfType<GuideShowBossAndStartBattleLayer>();
+			scene.RunUntil(() => false, 4f);
+			boss.OnCloseBossMarkerClick();
+			scene.RunUntil(() => false, 1f);
+			boss.OnBossMarkerClick();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<GuideMaster_0_overlay>() && BaseLayer.IsDisplayed<CustomDialogLayer>()));
+			scene.RunUntil(() => false, 2.5f);
+			Assert.True(BaseLayer.IsDisplayed<CustomDialogLayer>() && BaseMenu.current_menu is BattleMapMenu);
+			UnityEngine.Object.FindObjectOfType<GuideMaster_0_overlay>().OnClick();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<GuideAfterMasterQuestLayer>() && !BaseLayer.IsDisplayed<CustomDialogLayer>()));
+			GuideAfterMasterQuestLayer knight = UnityEngine.Object.FindObjectOfType<GuideAfterMasterQuestLayer>();
+			Assert.True(scene.RunUntil(() => knight.randomMarkerButton.gameObject.activeSelf));
+			knight.OnRandomMarkerClick();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<MapRandomDialogLayer>()));
+			Assert.True(GuideManager.IsMainGuideEnded());
+			Assert.True(scene.RunUntil(() => scene.server.GetPlayer(deviceId).Guides[Guides.mainGuideName] == (int)Guides.MainState.Ended));
+			Assert.DoesNotContain(BaseLayer.registered_layers.Values, layer => layer.GetType().Name.StartsWith("Guide") && BaseLayer.IsDisplayed(layer));
+			MapRandomDialogLayer.instance.OnFightButtonClick();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<RandomBattleGridLayer>()));
+		}
+	}
+
+	[Fact]
 	public void AFailedFacebookSignInTellsTheLoginScreenAndThePlayerStillPlaysByDeviceId()
 	{
 		string deviceId = Guid.NewGuid().ToString("N");
