@@ -737,8 +737,10 @@ namespace GameServer
 
 		// One round against the bot, which defends zones 0 and 1 and attacks zone 0, or between two
 		// players once both have sent their turn: a blow on a zone that is not defended takes
-		// HitDamage; the first at zero health loses. The battle's health and turns are kept with the
-		// first player, each side's own count and outcome with that side.
+		// HitDamage; the first at zero health loses. Each side's rage, less the rage_cost of the skill
+		// its turn activates, grows per blow landed and per blow received or blocked, up to the limit.
+		// The battle's health, rage and turns are kept with the first player, each side's own count
+		// and outcome with that side.
 		private void BattleRound(PlayerState player, string turn)
 		{
 			JsonObject move = (JsonObject)JsonNode.Parse(turn);
@@ -752,7 +754,7 @@ namespace GameServer
 				JsonObject battle = sides[0].PendingAward;
 				if (battle == null || sides[sides.Length - 1].PendingAward == null)
 					return;
-				battle["turn_" + index] = new JsonObject { ["skill_id"] = -1, ["defend_zones"] = JsonNode.Parse((string)move["defend_zones"]), ["attack_zones"] = JsonNode.Parse((string)move["attack_zones"]) };
+				battle["turn_" + index] = new JsonObject { ["skill_id"] = move["activated_skill"] == null ? -1 : int.Parse((string)move["activated_skill"], CultureInfo.InvariantCulture), ["defend_zones"] = JsonNode.Parse((string)move["defend_zones"]), ["attack_zones"] = JsonNode.Parse((string)move["attack_zones"]) };
 				if (opponent == null)
 					battle["turn_1"] = new JsonObject { ["skill_id"] = -1, ["defend_zones"] = new JsonArray(0, 1), ["attack_zones"] = new JsonArray(0) };
 				else if (battle["turn_" + (1 - index)] == null)
@@ -774,6 +776,17 @@ namespace GameServer
 				health[0] = Math.Max(0, oldHealth[0] - (hits[1] ? HitDamage : 0));
 				health[1] = Math.Max(0, oldHealth[1] - (hits[0] ? HitDamage : 0));
 				bool[] wins = { (int)health[1] == 0, (int)health[0] == 0 && (int)health[1] > 0 };
+				JsonNode parameters = CatalogPart("battle_parameters");
+				if (battle["rage"] == null)
+					battle["rage"] = new JsonArray(0, 0);
+				JsonArray rage = (JsonArray)battle["rage"];
+				int[] landed = new int[2], taken = new int[2];
+				for (int i = 0; i < 2; i++)
+				{
+					landed[i] = hits[i] ? (int)parameters["rage_for_success_hit"] : 0;
+					taken[i] = ((JsonArray)turns[1 - i]["attack_zones"]).Count > 0 ? (int)parameters["rage_for_received_hit"] : 0;
+					rage[i] = Math.Min((int)parameters["rage_limit"], Math.Max(0, (int)rage[i] - RageCost(i < sides.Length ? sides[i] : null, (int)turns[i]["skill_id"])) + landed[i] + taken[i]);
+				}
 				for (int i = 0; i < sides.Length; i++)
 				{
 					JsonObject side = sides[i].PendingAward;
@@ -799,8 +812,8 @@ namespace GameServer
 							["is_hit_success"] = new JsonArray(hits[0], hits[1]),
 							["is_player_win"] = new JsonArray(wins[0], wins[1]),
 							["hits"] = new JsonArray(
-								new JsonArray(new JsonObject(), new JsonObject { ["health"] = (int)health[1] - oldHealth[1], ["control_health"] = (int)health[1] }),
-								new JsonArray(new JsonObject { ["health"] = (int)health[0] - oldHealth[0], ["control_health"] = (int)health[0] }, new JsonObject())),
+								new JsonArray(new JsonObject { ["rage_change"] = landed[0] }, new JsonObject { ["health"] = (int)health[1] - oldHealth[1], ["control_health"] = (int)health[1], ["rage_change"] = taken[1], ["control_rage"] = (int)rage[1] }),
+								new JsonArray(new JsonObject { ["health"] = (int)health[0] - oldHealth[0], ["control_health"] = (int)health[0], ["rage_change"] = taken[0], ["control_rage"] = (int)rage[0] }, new JsonObject { ["rage_change"] = landed[1] })),
 							["on_round_end"] = new JsonArray(new JsonObject(), new JsonObject())
 						}
 					}
@@ -808,6 +821,13 @@ namespace GameServer
 				foreach (PlayerState side in sides)
 					host.Push(side.DeviceId, round);
 			}
+		}
+
+		// The rage_cost of the card in the player's active skill slot, at the level the player owns it.
+		private int RageCost(PlayerState player, int slot)
+		{
+			ItemState skill = slot < 0 ? null : player.FindItem(3, int.Parse(player.ActiveSkills.Split(';')[slot], CultureInfo.InvariantCulture));
+			return skill == null ? 0 : (int)CardLevel(skill.Id, skill.Level - 1)["rage_cost"];
 		}
 
 		private static void Count(JsonObject side, string key, bool counted)

@@ -63,6 +63,37 @@ public class BattleTests
 		}
 	}
 
+	[Fact]
+	public void RageFromBlowsLetsTheSkillInTheFirstSlotActivate()
+	{
+		using (GameScene scene = new GameScene())
+		{
+			scene.LogIn();
+			GameServer.PlayerState state = scene.server.GetPlayer(SystemInfo.deviceUniqueIdentifier);
+			state.Skills.Add(new GameServer.ItemState { Type = 3, Id = 13 });
+			state.ActiveSkills = "13;0;0";
+			MapInfo.ProcessInterface("Master_0");
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>()));
+			BattleLayer.instance.activeSkillsComponent.OnSkillPressed(0);
+			Assert.Equal(Localizations.GetString(LocalizationEnum.skill_not_ready), BattleLayer.instance.bottomText.text);
+			Assert.Equal(-1, Battle.currentBattle.player.activatedSkillId);
+
+			PlayTurn(scene, 3, 0, 1);
+			Assert.True(scene.RunUntil(() => BattleLayer.instance.playersUI[0].rageBar.currentRageCount == 20 + 10 && Battle.currentBattle.enemy.rageCount == 10));
+			PlayTurn(scene, 3, 0, 1);
+			Assert.True(scene.RunUntil(() => BattleLayer.instance.IsPlayerTurn && Battle.currentBattle.player.rageCount == 60));
+			BattleLayer.instance.activeSkillsComponent.OnSkillPressed(0);
+			Assert.Equal(0, Battle.currentBattle.player.activatedSkillId);
+			Assert.True(Battle.currentBattle.player.activeSkills[0].isSkillActivated);
+			Assert.Equal(60 - 40, Battle.currentBattle.player.rageCount);
+
+			PlayTurn(scene, 0, 0, 1);
+			Assert.True(scene.RunUntil(() => BattleLayer.instance.IsPlayerTurn));
+			Assert.Equal(60 - 40 + 10, Battle.currentBattle.player.rageCount);
+			Assert.Equal(60 - 40 + 10, (int)state.PendingAward["rage"][0]);
+		}
+	}
+
 	// One turn through the battle screen: defend and attack zones, then the fight button, once the player's turn comes.
 	static void PlayTurn(GameScene scene, int attack, params int[] defend)
 	{
