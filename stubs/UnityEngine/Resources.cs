@@ -352,6 +352,13 @@ namespace UnityEngine
 			{ "SkillsSlotsLayer.skill_description", 3 },
 		};
 
+		// Arrays whose parts carry their own place in the array, as the screens index them by it:
+		// the battle screen's second panel is the enemy's.
+		static readonly Dictionary<string, string> PrefabArrayIndexFields = new Dictionary<string, string>
+		{
+			{ "BattleLayer.playersUI", "playerIndex" },
+		};
+
 		// Parts that the screens' code finds by a name of their own.
 		static readonly Dictionary<string, string> PrefabPartNames = new Dictionary<string, string>
 		{
@@ -436,6 +443,11 @@ namespace UnityEngine
 				child.SetActive(false);
 				Component added = child.AddComponent(element);
 				array.SetValue(added, i);
+				string indexField;
+				if (PrefabArrayIndexFields.TryGetValue(c.GetType().Name + "." + name, out indexField))
+				{
+					element.GetField(indexField).SetValue(added, i);
+				}
 				if (added.GetType() != c.GetType())
 				{
 					Fill(added, depth + 1);

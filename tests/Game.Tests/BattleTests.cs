@@ -81,6 +81,9 @@ public class BattleTests
 
 			PlayTurn(scene, 3, 0, 1);
 			Assert.True(scene.RunUntil(() => BattleLayer.instance.playersUI[0].rageBar.currentRageCount == 20 + 10 && Battle.currentBattle.enemy.rageCount == 10));
+			Assert.True(scene.RunUntil(() => BattleLayer.instance.playersUI[1].rageBar.currentRageCount == 10 && BattleLayer.instance.playersUI[1].healthBar.currentProgressValue == (float)Battle.currentBattle.enemy.health / Battle.currentBattle.enemy.maxHelth));
+			Assert.NotEqual(Battle.currentBattle.player.health, Battle.currentBattle.enemy.health);
+			Assert.Equal((float)Battle.currentBattle.player.health / Battle.currentBattle.player.maxHelth, BattleLayer.instance.playersUI[0].healthBar.currentProgressValue);
 			PlayTurn(scene, 3, 0, 1);
 			Assert.True(scene.RunUntil(() => BattleLayer.instance.IsPlayerTurn && Battle.currentBattle.player.rageCount == 60));
 			BattleLayer.instance.activeSkillsComponent.OnSkillPressed(0);
