@@ -163,17 +163,25 @@ public sealed class GameScene : IDisposable
 	/// </summary>
 	public void EndGuides(string deviceId)
 	{
-		using (HttpClient client = new HttpClient())
-		{
-			client.PostAsync(server.Url + "/login/", new FormUrlEncodedContent(new Dictionary<string, string> { { "login_type", "3" }, { "login", deviceId } })).Result.EnsureSuccessStatusCode();
-		}
-		PlayerState player = server.GetPlayer(deviceId);
+		PlayerState player = NewPlayer(deviceId);
 		player.GuideProgress = (int)GuideManager.GuideState.GuideCompleted;
 		foreach (string guide in new[] { Guides.chestGuideName, Guides.skillGuideName, Guides.crixusAlertGuideName, Guides.multiplayerGuideName, Guides.chatGuideName, Guides.equipSkillGuideName, Guides.achievementGuideName, Guides.profileSettingsGuideName, Guides.clanGuideName })
 		{
 			player.Guides[guide] = Guides.NotPlayed;
 		}
 		player.Guides[Guides.mainGuideName] = (int)Guides.MainState.Ended;
+	}
+
+	/// <summary>
+	/// The server's account of a new player with this device id, its guides as the server starts them.
+	/// </summary>
+	public PlayerState NewPlayer(string deviceId)
+	{
+		using (HttpClient client = new HttpClient())
+		{
+			client.PostAsync(server.Url + "/login/", new FormUrlEncodedContent(new Dictionary<string, string> { { "login_type", "3" }, { "login", deviceId } })).Result.EnsureSuccessStatusCode();
+		}
+		return server.GetPlayer(deviceId);
 	}
 
 	public bool RunUntil(Func<bool> done, float seconds = 30f)

@@ -54,8 +54,7 @@ public class MapTests
 		using (GameScene scene = new GameScene(deviceId))
 		{
 			scene.LoadBundles();
-			scene.EndGuides(deviceId);
-			scene.server.GetPlayer(deviceId).Guides[Guides.mainGuideName] = (int)Guides.MainState.SkillEquipped;
+			scene.NewPlayer(deviceId).Guides[Guides.mainGuideName] = (int)Guides.MainState.SkillEquipped;
 			UnityEngine.Object.FindObjectOfType<LoginLayer>().OnUdidLoginButtonPressed();
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<GuideShowBossAndStartBattleLayer>(), 60f));
 			GuideShowBossAndStartBattleLayer boss = UnityEngine.Object.FindObjectOfType<GuideShowBossAndStartBattleLayer>();
@@ -77,6 +76,36 @@ public class MapTests
 			Assert.DoesNotContain(BaseLayer.registered_layers.Values, layer => layer.GetType().Name.StartsWith("Guide") && BaseLayer.IsDisplayed(layer));
 			MapRandomDialogLayer.instance.OnFightButtonClick();
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<RandomBattleGridLayer>()));
+		}
+	}
+
+	[Fact]
+	public void TheCrixusAlertShowsOnceAtTheMasterForTheStartingGearOnceTheFirstKnightIsBeaten()
+	{
+		string deviceId = Guid.NewGuid().ToString("N");
+		using (GameScene scene = new GameScene(deviceId))
+		{
+			scene.LoadBundles();
+			scene.EndGuides(deviceId);
+			GameServer.PlayerState player = scene.server.GetPlayer(deviceId);
+			player.Guides.Remove(Guides.crixusAlertGuideName);
+			player.MapProgress["Knight_0_0"] = new[] { 1, 0 };
+			UnityEngine.Object.FindObjectOfType<LoginLayer>().OnUdidLoginButtonPressed();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is StartMenu, 60f));
+
+			MapInfo.ProcessInterface("Master_0");
+			Assert.True(BaseLayer.IsDisplayed<GuideNeedEquipToKillCrixusLayer>());
+			Assert.False(BaseLayer.IsDisplayed<CustomDialogLayer>());
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>()));
+			BattleLayer.instance.OnLeaveButtonClick();
+			BattleLayer.instance.OnConfirmLeave();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleResultMenu, 30f));
+			UnityEngine.Object.FindObjectOfType<BattleResultLayer>().OnGetAwardButtonClick();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleMapMenu));
+
+			MapInfo.ProcessInterface("Master_0");
+			Assert.True(BaseLayer.IsDisplayed<CustomDialogLayer>());
+			Assert.False(BaseLayer.IsDisplayed<GuideNeedEquipToKillCrixusLayer>());
 		}
 	}
 
