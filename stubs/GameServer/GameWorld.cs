@@ -952,12 +952,7 @@ namespace GameServer
 			if (levels.ContainsKey(next) && player.Xp >= (int)levels[next])
 				player.Level++;
 			if (pointId != null)
-			{
-				int[] progress;
-				if (!player.MapProgress.TryGetValue(pointId, out progress))
-					player.MapProgress[pointId] = progress = new int[2];
-				progress[won ? 0 : 1]++;
-			}
+				CountMapPoint(player, pointId, won);
 			ClanBattleFinished(player, award, won);
 			player.PendingAward = award;
 			host.Push(player.DeviceId, Json(new JsonObject
@@ -977,6 +972,27 @@ namespace GameServer
 						["gained_crystals"] = 0,
 						["glory_count"] = glory
 					}
+				}
+			}));
+		}
+
+		// A battle at a map point counts there as a win or a loss, and the client hears the point's new totals.
+		private void CountMapPoint(PlayerState player, string pointId, bool won)
+		{
+			int[] progress;
+			if (!player.MapProgress.TryGetValue(pointId, out progress))
+				player.MapProgress[pointId] = progress = new int[2];
+			progress[won ? 0 : 1]++;
+			host.Push(player.DeviceId, Json(new JsonObject
+			{
+				["com"] = "update_map_points",
+				["points_data"] = new JsonObject
+				{
+					["updated_points"] = new JsonArray(new JsonObject
+					{
+						["id"] = pointId,
+						["data"] = new JsonObject { ["win"] = progress[0], ["lose"] = progress[1] }
+					})
 				}
 			}));
 		}

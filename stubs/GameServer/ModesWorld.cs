@@ -238,25 +238,10 @@ namespace GameServer
 			if (!tournaments.TryRemove(player.DeviceId, out tournament))
 				return;
 			bool won = !tournament.Defeated && tournament.Round == 3;
-			int[] progress;
-			if (!player.MapProgress.TryGetValue(tournament.PointId, out progress))
-				player.MapProgress[tournament.PointId] = progress = new int[2];
-			progress[won ? 0 : 1]++;
+			CountMapPoint(player, tournament.PointId, won);
 			player.TournamentCount++;
 			if (won)
 				player.TournamentWins++;
-			host.Push(player.DeviceId, Json(new JsonObject
-			{
-				["com"] = "update_map_points",
-				["points_data"] = new JsonObject
-				{
-					["updated_points"] = new JsonArray(new JsonObject
-					{
-						["id"] = tournament.PointId,
-						["data"] = new JsonObject { ["win"] = progress[0], ["lose"] = progress[1] }
-					})
-				}
-			}));
 			host.PushCommand(player.DeviceId, "leave_from_tournament", "{}");
 		}
 

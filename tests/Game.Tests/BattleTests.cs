@@ -61,6 +61,8 @@ public class BattleTests
 			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleResultMenu, 30f));
 			Assert.Equal(Battle.currentBattle.enemy.alias, Battle.currentBattle.winnerName);
 			Assert.Equal(0, Battle.currentBattle.player.health);
+			Assert.True(scene.RunUntil(() => PlayerData.preferences.MapPointProgress("Master_0").loseCount == 1));
+			Assert.Equal(0, PlayerData.preferences.MapPointProgress("Master_0").winCount);
 		}
 	}
 
@@ -99,7 +101,7 @@ public class BattleTests
 	}
 
 	// One turn through the battle screen: defend and attack zones, then the fight button, once the player's turn comes.
-	static void PlayTurn(GameScene scene, int attack, params int[] defend)
+	internal static void PlayTurn(GameScene scene, int attack, params int[] defend)
 	{
 		Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>() && BattleLayer.instance.IsPlayerTurn, 30f));
 		int turns = Battle.currentBattle.player.turns.Count;

@@ -47,6 +47,43 @@ public class MapTests
 		}
 	}
 
+	// From the random point's dialog, through the wheel, three won turns lead to the battle's result.
+	private static void WinTheWheelBattle(GameScene scene)
+	{
+		MapRandomDialogLayer.instance.OnFightButtonClick();
+		Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<RandomBattleGridLayer>()));
+		RandomBattleGridLayer.instance.fightButton.onClick.Invoke();
+		for (int turn = 0; turn < 3; turn++)
+		{
+			BattleTests.PlayTurn(scene, 3, 0);
+		}
+		Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleResultMenu, 30f));
+	}
+
+	[Fact]
+	public void AWonBattleAtAPointReachesTheMapAndUnlocksTheMarkerThatAsksForIt()
+	{
+		using (GameScene scene = new GameScene())
+		{
+			scene.LogIn();
+			NavigationLayer.instance.OnButtonBattle();
+			Assert.True(scene.RunUntil(() => GameObject.Find("MapPoint_Monster_1") != null));
+			MapMarker monster = GameObject.Find("MapPoint_Monster_1").GetComponent<MapMarker>();
+			Assert.True(monster.IsLocked);
+			MapInfo.ProcessInterface("Random_1");
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<MapRandomDialogLayer>()));
+			WinTheWheelBattle(scene);
+			Assert.Equal(1, PlayerData.preferences.MapPointProgress("Random_1").winCount);
+			UnityEngine.Object.FindObjectOfType<BattleResultLayer>().OnGetAwardButtonClick();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleMapMenu));
+			monster = GameObject.Find("MapPoint_Monster_1").GetComponent<MapMarker>();
+			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<DialogLayer>()));
+			Assert.True(monster.IsLocked);
+			UnityEngine.Object.FindObjectOfType<DialogLayer>().OnButtonCancel();
+			Assert.True(scene.RunUntil(() => !monster.IsLocked));
+		}
+	}
+
 	[Fact]
 	public void TheMastersDialogLeadsTheMainGuideToTheFirstKnightAndItsEnd()
 	{
@@ -74,8 +111,11 @@ public class MapTests
 			Assert.True(GuideManager.IsMainGuideEnded());
 			Assert.True(scene.RunUntil(() => scene.server.GetPlayer(deviceId).Guides[Guides.mainGuideName] == (int)Guides.MainState.Ended));
 			Assert.DoesNotContain(BaseLayer.registered_layers.Values, layer => layer.GetType().Name.StartsWith("Guide") && BaseLayer.IsDisplayed(layer));
-			MapRandomDialogLayer.instance.OnFightButtonClick();
-			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<RandomBattleGridLayer>()));
+			WinTheWheelBattle(scene);
+			UnityEngine.Object.FindObjectOfType<BattleResultLayer>().OnGetAwardButtonClick();
+			Assert.True(scene.RunUntil(() => BaseMenu.current_menu is BattleMapMenu));
+			MapInfo.ProcessInterface("Master_0");
+			Assert.True(BaseLayer.IsDisplayed<GuideNeedEquipToKillCrixusLayer>());
 		}
 	}
 
