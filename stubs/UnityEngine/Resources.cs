@@ -151,11 +151,7 @@ namespace UnityEngine
 		internal static Object Placeholder(string path, Type type)
 		{
 			string n = LastPart(path);
-			if (type == typeof(Object) && n.Contains("Material"))
-			{
-				type = typeof(Material);
-			}
-			if (type == typeof(Object) && path.Contains("Materials/"))
+			if (type == typeof(Object) && (n.Contains("Material") || path.Contains("Materials/")))
 			{
 				type = typeof(Material);
 			}
