@@ -144,7 +144,7 @@ public class Acalc : MonoBehaviour
 				pl[p].cards[c] = ts.Length > 0 ? ts[0] : ' ';
 				if ( pl[p].cards[c] >= 'a' && pl[p].cards[c] <= 'z' )
 					pl[p].cards[c] = (char)(pl[p].cards[c] - 32);
-				if ( pl[p].cards[c] < 'A' || pl[p].cards[c] > ('A'+ccnt) )
+				if ( pl[p].cards[c] < 'A' || pl[p].cards[c] >= ('A'+ccnt) )
 				{
 					pl[p].cards[c] = ' ';
 				}
@@ -166,16 +166,16 @@ public class Acalc : MonoBehaviour
 		Battle_sword_ddur = int.Parse (GUI.TextField (new Rect ( 640f, 270f, 40f, 25f), "" + Battle_sword_ddur));
 		
 		GUI.Label( new Rect( 740f, 270f, 150f, 25f ), "Разрушение щита: " );
-		Battle_shield_ddur = float.Parse (GUI.TextField (new Rect ( 870f, 270f, 40f, 25f), "" + Battle_shield_ddur), CultureInfo.InvariantCulture.NumberFormat );
+		Battle_shield_ddur = float.Parse (GUI.TextField (new Rect ( 870f, 270f, 40f, 25f), "" + Battle_shield_ddur.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture.NumberFormat );
 		
 		GUI.Label( new Rect( 20f, 300f, 150f, 25f ), "healthRepair: " );
 		Skill_repairCount = int.Parse (GUI.TextField (new Rect ( 160f, 300f, 40f, 25f), "" + Skill_repairCount));
 		
 		GUI.Label( new Rect( 320f, 300f, 150f, 25f ), "Armor k: " );
-		Skill_defence_k = float.Parse (GUI.TextField (new Rect ( 460f, 300f, 40f, 25f), "" + Skill_defence_k), CultureInfo.InvariantCulture.NumberFormat );
+		Skill_defence_k = float.Parse (GUI.TextField (new Rect ( 460f, 300f, 40f, 25f), "" + Skill_defence_k.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture.NumberFormat );
 		
 		GUI.Label( new Rect( 620f, 300f, 150f, 25f ), "Damage k: " );
-		Skill_damage_k = float.Parse (GUI.TextField (new Rect ( 760f, 300f, 40f, 25f), "" + Skill_damage_k), CultureInfo.InvariantCulture.NumberFormat );
+		Skill_damage_k = float.Parse (GUI.TextField (new Rect ( 760f, 300f, 40f, 25f), "" + Skill_damage_k.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture.NumberFormat );
 		
 		GUI.Label( new Rect( 20f, 330f, 150f, 25f ), "Множитель комбо: " );
 		combo_mul = int.Parse (GUI.TextField (new Rect ( 160f, 330f, 40f, 25f), "" + combo_mul));
@@ -205,7 +205,7 @@ public class Acalc : MonoBehaviour
 		}
 		iter_cnt = int.Parse (GUI.TextField (new Rect ( 720f, 400f, 40f, 25f), "" + iter_cnt));
 		GUI.Label( new Rect( 620f, 430f, 80f, 25f ), "нижняя граница:" );
-		low_pcnt = float.Parse (GUI.TextField (new Rect ( 720f, 430f, 30f, 25f), "" + low_pcnt), CultureInfo.InvariantCulture.NumberFormat);
+		low_pcnt = float.Parse (GUI.TextField (new Rect ( 720f, 430f, 30f, 25f), "" + low_pcnt.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture.NumberFormat);
 		
 		if ( GUI.Button( new Rect( 790, 400, 120, 25 ), "all card statistics" ) )
 		{
@@ -344,7 +344,8 @@ public class Acalc : MonoBehaviour
 				b_p2_hit_mx = b_p2_hit;
 			b_p2_hit_md += b_p2_hit;
 			
-			brecs[b_turns]+=1;
+			if ( b_turns < 100 )
+				brecs[b_turns]+=1;
 			if ( p1_win ) p1win_cnt++;
 		}
 		
@@ -354,16 +355,16 @@ public class Acalc : MonoBehaviour
 		b_p2_hit_md = b_p2_hit_md / iter_cnt;
 		is_brecs=true;
 		
-		// low_pcnt is compared with raw battle counts, so 5 clears every bucket with fewer than 5
+		// low_pcnt is a percentage of the batch, so 5 clears every bucket holding under 5% of the
 		// battles.
 		if ( low_pcnt > 0 )
 		{
 			for ( int i=0; i<100; i++ )
 			{
-				if ( brecs[i] < low_pcnt ) brecs[i] = 0;
+				if ( brecs[i] < low_pcnt * iter_cnt / 100f ) brecs[i] = 0;
 			}
 			while (b_turns_mn < 100 && brecs[b_turns_mn] == 0) b_turns_mn++;
-			while (b_turns_mx > 0 && brecs[b_turns_mx] == 0) b_turns_mx--;
+			while (b_turns_mx >= 100 || (b_turns_mx > 0 && brecs[b_turns_mx] == 0)) b_turns_mx--;
 		}
 		
 		b_res = "Finish " + iter_cnt + " iterations. (min-mid-max) turns: " + b_turns_mn + " - " + b_turns_md + " - " + b_turns_mx;
