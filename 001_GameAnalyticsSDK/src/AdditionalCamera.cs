@@ -110,7 +110,7 @@ public class AdditionalCamera : MonoBehaviour
         animatorScript.AddAnimationInfo("Moments.Death_FallBack", "death_back");
         animatorScript.AddAnimationInfo("Moments.Death_FallFront", "death_front");
         animatorScript.AddAnimationInfo("Moments.default", "default");
-        animatorScript.AddTrackedFlagToAnimation("PlayDeath", new string[] { "death_back, death_front"});
+        animatorScript.AddTrackedFlagToAnimation("PlayDeath", new string[] { "death_back", "death_front" });
     }
     void Start ()
     {
@@ -149,6 +149,7 @@ public class AdditionalCamera : MonoBehaviour
 
             // The start pose is copied from the main camera, so the cut to this camera shows no
             // jump.
+            instance.transform.parent = null;
             instance.pos = Camera.main.transform.position;
             instance.rot = Camera.main.transform.eulerAngles;
             instance.transform.position = instance.pos;
@@ -189,6 +190,7 @@ public class AdditionalCamera : MonoBehaviour
 
                 // Only the start pose matters here. Update blends toward the main camera's live
                 // transform each frame, not toward endPos or endRot.
+                instance.transform.parent = null;
                 instance.pos = instance.transform.position;
                 instance.rot = instance.transform.eulerAngles;
                 instance.endPos = Camera.main.transform.position;
@@ -363,6 +365,8 @@ public class AdditionalCamera : MonoBehaviour
                     Mathf.LerpAngle(rot.y, Camera.main.transform.eulerAngles.y, vp), 
                     Mathf.LerpAngle(rot.z, Camera.main.transform.eulerAngles.z, vp));
 
+                endPos = Camera.main.transform.position;
+                endRot = Camera.main.transform.eulerAngles;
                 instance.cam.fieldOfView = Mathf.Lerp(instance.fieldOfView, Camera.main.fieldOfView, vp);
             }
             else
