@@ -311,10 +311,13 @@ public class AdvancedBattle
 		{
 			for (int l = 0; l < 2; l++)
 			{
-				// Unlike the condition loop above, this loop skips no null players or skills.
+				// Like the condition loop above, this loop skips empty skill slots.
 				for (int m = 0; m < playersInBattle[l].activeSkills.Count; m++)
 				{
-					playersInBattle[l].activeSkills[m].ApplySkillEffect(k, (l == 0) ? player : enemy, (l == 0) ? enemy : player);
+					if (playersInBattle[l].activeSkills[m] != null)
+					{
+						playersInBattle[l].activeSkills[m].ApplySkillEffect(k, (l == 0) ? player : enemy, (l == 0) ? enemy : player);
+					}
 				}
 			}
 		}
