@@ -165,7 +165,10 @@ public class AnnotationComponent : MonoBehaviour
 	public void ClearAnnotations()
 	{
 		for (int i = 0; i < showedAnnotations.Count; i++)
+		{
+			Destroy(showedAnnotations[i].GetComponent<Renderer>().material);
 			DestroyImmediate(showedAnnotations[i].gameObject);
+		}
 		// Must be reset together with the container position, because the shift animation derives
 		// the position from this count.
 		showedAnnotationsCount = 0;
@@ -195,6 +198,15 @@ public class AnnotationComponent : MonoBehaviour
 		else if (annotationType == AnnotationType.NewRound)
 		{
 			ShowRoundLabel();
+			if (annotationQueue.Count > 0)
+			{
+				Timer.Add(delayBetweenAnnotations, () =>
+				{
+					AnnotationQueue queuedAnnotation = annotationQueue[0];
+					annotationQueue.RemoveAt(0);
+					ShowAnnotation(queuedAnnotation.playerIndex, queuedAnnotation.annotationType, queuedAnnotation.additionalInfo);
+				});
+			}
 			return;
 		}
 		isAnimationInProgress = true;
@@ -209,6 +221,7 @@ public class AnnotationComponent : MonoBehaviour
 		// при превышении количества сообщений удаляем первое из них
 		if (showedAnnotations.Count > 4)
 		{
+			Destroy(showedAnnotations[0].GetComponent<Renderer>().material);
 			DestroyImmediate(showedAnnotations[0].gameObject);
 			showedAnnotations.RemoveAt(0);
 		}
