@@ -474,6 +474,7 @@ public class AssetBundleLoaderLayer : BaseLayer
                         tabIndex++;
                         if (tabIndex > monstrCount) {
                             tabIndex = 0;
+                            monstrTab.gameObject.SetActive(false);
                             karlTab.gameObject.SetActive(true);
                             // After ten monsters the Karl tab returns, set up with 1 instead of
                             // the 0 used at start, and leads into KarlSkills.
