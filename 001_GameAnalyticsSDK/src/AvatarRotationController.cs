@@ -118,7 +118,7 @@ public class AvatarRotationController : MonoBehaviour
             rotationTime = 0;
             // This pose is the start of the easing after release; rotationTime is reset so the
             // easing begins from zero.
-            currentRotation = playerModel.rotation;
+            currentRotation = playerModel.localRotation;
         }
         else if(playerModel != null)
         {
