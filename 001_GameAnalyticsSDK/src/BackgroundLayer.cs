@@ -94,7 +94,7 @@ public class BackgroundLayer : BaseLayer
 
         // Reusing the same picture skips reloading; only the brightness, size and scale are
         // reapplied, and the load is marked done at once.
-        if (currentLoadedBackground == backgroundType && image_bg.sprite != null)
+        if (currentLoadedBackground == backgroundType && image_bg.sprite != null && current_bsprite == null)
         {
             is_back_loaded = true;
             image_bg.color = new Color(img_brightness, img_brightness, img_brightness);
@@ -141,7 +141,10 @@ public class BackgroundLayer : BaseLayer
         else
         {
             if (alphaTimer != null)
+            {
                 alphaTimer.Stop();
+                alphaTimer = null;
+            }
 
             current_bsprite = BundleSprite.Create(data.bundle_name, data.image_name);
 
