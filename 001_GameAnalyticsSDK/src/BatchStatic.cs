@@ -26,10 +26,10 @@ public class BatchStatic : MonoBehaviour
             mainBatchObject = new GameObject("MainBacthObject");
         }
         Renderer[] allChildRenderers = GetComponentsInChildren<Renderer>();
+        objectsForBatch4.Clear();
         for (int i = 0; i < allChildRenderers.Length; i++)
         {
-            // The dictionary persists across calls, so combining again re-adds the same objects to
-            // their lists.
+            // The dictionary is rebuilt on each call, so each object appears once in its list.
             if (!objectsForBatch4.ContainsKey(allChildRenderers[i].sharedMaterial))
             {
                 objectsForBatch4[allChildRenderers[i].sharedMaterial] = new List<GameObject>();
