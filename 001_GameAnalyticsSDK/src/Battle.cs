@@ -119,7 +119,7 @@ public class Battle : MonoBehaviour
     public static void RecursiveLoadBundles(Action newDelegate)
     {
         // This is the base case, reached once every queued bundle has loaded. The callback runs
-        // only when bundle loading is enabled.
+        // whether or not bundle loading is enabled.
         if (bundlesForLoad.Count == 0)
         {
             CameraPosition.SetPositionForScene(Application.loadedLevelName);
@@ -149,6 +149,10 @@ public class Battle : MonoBehaviour
                     newDelegate();
                 }
             }
+            else if (newDelegate != null)
+            {
+                newDelegate();
+            }
         }
         else
         {
@@ -171,17 +175,20 @@ public class Battle : MonoBehaviour
 
     public static void PreloadSomeTexturesAndResources()
     {
-        if (SpriteCreator.IsAtlaInfoLoaded("Atlases/BloodParticle"))
+        if (!SpriteCreator.IsAtlaInfoLoaded("Atlases/BloodParticle"))
         {
             SpriteCreator.LoadAtlasInfo("Atlases/BloodParticle", false);
         }
 
-        if (SpriteCreator.IsAtlaInfoLoaded("Atlases/BloodParticleGreen"))
+        if (!SpriteCreator.IsAtlaInfoLoaded("Atlases/BloodParticleGreen"))
         {
             SpriteCreator.LoadAtlasInfo("Atlases/BloodParticleGreen", false);
         }
         // Loads inventory prefabs for both fighters' skin index and gender.
-        PrefabLoader.LoadInventoryPrefabs(currentBattle.player.skinIndex, currentBattle.player.gender, currentBattle.enemy.skinIndex, currentBattle.enemy.gender);
+        if (currentBattle != null)
+        {
+            PrefabLoader.LoadInventoryPrefabs(currentBattle.player.skinIndex, currentBattle.player.gender, currentBattle.enemy.skinIndex, currentBattle.enemy.gender);
+        }
         PrefabLoader.LoadHitsAndDestroyParticles();
 
         PlaySound.PreloadSound("Equipment/Wooden/Udar v schit");
