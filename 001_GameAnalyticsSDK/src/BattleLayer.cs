@@ -121,11 +121,15 @@ public class BattleLayer : BaseLayer
                 instance.newFightButton.SetActive(false);
             }
             
-            // The guardian flag is set but never reset here, so it stays set on the reused
-            // component.
+            // The guardian flag is set for guardian battles and cleared otherwise, since the
+            // component is reused.
             if(Battle.currentBattle.battleType == BattleType.GUARDIAN_BATTLE)
             {
                 instance.playersUI[1].flagComponent.isGuardianFlag = true;
+            }
+            else
+            {
+                instance.playersUI[1].flagComponent.isGuardianFlag = false;
             }
 
             UpdateFlag(0);
@@ -462,6 +466,9 @@ public class BattleLayer : BaseLayer
 
     public void HideFightButton()
 	{
+        if ((powerTimer != null) && (powerTimer.is_active)) {
+            powerTimer.Stop();
+        }
         RectTransform fightButtontransform = (RectTransform)fightButtonObject.transform;
         // Exact zero means fully hidden. A hide requested during a running show animation is
         // dropped; the show completion handler makes up for it by hiding again when it is no
@@ -504,6 +511,7 @@ public class BattleLayer : BaseLayer
 		if(instance != null && instance.bottomPanelTimer == null && !instance.isBottomPanelShowed)
 		{
 		    instance.isBottomPanelShowed = true;
+		    int showId = ++instance.bottomPanelShowId;
 			Color tempColor = instance.bottomText.color;
 			tempColor.a = 0;
             instance.bottomText.color = tempColor;
@@ -530,9 +538,10 @@ public class BattleLayer : BaseLayer
 						{
                             instance.bottomPanelTimer = null;
                             // The hide is scheduled as a plain timer, not stored in
-                            // bottomPanelTimer, so an early HideBottomPanel does not cancel it and
-                            // it will still run later.
-                            Timer.Add(showTime, HideBottomPanel);
+                            // bottomPanelTimer; it only hides the panel it was scheduled for.
+                            Timer.Add(showTime, () => {
+                                if (instance != null && instance.bottomPanelShowId == showId) HideBottomPanel();
+                            });
 						}
 					});
 			});
@@ -972,6 +981,7 @@ public class BattleLayer : BaseLayer
     }
 
     private TimerUnit bottomPanelTimer = null;
+    private int bottomPanelShowId = 0;
 
     #region For Debug
 
