@@ -285,7 +285,7 @@ public class BattleManager : MonoBehaviour
 		Battle.currentBattle.ProcessTurn();
 	}
 
-	public static void SwapIntArrays(int[] arrayFirst, int[] arraySecond)
+	public static void SwapIntArrays(ref int[] arrayFirst, ref int[] arraySecond)
 	{
 		int[] array = arrayFirst;
 		arrayFirst = arraySecond;
