@@ -1206,9 +1206,8 @@ public class BattleMenu : MonoBehaviour
 			
 			dialog.CreateBackground(6f, 2.1f);
 			
-			// The text is passed as a literal string here and is never looked up through
-			// Localizations.
-			dialog.ContentObject = SpriteCreator.createTextLabel("HintLabel", "Localizations.GetString(LocalizationEnum.OpponentMayBeDisconnected)", 0.12f, TextAnchor.MiddleCenter, TextAlignment.Center,MainMenu.GetBrownColor(1f));
+			// The text is looked up through Localizations.
+			dialog.ContentObject = SpriteCreator.createTextLabel("HintLabel", Localizations.GetString(LocalizationEnum.OpponentMayBeDisconnected), 0.12f, TextAnchor.MiddleCenter, TextAlignment.Center,MainMenu.GetBrownColor(1f));
 			dialog.CreateFader(true, (a,b) => {});
 	
 			dialog.onFinishHidingDelegate = () => {
