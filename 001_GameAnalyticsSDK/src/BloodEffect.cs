@@ -584,7 +584,7 @@ public class BloodEffect : MonoBehaviour
                         float resultValue = Mathf.SmoothStep(1f, 0.75f, animationTime);
                         expDigits.transform.localScale = new Vector3(resultValue, resultValue, resultValue);
                         float yPosition = Mathf.Lerp(labelStartPosition.y + SpriteCreator.getRealSizeY(0.1f), labelStartPosition.y + SpriteCreator.getRealSizeY(0.3f), animationTime);
-                        float xPosition = Mathf.Lerp(labelStartPosition.x - SpriteCreator.getRealSizeX(0.05f), labelStartPosition.x - SpriteCreator.getRealSizeY(0.1f), animationTime);
+                        float xPosition = Mathf.Lerp(labelStartPosition.x - SpriteCreator.getRealSizeX(0.05f), labelStartPosition.x - SpriteCreator.getRealSizeX(0.1f), animationTime);
                         if (!isNeedFreezeXAxis)
                             expDigits.transform.position = new Vector3(xPosition, yPosition, labelStartPosition.z);
                         else
