@@ -63,7 +63,7 @@ public class CameraTurnAnimation : MonoBehaviour
 			float startFoV = instance.cameraComponent.fieldOfView;
 			Timer.Add(1, delegate (float animaionTime)
 			{
-				if (instance != null)
+				if (instance != null && pointIndex < rotationArray.Length)
 				{
 					Vector3 newRotation = new Vector3();
 					// LerpAngle takes the shortest way round, so a start of 350 and a target of 10
