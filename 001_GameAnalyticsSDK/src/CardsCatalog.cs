@@ -52,6 +52,7 @@ public class CardsCatalog : MonoBehaviour
 
 					// A later entry with the same id replaces the earlier one.
 					listCards[cardIndex] = new CardParams();
+					listCards[cardIndex].id = cardIndex;
 
 					if (paramObj.Contains("cost"))
 					{
