@@ -650,9 +650,9 @@ public class CardsSlider : MonoBehaviour
 			{
 				for (int i = 0; i < this.needAnimatedLocks.Count; i++)
 				{
-					visibleCards[0] = ((0 - (globalOffset + 1)) >= 0) ?  (0 - (globalOffset + 1)) : (countCards - (globalOffset + 1));
-					visibleCards[1] = ((0 - (globalOffset)) >= 0) ?  (0 - (globalOffset)) : (countCards -(globalOffset));
-					visibleCards[2] = ((0 - (globalOffset - 1)) >= 0) ?  (0 - (globalOffset - 1)) : (countCards - (globalOffset - 1));
+					visibleCards[0] = ((0 - (globalOffset + 1)) % countCards + countCards) % countCards;
+					visibleCards[1] = ((0 - (globalOffset)) % countCards + countCards) % countCards;
+					visibleCards[2] = ((0 - (globalOffset - 1)) % countCards + countCards) % countCards;
 						
 					for (int j = 0; j < visibleCards.Length; j++)
 					{
