@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// Fades its text renderers out as the camera moves beyond 10 units and restores full opacity once
@@ -14,6 +15,8 @@ public class ChangeTextColorOnCamera : MonoBehaviour {
 	private Transform 		selfTransform;
 
 	private bool			transformChanged = true;
+
+	private List<Material>	materialCopies = new List<Material>();
 	
 	void Start () 
 	{
@@ -22,9 +25,21 @@ public class ChangeTextColorOnCamera : MonoBehaviour {
 		{
 			// Each renderer gets its own material copy so changing its color below does not affect
 			// other objects sharing the original.
-			renderer.material = new Material(renderer.material);
+			var copy = new Material(renderer.sharedMaterial);
+			renderer.material = copy;
+			materialCopies.Add(copy);
 		}
 		Update();
+	}
+
+	void OnDestroy ()
+	{
+		foreach (var copy in materialCopies)
+		{
+			if (copy != null)
+				Destroy(copy);
+		}
+		materialCopies.Clear();
 	}
 	
 	void Update () 
