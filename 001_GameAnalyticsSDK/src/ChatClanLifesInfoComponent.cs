@@ -19,7 +19,7 @@ public class ChatClanLifesInfoComponent : BaseComponent
 		current_cnt = PlayerData.preferences.livesForGift;
 		// The count shows livesForGift when it is positive, and falls back to the clan's
 		// battlesBonus otherwise. The digits always show current_cnt.
-		display_cnt = current_cnt > 0 ? current_cnt : PlayerData.preferences.clan.battlesBonus;
+		display_cnt = (current_cnt > 0 || PlayerData.preferences.clan == null) ? current_cnt : PlayerData.preferences.clan.battlesBonus;
 		
 		if (battles_count_digits.number != current_cnt)
 		{
