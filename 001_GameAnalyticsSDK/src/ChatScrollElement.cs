@@ -319,17 +319,20 @@ public class ChatScrollElement : ScrollElement
 		Expand (false);
         SetFightButtonState();
 
-        text_text.RegisterDirtyLayoutCallback(delegate 
-		{
-			if (text_height != text_text.preferredHeight)
-			{
-				text_height = text_text.preferredHeight;
-				Expand (is_expanded);
-			}
-		});
+        text_text.UnregisterDirtyLayoutCallback(OnTextDirtyLayout);
+        text_text.RegisterDirtyLayoutCallback(OnTextDirtyLayout);
 
         SetClanData(ChatManager.GetClanData(message.sender.clan_id));
 	}
+
+    private void OnTextDirtyLayout()
+    {
+        if (text_height != text_text.preferredHeight)
+        {
+            text_height = text_text.preferredHeight;
+            Expand (is_expanded);
+        }
+    }
 
     protected void SetGiftedLife(ClanGiftedLife life)
     {
@@ -517,13 +520,14 @@ public class ChatScrollElement : ScrollElement
 
         if (expand_h < base_h)
             expand_h = base_h;
+        float prev_h = current_size.y;
         current_size = new Vector2(-delta_h, expand_h);
 
         rtransform.sizeDelta = current_size;
 
-		// current_size.y was just set to expand_h, so this branch runs only when the text left
-		// offset changes; only then are text rect, crop and owner content size rebuilt.
-		if (current_size.y != expand_h || text_left != base_size)
+		// Runs when the row height, the text height or the text left offset changes; only then
+		// are text rect, crop and owner content size rebuilt.
+		if (prev_h != expand_h || text_left != base_size || text_text.rectTransform.sizeDelta.y != text_height)
         {
 			text_left = base_size;
 			text_text.rectTransform.anchoredPosition = new Vector2 (text_left, -10f);

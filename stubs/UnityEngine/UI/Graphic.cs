@@ -107,6 +107,11 @@ namespace UnityEngine.UI
 			m_OnDirtyLayoutCallback += action;
 		}
 
+		public void UnregisterDirtyLayoutCallback(UnityAction action)
+		{
+			m_OnDirtyLayoutCallback -= action;
+		}
+
 		public virtual void SetVerticesDirty()
 		{
 		}
