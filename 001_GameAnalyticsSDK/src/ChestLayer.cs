@@ -59,6 +59,8 @@ public class ChestLayer : BaseLayer
 	
 	private int advertiseBonusPercent = 10;
 
+	private string doublePrizeBaseText;
+
 	public static bool isChestOpened;
     
     public static void OpenWithParameters(IDictionary param) {
@@ -72,9 +74,11 @@ public class ChestLayer : BaseLayer
         if (isLastAdvertiseViewed) {
             if (doublePrizeLabel != null && doublePrizeLabel.gameObject != null) {
                 doublePrizeLabel.gameObject.SetActive(true);
-                // Appends to the label each time a video is viewed, so repeated views add the
-                // percentage again.
-                doublePrizeLabel.text += " " + advertiseBonusPercent.ToString() + "%";
+                // The percentage is added to the label's original text, so repeated views show it once.
+                if (doublePrizeBaseText == null) {
+                    doublePrizeBaseText = doublePrizeLabel.text;
+                }
+                doublePrizeLabel.text = doublePrizeBaseText + " " + advertiseBonusPercent.ToString() + "%";
             }
         }
       
