@@ -74,7 +74,7 @@ public class ChestOpener : MonoBehaviour {
 			if (outerLight != null)
 			{
 				// Scale y pulses between 1.3 and 1.6, while the texture keeps scrolling.
-				outerLight.localScale = new Vector3 (1, 1.3f + Mathf.Abs(Mathf.Sin(Time.time*3-lightTimer))*0.3f, 0.9f);
+				outerLight.localScale = new Vector3 (1, 1.3f + Mathf.Abs(Mathf.Sin((Time.time-lightTimer)*3))*0.3f, 0.9f);
 				outerLight.GetComponent<Renderer>().material.mainTextureOffset = new Vector2 (outerLight.GetComponent<Renderer>().material.mainTextureOffset.x + Time.deltaTime*0.1f, 0);
 			}
 		}
