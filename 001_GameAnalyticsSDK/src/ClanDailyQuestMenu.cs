@@ -54,8 +54,8 @@ public class ClanDailyQuestMenu : BaseMenu
 
 		for (int i = 0; i < usedInfo.Length; i++)
 		{
-			// Only exact equality counts, so progress above the target is not complete.
-			if (usedInfo[i].currentProgress == usedInfo[i].targetProgress)
+			// Progress at or above the target counts as complete.
+			if (usedInfo[i].currentProgress >= usedInfo[i].targetProgress)
 			{
 				counter += 1;
 			}
