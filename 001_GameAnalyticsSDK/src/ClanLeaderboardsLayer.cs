@@ -301,9 +301,9 @@ public class ClanLeaderboardsLayer : BaseLayer
         } 
         else if (playerRowTransform != null && trackedRowTransform == null)
         {   
-            if (!playerRowTransform.gameObject.activeSelf)
+            if (playerRowTransform.gameObject.activeSelf != isNeedShowBoards)
             {
-                playerRowTransform.gameObject.SetActive(true);
+                playerRowTransform.gameObject.SetActive(isNeedShowBoards);
             }
             playerRowTransform.position = new Vector3(playerRowTransform.position.x, minPoint, playerRowTransform.position.z);
         }
