@@ -17,8 +17,9 @@ public class ClanMembersMenu : BaseMenu
         
 		var layer = BaseLayer.Show<ClanMembersLayer>();
 		// Reads the static clan set by ClanMenu; if no clan has been loaded yet, the layer
-		// receives null.
-		layer.SetClan(ClanMenu.currentClan);
+		// is not given one.
+		if (ClanMenu.currentClan != null)
+			layer.SetClan(ClanMenu.currentClan);
 
         var shadow_layer = BaseLayer.Show<MoneyShadowLayer>();
         shadow_layer.chameleon_fader.FadeTo(background.image_bg);
