@@ -18,6 +18,7 @@ public class ClanMenu : BaseMenu
 
 	public static Clan currentClan = null;
 	static bool needShowLoadingScreen;
+	static int clanRequestId;
 
 	/// <summary>
 	/// A clanId below zero means there is no clan. The loading flag is set before the menu is
@@ -26,6 +27,7 @@ public class ClanMenu : BaseMenu
 	public static void ShowClan(int clanId = -1, MenuType loadMenu = MenuType.MainProfile, bool show_at_ground = false)
     {
 		currentClan = null;
+		int requestId = ++clanRequestId;
 		needShowLoadingScreen = true;
         if (show_at_ground)
         {
@@ -42,7 +44,7 @@ public class ClanMenu : BaseMenu
 			// The reply may arrive after the player has left this menu. The type check drops it in
 			// that case, so no layer is shown over another screen.
 			ClanManager.GetClanInfo(clanId, delegate(string clanInfo) {
-				if(BaseMenu.current_menu is ClanMenu)
+				if(BaseMenu.current_menu is ClanMenu && requestId == clanRequestId)
                 {
 					var dictionary = MiniJSON_dortador.jsonDecode(clanInfo) as IDictionary;
 					currentClan = new Clan().SetInfo(dictionary);
@@ -73,6 +75,7 @@ public class ClanMenu : BaseMenu
     {
 		needShowLoadingScreen = false;
 		currentClan = clan;
+		clanRequestId++;
         if (show_at_ground)
         {
         	BaseMenu.ShowGround<ClanMenu>();
