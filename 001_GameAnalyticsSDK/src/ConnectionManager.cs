@@ -18,6 +18,7 @@ public class ConnectionManager : MonoBehaviour
 	private static ConnectionManager instance;
 	private DisconnectReceiver onDisconnect;
 	private bool hasWaitingConnection;
+	private Coroutine waitingConnection;
     public static WWW current_request;
     private static bool useDebugEnviroment = true;
     public bool DEBUG
@@ -134,8 +135,9 @@ public class ConnectionManager : MonoBehaviour
         this.longPulltimer = 0.0f;
 		WWWForm form = new WWWForm();
 		form.AddField("uid",clientToken);
-        form.headers.Add("uid", SystemInfo.deviceUniqueIdentifier);
-        WWW request = new WWW(SERVER_URL + SERVER_LISTENER_URL, form);
+        var headers = form.headers;
+        headers["uid"] = SystemInfo.deviceUniqueIdentifier;
+        WWW request = new WWW(SERVER_URL + SERVER_LISTENER_URL, form.data, headers);
         current_request = request;
 		while(!request.isDone && string.IsNullOrEmpty(request.error))
 			yield return null;
@@ -189,8 +191,9 @@ public class ConnectionManager : MonoBehaviour
 		if (parameter != null)
 			for (int i = 0; i < parameter.Length; i++)
 				form.AddField(parameter[i].name, parameter[i].value);
-        form.headers.Add("uid", SystemInfo.deviceUniqueIdentifier);
-		WWW request = new WWW(RequestLink, form);
+        var headers = form.headers;
+        headers["uid"] = SystemInfo.deviceUniqueIdentifier;
+		WWW request = new WWW(RequestLink, form.data, headers);
 		while (!request.isDone && string.IsNullOrEmpty(request.error))
 			yield return null;
 
@@ -209,7 +212,7 @@ public class ConnectionManager : MonoBehaviour
             }
             
 
-            WWW requestSecond = new WWW(RequestLink, form);
+            WWW requestSecond = new WWW(RequestLink, form.data, headers);
             while (!requestSecond.isDone && string.IsNullOrEmpty(requestSecond.error))
                 yield return null;
 
@@ -458,7 +461,7 @@ public class ConnectionManager : MonoBehaviour
 		if (clientToken >= 0 && !hasWaitingConnection)
 		{
 			hasWaitingConnection = true;
-			StartCoroutine(StartWaitingConnection());
+			waitingConnection = StartCoroutine(StartWaitingConnection());
 		}
 
 		// If server not answer yet - reconnect
@@ -469,7 +472,9 @@ public class ConnectionManager : MonoBehaviour
             else
             {
                 hasWaitingConnection = false;
-                StopCoroutine(StartWaitingConnection());
+                if (waitingConnection != null)
+                    StopCoroutine(waitingConnection);
+                waitingConnection = null;
                 longPulltimer = 0f;
             }
 		}
