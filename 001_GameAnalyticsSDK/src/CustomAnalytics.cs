@@ -598,6 +598,7 @@ public class CustomAnalytics
         {
             {type, bannerType},
             {"fb_source", lastBannerSource},
+            {CustomAnalytics.success, success ? CustomAnalytics.fbTrue : CustomAnalytics.fbFalse},
             {award, awardType},
             {awardCount, count.ToString()},
             {title, GetTitle()},
