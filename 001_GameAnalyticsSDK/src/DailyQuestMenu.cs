@@ -181,7 +181,7 @@ public class DailyQuestMenu : BaseMenu
         // если это просто квест
         else
         {
-            BaseLayer.Show<DailyQuestLayer>();
+            daily_quest_layer = BaseLayer.Show<DailyQuestLayer>();
         }
     }
 
@@ -304,7 +304,7 @@ public class DailyQuestMenu : BaseMenu
                 {
                     isSimpleMode = true;
                     StartAwardsLayer.instance.SetBackgroundColor(new Color(0.3f, 0.3f, 0.3f));
-                    BaseLayer.Show<DailyQuestLayer>();
+                    daily_quest_layer = BaseLayer.Show<DailyQuestLayer>();
                 }
                 else
                 {
