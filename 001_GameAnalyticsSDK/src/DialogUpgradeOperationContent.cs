@@ -67,6 +67,7 @@ public class DialogUpgradeOperationContent : BaseComponent
 
 			// Only this branch keeps the timer visible, so it is aligned here; the other branches
 			// hide it.
+			timer_aligner.gameObject.SetActive (true);
 			timer_aligner.Align ();
 
 			// The getter reads the live remaining time on each call rather than a snapshot taken
@@ -154,8 +155,12 @@ public class DialogUpgradeOperationContent : BaseComponent
 
 		if (eq_data.itemType == ItemType.Skill)
 		{
-			// Only skills are scaled down; nothing here resets the scale for other item types.
+			// Only skills are scaled down; other item types are shown at full scale.
 			image_main.rectTransform.localScale = Vector3.one * .75f;
+		}
+		else
+		{
+			image_main.rectTransform.localScale = Vector3.one;
 		}
 	}
 
