@@ -105,7 +105,7 @@ public class DialogWindow : MonoBehaviour {
 		sizeX  = spriteSize.x * realSizeX;
 		int realSizeY = height;
 		float sizeY = spriteSize.y * realSizeY;
-		captionBackground = TiledBackground.MakeIt(sizeX, height, TiledBackground.BG_Material.Blues, transform);
+		captionBackground = TiledBackground.MakeIt(sizeX, sizeY, TiledBackground.BG_Material.Blues, transform);
 		GameObject captionShadow = SpriteCreator.CreateSpriteFromAtlas("Shadow", "Atlases/Interface2", "paper_shadow.png", new Vector2(0.5f, 1f), 1f);
 		captionShadow.transform.parent = captionBackground.gameObject.transform;
 		captionShadow.transform.localPosition = new Vector3(0f, -sizeY / 2 * 1.5f, 0.1f);
@@ -282,6 +282,7 @@ public class DialogWindow : MonoBehaviour {
 			return;
 		}
 		PlaySound.playSound("menu/DialogShowing", 1f);
+		isNeedChangeTransparentDialog = true;
 		gameObject.SetActive(true);
 		GetRenderers();
 		for (int i = 0; i < renderersForAnimation.Length; i++) {
@@ -399,7 +400,7 @@ public class DialogWindow : MonoBehaviour {
 						tapToContinue.color = color;
 					} else 
 						if (tapAlphaTimer < 0.5f) {
-							Color color  = new Color(130f / 255f, 70f / 255f, 40f / 255f, newAlpha * tapAlphaTimer * 2);
+							Color color  = new Color(130f / 255f, 70f / 255f, 40f / 255f, newAlpha * (1 - tapAlphaTimer * 2));
 							tapToContinue.color = color;
 					}
 				}
