@@ -170,6 +170,7 @@ public class FacebookComponent : BaseComponentClass {
 			{
 				requestDialogDelegate(TransactionResult.TransactionSuccess);
 			}
+			requestDialogDelegate = null;
 		}
 		else 
 			if(requestResultDialogDelegate != null)
@@ -183,6 +184,7 @@ public class FacebookComponent : BaseComponentClass {
 				int selectedCount = 0;
 				requestResultDialogDelegate(TransactionResult.TransactionSuccess, selectedCount);
 			}
+			requestResultDialogDelegate = null;
 		}
 		
 		if(postPhotoDelegate != null)
