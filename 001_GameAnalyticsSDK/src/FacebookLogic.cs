@@ -164,6 +164,7 @@ public class FacebookLogic
 						if (LoginManager.isLoginInProcess)
 						{
 							Debug.Log("Facebook LOGIN FAILED");
+							LoginManager.isLoginInProcess = false;
 							BaseMenu.ShowGround<LoginMenuUI>();
 							LoginManager.OnDisconnectDelegate(DisconnectReason.NetworkError);
 						}
