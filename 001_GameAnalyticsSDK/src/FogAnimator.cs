@@ -16,7 +16,23 @@ public class FogAnimator : MonoBehaviour {
 			Debug.LogWarning("Set material for fog animation");
 		} else {
 			// Works on a copy so the shared asset's offset is never changed.
+			Material original = controlledMaterial;
 			controlledMaterial = new Material(controlledMaterial);
+			foreach (Renderer r in FindObjectsOfType<Renderer>())
+			{
+				Material[] mats = r.sharedMaterials;
+				bool used = false;
+				for (int i = 0; i < mats.Length; i++)
+				{
+					if (mats[i] == original)
+					{
+						mats[i] = controlledMaterial;
+						used = true;
+					}
+				}
+				if (used)
+					r.sharedMaterials = mats;
+			}
 		}
 	}
 
