@@ -560,14 +560,14 @@ public class FriendInviteMenu : MonoBehaviour
 				moveTimer = 0.0f;
 				RepaintRows();
 			}
-			// Clamps currentSliderOffset.y into [-FriendsDataHeight, 0].
-			if( currentSliderOffset.y < -FriendsDataHeight )
+			// Clamps allSliderOffset.y + currentSliderOffset.y into [-FriendsDataHeight, 0].
+			if( allSliderOffset.y + currentSliderOffset.y < -FriendsDataHeight )
 			{
-				currentSliderOffset.y = -FriendsDataHeight;
+				currentSliderOffset.y = -FriendsDataHeight - allSliderOffset.y;
 			}
-			if( currentSliderOffset.y > 0.0f )
+			if( allSliderOffset.y + currentSliderOffset.y > 0.0f )
 			{
-				currentSliderOffset.y = 0.0f;
+				currentSliderOffset.y = -allSliderOffset.y;
 			}
 		}
 
