@@ -54,6 +54,7 @@ public class GuideGuardianModePresentLayer : BaseLayer
     {
         if (isCanBeClosed && state == 0)
         {
+            state = 1;
             Timer.Add(0.3f, delegate (float anim)
             {
                 girl.color = new Color(1f, 1f, 1f, 1f-anim);
