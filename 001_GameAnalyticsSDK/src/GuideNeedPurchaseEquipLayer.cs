@@ -34,6 +34,7 @@ public class GuideNeedPurchaseEquipLayer : BaseLayer
 	{
 		dialog.ShowContent();
 
+		girl.color = new Color (1,1,1,1);
 		needToContinueLabel.color = new Color (1,1,1,0);
 		Timer.Add (-3, 0.6f, delegate(float anim) {
 			needToContinueLabel.color = new Color (1,1,1,anim);
