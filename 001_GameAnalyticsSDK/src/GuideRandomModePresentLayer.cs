@@ -53,6 +53,7 @@ public class GuideRandomModePresentLayer : BaseLayer
 	{
 		if (isCanBeClosed && state == 0)
 		{
+			state = 1;
 			Timer.Add (0.3f, delegate(float anim) {
 				girl.color = new Color (1, 1, 1, 1-anim);
 			}, null);
