@@ -59,6 +59,7 @@ public class GuideShowBossAndStartBattleLayer : BaseLayer
     // Reset on every show, so a dialog dismissed earlier cannot skip the intro when the layer is
     // shown again.
     phase = 0;
+    isCanBeClosed = false;
 
     bossMarkerButton.gameObject.SetActive(false);
     helpHand.gameObject.SetActive(false);
