@@ -295,8 +295,8 @@ public class GuideSkillUsage: BaseLayer
   void StartBattleClickAnimation(int buttonNum = 0)
   {
     // Stops the looping hand once the player has started picking zones (6) or finished the guide
-    // (8).
-    if (phase == 6 || phase == 8)
+    // (8); the zone loop also stops once the fight prompt (7) has started.
+    if (phase == 6 || phase == 8 || (phase == 7 && buttonNum != 8))
       return;
     selectSkillHand.gameObject.SetActive(true);
     selectSkillHand.HideHand(1f);
