@@ -41,6 +41,7 @@ public class GuideTournamentModePresentLayer : BaseLayer
   public override bool OnBackActionApply()
   {
     if (isCanBeClosed && state == 0) {
+      state = 1;
       Timer.Add(0.3f, anim => {
         girl.color = UnityEngine.Color.white.SetA(1-anim);
       }, null);
