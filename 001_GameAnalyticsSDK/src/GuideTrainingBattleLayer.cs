@@ -135,7 +135,9 @@ public class GuideTrainingBattleLayer : BaseLayer {
         }, () => {
             // The first wave starts once the button has fully scaled in; each wave then chains the
             // next.
-            PlayPowerWave(BattleLayer.instance.GetRandomPower());
+            if(phase == 3) {
+                PlayPowerWave(BattleLayer.instance.GetRandomPower());
+            }
         });
     }
 
