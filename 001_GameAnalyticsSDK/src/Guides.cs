@@ -32,8 +32,8 @@ public class Guides
 
 	public bool IsGuideStateEqual(string guideName, int guideState)
 	{
-		// The indexer throws for an unknown name; use GetGuideState to get 0 instead.
-		return guideData[guideName] == guideState;
+		// An unknown name counts as state 0, as in GetGuideState.
+		return GetGuideState(guideName) == guideState;
 	}
 
 	/// <summary>
