@@ -28,7 +28,7 @@ public class HideByTimer : MonoBehaviour {
 		if (!isHidingComplete) {
 			// The colour is re-read on every living frame, so the fade starts from the colour at
 			// the end of lifetime.
-			if (lifeTime > 0f) {
+			if (lifeTime > 0f || colorPropertyName == "None") {
 				lifeTime -= Time.deltaTime;
 				if (objectRenderer.material.HasProperty("_Color")) {
 					colorPropertyName = "_Color";
