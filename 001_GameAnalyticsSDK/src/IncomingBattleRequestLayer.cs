@@ -229,6 +229,7 @@ public class IncomingBattleRequestLayer : BaseLayer
         // without a jump.
         remove_position = rtransform.anchoredPosition.x;
         Timer.Stop(ref show_timer);
+        Timer.Stop(ref hide_timer);
 
         hide_timer = Timer.Add(tm0_hide, animationTime => rtransform.anchoredPosition = new UnityEngine.Vector2(remove_position + pmove_distance * animationTime, 0), () => Hide());
     }
