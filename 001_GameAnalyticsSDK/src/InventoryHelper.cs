@@ -125,7 +125,7 @@ public class InventoryHelper
 					{
 						// Stored in isArmorChanged so that removing a skin plays the armor effect
 						// and rebuilds the model.
-						isArmorChanged = UnEquipSkin();
+						isArmorChanged |= UnEquipSkin();
 						edSword.skinColor = EquipmentMenu.GetItemColor(EquipmentMenu.ShopItemType.Weapon, PlayerData.preferences.equippedWeapon);
 						PlayerData.preferences.EquipSkin(edSword);
 						PlayerData.preferences.weaponDurabilityLevel = 0;
@@ -142,11 +142,15 @@ public class InventoryHelper
 					EquipmentData edShield = EquipmentData.DataForShield(itemId);
 					if(edShield.catalogIndex > PlayerData.preferences.equippedShield)
 					{
-						isArmorChanged = UnEquipSkin();
+						isArmorChanged |= UnEquipSkin();
 						edShield.skinColor = EquipmentMenu.GetItemColor(EquipmentMenu.ShopItemType.Shield, PlayerData.preferences.equippedShield);
 						PlayerData.preferences.EquipSkin(edShield);
 						PlayerData.preferences.shieldDurabilityLevel = 0;
 						isShieldChanged = true;
+					}
+					else
+					{
+						PlayerData.OnShieldCompositionUpdate();
 					}
 					InGameNotifications.AddToQueue(InGameNotifications.Type.ShieldUpgradeComplete, edShield.catalogIndex, 1);
 					break;
