@@ -247,6 +247,8 @@ public class ItemDetailsLayer : BaseLayer
 		instance.button_upgrade.gameObject.SetActive (false);
 		instance.text_trade.text = string.Empty;
 		instance.upgradeValueLabel.gameObject.SetActive (false);
+		// Forces the next Update to rewrite the upgrade timer text cleared above.
+		instance.current_upgrage_seconds = int.MinValue;
 
         if (details_data != null) {
             // The new badges are saved and refreshed only when the item was actually marked as
@@ -257,6 +259,8 @@ public class ItemDetailsLayer : BaseLayer
                 GamePreferences.UpdateNewContentUIBadges ();
             }
 			BundleSprite bsprite = details_data.BSpriteForFullImage();
+			// Falls back to the icon when there is no full image.
+			if(bsprite == null) bsprite = details_data.BSpriteForIcon();
 			instance.imgLoader_back.gameObject.SetActive(true);
 			instance.imgLoader_back.bundleName = bsprite.bundle_name;
 			instance.imgLoader_back.assetName = bsprite.asset_name;
