@@ -94,10 +94,10 @@ public class ItemInSlider : MonoBehaviour {
 			shadow.layer = LayerMask.NameToLayer("Interface");
 
 			// itemIndex indexes the catalog directly, so it must be within its range.
-			int paramValue = WeaponCatalog.catalog[itemIndex].showDamage;
-			if (PlayerData.preferences.IsSkinEquipped) {
+			int paramValue = itemSkin.isSkin ? 0 : WeaponCatalog.catalog[itemIndex].showDamage;
+			if (itemSkin.isSkin) {
 				// Scanning from the last entry picks the highest owned level that is not
-				// upgrading; if none, the catalog value at itemIndex stays.
+				// upgrading; if none, the value stays 0.
 				for (int i = WeaponCatalog.catalog.Length - 1; i >= 0; i--) {
 					if(PlayerData.preferences.weaponsInfo.ContainsKey(WeaponCatalog.catalog[i].itemLevel)){
 						if(!PlayerData.preferences.weaponsInfo[WeaponCatalog.catalog[i].itemLevel].is_upgrading){
@@ -123,8 +123,8 @@ public class ItemInSlider : MonoBehaviour {
 			shadow.transform.localPosition = new Vector3(0f, -0.182f, 0f);
 			shadow.gameObject.layer = LayerMask.NameToLayer("Interface");
 
-			int paramValue = ShieldCatalog.catalog[itemIndex].showDefence;
-			if (PlayerData.preferences.IsSkinEquipped) {
+			int paramValue = itemSkin.isSkin ? 0 : ShieldCatalog.catalog[itemIndex].showDefence;
+			if (itemSkin.isSkin) {
 				for (int i = ShieldCatalog.catalog.Length - 1; i >= 0; i--) {
 					if(PlayerData.preferences.shieldsInfo.ContainsKey(ShieldCatalog.catalog[i].itemLevel)){
 						if(!PlayerData.preferences.shieldsInfo[ShieldCatalog.catalog[i].itemLevel].is_upgrading){
@@ -200,6 +200,9 @@ public class ItemInSlider : MonoBehaviour {
 	}
 
 	public void ReloadObject() {
+		if (isAsyncLoadingInProgress) {
+			return;
+		}
 		if (itemObject != null) {
 			Destroy(itemObject);
 			Destroy(paramLabel);
