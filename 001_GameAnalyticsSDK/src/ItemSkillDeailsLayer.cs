@@ -184,6 +184,7 @@ public class ItemSkillDeailsLayer : BaseLayer
 				}
                 // Calling Update directly restarts the countdown text at once instead of waiting a
                 // frame.
+                instance.current_upgrage_seconds = int.MinValue;
                 instance.Update();
 	}	
 
