@@ -129,7 +129,7 @@ public class LeaderBoardLayer : BaseLayer {
 	public void SetActiveTab(int newActiveTab)
 	{
 		activeTab = newActiveTab;
-		if(current_user_id < 0) return;
+		if(current_user_id < 0 || !is_resouces_loaded) return;
 
 		Color colorActive = Color.white;
 		Color colorInactive = new Color(0.5f, 0.5f, 0.5f, 1f);
@@ -180,7 +180,7 @@ public class LeaderBoardLayer : BaseLayer {
 		}
 
 		// activeTab can be set before LoadTabs fills the list.
-		if(activeTab >= 0) leaderboardTabs[activeTab].Resize();
+		if(activeTab >= 0 && activeTab < leaderboardTabs.Count) leaderboardTabs[activeTab].Resize();
 	}
 
 	/// <summary>
