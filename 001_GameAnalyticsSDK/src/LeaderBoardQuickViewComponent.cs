@@ -99,7 +99,11 @@ public class LeaderBoardQuickViewComponent : MonoBehaviour
 		timeFromLastUpdateOnline = 0f;
 		// Resets the timer first, so with Update this polls roughly every 10 seconds; a response
 		// other than exactly "online" counts as offline.
+		var requestedId = sourceRow.serverId;
 		ServerOperations.CallUniversallCommand("get_player_online_status", new string[]{"player_id"}, new string[]{sourceRow.serverId.ToString()}, delegate (string serverResponse) {
+			if(sourceRow == null || sourceRow.serverId != requestedId) {
+				return;
+			}
 			if(serverResponse == "online") {
 				SetOnlineStatus(true);
 			} else {
@@ -151,7 +155,7 @@ public class LeaderBoardQuickViewComponent : MonoBehaviour
 		// The timer runs even before a row is shown; GetOnlineStatus reads sourceRow, so the first
 		// poll needs ShowDetails to have run.
 		timeFromLastUpdateOnline += Time.deltaTime;
-		if(timeFromLastUpdateOnline >= 10f)
+		if(sourceRow != null && timeFromLastUpdateOnline >= 10f)
 		{
 			GetOnlineStatus();
 		}
