@@ -210,7 +210,7 @@ public class LeaderboardTabComponent : MonoBehaviour
                 }
                 else if (dataStatus == "IncrementalUpdate")
                 {
-                    isPlayerNotInBoard = true;
+                    isPlayerNotInBoard = !tabRecords.Exists(r => r != null && (int)(double)r["id"] == current_user_id);
                     var updatedData = (IList)responseDict["data"];
                     for (int rowId = 0; rowId < updatedData.Count; rowId++)
                     {
@@ -236,7 +236,7 @@ public class LeaderboardTabComponent : MonoBehaviour
                         }
                         if (!foundInTab)
                         {
-                            int tempRow = rowId;
+                            int tempRow = tabRecords.Count;
                             if (userId == current_user_id)
                             {
                                 isPlayerNotInBoard = false;
@@ -247,6 +247,12 @@ public class LeaderboardTabComponent : MonoBehaviour
                                     playerRowTransform = playerRow.transform as RectTransform;
                                     playerRow.transform.SetParent(mainTabObject.transform, false);
                                     playerRowTransform.gameObject.SetActive(false);
+                                    trackedIndex = tempRow;
+                                    AddRecord(rowDict);
+                                }
+                                else
+                                {
+                                    playerRow.UpdateRowData(rowDict, tempRow, current_user_id);
                                     trackedIndex = tempRow;
                                     AddRecord(rowDict);
                                 }
