@@ -58,7 +58,7 @@ public class LoaderOverlayLayer : BaseLayer {
 	}
 	
 	void Update() {
-		if(is_come && !is_comed) {
+		if(is_come && !is_comed && !is_gone) {
 			tm_appear += Time.deltaTime;
 			
 			// anchorMin.x goes from 1 to 0 as time reaches 0.8 s; at 0.4 s it is 0.5.
