@@ -75,13 +75,15 @@ public class LoginMenu : MonoBehaviour
 			charactersOnLoginMenu.transform.localEulerAngles = new Vector3(0f, 90f, 0f);
 			charactersOnLoginMenu.AddComponent<DontDestroy>();
 		
-			// These first fighters are only hidden; OnMenuShowing creates a fresh pair and
+			// These first fighters are hidden and destroyed; OnMenuShowing creates a fresh pair and
 			// overwrites the static references.
 			CreateRightMan();
 			CreateLeftMan();
 		
 			leftMan.SetActive(false);
 			rightMan.SetActive(false);
+			Destroy(leftMan);
+			Destroy(rightMan);
 
 			udidLoginButton = MainMenu.CreateSmallButton("UdidLogin", "yes.png",
 				new MouseInput.ButtonClickDelegate(OnUdidLoginButtonPressed), false);
