@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using WinPlugin;
 
@@ -209,7 +210,7 @@ public class MainInterface : UIBase
             ServerOperations.CallUniversallCommand(
                 "update_lives_time_stamp",
                 new string[] { "live_time_stamp", "lives_count" },
-                new string[] { (PlayerData.preferences.timeStamp.ToString("MM/dd/yyyy HH:mm:ss")),
+                new string[] { (PlayerData.preferences.timeStamp.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture)),
                                         PlayerData.preferences.availableLives.ToString() },
                 newDelegate
                 );
