@@ -117,11 +117,11 @@ public class MainMenu : MonoBehaviour
 			gameObject.transform.parent = MainMenu.menuObject.transform;
 			gameObject.transform.localEulerAngles = new Vector3(0f, 0f, 90f);
 			gameObject.transform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(0.34f), -5f, -0.1f);
-			// On resize the line's z becomes 20 instead of the initial -0.1, which changes its
-			// draw depth after the first resize.
+			// On resize the line keeps its initial z of -0.1, so its draw depth does not
+			// change.
 			OnResize.AddTrackedObject(gameObject.transform, delegate(Transform objectTransform)
 			{
-				objectTransform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(0.34f), -5f, 20f);
+				objectTransform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(0.34f), -5f, -0.1f);
 			});
             UnityEngine.GameObject gameObject2 = new UnityEngine.GameObject("MapCollider");
 			gameObject2.transform.parent = MainMenu.menuObject.transform;
@@ -179,9 +179,7 @@ public class MainMenu : MonoBehaviour
 			ZeroLevelMenu.CreatePlayerAvatarFromPreferences();
 			PlayerModelMenu.InstantiatePlayerModel(PlayerData.preferences.skins, PlayerData.preferences.weaponDurabilityLevel, PlayerData.preferences.shieldDurabilityLevel, true, false);
 			MainMenu.SetBottomButtonsState();
-			// The coroutine ends only when async_process becomes nonzero after its final reset. No
-			// code shown sets it there, so each show can leave one more coroutine waiting on the
-			// instance.
+			// The coroutine ends once the promo, if one is shown, has finished.
 			MainMenu.instance.StartCoroutine(MainMenu.instance.NotificationsEnumerator());
 		}
 		else
@@ -220,7 +218,7 @@ public class MainMenu : MonoBehaviour
 			}
 		}
 		
-		async_process = 0;			// ничего не происходит
+		async_process = 1;			// ничего не происходит
 
 		while (async_process == 0)
 		{
@@ -387,10 +385,10 @@ public class MainMenu : MonoBehaviour
         // The dark copy sits 0.03 above and behind the white label, so it shows as a drop shadow.
         UnityEngine.GameObject gameObject6 = SpriteCreator.createTextLabel("WaitLabel", labelText, textSize, TextAnchor.MiddleCenter, TextAlignment.Center, new Color(0.19607843f, 0f, 0f), null);
 		gameObject6.transform.parent = gameObject.transform;
-		gameObject6.transform.localPosition = new Vector3(0f, -0.1f, -0.15f);
+		gameObject6.transform.localPosition = new Vector3(0f, -0.1f, -0.1f);
 		gameObject6 = SpriteCreator.createTextLabel("WaitLabel", labelText, textSize, TextAnchor.MiddleCenter, TextAlignment.Center, Color.white, null);
 		gameObject6.transform.parent = gameObject.transform;
-		gameObject6.transform.localPosition = new Vector3(0f, -0.13f, -0.1f);
+		gameObject6.transform.localPosition = new Vector3(0f, -0.13f, -0.15f);
 		return gameObject;
 	}
 
