@@ -489,7 +489,7 @@ public class MapCatalog {
 			// example, levels 2,1,1 become 1,1,2.
 			int i = 1;
 			//sort
-			do {
+			if (newPoints.Count > 1) do {
 				if ((newPoints[i].level < newPoints[i - 1].level) || 
 				    ( newPoints[i].level == newPoints[i - 1].level && newPoints[i].sublevel < newPoints[i - 1].sublevel)) {
 					MapPoint swap = newPoints [i];
