@@ -9,7 +9,7 @@ public class MapMeshLocalizer : MonoBehaviour {
 	void Start () {
 		// English keeps the English meshes and drops the Russian ones; every other language keeps
 		// the Russian ones.
-		if (Localizations.currentLanguage == BaseFunctions.SystemLanguages.English) {
+		if (Localizations.currentLanguage != BaseFunctions.SystemLanguages.English) {
 			if (englishTextMeshes != null) {
 				foreach (GameObject obj in englishTextMeshes) {
 					if (obj != null) {
