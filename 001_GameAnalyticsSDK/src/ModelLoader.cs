@@ -195,12 +195,17 @@ public class ModelLoader : MonoBehaviour
     
     /// <summary>
     /// Spawns all three damage-state variants at once, so that later damage changes only switch
-    /// which one is active. Clear drops the list references but does not destroy the old instances.
+    /// which one is active. The old instances are destroyed before the list is cleared.
     /// </summary>
     public void SetWeaponSkin(EquipmentData weaponSkin)
     {
         modelSkins.weaponSkin = weaponSkin;
         
+        foreach (GameObject oldPrefab in weaponPrefabsCache)
+        {
+            Destroy(oldPrefab);
+        }
+        weaponObject = null;
         weaponPrefabsCache.Clear();
         
         AssetBundle weaponBundle = BundleManager.GetAssetBundle(modelSkins.weaponSkin.GetBundleName());
@@ -274,6 +279,11 @@ public class ModelLoader : MonoBehaviour
     {
         modelSkins.shieldSkin = shieldSkin;
         
+        foreach (GameObject oldPrefab in shieldPrefabsCache)
+        {
+            Destroy(oldPrefab);
+        }
+        shieldObject = null;
         shieldPrefabsCache.Clear();
         
         AssetBundle shieldBundle = BundleManager.GetAssetBundle(modelSkins.shieldSkin.GetBundleName());
