@@ -179,7 +179,9 @@ public class MouseInput: MonoBehaviour {
 		if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.OSXEditor ||
 		    Application.platform == RuntimePlatform.OSXWebPlayer || Application.platform == RuntimePlatform.WindowsWebPlayer ||
 		    Application.platform == RuntimePlatform.MetroPlayerX86 || Application.platform == RuntimePlatform.MetroPlayerX64 ||
-		    Application.platform == RuntimePlatform.WebGLPlayer)
+		    Application.platform == RuntimePlatform.WebGLPlayer ||
+		    Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.OSXPlayer ||
+		    Application.platform == RuntimePlatform.LinuxPlayer)
 		{
 
 			countClicks = 1;
