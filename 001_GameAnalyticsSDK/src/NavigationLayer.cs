@@ -75,6 +75,7 @@ public class NavigationLayer : BaseLayer
     TimerUnit animation_timer_2;
 
     bool is_part2_animation_started = false;
+    System.Action last_appearing_handler = null;
 
     bool is_animation_in_process;
     bool is_button_names_visible;
@@ -408,8 +409,8 @@ public class NavigationLayer : BaseLayer
 
 
         // Called once now and again on each icon's onFinishAppearing. The started flag makes sure
-        // phase 2 runs only once, even when several icons finish late. These handlers are never
-        // unsubscribed.
+        // phase 2 runs only once, even when several icons finish late. The handlers of a previous
+        // call are unsubscribed before these are added.
         System.Action onFinishhAppearing = () =>
         {
             bool finished = true;
@@ -427,7 +428,12 @@ public class NavigationLayer : BaseLayer
         onFinishhAppearing();
 
         for (int i = 0; i < instance.img_icons.Length; i++)
+        {
+            if (instance.last_appearing_handler != null)
+                instance.img_icons[i].onFinishAppearing -= instance.last_appearing_handler;
             instance.img_icons[i].onFinishAppearing += onFinishhAppearing;
+        }
+        instance.last_appearing_handler = onFinishhAppearing;
     }
 
 
