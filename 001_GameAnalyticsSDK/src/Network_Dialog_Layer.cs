@@ -236,6 +236,7 @@ public class NoInternetAlert : BaseLayer
         {
             // instance is set in Init; isShowed becoming true in OnShow means it was initialised
             // first.
+            isHiding = true;
             instance.Hide();
         }
     }
