@@ -212,6 +212,7 @@ class OnLabelInputScript : MonoBehaviour
     /// </summary>
     private void OnDeleteSymbol()
     {
+        visibleOffset = Mathf.Min(visibleOffset, allText.Length);
         visibleText.text = allText.Substring(visibleOffset, allText.Length - visibleOffset);
 
         if (visibleOffset > 0)
