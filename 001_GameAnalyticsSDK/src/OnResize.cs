@@ -26,8 +26,8 @@ public class OnResize
 
     /// <summary>
     /// Registers a transform, or replaces the callback of one already listed, and prunes destroyed
-    /// entries, then calls the last listed callback at once so the object is laid out for the
-    /// current size.
+    /// entries, then calls the given callback at once so the object is laid out for the current
+    /// size.
     /// </summary>
     public static void AddTrackedObject(Transform objectTransform, OnChangeScreenSize changeDelegate)
     {
@@ -42,6 +42,7 @@ public class OnResize
                 {
                     trackedTransforms[i] = objectTransform;
                     trackedDelegats[i] = changeDelegate;
+                    isExist = true;
                     break;
                 }
             }
@@ -59,7 +60,7 @@ public class OnResize
             trackedTransforms.Add(objectTransform);
             trackedDelegats.Add(changeDelegate);
         }
-        trackedDelegats[trackedDelegats.Count -1].Invoke(trackedTransforms[trackedTransforms.Count - 1]);
+        changeDelegate.Invoke(objectTransform);
     }
 
     /// <summary>
