@@ -340,7 +340,10 @@ public class OtherPlayerProfileLayer : BaseLayer
 		// Resetting the timer here means Update polls the status 10 seconds after each request,
 		// not after each reply.
 		timeFromLastUpdateOnline = 0;
+		var requestedId = advance.server_id;
 		ServerOperations.CallUniversallCommand("get_player_online_status", new string[] { "player_id" }, new string[] { advance.server_id.ToString() }, delegate (string serverResponse) {
+			if (advance == null || advance.server_id != requestedId)
+				return;
 			// Any response other than exactly "online", including an error text, is shown as
 			// offline.
 			if(serverResponse == "online")
