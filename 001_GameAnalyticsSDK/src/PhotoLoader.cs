@@ -48,6 +48,7 @@ public class PhotoLoader : MonoBehaviour
 				// image.
 				Texture2D temp = new Texture2D (2, 2, TextureFormat.RGBA32, false);
 				www.LoadImageIntoTexture (temp);
+				www.Dispose ();
 				
                 if (destinateRenerer != null) 
                 {
@@ -62,7 +63,7 @@ public class PhotoLoader : MonoBehaviour
                         destinateRenerer.transform.localScale = new Vector3(1, (float)temp.height/ (float)temp.width, 1);
                 }
 
-			}else
+			}else if (destinateRenerer != null)
 			{
 				destinateRenerer.material = Resources.Load("Interface/Materials/NoAvatar") as Material;
 			}
