@@ -203,12 +203,14 @@ public class PlaySound : MonoBehaviour {
 				}
 			}
 			
-			// A failed load still adds a null entry; the name lookup above then throws on it and
-			// the catch only logs.
+			// A failed load adds nothing to the cache and queues nothing.
 			if (!haveThisClip) {
-				audioClips.Add(Resources.Load("Sounds/" +soundName) as AudioClip);
-				clip.clipNumber = audioClips.Count - 1;
-				playQueue.Add(clip);
+				AudioClip loadedClip = Resources.Load("Sounds/" +soundName) as AudioClip;
+				if (loadedClip != null) {
+					audioClips.Add(loadedClip);
+					clip.clipNumber = audioClips.Count - 1;
+					playQueue.Add(clip);
+				}
 			}
 		} catch (System.Exception ex) {
 			Debug.Log(" Play sound error:  " + ex.ToString()+ "\n" + soundName);
@@ -225,7 +227,10 @@ public class PlaySound : MonoBehaviour {
 		}
 		
 		if (!haveThisClip) {
-			audioClips.Add(Resources.Load("Sounds/" +soundName) as AudioClip);
+			AudioClip loadedClip = Resources.Load("Sounds/" +soundName) as AudioClip;
+			if (loadedClip != null) {
+				audioClips.Add(loadedClip);
+			}
 		}
 	}
 
@@ -458,13 +463,14 @@ public class PlaySound : MonoBehaviour {
 			
 		}
 		
-		// Unloads assets after the sources release their clips; clip indices already in playQueue
-		// become invalid once the list is cleared.
+		// Unloads assets after the sources release their clips; queued entries are dropped with
+		// the list, since their clip indices would no longer be valid.
 		for (int i = 0; i < audioClips.Count; i++) {
 			Resources.UnloadAsset(audioClips[i]);
 		}
 		
 		audioClips.Clear();
+		playQueue.Clear();
 	}
 
 	public static void PhoneCallDelegate(bool isCallStarted)
