@@ -619,8 +619,8 @@ public class PlayerData
             preferences.skins.armorSkin.modelType = preferences.isMale == 1 ? ModelType.Man : ModelType.Woman;
             preferences.skins.armorSkin.skinColor = preferences.skinId;
 
-            preferences.skins.shieldSkin.modelType = preferences.isMale == 1 ? ModelType.Man : ModelType.Woman;
-            preferences.skins.shieldSkin.skinColor = preferences.skinId;
+            preferences.skins.helmetSkin.modelType = preferences.isMale == 1 ? ModelType.Man : ModelType.Woman;
+            preferences.skins.helmetSkin.skinColor = preferences.skinId;
 
             // The shield model is set from the armor model, which holds the same value as the line
             // above.
@@ -1112,14 +1112,13 @@ public class PlayerData
     }
 
     /// <summary>
-    /// The flag is set even when no lives remain and no request is sent. In that case nothing
-    /// clears it here.
+    /// The flag is set only when a request is sent, and the callback clears it.
     /// </summary>
     public void Consumelive()
     {
-        isLiveRequestSended = true;
         if (availableLives + additionalLives > 0)
         {
+            isLiveRequestSended = true;
             ConnectionManager.Parameter[] parameters = new ConnectionManager.Parameter[]
             {
         };
