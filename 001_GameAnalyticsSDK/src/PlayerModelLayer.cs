@@ -340,6 +340,7 @@ public class PlayerModelLayer : BaseLayer
                     {
                         BundleManager.ReleaseEvent(bundlesForLoad[0], AsyncBundleDownloader);
                     }
+                    isAsyncLoadInProgress = false;
                 }
 
                 playerModel.modelObject.SetActive(true);
