@@ -92,10 +92,10 @@ public class PluginParameters
 	public void LoadParameters (bool isNeedLoadAtEditor = true)
 	{		
 		XmlSerializer serializer = new XmlSerializer (typeof(PluginParameters));
+		Stream settingsStream = null;
 		
 		try
 		{
-			Stream settingsStream;
 			
 			if (isNeedLoadAtEditor == true)
 			{
@@ -192,6 +192,13 @@ public class PluginParameters
 			}
 
 			Debug.Log ("System.Exception: " + e);
+		}
+		finally
+		{
+			if (settingsStream != null)
+			{
+				settingsStream.Close ();
+			}
 		}
 	}
 	
