@@ -208,6 +208,7 @@ public class PostDialog
                     FacebookComponent.ShareCustomStory("https://graph.facebook.com/me/YOUR_APP_NAMESPACE:get", "achievement", ogId, str, null, true);
                     // Called whether or not the story was shared, so the wait layer always closes.
                     FinishPost();
+                    if (callback != null) callback();
                     WaitAsyncOperationLayer.HideIfExist();
                 }
                 else
@@ -224,12 +225,14 @@ public class PostDialog
                                 // Finishes even when the permission is still missing after the
                                 // request, so the user is not left waiting.
                                 FinishPost();
+                                if (callback != null) callback();
                                 WaitAsyncOperationLayer.HideIfExist();
                             });
                         }
                         else
                         {
                             FinishPost();
+                            if (callback != null) callback();
                             WaitAsyncOperationLayer.HideIfExist();
                         }
                     });
@@ -252,6 +255,7 @@ public class PostDialog
                 else
                 {
                     FinishPost();
+                    if (callback != null) callback();
                     WaitAsyncOperationLayer.HideIfExist();
                 }
             };
@@ -260,7 +264,7 @@ public class PostDialog
     }
 
     /// <summary>
-    /// When VK is not logged in, nothing finishes the post and the wait layer stays shown.
+    /// When VK is not logged in, the post is finished and the wait layer is hidden.
     /// </summary>
     public static void PostAchievementOnVK(string ogId, string str)
     {
@@ -277,7 +281,11 @@ public class PostDialog
             Debug.Log("VK Post(" + ogId + "): " + desc_text + ", " + PictureByOgID(ogId));
         }
         else
+        {
             Debug.LogWarning("Call vk post, but vk is not logged in");
+            FinishPost();
+            WaitAsyncOperationLayer.HideIfExist();
+        }
     }
 
 
