@@ -489,9 +489,9 @@ public class PurchaseCard : MonoBehaviour
 
 
         GameObject cornerLeftPart = SpriteCreator.CreateSpriteFromAtlas("LeftCorner", "Atlases/Interface2", "card_angle.png", new Vector2(0, 0), sizeMultiplier * 0.6f) as GameObject;
-        // The left corner uses an unscaled 0.09 x offset while the right one scales it with
-        // sizeMultiplier, so they are symmetric only at a multiplier of 1.
-        ZeroLevelMenu.SetParentAndPosition(result, cornerLeftPart, new Vector3(-cardSize.x / 2 - 0.09f, -cardSize.y / 2 - 0.09f * sizeMultiplier, -0.1f));
+        // Both corners scale the 0.09 x offset with sizeMultiplier, so they stay symmetric at any
+        // multiplier.
+        ZeroLevelMenu.SetParentAndPosition(result, cornerLeftPart, new Vector3(-cardSize.x / 2 - 0.09f * sizeMultiplier, -cardSize.y / 2 - 0.09f * sizeMultiplier, -0.1f));
 
         cornerLeftPart = SpriteCreator.CreateSpriteFromAtlas("RightCorner", "Atlases/Interface2", "card_angle.png", new Vector2(1, 0), sizeMultiplier * 0.6f, false, true) as GameObject;
         ZeroLevelMenu.SetParentAndPosition(result, cornerLeftPart, new Vector3(cardSize.x / 2 + 0.09f * sizeMultiplier, -cardSize.y / 2 - 0.09f * sizeMultiplier, -0.1f));
