@@ -30,7 +30,7 @@ public class QualityManager : MonoBehaviour {
 			           || dev == "iPad2,1"
 			           || dev == "iPad2,5"
 			           || dev == "iPhone3,1") {
-				currentQualityLevel = QualityLevels.Low;
+				currentQualityLevel = QualityLevels.Middle;
 			} else {
 				currentQualityLevel = QualityLevels.High;
 			}
