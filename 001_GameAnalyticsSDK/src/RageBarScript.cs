@@ -94,7 +94,7 @@ public class RageBarScript : MonoBehaviour
 
     public void SetBarValue(float newValue)
     {
-        if (currentBarValue == newValue)
+        if (currentBarValue == Mathf.Clamp01(newValue))
         {
             return;
         }
