@@ -88,9 +88,20 @@ public class RemoteLogger : MonoBehaviour {
                 strWtr.Write("+");
             }
             else {
-                // Characters are escaped as %xx from their code value, so values above 0xFF give
-                // more than two hex digits.
-                strWtr.Write("%{0:x2}", charValue);
+                // Characters up to 0xFF are escaped as %xx from their code value; higher values are
+                // escaped byte by byte from their UTF-8 form.
+                if (charValue > 0xFF) {
+                    string chr = ((char)charValue).ToString();
+                    if (char.IsHighSurrogate((char)charValue) && strRdr.Peek() != -1 && char.IsLowSurrogate((char)strRdr.Peek())) {
+                        chr += (char)strRdr.Read();
+                    }
+                    foreach (byte b in System.Text.Encoding.UTF8.GetBytes(chr)) {
+                        strWtr.Write("%{0:x2}", b);
+                    }
+                }
+                else {
+                    strWtr.Write("%{0:x2}", charValue);
+                }
             }
             charValue = strRdr.Read();
             // Length of the encoded output so far, not of the input, so escaped characters use up
