@@ -22,8 +22,8 @@ public class ResCatcher : MonoBehaviour
 		
 		
 		List<Texture> tl = new List<Texture>();
-		// An as-cast of the object array to Texture[] gives null rather than throwing.
-		Texture[] all_tex = Resources.LoadAll("Resources") as Texture[];
+		// Load the textures typed, so the result is a Texture array.
+		Texture[] all_tex = Resources.LoadAll<Texture>("Resources");
 		Texture tex = Resources.Load("Interface/Textures/full_screen") as Texture;
 	}
 }
