@@ -284,13 +284,12 @@ public class ResultMenu : MonoBehaviour
             resultRows[resultRows.Count - 1].HideLabels();
             GameObject newRow = resultRows[resultRows.Count - 1].gameObject;
             newRow.transform.parent = resultRowsParentObject.transform;
+            int rowNumber = index;
             OnResize.AddTrackedObject(newRow.transform,
                delegate (Transform objectTransform)
                {
-                   // Reads the row index back from the single character at position 14 of the row
-                   // object's name. So it depends on the names given by CreateResultRow and can
-                   // only express indices 0 to 9.
-                   int rowIndex = int.Parse(newRow.name.Substring(14, 1));
+                   // Uses the row index captured for this row when it was created.
+                   int rowIndex = rowNumber;
                    // Centres the column vertically. With 3 rows and a step of 0.6, the rows land
                    // at y = 0.6, 0 and -0.6.
                    objectTransform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(0.675f),
