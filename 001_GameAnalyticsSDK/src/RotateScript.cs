@@ -23,7 +23,6 @@ public class RotateScript : MonoBehaviour
 	// Update is called once per frame
 	private void Update ()
 	{
-        Vector3 currentEulerAngles = objectTransform.localEulerAngles;
-        objectTransform.localEulerAngles = new Vector3(currentEulerAngles.x + rotateSpeedX * Time.deltaTime, currentEulerAngles.y + rotateSpeedY * Time.deltaTime, currentEulerAngles.z + rotateSpeedZ * Time.deltaTime);
+        objectTransform.Rotate(rotateSpeedX * Time.deltaTime, rotateSpeedY * Time.deltaTime, rotateSpeedZ * Time.deltaTime, Space.Self);
 	}
 }
