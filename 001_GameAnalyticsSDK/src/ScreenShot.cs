@@ -8,7 +8,7 @@ public class ScreenShot : MonoBehaviour
 
 	private void Start()
 	{
-		this.UploadPNG();
+		this.StartCoroutine(this.UploadPNG());
 	}
 
 	private IEnumerator UploadPNG()
