@@ -293,7 +293,7 @@ public class ScrollComponent : BaseComponent {
 		// Virtual lists get their height from UpdateVirtualContent instead.
 		if (virtual_count > -1) { return; }
 
-		int row_indx = 0;
+		float row_indx = 0;
 		int last_row = 0;
 
 		content_height = rows_span;
@@ -310,7 +310,7 @@ public class ScrollComponent : BaseComponent {
 			elements[i0].rtransform.anchorMin = new Vector2((float)row_indx / (float)columns_count, 1f);
 			elements[i0].rtransform.anchorMax = new Vector2((row_indx + elements[i0].unify_size_scaler) / (float)columns_count, 1f);
 
-			row_indx++;
+			row_indx += elements[i0].unify_size_scaler;
 
 			if (max_h < elements[i0].current_size.y) max_h = elements[i0].current_size.y;
 
@@ -321,7 +321,7 @@ public class ScrollComponent : BaseComponent {
 			// Elements with a negative row wrap by column count; otherwise a row ends when the
 			// next element has a higher row number.
 			if (elements[i0].row < 0) {
-				if (row_indx == columns_count) is_row_ended = true;
+				if (row_indx >= columns_count) is_row_ended = true;
 			}
 			else {
 				if (!is_end_row && last_row < elements[i0 + 1].row) {
