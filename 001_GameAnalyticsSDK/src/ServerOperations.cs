@@ -282,6 +282,10 @@ public class ServerOperations {
 			{
 				responseDelegate(message);
 			}
+			else
+			{
+				responseDelegate("OperationFailed");
+			}
 		});
 	}
 
@@ -460,6 +464,7 @@ public class ServerOperations {
 					}
 					else if (!jsonObj.Contains("error")) {
 						UnityEngine.Debug.Log ("Hasn't reward for this");
+						set_received_awards_count(false, 0);
 					}
 					else {
 						UnityEngine.Debug.Log("ERROR GET ACHIEVEMENT REWARD:" + jsonObj["error"]);
@@ -563,8 +568,8 @@ public class ServerOperations {
 			if (success && !String.IsNullOrEmpty(result) && !Catalogs.is_loaded) {
 				IDictionary jsonObj = (IDictionary)MiniJSON_dortador.jsonDecode(result);
 				Localizations.LoadDataFiles(jsonObj, Localizations.preloadFiles);	
-				ofFinish();
 			}
+			ofFinish();
 		});
 	}
 }
