@@ -347,7 +347,7 @@ public class SettingsMenu : MonoBehaviour
                     if (isMenuShowed)
                     {
                     // ставим id аватара из переменной
-                        return currentAvatarIndex;
+                        return currentAvatarIndex - 300;
                     }
 
                 // иначе ставим id аватара - 300 из открытых в главном меню
@@ -1040,6 +1040,8 @@ public class SettingsMenu : MonoBehaviour
             }
             // устанавливаем новый пол
             currentSex = temp;
+            // ставим первый аватар из набора нового пола
+            currentAvatarIndex = (currentSex == 1) ? 0 : 300;
             // обновляем модель игрока в меню
             PlayerModelMenu.InstantiatePlayerModel(PlayerData.preferences.skins, PlayerData.preferences.weaponDurabilityLevel, PlayerData.preferences.shieldDurabilityLevel);
 
@@ -1457,11 +1459,11 @@ public class SettingsMenu : MonoBehaviour
                     },
                     {
                         "new",
-                        (currentSex == 0) ? "Man" : "Woman"
+                        (currentSex == 1) ? "Man" : "Woman"
                     },
                     {
                         "prev",
-                        (MainInterface.playerPreferences.isMale == 0) ? "Man" : "Woman"
+                        (MainInterface.playerPreferences.isMale == 1) ? "Man" : "Woman"
                     }
                 }
             );
