@@ -76,7 +76,7 @@ public class SettingsSlider : MonoBehaviour
 			}
 			else if (i > component.elementsCount/2)
 			{
-				component.shieldsObjects[i].transform.localPosition = new Vector3(0.0f - ((component.elementsCount/2) - 1) * elementDistance + (i - ((component.elementsCount/2) + 1)) * elementDistance - component.shieldOffset.x - component.allShieldOffset.x - component.globalOffset * elementDistance, 0.0f, -0.1f);
+				component.shieldsObjects[i].transform.localPosition = new Vector3(0.0f - ((component.elementsCount - component.elementsCount/2) - 1) * elementDistance + (i - ((component.elementsCount/2) + 1)) * elementDistance - component.shieldOffset.x - component.allShieldOffset.x - component.globalOffset * elementDistance, 0.0f, -0.1f);
 			}
 			SettingSwitcher settingSwitcher = component.shieldsObjects[i].AddComponent<SettingSwitcher>();
 			settingSwitcher.Initialize(i, i, true, changeDelegate);
@@ -105,6 +105,7 @@ public class SettingsSlider : MonoBehaviour
 		SettingsSlider component = newSlider.AddComponent<SettingsSlider>();
 		component.elementsCount = spriteNames.Length;
 		component.offsetDelegate = newOffsetdelegate;
+		component.shieldsObjects = new GameObject[spriteNames.Length];
 		for (int i = 0; i < spriteNames.Length; i++)
 		{
 			component.shieldsObjects[i] = SpriteCreator.CreateSpriteFromAtlas("Element" + i.ToString(), atlasName, spriteNames[i], 0.85f);
@@ -115,7 +116,7 @@ public class SettingsSlider : MonoBehaviour
 			}
 			else if (i > component.elementsCount / 2)
 			{
-				component.shieldsObjects[i].transform.localPosition = new Vector3(0.0f - ((component.elementsCount/2) - 1) * elementDistance + (i - ((component.elementsCount/2)+1)) * elementDistance - component.shieldOffset.x - component.allShieldOffset.x - component.globalOffset * elementDistance, 0.0f, -0.1f);
+				component.shieldsObjects[i].transform.localPosition = new Vector3(0.0f - ((component.elementsCount - component.elementsCount/2) - 1) * elementDistance + (i - ((component.elementsCount/2)+1)) * elementDistance - component.shieldOffset.x - component.allShieldOffset.x - component.globalOffset * elementDistance, 0.0f, -0.1f);
 			}
 			SettingSwitcher settingSwitcher = component.shieldsObjects[i].AddComponent<SettingSwitcher>();
 			settingSwitcher.Initialize(i, i, true, changeDelegate);
@@ -210,7 +211,7 @@ public class SettingsSlider : MonoBehaviour
 			}
 			else if ((i + currentOffset) % elementsCount > elementsCount / 2)
 			{
-				shieldsObjects[i].transform.localPosition = new Vector3(0.0f - ((elementsCount / 2) - 1) * elementDistance + (((i + currentOffset) % elementsCount) - ((elementsCount / 2) + 1)) * elementDistance - shieldOffset.x - allShieldOffset.x - globalOffset * elementDistance, 0.0f, -0.1f);
+				shieldsObjects[i].transform.localPosition = new Vector3(0.0f - ((elementsCount - elementsCount / 2) - 1) * elementDistance + (((i + currentOffset) % elementsCount) - ((elementsCount / 2) + 1)) * elementDistance - shieldOffset.x - allShieldOffset.x - globalOffset * elementDistance, 0.0f, -0.1f);
 			}
 			shieldsObjects[i].transform.localScale = new Vector3(1.0f - Mathf.Abs(shieldsObjects[i].transform.localPosition.x)/(4.0f*2.0f), 1.0f - Mathf.Abs(shieldsObjects[i].transform.localPosition.x) / (4.0f * 2.0f), 1.0f);
 			if(shieldsObjects[i].transform.localPosition.x < -0.1f || shieldsObjects[i].transform.localPosition.x > 0.1f)
