@@ -21,6 +21,7 @@ public class SkillJuggernaut : BaseSkill
 			if (lastAttackZone != player.attackZones[0])
 			{
 				lastAttackZone = player.attackZones[0];
+				countHitOneZone = 1;
 			}
 			else
 			{
