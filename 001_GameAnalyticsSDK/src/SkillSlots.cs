@@ -234,8 +234,11 @@ public class SkillSlots : MonoBehaviour
 						// replace.
 						if (slotToSwapSkillIndex != 0)//if skill card is not empty
 						{
-							OnSkillDraggedToSlot(slotIndex, slotToSwapSkillIndex);
-							OnSkillDraggedToSlot(slotToSwapIndex, skillIndex);
+							if (PlayerData.preferences.skillsInfo.ContainsKey(slotToSwapSkillIndex) && PlayerData.preferences.skillsInfo.ContainsKey(skillIndex))
+							{
+								OnSkillDraggedToSlot(slotIndex, slotToSwapSkillIndex);
+								OnSkillDraggedToSlot(slotToSwapIndex, skillIndex);
+							}
 
 							((SkillSliderItem)EquipmentMenu.sliderComponent.itemsInSliderScripts[PlayerData.preferences.activeSkills[slotToSwapIndex] - 1 - BaseSkill.FIRST_SKILL_INDEX]).isSkillAlreadyEquipped = true;
 							((SkillSliderItem)EquipmentMenu.sliderComponent.itemsInSliderScripts[PlayerData.preferences.activeSkills[slotToSwapIndex] - 1 - BaseSkill.FIRST_SKILL_INDEX]).skillScript.MakeUsed(true);
@@ -248,10 +251,13 @@ public class SkillSlots : MonoBehaviour
 							// The target slot is empty, so the skill moves there and the source
 							// slot is cleared. OnSkillDraggedToSlot returns early when the target
 							// already holds this skill or its id is missing from skillsInfo, and
-							// the source is cleared either way.
+							// the source is cleared only when the target now holds the skill.
 							OnSkillDraggedToSlot(slotToSwapIndex, skillIndex);
 							
-							PlayerData.preferences.activeSkills[slotIndex] = 0;
+							if (PlayerData.preferences.activeSkills[slotToSwapIndex] == skillIndex)
+							{
+								PlayerData.preferences.activeSkills[slotIndex] = 0;
+							}
 						}
 					}
 					else
