@@ -152,7 +152,7 @@ public class SkillsSlotsLayer:BaseLayer
 		{
 			Vector2 offset = skill_rtransforms[i].localPosition;
 			// A touch within 70 by 80 layout units of a slot centre counts as a hit on that slot.
-			if(Mathf.Abs(offset.x - pos.x)<70 && Mathf.Abs(offset.y - pos.y)<80)
+			if(scroll_index[i] > -1 && Mathf.Abs(offset.x - pos.x)<70 && Mathf.Abs(offset.y - pos.y)<80)
 			{
 				drag_slot = i;
 				break;
@@ -299,7 +299,7 @@ public class SkillsSlotsLayer:BaseLayer
 	{
 		if(slot_idx>-1 && skill_rtransforms.Length>slot_idx && skill_rtransforms[slot_idx]!=null)
 		{
-			// Skill id 0 or below hides the slot; scroll_index keeps its old value.
+			// Skill id 0 or below hides the slot and marks it empty in scroll_index.
 			if(skill_id > 0)
 			{
 				skill_rtransforms[slot_idx].gameObject.SetActive(true);
@@ -313,6 +313,7 @@ public class SkillsSlotsLayer:BaseLayer
 			else
 			{
 				skill_rtransforms[slot_idx].gameObject.SetActive(false);
+				scroll_index[slot_idx] = -1;
 			}
 		}
 	}
