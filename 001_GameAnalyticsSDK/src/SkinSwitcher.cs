@@ -236,7 +236,7 @@ public class SkinSwitcher : MonoBehaviour
 			{
 				for (int i = 0; i < characterPartsRenderer.Length; i++)
 				{
-					if (isMale == 1)
+					if (isMale == 1 || newSkinIndex >= 10)
 					{
 						characterPartsRenderer[i].sharedMaterial = charactersMaterials[newSkinIndex].loadedMaterial;
 					}
@@ -250,7 +250,7 @@ public class SkinSwitcher : MonoBehaviour
 			{
 				for (int i = 0; i < weaponPartsRenderer.Length; i++)
 				{
-					if (isMale == 1)
+					if (isMale == 1 || newSkinIndex >= 10)
 					{
 						weaponPartsRenderer[i].sharedMaterial = weaponsMaterials[newSkinIndex].loadedMaterial;
 					}
