@@ -783,14 +783,16 @@ public class SpriteCreator : MonoBehaviour
                     bundle = AssetBundle.LoadFromMemory(bundleBytes);
                     bundleBytes = null;
 
-                    filestream = new System.IO.MemoryStream(((TextAsset)bundle.LoadAsset("Assets/Resources_assets/" + postfix + "/AtlasXmlData.xml")).bytes);
+                    TextAsset xmlAsset = (TextAsset)bundle.LoadAsset("Assets/Resources_assets/" + postfix + "/AtlasXmlData.xml");
                     newAtlasData.atlasMaterial = (Material)bundle.LoadAsset("Assets/Resources_assets/" + postfix + "/AtlasMaterial.mat");
-                    // Renamed with the path so materials from different bundles keep distinct
-                    // names.
-                    newAtlasData.atlasMaterial.name = "AtlasMaterial" + postfix.Replace("/", "_");
 
                     // Unload(false) keeps the loaded material alive while freeing the bundle.
                     bundle.Unload(false);
+
+                    filestream = new System.IO.MemoryStream(xmlAsset.bytes);
+                    // Renamed with the path so materials from different bundles keep distinct
+                    // names.
+                    newAtlasData.atlasMaterial.name = "AtlasMaterial" + postfix.Replace("/", "_");
                 }
 
                 newAtlasData.atlasXmlData = (AtlasInfo)serializer.Deserialize(filestream);
@@ -811,7 +813,7 @@ public class SpriteCreator : MonoBehaviour
     }
 
     /// <summary>
-    /// Uses the asset name as the key as is, without lowering it.
+    /// Uses the asset name, lowered, as the key.
     /// </summary>
     public static void LoadAtlasInfo(TextAsset atlasXmlFile)
     {
@@ -823,7 +825,7 @@ public class SpriteCreator : MonoBehaviour
                 System.IO.Stream filestream = new System.IO.MemoryStream(atlasXmlFile.bytes);
 
                 AtlasData newAtlasData = new AtlasData();
-                newAtlasData.atlasPath = atlasXmlFile.name;
+                newAtlasData.atlasPath = atlasXmlFile.name.ToLower();
                 newAtlasData.atlasXmlData = (AtlasInfo)serializer.Deserialize(filestream);
                 filestream.Dispose();
 
