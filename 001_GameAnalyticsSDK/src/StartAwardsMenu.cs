@@ -74,7 +74,9 @@ public class StartAwardsMenu : BaseMenu
         // opens.
         if (showWhenSequenceIsComplete != null)
         {
-            showWhenSequenceIsComplete();
+            Action onComplete = showWhenSequenceIsComplete;
+            showWhenSequenceIsComplete = null;
+            onComplete();
         }
         else
         {
