@@ -725,9 +725,9 @@ public class SkillActiveThrust : BaseSkill
 
     public override bool IsSkillCanBeActivated(BattlePlayer player)
     {
-        // Here rage must be strictly greater than the cost. With a cost of 30, rage 30 fails and
-        // rage 31 passes.
-        if (player.rageCount > CardsCatalog.cards[GetSkillId()].levels[cardLevel].rageCost)
+        // Here rage must be at least equal to the cost. With a cost of 30, rage 30 passes and
+        // rage 29 fails.
+        if (player.rageCount >= CardsCatalog.cards[GetSkillId()].levels[cardLevel].rageCost)
         {
             return true;
         }
