@@ -101,8 +101,8 @@ public class TradeOperation
 			}
 			// With 50 crystals and a speed-up cost of 40, the speed-up dialog opens with
 			// is_completed_anywhere true, so declining it still logs success. With exactly 40
-			// crystals the strict check fails and the trade just finishes.
-			if(eqip_data.isUpgradingNow && PlayerData.preferences.crystallsCount > eqip_data.currentCost) ShowDialog_StartCrystalSpeedUp(eqip_data, true);
+			// crystals the speed-up is offered as well.
+			if(eqip_data.isUpgradingNow && PlayerData.preferences.crystallsCount >= eqip_data.currentCost) ShowDialog_StartCrystalSpeedUp(eqip_data, true);
 			else FinishTrade(true, eqip_data);
 		};
 		// Weapons, shields and armour share UpdateItem with indices 0, 1 and 2, while skills and
