@@ -182,7 +182,7 @@ public class VKLogic
 
     static void OnLoginSuccess(ResultAction successAction)
     {
-        LoginManager.loginedSocialIds.Add("vk", VKData.userInfo.socialId);
+        LoginManager.loginedSocialIds["vk"] = VKData.userInfo.socialId;
         LoginManager.isVKLogined = true;
         LoginManager.isLoginInProcess = false;
 
