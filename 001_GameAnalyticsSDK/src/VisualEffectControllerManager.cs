@@ -87,7 +87,7 @@ public class VisualEffectsController : MonoBehaviour
         if (high_quality_segment != null && middle_quality_segment != null && low_quality_segment != null)
             if ((high_quality_segment.Count == middle_quality_segment.Count) && (middle_quality_segment.Count == low_quality_segment.Count))
             {
-                if (!isLowQuality)
+                if (!isLowQuality && is_depth_texture)
                 {
                     // Nineteen ranges for this path, one per slot of the collected effects list,
                     // in the same order.
@@ -289,7 +289,7 @@ public class VisualEffectsController : MonoBehaviour
                     map_light.SetActive(false);
                 }
 
-            for (int i = 0; i < visual_effects.Count; i++)
+            for (int i = 0; i < visual_effects.Count && i < particles_angle.Count; i++)
             {
                 // Example: with range {20.05, 23.23}, an angle of 21 turns the effect on and 25
                 // turns it off; an angle exactly on a bound meets neither test and leaves the
