@@ -50,12 +50,12 @@ public class WheelControl : MonoBehaviour
     public void SetArmPosition(float normalizedPosition)
     {
         currentArmPosition = normalizedPosition;
-        // The clamped value is assigned back to the parameter but the rotation below uses
-        // currentArmPosition, so the arm angle follows the raw input.
-        normalizedPosition = Mathf.Max(Mathf.Min(currentArmPosition, 0), 1);
+        // The clamped value is assigned back to the parameter and the rotation below uses it,
+        // so the arm angle stays within its range.
+        normalizedPosition = Mathf.Max(Mathf.Min(normalizedPosition, 1), 0);
         // Position 0 maps to 345 degrees and 1 to 385, a 40 degree swing that crosses 360; 0.5
         // gives 365.
-        armObject.transform.localEulerAngles = new Vector3(0, 0, Mathf.Lerp(startArmAngle, endArmAngle, currentArmPosition));
+        armObject.transform.localEulerAngles = new Vector3(0, 0, Mathf.Lerp(startArmAngle, endArmAngle, normalizedPosition));
     }
 
     //Симулирует урощенную анимацию драга стрелки (При первом запуске)
