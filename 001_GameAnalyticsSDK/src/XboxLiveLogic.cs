@@ -32,6 +32,12 @@ public class XboxLiveLogic
 						XboxLiveComponent.instance.ReadUserData(
 							delegate(bool getUserDataResult)
 							{
+								if (!getUserDataResult)
+								{
+									Debug.Log("XBOX LOGIN FAILED");
+									errorAction();
+									return;
+								}
 								XboxLiveComponent.instance.ReadFriends(
 									delegate(bool getFriendsDataResult)
 									{
