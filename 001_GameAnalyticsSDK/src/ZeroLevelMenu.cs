@@ -336,13 +336,12 @@ public class ZeroLevelMenu : MonoBehaviour
 			// registers a resize delegate, the gold line keeps build-time coordinates after a
 			// resize.
 			ZeroLevelMenu.goldLineBottom.transform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(0.3333f) - (float)SpriteCreator.GetSpriteSize("Atlases/Interface2", "stone_back_big_left.png").x, SpriteCreator.getRealYCoordinate(0f) + (float)SpriteCreator.GetSpriteSize("Atlases/Interface2", "stone_back_big_left.png").y, -0.1f);
-			// Passes an already converted coordinate as startX, while CreateSmallStoneObject
-			// converts startX again. SetBigStoneVisibleState passes raw fractions instead. Both
-			// stones are torn down and rebuilt there.
-			ZeroLevelMenu.topSmallStone = ZeroLevelMenu.CreateSmallStoneObject("TopSmallStone", SpriteCreator.getRealXCoordinate(0.3333f), SpriteCreator.getRealXCoordinate(1f));
+			// Both stones pass a raw fraction as startX, which CreateSmallStoneObject converts, as
+			// SetBigStoneVisibleState does. Both stones are torn down and rebuilt there.
+			ZeroLevelMenu.topSmallStone = ZeroLevelMenu.CreateSmallStoneObject("TopSmallStone", 0.3333f, SpriteCreator.getRealXCoordinate(1f));
 			ZeroLevelMenu.topSmallStone.transform.parent = ZeroLevelMenu.zeroLevelMenu.transform;
 			ZeroLevelMenu.topSmallStone.transform.localPosition = new Vector3(0f, SpriteCreator.getRealYCoordinate(1f), -0.1f);
-			ZeroLevelMenu.bottomSmallStone = ZeroLevelMenu.CreateSmallStoneObject("BottomSmallStone", SpriteCreator.getRealXCoordinate(0.3333f), SpriteCreator.getRealXCoordinate(1f));
+			ZeroLevelMenu.bottomSmallStone = ZeroLevelMenu.CreateSmallStoneObject("BottomSmallStone", 0.3333f, SpriteCreator.getRealXCoordinate(1f));
 			ZeroLevelMenu.bottomSmallStone.transform.parent = ZeroLevelMenu.zeroLevelMenu.transform;
 			ZeroLevelMenu.bottomSmallStone.transform.localPosition = new Vector3(0f, SpriteCreator.getRealYCoordinate(0f) + (float)SpriteCreator.GetSpriteSize("Atlases/Interface2", "stone_back_small_left.png").y, -0.1f);
 			ZeroLevelMenu.goldLineTop = ZeroLevelMenu.CreateTileObject("GoldLineTop", "Atlases/Interface2", "gold_line.png", 2, 1f, new Vector2(0f, 1f), true, false);
