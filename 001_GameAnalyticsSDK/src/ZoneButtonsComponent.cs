@@ -116,7 +116,9 @@ public class ZoneButtonsComponent : MonoBehaviour
         {
             // Here lastAction is never null when this branch runs, because it was just set from
             // the argument.
-            lastAction();
+            Action action = lastAction;
+            lastAction = null;
+            action();
         }
     }
 
