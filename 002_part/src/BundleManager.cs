@@ -379,19 +379,32 @@ public class BundleManager : MonoBehaviour
 
             byte[] b = download.bytes;
 
+            bool isWriteFailed = false;
             try
             {
-                FileStream file = new FileStream(destinationFileName, FileMode.Create);
+                using (FileStream file = new FileStream(destinationFileName, FileMode.Create))
+                {
                 BinaryWriter binary = new BinaryWriter(file);
                 binary.Write(b);
                 binary.Close();
                 file.Dispose();
+                }
             }
             catch (System.Exception ex)
             {
                 // Any write exception goes to CheckIsDiskFull, which sets isDiskFull only for the
                 // two disk-full error codes.
                 CheckIsDiskFull(ex);
+                isWriteFailed = true;
+                Debug.Log("Write error " + ex.Message + "; file: " + bundlesForDownload[i].bundleName);
+                try
+                {
+                    if (File.Exists(destinationFileName))
+                        File.Delete(destinationFileName);
+                }
+                catch (System.Exception)
+                {
+                }
             }
 
 
@@ -417,6 +430,12 @@ public class BundleManager : MonoBehaviour
                 // Ending here leaves isBundleSystemInitialized false and never raises
                 // onFinishDownloadProcess.
                 yield break;
+            }
+
+            if (isWriteFailed)
+            {
+                i--;
+                continue;
             }
 
             // A downloaded bundle's bytes are counted only after it is written, whereas a copied
@@ -570,6 +589,12 @@ public class BundleManager : MonoBehaviour
             if (loadedBundles[bundleName] == null)
             {
                 loadedBundles[bundleName] = new BundleData();
+                loadedBundles[bundleName].loadedBundle = ab;
+                loadedBundles[bundleName].isLoaded = true;
+                loadedBundles[bundleName].timeToUnload = 10.0f;
+            }
+            else if (ab != null)
+            {
                 loadedBundles[bundleName].loadedBundle = ab;
                 loadedBundles[bundleName].isLoaded = true;
                 loadedBundles[bundleName].timeToUnload = 10.0f;
@@ -739,8 +764,8 @@ public class BundleManager : MonoBehaviour
     /// </summary>
     public static void ReleaseEvent(string bundleName, OnFinishLoad onLoadDelegate)
     {
-        bundleName = GetBundleNameByDeviceRam(bundleName);
 		bundleName = bundleName.ToLower();
+        bundleName = GetBundleNameByDeviceRam(bundleName);
 
         if ( loadedBundles.ContainsKey(bundleName) )
             loadedBundles[bundleName].finishLoadEvent -= onLoadDelegate;
@@ -752,8 +777,8 @@ public class BundleManager : MonoBehaviour
     /// </summary>
     public static bool IsBundleAlreadyLoaded(string bundleName)
     {
-        bundleName = GetBundleNameByDeviceRam(bundleName);
         bundleName = bundleName.ToLower();
+        bundleName = GetBundleNameByDeviceRam(bundleName);
 
         if ( loadedBundles.ContainsKey(bundleName) && loadedBundles[bundleName].isLoaded == true)
             return true;
@@ -916,9 +941,10 @@ public class BundleManager : MonoBehaviour
                 if (assetRequest.asset == null)
                 {
                     Debug.Log("FAILED GET " + assetsNames[j]);
+                    continue;
                 }
 
-                // A failed request yields null here, so currentSprite.name below is read on null.
+                // A failed request was skipped above, so currentSprite is not null here.
                 Sprite currentSprite = assetRequest.asset as Sprite;
 
                 // The sprite list and the name-to-index table for an atlas are always created
@@ -956,7 +982,7 @@ public class BundleManager : MonoBehaviour
     /// </summary>
     public IEnumerator SpriteFromAssetAsync(string bundle_name, string asset_name, System.Action<Sprite> act)
     {
-        string changedBundleName = GetBundleNameByDeviceRam(bundle_name).ToLower();
+        string changedBundleName = GetBundleNameByDeviceRam(bundle_name.ToLower());
 
         if (loadedBundles.ContainsKey(changedBundleName) == true &&
             loadedBundles[changedBundleName].isLoaded == true)
@@ -979,7 +1005,7 @@ public class BundleManager : MonoBehaviour
     /// </summary>
     public IEnumerator SpritesBundleFromAssetAsync(string bundle_name, string[] assetsNames, System.Action<UnityEngine.Object[]> act)
     {
-        string changedBundleName = GetBundleNameByDeviceRam(bundle_name).ToLower();
+        string changedBundleName = GetBundleNameByDeviceRam(bundle_name.ToLower());
 
         if (loadedBundles.ContainsKey(changedBundleName) == true &&
             loadedBundles[changedBundleName].isLoaded == true)
@@ -1144,7 +1170,7 @@ public class BundleManager : MonoBehaviour
     public static List<string> bundlesLoadingToFull = new List<string>();
     /// <summary>
     /// Starts loading, at most once per bundle, the sprites a loaded bundle has that its atlas
-    /// still lacks. Expects BundleSprite.spriteNamesInAtlases to already hold an entry for
+    /// still lacks. Does nothing when BundleSprite.spriteNamesInAtlases holds no entry for
     /// bundle_name.
     /// </summary>
     public void CheckAtlasFill(string bundle_name)
@@ -1160,6 +1186,9 @@ public class BundleManager : MonoBehaviour
             return;
 
         if (BundleSprite.atlasLoadedToFull.Contains(bundle_name))
+            return;
+
+        if (!BundleSprite.spriteNamesInAtlases.ContainsKey(bundle_name))
             return;
 
         bundlesLoadingToFull.Add(changedBundleName);
