@@ -177,9 +177,10 @@ public class BundleSprite
 						}
 						else
 						{
-							// On a null sprite result_action is never called, so callers waiting
-							// on it get no answer.
+							// On a null sprite result_action is called with null so callers
+							// waiting on it still get an answer.
 							Debug.Log("SpriteFromAssetAsync return NULL! bundle_name:" + bundle_name + ", texture_name:" + texture_name);
+							result_action(null);
 						}
 					}));
 				});
