@@ -17,6 +17,25 @@ public class ClanFlagComponent : MonoBehaviour
     public ImageLoader[] icons = new ImageLoader[3];
 
     Material stripeMaterial;
+    Material mainMaterialInstance;
+    Material leftMaterialInstance;
+    Material rightMaterialInstance;
+
+    void OnDestroy()
+    {
+        if (mainMaterialInstance != null)
+        {
+            Destroy(mainMaterialInstance);
+        }
+        if (leftMaterialInstance != null)
+        {
+            Destroy(leftMaterialInstance);
+        }
+        if (rightMaterialInstance != null)
+        {
+            Destroy(rightMaterialInstance);
+        }
+    }
 
     public void UpdateImages()
     {
@@ -27,7 +46,12 @@ public class ClanFlagComponent : MonoBehaviour
 
         // A fresh material copy per call keeps one flag's stripe colours from changing other flags
         // that share the loaded asset.
-        mainImage.material = new Material(stripeMaterial);
+        if (mainMaterialInstance != null)
+        {
+            Destroy(mainMaterialInstance);
+        }
+        mainMaterialInstance = new Material(stripeMaterial);
+        mainImage.material = mainMaterialInstance;
 
 
         if (flagData.symbol == ClanFlagData.SymbolType.none)
@@ -96,6 +120,11 @@ public class ClanFlagComponent : MonoBehaviour
             // The sprite is cleared after its data has been read into the material, and the
             // material now draws the stripes.
             leftImage.ImageComponent.sprite = null;
+            if (leftMaterialInstance != null)
+            {
+                Destroy(leftMaterialInstance);
+            }
+            leftMaterialInstance = newMat;
             leftImage.SetImageComponentMaterial(newMat);
         });
         rightImage.ShowImage(delegate
@@ -120,6 +149,11 @@ public class ClanFlagComponent : MonoBehaviour
             }
 
             rightImage.ImageComponent.sprite = null;
+            if (rightMaterialInstance != null)
+            {
+                Destroy(rightMaterialInstance);
+            }
+            rightMaterialInstance = newMat;
             rightImage.SetImageComponentMaterial(newMat);
         });
     }
