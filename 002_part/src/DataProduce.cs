@@ -26,16 +26,17 @@ public class DataProduce
     }
  
     /// <summary>
-    /// Overwrites the file under persistentDataPath; the writer is not disposed if Serialize
+    /// Overwrites the file under persistentDataPath; the writer is disposed even if Serialize
     /// throws.
     /// </summary>
     public static void SaveDataToXMLFile<T>(T data, string filename)
     {
         XmlSerializer xs = new XmlSerializer(typeof(T));
-        StreamWriter sw = new StreamWriter(new FileStream(Application.persistentDataPath + "/" + filename, FileMode.Create, FileAccess.Write), Encoding.UTF8);        
-
-        xs.Serialize(sw, data);
-        sw.Dispose();
+        using (StreamWriter sw = new StreamWriter(new FileStream(Application.persistentDataPath + "/" + filename, FileMode.Create, FileAccess.Write), Encoding.UTF8))
+        {
+            xs.Serialize(sw, data);
+            sw.Dispose();
+        }
     }
     
 	
