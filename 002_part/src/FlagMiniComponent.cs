@@ -136,7 +136,7 @@ public class FlagMiniComponent : MonoBehaviour
 		// black text to the fixed colour ids 0, 1 and 5 only.
 		if(colorId == 0 || colorId == 1 || colorId == 5)
 		{
-			playerNameText.color = Color.black;
+			playerNameText.color = new Color(0.0f, 0.0f, 0.0f, playerNameText.color.a);
 			if(clanFlagData != null)
 			{
 				clanNameText.color = Color.black;
@@ -146,7 +146,7 @@ public class FlagMiniComponent : MonoBehaviour
 		}
 		else
 		{
-			playerNameText.color = Color.white;
+			playerNameText.color = new Color(1.0f, 1.0f, 1.0f, playerNameText.color.a);
 			if(clanFlagData != null)
 			{
 				clanNameText.color = Color.white;
