@@ -70,6 +70,7 @@ public class ImageLoader : MonoBehaviour
 	private Image imageComponent = null;
 	private RawImage rawImageComponent = null;
 	private RawImageCrop rawImageCrop = null;
+	private Material separateMaterial = null;
 
 	/* Свойство, возвращающее имеющийся в классе компонент управляемой картинки */
 	public Image ImageComponent
@@ -308,8 +309,8 @@ public class ImageLoader : MonoBehaviour
     /* Показать изображение */
     public void ShowImage(OnFinishShowing newOnFinishShowigDelegate = null)
     {
-        // Either resolved name may differ from assetName and imageName, yet the loads below are
-        // made with the raw names.
+        // Either resolved name may differ from assetName and imageName, so the loads below are
+        // made with the resolved names.
         string resolvedAssetName = GetAssetNameByDeviceRam (assetName);
         string resolvedImageName = GetCorrectImageName (resolvedAssetName, imageName);
 
@@ -328,16 +329,17 @@ public class ImageLoader : MonoBehaviour
 					
 				// The alpha companion sprite is looked up under the image name with the "_alpha8"
 				// suffix.
-				string tempImage = imageName + "_alpha8";
-				BundleSprite.GetSpriteFromAsset(bundleName, imageName, imageName, (Sprite resultSprite) =>
+				string tempImage = resolvedImageName + "_alpha8";
+				BundleSprite.GetSpriteFromAsset(bundleName, resolvedAssetName, resolvedImageName, (Sprite resultSprite) =>
 				{
                     // With separate alpha the material must get the alpha texture before the
                     // sprite is shown, so the second load nests inside the first.
-                    if (isSeparateAlpha) {
+                    if (isSeparateAlpha && resultSprite != null) {
 
                         BundleSprite.GetSpriteFromAsset (bundleName, tempImage, tempImage, (resultSpriteAplha) =>
                             {
-                                SetSeparateMaterial (resultSprite, resultSpriteAplha);
+                                if (resultSpriteAplha != null)
+                                    SetSeparateMaterial (resultSprite, resultSpriteAplha);
                                 AssignSprite (resultSprite);
                             }
                         );
@@ -351,9 +353,9 @@ public class ImageLoader : MonoBehaviour
             {
                 // The synchronous path works only when the atlas is already in memory; otherwise
                 // it only logs an error.
-                if(BundleSprite.IsAtlasLoaded(assetName))
+                if(BundleSprite.IsAtlasLoaded(resolvedAssetName))
                 {
-                    AssignSprite(BundleSprite.GetSpriteFromAsset(bundleName, imageName, assetName));
+                    AssignSprite(BundleSprite.GetSpriteFromAsset(bundleName, resolvedImageName, resolvedAssetName));
                 }
                 else
                 {
@@ -367,7 +369,10 @@ public class ImageLoader : MonoBehaviour
     {
         // Each call builds a new material instance, so textures set here do not touch the shared
         // asset.
-        ImageComponent.material = new Material(Resources.Load("SeparateAlphaMaterial") as Material);
+        if (separateMaterial != null)
+            Destroy(separateMaterial);
+        separateMaterial = new Material(Resources.Load("SeparateAlphaMaterial") as Material);
+        ImageComponent.material = separateMaterial;
         ImageComponent.material.SetTexture ("_AlphaTex", alphaSprite.texture);
         // Ratio of the RGB texture size to the alpha texture size, used to map the RGB UVs into
         // the alpha texture.
@@ -451,8 +456,8 @@ public class ImageLoader : MonoBehaviour
                 onFinishShowingWhat = null;
             }
                 
-            // Only the asynchronous path marks the image loaded and restores its alpha; when
-            // isCanAsyncLoad is false the sprite is set while the alpha stays as it was.
+            // Only the asynchronous path restores its alpha; when isCanAsyncLoad is false the
+            // sprite is set and marked loaded while the alpha stays as it was.
             if(isCanAsyncLoad) // Если грузим асинхронно
             {
                 if(isShowImmediate) // Если требуется сразу - заканчиваем и показываем
@@ -503,6 +508,10 @@ public class ImageLoader : MonoBehaviour
                         }
                     );
                 }
+            }
+            else
+            {
+                isLoaded = true;
             }
         }
     }
@@ -637,5 +646,8 @@ public class ImageLoader : MonoBehaviour
         {
             ImageComponent.material = null;
         }
+
+        if (separateMaterial != null)
+            Destroy(separateMaterial);
     }
 }
