@@ -175,7 +175,7 @@ public class ProgressBar : MonoBehaviour
 			currentProgressValue = progressValue;
 			float localPositionX = parentTransform.sizeDelta.x;
 			coloredTiledTransform.sizeDelta = new Vector2(-(localPositionX * (1f - currentProgressValue)), 0f);
-			hoverTiledTransform.sizeDelta = new Vector2(-(localPositionX * (1f - currentProgressValue)), 0f);
+			hoverTiledTransform.sizeDelta = new Vector2(-(localPositionX * (1f - currentProgressValue)), hoverTiledTransform.sizeDelta.y);
 
 			if( effector_transform != null)
 			{
