@@ -18,6 +18,7 @@ public class RageBarComponent : MonoBehaviour
 
 	float lastRageCount;
 	float playerRageCount;
+	int rageAnimationId;
 
 
 	public void CreateCells()
@@ -120,7 +121,10 @@ public class RageBarComponent : MonoBehaviour
 		lastRageCount = playerRageCount;
 		playerRageCount = newRageValue;
 
+		int animationId = ++rageAnimationId;
 		Timer.Add (0.25f, animationTime =>{
+			if(animationId != rageAnimationId)
+				return;
 			currentRageCount = Mathf.Lerp(lastRageCount, playerRageCount, animationTime);
 			UpdateRage();
 		}, null);		
