@@ -96,8 +96,8 @@ public class RawImageCrop : MonoBehaviour {
 			float uv_height = display_size.y / img_real_size.y;
 			// Example: uv_width 0.25 with anchor 0.5 gives x 0.375, centering the window; the
 			// shift is in scaled image pixels.
-			float position_x = 0.5f - (uv_width * _anchor.x) - (_position_shift.x / img_real_size.x);
-			float position_y =  0.5f - (uv_height * _anchor.y) - (_position_shift.y / img_real_size.y);
+			float position_x = _anchor.x - (uv_width * _pivot.x) - (_position_shift.x / img_real_size.x);
+			float position_y =  _anchor.y - (uv_height * _pivot.y) - (_position_shift.y / img_real_size.y);
 			raw_image.uvRect = new Rect(position_x, position_y, uv_width, uv_height);
 			/* Помечаем класс проинициализированным */
 			is_initiated = true;
