@@ -43,7 +43,7 @@ public class TimerUnit
 
         // Progress goes from 0 to 1 as time runs down; at zero the last tick passes exactly 1.
         if(time <= duration && animation_act != null)
-            animation_act(1.0f - time / duration);
+            animation_act(duration > 0.0f ? 1.0f - time / duration : 1.0f);
 
         if(time <= 0.0f)
         {
