@@ -372,7 +372,7 @@ public class FlagComponent : MonoBehaviour
 					
 		if(isNeedMakeBlackText)
 		{
-			playerNameText.color = Color.black;
+			playerNameText.color = new Color(0.0f, 0.0f, 0.0f, playerNameText.color.a);
 			totalLeftBand.SetImageColor(Color.black);
 			totalRightBand.SetImageColor(Color.black);
 			totalLabel.color = Color.black;
@@ -398,7 +398,7 @@ public class FlagComponent : MonoBehaviour
 		}
 		else
 		{
-			playerNameText.color = Color.white;			
+			playerNameText.color = new Color(1.0f, 1.0f, 1.0f, playerNameText.color.a);			
 			totalLeftBand.SetImageColor(Color.white);
 			totalRightBand.SetImageColor(Color.white);
 			totalLabel.color = Color.white; 
@@ -423,7 +423,7 @@ public class FlagComponent : MonoBehaviour
 
 		if(isGuardianFlag)
 		{
-			playerNameText.color = Color.black;
+			playerNameText.color = new Color(0.0f, 0.0f, 0.0f, playerNameText.color.a);
 		}
 
 	}
