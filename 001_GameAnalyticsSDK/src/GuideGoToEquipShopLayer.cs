@@ -81,6 +81,7 @@ public class GuideGoToEquipShopLayer : BaseLayer
         // isCanBuyItem is never reset in this file, so once it is true it stays true for later
         // showings of the same instance.
         dialog.ShowContent();
+        this.girl.color = new Color(1f, 1f, 1f, 1f);
         if (this.isCanBuyItem)
         {
             this.annotationText.text = Localizations.GetString(LocalizationEnum.annotationGuideGoToEquip);
