@@ -21,7 +21,8 @@ public class GuideMaster_0_overlay : BaseLayer
 
     protected override void OnShow()
     {
-        // isCanBeClosed is not reset on show, so after the first showing clicks work at once.
+        // Reset on every show, so clicks work only 2 seconds after each showing.
+        this.isCanBeClosed = false;
         Timer.Add(2f, delegate
         {
             this.isCanBeClosed = true;
