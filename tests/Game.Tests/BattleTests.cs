@@ -74,7 +74,8 @@ public class BattleTests
 			scene.LogIn();
 			GameServer.PlayerState state = scene.server.GetPlayer(SystemInfo.deviceUniqueIdentifier);
 			state.Skills.Add(new GameServer.ItemState { Type = 3, Id = 13 });
-			state.ActiveSkills = "13;0;0";
+			state.Skills.Add(new GameServer.ItemState { Type = 3, Id = 14 });
+			state.ActiveSkills = "13;14;0";
 			MapInfo.ProcessInterface("Master_0");
 			Assert.True(scene.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>()));
 			BattleLayer.instance.activeSkillsComponent.OnSkillPressed(0);
@@ -97,6 +98,10 @@ public class BattleTests
 			Assert.True(scene.RunUntil(() => BattleLayer.instance.IsPlayerTurn));
 			Assert.Equal(60 - 40 + 10, Battle.currentBattle.player.rageCount);
 			Assert.Equal(60 - 40 + 10, (int)state.PendingAward["rage"][0]);
+			// The thrust in the second slot costs 30, as much rage as the player has.
+			BattleLayer.instance.activeSkillsComponent.OnSkillPressed(1);
+			Assert.Equal(1, Battle.currentBattle.player.activatedSkillId);
+			Assert.Equal(0, Battle.currentBattle.player.rageCount);
 		}
 	}
 
