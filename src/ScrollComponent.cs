@@ -307,8 +307,8 @@ public class ScrollComponent : BaseComponent {
 
 			// Anchors split the width into columns_count slots; an element with unify_size_scaler
 			// 2 at column 1 of 3 spans 1/3 to 1.
-			elements[i0].rtransform.anchorMin = new Vector2((float)row_indx / (float)columns_count, 1f);
-			elements[i0].rtransform.anchorMax = new Vector2((row_indx + elements[i0].unify_size_scaler) / (float)columns_count, 1f);
+			elements[i0].rtransform.anchorMin = new Vector2(row_indx / columns_count, 1f);
+			elements[i0].rtransform.anchorMax = new Vector2((row_indx + elements[i0].unify_size_scaler) / columns_count, 1f);
 
 			row_indx += elements[i0].unify_size_scaler;
 
