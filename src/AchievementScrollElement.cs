@@ -41,9 +41,9 @@ public class AchievementScrollElement : ScrollElement
 			// Shifts the text and icon pair together so the pair stays centred. For example, a
 			// 40-wide text and a 20-wide icon give (40 - 10) * 0.5 = 15, so the text goes to -13
 			// and the icon to -17.
-			float num = (achievementScrollElement.text_get_amount.preferredWidth - achievementScrollElement.image_get_crystal.ImageComponent.rectTransform.rect.width * 0.5f) * 0.5f;
-			achievementScrollElement.text_get_amount.rectTransform.anchoredPosition = new Vector2(2f - num, 0f);
-			achievementScrollElement.image_get_crystal.ImageComponent.rectTransform.anchoredPosition = new Vector2(-2f - num, 0f);
+			float centerShift = (achievementScrollElement.text_get_amount.preferredWidth - achievementScrollElement.image_get_crystal.ImageComponent.rectTransform.rect.width * 0.5f) * 0.5f;
+			achievementScrollElement.text_get_amount.rectTransform.anchoredPosition = new Vector2(2f - centerShift, 0f);
+			achievementScrollElement.image_get_crystal.ImageComponent.rectTransform.anchoredPosition = new Vector2(-2f - centerShift, 0f);
 		});
 		return achievementScrollElement;
 	}
@@ -61,11 +61,11 @@ public class AchievementScrollElement : ScrollElement
 		{
 			achievement = achievement_component.achievement;
 			text_description.text = achievement.CurrentQuestTitle().Replace("\\n", " ").Replace("\n", " ");
-			int num = achievement.DisplayCounter();
-			int num2 = achievement.DisplayThreshold();
+			int counter = achievement.DisplayCounter();
+			int threshold = achievement.DisplayThreshold();
 			// A threshold of zero or below shows an empty bar instead of dividing by zero.
-			float progress = ((num2 <= 0) ? 0f : ((float)num / (float)num2));
-			progress_bar.SetProgressValue(progress, string.Empty + num + " / " + num2, 0f, 0f);
+			float progress = ((threshold <= 0) ? 0f : ((float)counter / (float)threshold));
+			progress_bar.SetProgressValue(progress, string.Empty + counter + " / " + threshold, 0f, 0f);
 			image_prize_crystal.SetSpriteAlpha(1f);
 			image_get_crystal.SetSpriteAlpha(1f);
 			// Three received awards counts as fully done, which hides both progress and prize.

@@ -19,11 +19,11 @@ public class AnimatedTimer : MonoBehaviour
 	{
 		if (time_getter != null)
 		{
-			int num = time_getter();
+			int seconds = time_getter();
 			// The text is rebuilt and re-aligned only when the second value changes.
-			if (current_time != num)
+			if (current_time != seconds)
 			{
-				current_time = num;
+				current_time = seconds;
 				text_timer.text = EquipmentMenu.ConvertSecondsToText(current_time);
 				if (aligner != null)
 				{
@@ -40,16 +40,16 @@ public class AnimatedTimer : MonoBehaviour
 			}
 			// The ratio equals the elapsed cycle time. Up to 0.5 s the image turns to 180°, then
 			// it holds there until 1 s, then it sits at 360° (upright) until the cycle wraps.
-			float num2 = tm_anim / tm0_anim * 1.5f;
-			if (num2 > 1f)
+			float rotationFraction = tm_anim / tm0_anim * 1.5f;
+			if (rotationFraction > 1f)
 			{
-				num2 = 1f;
+				rotationFraction = 1f;
 			}
-			else if (num2 > 0.5f)
+			else if (rotationFraction > 0.5f)
 			{
-				num2 = 0.5f;
+				rotationFraction = 0.5f;
 			}
-			image_timer.rectTransform.localEulerAngles = new Vector3(0f, 0f, (0f - num2) * 360f);
+			image_timer.rectTransform.localEulerAngles = new Vector3(0f, 0f, (0f - rotationFraction) * 360f);
 		}
 	}
 

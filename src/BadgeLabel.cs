@@ -21,25 +21,25 @@ public class BadgeLabel : MonoBehaviour
 	/// </summary>
 	public static BadgeLabel AddBadgeOn(RectTransform parent, string value, float size = 1f, bool is_leftside = false)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Components/BadgeComponent")) as GameObject;
-		RectTransform component = gameObject.GetComponent<RectTransform>();
-		component.SetParent(parent, false);
+		GameObject badgeObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Components/BadgeComponent")) as GameObject;
+		RectTransform badgeRect = badgeObject.GetComponent<RectTransform>();
+		badgeRect.SetParent(parent, false);
 		if (is_leftside)
 		{
-			component.anchorMin = new Vector2(0f, 1f);
-			component.anchorMax = new Vector2(0f, 1f);
-			component.pivot = new Vector2(0f, 1f);
-			component.anchoredPosition = new Vector3(10f, -10f, 10f);
+			badgeRect.anchorMin = new Vector2(0f, 1f);
+			badgeRect.anchorMax = new Vector2(0f, 1f);
+			badgeRect.pivot = new Vector2(0f, 1f);
+			badgeRect.anchoredPosition = new Vector3(10f, -10f, 10f);
 		}
 		else
 		{
-			component.anchoredPosition = new Vector3(-10f, -10f, 10f);
+			badgeRect.anchoredPosition = new Vector3(-10f, -10f, 10f);
 		}
-		component.localScale = Vector3.one * size;
-		BadgeLabel component2 = gameObject.GetComponent<BadgeLabel>();
+		badgeRect.localScale = Vector3.one * size;
+		BadgeLabel badge = badgeObject.GetComponent<BadgeLabel>();
 		// Only stored here. Start shows it.
-		component2.value = value;
-		return component2;
+		badge.value = value;
+		return badge;
 	}
 
 	public void SetString(string _value)
@@ -106,12 +106,12 @@ public class BadgeLabel : MonoBehaviour
 		// The width gets 10 units of padding and is kept at least as large as the height. For
 		// example, text 8 wide and 20 tall gives 18, which is raised to 20, so the badge is 20 by
 		// 20.
-		float num = text.preferredWidth * text.rectTransform.localScale.x + 10f;
-		float num2 = text.preferredHeight * text.rectTransform.localScale.y;
-		if (num < num2)
+		float width = text.preferredWidth * text.rectTransform.localScale.x + 10f;
+		float height = text.preferredHeight * text.rectTransform.localScale.y;
+		if (width < height)
 		{
-			num = num2;
+			width = height;
 		}
-		rtransform.sizeDelta = new Vector2(num, num2);
+		rtransform.sizeDelta = new Vector2(width, height);
 	}
 }

@@ -10,8 +10,8 @@ public class BattleManager : MonoBehaviour
 	/// </summary>
 	public static void MessageListener(IDictionary messageData)
 	{
-		string text = (string)messageData["battle_command_type"];
-		switch (text)
+		string commandType = (string)messageData["battle_command_type"];
+		switch (commandType)
 		{
 		case "new_battle":
 			CharacterAnimation.HideCharacters();
@@ -64,28 +64,28 @@ public class BattleManager : MonoBehaviour
 		if (battleData.Contains("is_need_use_hit_power"))
 		{
 			Battle.currentBattle.isNeedUsePower = (bool)battleData["is_need_use_hit_power"];
-			IDictionary iDictionary = (IDictionary)battleData["power_data"];
-			IList iList = (IList)iDictionary["power_states"];
-			Battle.currentBattle.minimalPower = (float)(double)iDictionary["minimal_power"];
-			Battle.currentBattle.waveTime = (float)(double)iDictionary["wave_time"];
-			Battle.currentBattle.randValues = new float[iList.Count];
-			for (int i = 0; i < iList.Count; i++)
+			IDictionary powerData = (IDictionary)battleData["power_data"];
+			IList powerStates = (IList)powerData["power_states"];
+			Battle.currentBattle.minimalPower = (float)(double)powerData["minimal_power"];
+			Battle.currentBattle.waveTime = (float)(double)powerData["wave_time"];
+			Battle.currentBattle.randValues = new float[powerStates.Count];
+			for (int i = 0; i < powerStates.Count; i++)
 			{
-				Battle.currentBattle.randValues[i] = (float)(double)iList[i];
+				Battle.currentBattle.randValues[i] = (float)(double)powerStates[i];
 			}
-			IDictionary iDictionary2 = (IDictionary)iDictionary["power_label_data"];
-			Battle.currentBattle.powerLabelConstantValue = (float)(double)iDictionary2["constant_value"];
-			Battle.currentBattle.powerLabelAdditionalValue = (float)(double)iDictionary2["additional_value"];
-			Battle.currentBattle.powerLabelPostfix = (string)iDictionary2["label_postfix"];
-			IList iList2 = (IList)iDictionary["limits"];
-			Battle.currentBattle.powerLimits = new AdvancedBattle.PowerLimit[iList2.Count];
+			IDictionary powerLabelData = (IDictionary)powerData["power_label_data"];
+			Battle.currentBattle.powerLabelConstantValue = (float)(double)powerLabelData["constant_value"];
+			Battle.currentBattle.powerLabelAdditionalValue = (float)(double)powerLabelData["additional_value"];
+			Battle.currentBattle.powerLabelPostfix = (string)powerLabelData["label_postfix"];
+			IList limitList = (IList)powerData["limits"];
+			Battle.currentBattle.powerLimits = new AdvancedBattle.PowerLimit[limitList.Count];
 			for (int j = 0; j < Battle.currentBattle.powerLimits.Length; j++)
 			{
 				Battle.currentBattle.powerLimits[j] = new AdvancedBattle.PowerLimit();
-				IDictionary iDictionary3 = (IDictionary)iList2[j];
-				Battle.currentBattle.powerLimits[j].minValue = (float)(double)iDictionary3["min_value"];
-				Battle.currentBattle.powerLimits[j].maxValue = (float)(double)iDictionary3["max_value"];
-				Battle.currentBattle.powerLimits[j].textKey = (string)iDictionary3["text_key"];
+				IDictionary limitData = (IDictionary)limitList[j];
+				Battle.currentBattle.powerLimits[j].minValue = (float)(double)limitData["min_value"];
+				Battle.currentBattle.powerLimits[j].maxValue = (float)(double)limitData["max_value"];
+				Battle.currentBattle.powerLimits[j].textKey = (string)limitData["text_key"];
 			}
 		}
 		if (battleData.Contains("is_need_timer"))
@@ -94,35 +94,35 @@ public class BattleManager : MonoBehaviour
 		}
 		if (battleData.Contains("scenario_data"))
 		{
-			IDictionary iDictionary4 = (IDictionary)battleData["scenario_data"];
-			IList iList3 = (IList)iDictionary4["player_scenario"];
-			Battle.currentBattle.playerScenario = new int[iList3.Count];
-			for (int k = 0; k < iList3.Count; k++)
+			IDictionary scenarioData = (IDictionary)battleData["scenario_data"];
+			IList playerScenarioList = (IList)scenarioData["player_scenario"];
+			Battle.currentBattle.playerScenario = new int[playerScenarioList.Count];
+			for (int k = 0; k < playerScenarioList.Count; k++)
 			{
-				Battle.currentBattle.playerScenario[k] = (int)(double)iList3[k];
+				Battle.currentBattle.playerScenario[k] = (int)(double)playerScenarioList[k];
 			}
-			IList iList4 = (IList)iDictionary4["enemy_scenario"];
-			Battle.currentBattle.enemyScenario = new int[iList4.Count];
-			for (int l = 0; l < iList4.Count; l++)
+			IList enemyScenarioList = (IList)scenarioData["enemy_scenario"];
+			Battle.currentBattle.enemyScenario = new int[enemyScenarioList.Count];
+			for (int l = 0; l < enemyScenarioList.Count; l++)
 			{
-				Battle.currentBattle.enemyScenario[l] = (int)(double)iList4[l];
+				Battle.currentBattle.enemyScenario[l] = (int)(double)enemyScenarioList[l];
 			}
-			IList iList5 = (IList)battleData["player_target_percents"];
-			Battle.currentBattle.playerTargetValues = new int[iList5.Count];
-			for (int m = 0; m < iList5.Count; m++)
+			IList playerTargetPercents = (IList)battleData["player_target_percents"];
+			Battle.currentBattle.playerTargetValues = new int[playerTargetPercents.Count];
+			for (int m = 0; m < playerTargetPercents.Count; m++)
 			{
-				Battle.currentBattle.playerTargetValues[m] = (int)(double)iList5[m];
+				Battle.currentBattle.playerTargetValues[m] = (int)(double)playerTargetPercents[m];
 			}
-			IList iList6 = (IList)battleData["enemy_target_percents"];
-			Battle.currentBattle.enemyTargetValues = new int[iList6.Count];
-			for (int n = 0; n < iList6.Count; n++)
+			IList enemyTargetPercents = (IList)battleData["enemy_target_percents"];
+			Battle.currentBattle.enemyTargetValues = new int[enemyTargetPercents.Count];
+			for (int n = 0; n < enemyTargetPercents.Count; n++)
 			{
-				Battle.currentBattle.enemyTargetValues[n] = (int)(double)iList6[n];
+				Battle.currentBattle.enemyTargetValues[n] = (int)(double)enemyTargetPercents[n];
 			}
 			// A missing target_rounds_count falls back to 0, and training counts only when it
 			// equals exactly 1.
-			Battle.currentBattle.targetRoundsCount = Catalogs.GetIntField(iDictionary4, "target_rounds_count", 0);
-			Battle.currentBattle.needShowTrainingGuide = Catalogs.GetIntField(iDictionary4, "training", 0) == 1;
+			Battle.currentBattle.targetRoundsCount = Catalogs.GetIntField(scenarioData, "target_rounds_count", 0);
+			Battle.currentBattle.needShowTrainingGuide = Catalogs.GetIntField(scenarioData, "training", 0) == 1;
 		}
 		else
 		{
@@ -130,18 +130,18 @@ public class BattleManager : MonoBehaviour
 			Battle.currentBattle.enemyScenario = null;
 			Battle.currentBattle.needShowTrainingGuide = false;
 		}
-		IList iList7 = (IList)battleData["players"];
+		IList playerList = (IList)battleData["players"];
 		// player_index 1 means the server lists the local player second. The pair is swapped so
 		// slot 0 is always the local player, and every round message is then mirrored through
 		// isNeedInverseServerData.
 		if (Catalogs.GetIntField(battleData, "player_index", 0) == 1)
 		{
 			Battle.currentBattle.isNeedInverseServerData = true;
-			BattleStarter.InitPlayers(BattlePlayer.GetPlayerFromDictionary((IDictionary)iList7[1]), BattlePlayer.GetPlayerFromDictionary((IDictionary)iList7[0]));
+			BattleStarter.InitPlayers(BattlePlayer.GetPlayerFromDictionary((IDictionary)playerList[1]), BattlePlayer.GetPlayerFromDictionary((IDictionary)playerList[0]));
 		}
 		else
 		{
-			BattleStarter.InitPlayers(BattlePlayer.GetPlayerFromDictionary((IDictionary)iList7[0]), BattlePlayer.GetPlayerFromDictionary((IDictionary)iList7[1]));
+			BattleStarter.InitPlayers(BattlePlayer.GetPlayerFromDictionary((IDictionary)playerList[0]), BattlePlayer.GetPlayerFromDictionary((IDictionary)playerList[1]));
 		}
 		if (battleData.Contains("current_round"))
 		{
@@ -149,15 +149,15 @@ public class BattleManager : MonoBehaviour
 		}
 		if (Battle.currentBattle.battleType == BattleType.TOURNAMENT_BATTLE)
 		{
-			string[] array = new string[2] { "Tournament_0", "Tournament_1" };
-			int num = (int)Battle.currentBattle.battleLocation;
+			string[] tournamentScenes = new string[2] { "Tournament_0", "Tournament_1" };
+			int locationIndex = (int)Battle.currentBattle.battleLocation;
 			// A location past the two tournament scenes falls back to the first one, for example
 			// location 5 loads "Tournament_0".
-			if (num >= array.Length)
+			if (locationIndex >= tournamentScenes.Length)
 			{
-				num = 0;
+				locationIndex = 0;
 			}
-			BattleStarter.LoadScene(array[num]);
+			BattleStarter.LoadScene(tournamentScenes[locationIndex]);
 		}
 		else if (Battle.currentBattle.battleType == BattleType.GUARDIAN_BATTLE || Battle.currentBattle.battleType == BattleType.CLAN_GUARDIAN_BATTLE)
 		{
@@ -200,84 +200,84 @@ public class BattleManager : MonoBehaviour
 		{
 			Battle.currentBattle.isPlayerFirstPressAttack = !Battle.currentBattle.isPlayerFirstPressAttack;
 		}
-		IList iList = (IList)roundData["attack_animations"];
-		for (int i = 0; i < iList.Count; i++)
+		IList attackAnimations = (IList)roundData["attack_animations"];
+		for (int i = 0; i < attackAnimations.Count; i++)
 		{
-			CharacterAnimation.playersAttackIndex[i] = (int)(double)iList[isNeedInverseServerData ? (1 - i) : i];
+			CharacterAnimation.playersAttackIndex[i] = (int)(double)attackAnimations[isNeedInverseServerData ? (1 - i) : i];
 		}
-		IList iList2 = (IList)roundData["block_animations"];
-		for (int j = 0; j < iList2.Count; j++)
+		IList blockAnimations = (IList)roundData["block_animations"];
+		for (int j = 0; j < blockAnimations.Count; j++)
 		{
-			CharacterAnimation.playersBlockDamageIndex[j] = (int)(double)iList2[isNeedInverseServerData ? (1 - j) : j];
+			CharacterAnimation.playersBlockDamageIndex[j] = (int)(double)blockAnimations[isNeedInverseServerData ? (1 - j) : j];
 		}
-		IList iList3 = (IList)roundData["receive_damage_animations"];
-		for (int k = 0; k < iList3.Count; k++)
+		IList receiveDamageAnimations = (IList)roundData["receive_damage_animations"];
+		for (int k = 0; k < receiveDamageAnimations.Count; k++)
 		{
-			CharacterAnimation.playersReceiveDamageIndex[k] = (int)(double)iList3[isNeedInverseServerData ? (1 - k) : k];
+			CharacterAnimation.playersReceiveDamageIndex[k] = (int)(double)receiveDamageAnimations[isNeedInverseServerData ? (1 - k) : k];
 		}
-		IList iList4 = (IList)roundData["players"];
-		for (int l = 0; l < iList4.Count; l++)
+		IList playerList = (IList)roundData["players"];
+		for (int l = 0; l < playerList.Count; l++)
 		{
-			IDictionary iDictionary = (IDictionary)iList4[isNeedInverseServerData ? (1 - l) : l];
+			IDictionary playerData = (IDictionary)playerList[isNeedInverseServerData ? (1 - l) : l];
 			// The zones are cleared and rebuilt from the server data. stylize: false adds them
 			// without the visual styling.
-			Battle.currentBattle.playersInBattle[l].activatedSkillId = (int)(double)iDictionary["skill_id"];
+			Battle.currentBattle.playersInBattle[l].activatedSkillId = (int)(double)playerData["skill_id"];
 			Battle.currentBattle.playersInBattle[l].defendZones.Clear();
-			IList iList5 = (IList)iDictionary["defend_zones"];
-			for (int m = 0; m < iList5.Count; m++)
+			IList defendZones = (IList)playerData["defend_zones"];
+			for (int m = 0; m < defendZones.Count; m++)
 			{
-				Battle.currentBattle.playersInBattle[l].AddDefendZone((int)(double)iList5[m], isNeedRedrawZone: false);
+				Battle.currentBattle.playersInBattle[l].AddDefendZone((int)(double)defendZones[m], isNeedRedrawZone: false);
 			}
 			Battle.currentBattle.playersInBattle[l].attackZones.Clear();
-			IList iList6 = (IList)iDictionary["attack_zones"];
-			for (int n = 0; n < iList6.Count; n++)
+			IList attackZones = (IList)playerData["attack_zones"];
+			for (int n = 0; n < attackZones.Count; n++)
 			{
-				Battle.currentBattle.playersInBattle[l].AddAttackZone((int)(double)iList6[n], isNeedRedrawZone: false);
+				Battle.currentBattle.playersInBattle[l].AddAttackZone((int)(double)attackZones[n], isNeedRedrawZone: false);
 			}
 		}
-		IDictionary iDictionary2 = (IDictionary)roundData["turn_dump"];
-		IList iList7 = (IList)iDictionary2["is_hit_success"];
-		for (int num = 0; num < iList7.Count; num++)
+		IDictionary turnDumpData = (IDictionary)roundData["turn_dump"];
+		IList hitSuccessList = (IList)turnDumpData["is_hit_success"];
+		for (int successIndex = 0; successIndex < hitSuccessList.Count; successIndex++)
 		{
-			CharacterAnimation.isPlayerHitSuccess[num] = (bool)iList7[isNeedInverseServerData ? (1 - num) : num];
+			CharacterAnimation.isPlayerHitSuccess[successIndex] = (bool)hitSuccessList[isNeedInverseServerData ? (1 - successIndex) : successIndex];
 		}
-		IList iList8 = (IList)iDictionary2["is_player_win"];
-		for (int num2 = 0; num2 < iList8.Count; num2++)
+		IList playerWinList = (IList)turnDumpData["is_player_win"];
+		for (int winIndex = 0; winIndex < playerWinList.Count; winIndex++)
 		{
-			CharacterAnimation.isPlayerWin[num2] = (bool)iList8[isNeedInverseServerData ? (1 - num2) : num2];
+			CharacterAnimation.isPlayerWin[winIndex] = (bool)playerWinList[isNeedInverseServerData ? (1 - winIndex) : winIndex];
 		}
 		if (roundData.Contains("is_technical_win"))
 		{
 			Battle.currentBattle.isTechnicalWin = (bool)roundData["is_technical_win"];
 		}
-		IList iList9 = (IList)iDictionary2["hits"];
+		IList hitsList = (IList)turnDumpData["hits"];
 		// A new dump is made each round, so the Add calls below never meet keys left over from an
 		// earlier round.
 		Battle.currentBattle.turnDump = new TurnDump[2];
 		Battle.currentBattle.turnDump[0] = new TurnDump();
 		Battle.currentBattle.turnDump[1] = new TurnDump();
-		for (int num3 = 0; num3 < iList9.Count; num3++)
+		for (int dumpIndex = 0; dumpIndex < hitsList.Count; dumpIndex++)
 		{
-			IList iList10 = (IList)iList9[num3];
-			for (int num4 = 0; num4 < iList10.Count; num4++)
+			IList turnHits = (IList)hitsList[dumpIndex];
+			for (int playerIndex = 0; playerIndex < turnHits.Count; playerIndex++)
 			{
-				IDictionary iDictionary3 = (IDictionary)iList10[isNeedInverseServerData ? (1 - num4) : num4];
-				foreach (DictionaryEntry item in iDictionary3)
+				IDictionary playerHitData = (IDictionary)turnHits[isNeedInverseServerData ? (1 - playerIndex) : playerIndex];
+				foreach (DictionaryEntry hitEntry in playerHitData)
 				{
-					Battle.currentBattle.turnDump[num3].players[num4].Add(item.Key.ToString(), item.Value.ToString());
+					Battle.currentBattle.turnDump[dumpIndex].players[playerIndex].Add(hitEntry.Key.ToString(), hitEntry.Value.ToString());
 				}
 			}
 		}
-		IList iList11 = (IList)iDictionary2["on_round_end"];
-		for (int num5 = 0; num5 < iList11.Count; num5++)
+		IList roundEndList = (IList)turnDumpData["on_round_end"];
+		for (int endPlayerIndex = 0; endPlayerIndex < roundEndList.Count; endPlayerIndex++)
 		{
 			// Cleared before filling, because Add would throw on a key kept from the previous
 			// round.
-			Battle.currentBattle.onRoundEndActions[num5].Clear();
-			IDictionary iDictionary4 = (IDictionary)iList11[isNeedInverseServerData ? (1 - num5) : num5];
-			foreach (DictionaryEntry item2 in iDictionary4)
+			Battle.currentBattle.onRoundEndActions[endPlayerIndex].Clear();
+			IDictionary roundEndData = (IDictionary)roundEndList[isNeedInverseServerData ? (1 - endPlayerIndex) : endPlayerIndex];
+			foreach (DictionaryEntry actionEntry in roundEndData)
 			{
-				Battle.currentBattle.onRoundEndActions[num5].Add(item2.Key.ToString(), item2.Value.ToString());
+				Battle.currentBattle.onRoundEndActions[endPlayerIndex].Add(actionEntry.Key.ToString(), actionEntry.Value.ToString());
 			}
 		}
 		// Runs only after all round data is stored, because ProcessTurn reads the hit, win and
@@ -287,8 +287,8 @@ public class BattleManager : MonoBehaviour
 
 	public static void SwapIntArrays(ref int[] arrayFirst, ref int[] arraySecond)
 	{
-		int[] array = arrayFirst;
+		int[] oldFirst = arrayFirst;
 		arrayFirst = arraySecond;
-		arraySecond = array;
+		arraySecond = oldFirst;
 	}
 }

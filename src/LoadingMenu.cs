@@ -148,19 +148,19 @@ public class LoadingMenu : MonoBehaviour
 	{
 		if (LoadingMenu.menuObject == null)
 		{
-            UnityEngine.GameObject gameObject = new UnityEngine.GameObject(LoadingMenu.interfaceName);
-			LoadingMenu.menuObject = gameObject.AddComponent<LoadingMenu>();
+            UnityEngine.GameObject menuRoot = new UnityEngine.GameObject(LoadingMenu.interfaceName);
+			LoadingMenu.menuObject = menuRoot.AddComponent<LoadingMenu>();
             // An empty collider in front of the menu, at z -75, catches clicks across the overlay.
             // Its handler does nothing, so input does not reach the menus behind.
-            UnityEngine.GameObject gameObject2 = new UnityEngine.GameObject("DummyColliderObject");
-			ZeroLevelMenu.SetParentAndPosition(gameObject, gameObject2, new Vector3(0f, 0f, -75f), false);
-			MouseInput.MakeButton(gameObject2, SpriteCreator.getRealSizeX(2f), SpriteCreator.getRealSizeY(2f), delegate (UnityEngine.GameObject obj, MouseInput.MouseState mouseState)
+            UnityEngine.GameObject dummyCollider = new UnityEngine.GameObject("DummyColliderObject");
+			ZeroLevelMenu.SetParentAndPosition(menuRoot, dummyCollider, new Vector3(0f, 0f, -75f), false);
+			MouseInput.MakeButton(dummyCollider, SpriteCreator.getRealSizeX(2f), SpriteCreator.getRealSizeY(2f), delegate (UnityEngine.GameObject obj, MouseInput.MouseState mouseState)
 			{
 			});
             UnityEngine.Material spriteMaterial = Resources.Load("Splash/ArenaLoading") as UnityEngine.Material;
 			Vector2 spriteSizeByMaterial = SpriteCreator.GetSpriteSizeByMaterial(spriteMaterial);
 			LoadingMenu.loadingSprite = SpriteCreator.createTexturedSprite("Loading", spriteSizeByMaterial, spriteMaterial, false, new Vector2(0.5f, 0.5f), false, false);
-			ZeroLevelMenu.SetParentAndPosition(gameObject, LoadingMenu.loadingSprite, new Vector3(0f, 0.3f, -75f), false);
+			ZeroLevelMenu.SetParentAndPosition(menuRoot, LoadingMenu.loadingSprite, new Vector3(0f, 0.3f, -75f), false);
 			// The sprite starts fully transparent. The tiles and dots start at zero scale, so
 			// nothing is visible until the forward animation runs.
 			LoadingMenu.loadingSprite.GetComponent<Renderer>().material.color = new Color(1f, 1f, 1f, 0f);
@@ -169,23 +169,23 @@ public class LoadingMenu : MonoBehaviour
                 UnityEngine.Material material = new UnityEngine.Material(UnityEngine.Shader.Find("Added/Colored"));
 				material.color = LoadingMenu.colors[i];
 				LoadingMenu.mapRect[i] = SpriteCreator.createTexturedSprite("Back_" + i.ToString(), LoadingMenu.rectSize[i], material, false, new Vector2(0.5f, 0.5f), false, false);
-				ZeroLevelMenu.SetParentAndPosition(gameObject, LoadingMenu.mapRect[i], LoadingMenu.rectPosition[i], false);
+				ZeroLevelMenu.SetParentAndPosition(menuRoot, LoadingMenu.mapRect[i], LoadingMenu.rectPosition[i], false);
 				LoadingMenu.mapRect[i].transform.localScale = Vector3.zero;
 			}
-            UnityEngine.Material material2 = new UnityEngine.Material(UnityEngine.Shader.Find("Added/Colored"));
-			material2.color = new Color(0.051f, 0.051f, 0.051f);
+            UnityEngine.Material dotMaterial = new UnityEngine.Material(UnityEngine.Shader.Find("Added/Colored"));
+			dotMaterial.color = new Color(0.051f, 0.051f, 0.051f);
 			for (int j = 0; j < LoadingMenu.loadRect.Length; j++)
 			{
-				LoadingMenu.loadRect[j] = SpriteCreator.createTexturedSprite("Load_dot_" + j.ToString(), new Vector2(0.2f, 0.2f), material2, false, new Vector2(0.5f, 0.5f), false, false);
+				LoadingMenu.loadRect[j] = SpriteCreator.createTexturedSprite("Load_dot_" + j.ToString(), new Vector2(0.2f, 0.2f), dotMaterial, false, new Vector2(0.5f, 0.5f), false, false);
 				// Dots are spaced 0.8 apart and centred on x = 0: j = 0..4 gives x = -1.6, -0.8,
 				// 0, 0.8, 1.6.
-				ZeroLevelMenu.SetParentAndPosition(gameObject, LoadingMenu.loadRect[j], new Vector3((float)(j - 2) * 0.8f, -4.2f, -74f), false);
+				ZeroLevelMenu.SetParentAndPosition(menuRoot, LoadingMenu.loadRect[j], new Vector3((float)(j - 2) * 0.8f, -4.2f, -74f), false);
 				LoadingMenu.loadRect[j].transform.localScale = Vector3.zero;
 			}
-			SpriteCreator.MakeInterfaceLayer(gameObject, "Interface");
+			SpriteCreator.MakeInterfaceLayer(menuRoot, "Interface");
 			// The overlay survives scene loads, so it can cover a scene transition. It is created
 			// once and reused.
-			UnityEngine.Object.DontDestroyOnLoad(gameObject);
+			UnityEngine.Object.DontDestroyOnLoad(menuRoot);
 		}
 	}
 
@@ -201,15 +201,15 @@ public class LoadingMenu : MonoBehaviour
 		LoadingMenu.loadingSprite.transform.localScale = Vector3.one * (0.9f + Mathf.Lerp(0f, 1f, Mathf.Max(0f, Mathf.Min(1f, -3f + animationTime * 4f) * 0.1f)));
 		for (int i = 0; i < LoadingMenu.mapRect.Length; i++)
 		{
-			float num = Mathf.Max(0f, Mathf.Min(1f, -LoadingMenu.startTime[i] + animationTime * 3f));
-			LoadingMenu.mapRect[i].transform.localScale = new Vector3(1f, 1f, 1f) * Mathf.Lerp(0f, 1f, num * num);
+			float tileProgress = Mathf.Max(0f, Mathf.Min(1f, -LoadingMenu.startTime[i] + animationTime * 3f));
+			LoadingMenu.mapRect[i].transform.localScale = new Vector3(1f, 1f, 1f) * Mathf.Lerp(0f, 1f, tileProgress * tileProgress);
 		}
 		for (int j = 0; j < LoadingMenu.loadRect.Length; j++)
 		{
 			// Each later dot gets +0.1 head start, so the dots appear left to right only slightly
 			// apart.
-			float num2 = Mathf.Max(0f, Mathf.Min(1f, -3f + (float)j * 0.1f + animationTime * 4f));
-			LoadingMenu.loadRect[j].transform.localScale = new Vector3(1f, 1f, 1f) * Mathf.Lerp(0f, 1f, num2 * num2 * LoadingMenu.loadSize[j]);
+			float dotProgress = Mathf.Max(0f, Mathf.Min(1f, -3f + (float)j * 0.1f + animationTime * 4f));
+			LoadingMenu.loadRect[j].transform.localScale = new Vector3(1f, 1f, 1f) * Mathf.Lerp(0f, 1f, dotProgress * dotProgress * LoadingMenu.loadSize[j]);
 		}
 	}
 
@@ -253,15 +253,15 @@ public class LoadingMenu : MonoBehaviour
 						{
 							// Mirrored delays: tiles that appeared last (large startTime) now
 							// shrink first.
-							float num = Mathf.Max(0f, Mathf.Min(1f, -(1f - LoadingMenu.startTime[i]) + animationTime * 2f));
-							LoadingMenu.mapRect[i].transform.localScale = new Vector3(1f, 1f, 1f) * Mathf.Lerp(1f, 0f, num * num);
+							float tileProgress = Mathf.Max(0f, Mathf.Min(1f, -(1f - LoadingMenu.startTime[i]) + animationTime * 2f));
+							LoadingMenu.mapRect[i].transform.localScale = new Vector3(1f, 1f, 1f) * Mathf.Lerp(1f, 0f, tileProgress * tileProgress);
 						}
 						for (int j = 0; j < LoadingMenu.loadRect.Length; j++)
 						{
 							// Dots shrink right to left, each 0.1 behind its right neighbour,
 							// starting from the current pulse size.
-							float num2 = 1f - Mathf.Max(0f, Mathf.Min(1f, -(float)(LoadingMenu.loadRect.Length - 1 - j) * 0.1f + animationTime * 3f));
-							LoadingMenu.loadRect[j].transform.localScale = new Vector3(1f, 1f, 1f) * Mathf.Lerp(0f, 1f, num2 * num2 * LoadingMenu.loadSize[j]);
+							float dotRemaining = 1f - Mathf.Max(0f, Mathf.Min(1f, -(float)(LoadingMenu.loadRect.Length - 1 - j) * 0.1f + animationTime * 3f));
+							LoadingMenu.loadRect[j].transform.localScale = new Vector3(1f, 1f, 1f) * Mathf.Lerp(0f, 1f, dotRemaining * dotRemaining * LoadingMenu.loadSize[j]);
 						}
 					}
 				}, delegate

@@ -65,52 +65,52 @@ public class PlayerAdvance
 			// Without "player_data", the callback is never invoked and is_loading stays true.
 			if (serverDict.Contains("player_data"))
 			{
-				IDictionary dictionary = (IDictionary)serverDict["player_data"];
-				avatarData = new AvatarData((IDictionary)dictionary["avatar_data"]);
+				IDictionary playerData = (IDictionary)serverDict["player_data"];
+				avatarData = new AvatarData((IDictionary)playerData["avatar_data"]);
 				// The JSON decoder yields numbers as double, so each numeric field is unboxed as
 				// double before narrowing to int. A missing key or a wrong type throws.
-				level = (int)((double)dictionary["title_id"]);
-				xp = (int)((double)dictionary["title_xp"]);
-				winCount = (int)((double)dictionary["win_count"]);
-				loseCount = (int)((double)dictionary["defeat_count"]);
-				winCountPerTitle = (int)((double)dictionary["win_count_per_title"]);
-				loseCountPerTitle = (int)((double)dictionary["lose_count_per_title"]);
-				tournamentsCount = (int)((double)dictionary["tournament_count"]);
-				tournamentsWins = (int)((double)dictionary["tournament_win_count"]);
-				tournamentsWinCountPerTitle = (int)((double)dictionary["tournament_win_count_per_title"]);
-				tournamentsLoseCountPerTitle = (int)((double)dictionary["tournament_lose_count_per_title"]);
-				boardScore = (int)((double)dictionary["leader_board_score"]);
-				boardScorePertitle = (int)((double)dictionary["leader_board_score_per_title"]);
-				flagId = (int)((double)dictionary["flag_id"]);
-                is_male = (int)((double)dictionary["sex"]) == 1;
-				flagColor = (int)((double)dictionary["flag_color"]);
-				server_id = (int)((double)dictionary["server_id"]);
-				name = (string)dictionary["nickname"];
-				extendedSkin = (IDictionary)dictionary["extended_skin"];
-				IList list = (IList)dictionary["campaign_progress"];
-				campaignProgress = new int[list.Count];
-				for (int i = 0; i < list.Count; i++)
+				level = (int)((double)playerData["title_id"]);
+				xp = (int)((double)playerData["title_xp"]);
+				winCount = (int)((double)playerData["win_count"]);
+				loseCount = (int)((double)playerData["defeat_count"]);
+				winCountPerTitle = (int)((double)playerData["win_count_per_title"]);
+				loseCountPerTitle = (int)((double)playerData["lose_count_per_title"]);
+				tournamentsCount = (int)((double)playerData["tournament_count"]);
+				tournamentsWins = (int)((double)playerData["tournament_win_count"]);
+				tournamentsWinCountPerTitle = (int)((double)playerData["tournament_win_count_per_title"]);
+				tournamentsLoseCountPerTitle = (int)((double)playerData["tournament_lose_count_per_title"]);
+				boardScore = (int)((double)playerData["leader_board_score"]);
+				boardScorePertitle = (int)((double)playerData["leader_board_score_per_title"]);
+				flagId = (int)((double)playerData["flag_id"]);
+                is_male = (int)((double)playerData["sex"]) == 1;
+				flagColor = (int)((double)playerData["flag_color"]);
+				server_id = (int)((double)playerData["server_id"]);
+				name = (string)playerData["nickname"];
+				extendedSkin = (IDictionary)playerData["extended_skin"];
+				IList campaignList = (IList)playerData["campaign_progress"];
+				campaignProgress = new int[campaignList.Count];
+				for (int i = 0; i < campaignList.Count; i++)
 				{
 					// Campaign progress entries are expected as numeric strings, not numbers.
-					campaignProgress[i] = int.Parse((string)list[i]);
+					campaignProgress[i] = int.Parse((string)campaignList[i]);
 				}
 				// One entry is made for every catalog achievement, so players with no progress
-				// still get a full list.
+				// still get a full campaignList.
 				achievement_list = new AchievementEntity[AchievementsCatalog.shapes.Length];
 				for (int j = 0; j < achievement_list.Length; j++)
 				{
 					achievement_list[j] = Achievements.CreateAchievementEntityByAid(AchievementsCatalog.shapes[j].aid);
 				}
-				if (dictionary.Contains("achieve"))
+				if (playerData.Contains("achieve"))
 				{
-					Achievements.ParseUserProgress((string)dictionary["achieve"], achievement_list);
+					Achievements.ParseUserProgress((string)playerData["achieve"], achievement_list);
 				}
-				if (dictionary.Contains("map_progress"))
+				if (playerData.Contains("map_progress"))
 				{
 					// When map progress exists, the tournament totals from the server are
 					// discarded and recounted from the map points, together with the monster and
 					// knight totals.
-					map_progress = (IDictionary)dictionary["map_progress"];
+					map_progress = (IDictionary)playerData["map_progress"];
 					monstersWins = 0;
 					monstersCount = 0;
 					knightsWins = 0;
@@ -122,20 +122,20 @@ public class PlayerAdvance
 						ParseProgressPoint(key);
 					}
 				}
-				if (dictionary.Contains("achievement_data"))
+				if (playerData.Contains("achievement_data"))
 				{
-					achievementData = (string)dictionary["achievement_data"];
+					achievementData = (string)playerData["achievement_data"];
 				}
-				if (dictionary.Contains("clan_id"))
+				if (playerData.Contains("clan_id"))
 				{
-					clanId = (int)((double)dictionary["clan_id"]);
+					clanId = (int)((double)playerData["clan_id"]);
 				}
-				if (dictionary.Contains("clan_flag_data"))
+				if (playerData.Contains("clan_flag_data"))
 				{
-					clanFlagData = new ClanFlagData((IDictionary)dictionary["clan_flag_data"]);
+					clanFlagData = new ClanFlagData((IDictionary)playerData["clan_flag_data"]);
 					// The clan name is read only when clan flag data is present, and is then
 					// required.
-					clanName = (string)dictionary["clan_name"];
+					clanName = (string)playerData["clan_name"];
 				}
 				is_loading = false;
 				is_loaded = true;
@@ -152,35 +152,35 @@ public class PlayerAdvance
 	{
 		if (MapCatalog.IsMapPointExist(point))
 		{
-			IDictionary dictionary = map_progress[point] as IDictionary;
-			int num = (int)((double)dictionary["win"]);
-			int num2 = num + (int)((double)dictionary["lose"]);
+			IDictionary pointData = map_progress[point] as IDictionary;
+			int wins = (int)((double)pointData["win"]);
+			int battles = wins + (int)((double)pointData["lose"]);
 			if (point.StartsWith("Monster"))
 			{
-				monstersWins += num;
-				monstersCount += num2;
+				monstersWins += wins;
+				monstersCount += battles;
 			}
 			else if (point.StartsWith("Knight"))
 			{
-				knightsWins += num;
-				knightsCount += num2;
+				knightsWins += wins;
+				knightsCount += battles;
 			}
 			else if (point.StartsWith("Tournament"))
 			{
-				tournamentsWins += num;
-				tournamentsCount += num2;
+				tournamentsWins += wins;
+				tournamentsCount += battles;
 			}
 		}
 	}
     
 	public static int[] GetArrayFromList(IList sourceArray)
 	{
-		int[] array = new int[sourceArray.Count];
+		int[] values = new int[sourceArray.Count];
 		for (int i = 0; i < sourceArray.Count; i++)
 		{
-			array[i] = (int)((double)sourceArray[i]);
+			values[i] = (int)((double)sourceArray[i]);
 		}
-		return array;
+		return values;
 	}
     
 	/// <summary>
