@@ -91,9 +91,9 @@ public class MainMenu : MonoBehaviour
 	/// </summary>
 	public static float GetSameCardPosition(int cardIndex)
 	{
-		Vector2 vector = MainMenu.skillCardSize;
-		vector *= 0.66f;
-		return SpriteCreator.getRealXCoordinate(0.6666f) - SpriteCreator.getRealSizeX(0.6666f) / 3f + (float)cardIndex * SpriteCreator.getRealSizeX(0.6666f) / 3f + (SpriteCreator.getRealSizeX(0.6666f) / 3f - vector.x) / 4f * (float)(1 - cardIndex) - SpriteCreator.GetSpriteSize("Atlases/Interface2", "stone_back_small_left.png").x / 2f;
+		Vector2 cardSize = MainMenu.skillCardSize;
+		cardSize *= 0.66f;
+		return SpriteCreator.getRealXCoordinate(0.6666f) - SpriteCreator.getRealSizeX(0.6666f) / 3f + (float)cardIndex * SpriteCreator.getRealSizeX(0.6666f) / 3f + (SpriteCreator.getRealSizeX(0.6666f) / 3f - cardSize.x) / 4f * (float)(1 - cardIndex) - SpriteCreator.GetSpriteSize("Atlases/Interface2", "stone_back_small_left.png").x / 2f;
 	}
 
 	public static void OpenMenu()
@@ -113,26 +113,26 @@ public class MainMenu : MonoBehaviour
 			MainMenu.menuObject = new UnityEngine.GameObject(menuName);
 			MainMenu.skillButton = MainMenu.CreateSkillButton(MainMenu.menuObject.transform, "SelectSkillButton", new MouseInput.ButtonClickDelegate(MainMenu.OpenSkillMenu), 0.9f);
 			MainMenu.skillButton.transform.localPosition = new Vector3(ZeroLevelMenu.GetObjectPositionInGroup(0.333f, 0.02f, -2.82f, 5), -4.1f, -0.1f);
-            UnityEngine.GameObject gameObject = ZeroLevelMenu.CreateTileObject("GoldLineBottom", "Atlases/Interface2", "gold_line.png", 2, 1f, new Vector2(0f, 0f), true, false);
-			gameObject.transform.parent = MainMenu.menuObject.transform;
-			gameObject.transform.localEulerAngles = new Vector3(0f, 0f, 90f);
-			gameObject.transform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(0.34f), -5f, -0.1f);
+            UnityEngine.GameObject goldLine = ZeroLevelMenu.CreateTileObject("GoldLineBottom", "Atlases/Interface2", "gold_line.png", 2, 1f, new Vector2(0f, 0f), true, false);
+			goldLine.transform.parent = MainMenu.menuObject.transform;
+			goldLine.transform.localEulerAngles = new Vector3(0f, 0f, 90f);
+			goldLine.transform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(0.34f), -5f, -0.1f);
 			// On resize the line keeps its initial z of -0.1, so its draw depth does not
 			// change.
-			OnResize.AddTrackedObject(gameObject.transform, delegate(Transform objectTransform)
+			OnResize.AddTrackedObject(goldLine.transform, delegate(Transform objectTransform)
 			{
 				objectTransform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(0.34f), -5f, -0.1f);
 			});
-            UnityEngine.GameObject gameObject2 = new UnityEngine.GameObject("MapCollider");
-			gameObject2.transform.parent = MainMenu.menuObject.transform;
+            UnityEngine.GameObject mapCollider = new UnityEngine.GameObject("MapCollider");
+			mapCollider.transform.parent = MainMenu.menuObject.transform;
 			// The initial x is a third of the width plus 4. After a resize it becomes the
 			// two-thirds coordinate instead.
-			gameObject2.transform.position = new Vector3(SpriteCreator.getRealXCoordinate(0.33f) + 4f, 0f, 0f);
-			MouseInput.MakeButton(gameObject2, SpriteCreator.getRealSizeX(0.6666f), 8f, new MouseInput.ButtonClickDelegate(MapController.OnMapControllerClick));
-			gameObject2.GetComponent<BoxCollider>().center = new Vector3(0f, -1f, 0f);
-			OnResize.AddTrackedObject(gameObject2.transform, delegate(Transform obj)
+			mapCollider.transform.position = new Vector3(SpriteCreator.getRealXCoordinate(0.33f) + 4f, 0f, 0f);
+			MouseInput.MakeButton(mapCollider, SpriteCreator.getRealSizeX(0.6666f), 8f, new MouseInput.ButtonClickDelegate(MapController.OnMapControllerClick));
+			mapCollider.GetComponent<BoxCollider>().center = new Vector3(0f, -1f, 0f);
+			OnResize.AddTrackedObject(mapCollider.transform, delegate(Transform objectTransform)
 			{
-				obj.position = new Vector3(SpriteCreator.getRealXCoordinate(0.6666f), 0f, 0f);
+				objectTransform.position = new Vector3(SpriteCreator.getRealXCoordinate(0.6666f), 0f, 0f);
 			});
 			// Needs skillButtonStates filled by CreateSkillButton above. Otherwise
 			// SetSkillButtonState dereferences null entries.
@@ -281,11 +281,11 @@ public class MainMenu : MonoBehaviour
 
 	public static void SetSkillButtonState()
 	{
-		GameObject[] array = MainMenu.skillButtonStates;
-		for (int i = 0; i < array.Length; i++)
+		GameObject[] skillIcons = MainMenu.skillButtonStates;
+		for (int i = 0; i < skillIcons.Length; i++)
 		{
-			GameObject gameObject = array[i];
-			gameObject.SetActive(false);
+			GameObject skillIcon = skillIcons[i];
+			skillIcon.SetActive(false);
 		}
 		// ActiveSkillsCount selects the icon, so it must be 0..3. Any other value throws
 		// IndexOutOfRange after all icons have been hidden.
@@ -302,25 +302,25 @@ public class MainMenu : MonoBehaviour
 
 	private static UnityEngine.GameObject CreateSkillButton(Transform parent, string buttonName, MouseInput.ButtonClickDelegate action, float size = 1f)
 	{
-		UnityEngine.GameObject gameObject = SkinButton.CreateMediumBackground(parent, buttonName, size);
-		UnityEngine.GameObject gameObject2 = SpriteCreator.CreateSpriteFromAtlas("ButtonActive", "Atlases/Interface2", "button_small_active.png", size * 1.2f);
-		ZeroLevelMenu.SetParentAndPosition(gameObject, gameObject2, new Vector3(0f, 0f, -0.4f), false);
-		UnityEngine.GameObject gameObject3 = SpriteCreator.CreateSpriteFromAtlas("BottomShadow", "Atlases/Interface2", "big_button_shadow_bottom.png", new Vector2(0.5f, 1f), size, false, false, 1.22f, -1f);
-		ZeroLevelMenu.SetParentAndPosition(gameObject, gameObject3, new Vector3(0f, -0.44f * size, 0.1f), false);
-		UnityEngine.GameObject gameObject4 = SpriteCreator.CreateSpriteFromAtlas("BlackButton", "Atlases/Interface2", "button_black.png", new Vector2(0.5f, 0.5f), 1f, false, false, -1f, -1f);
-		ZeroLevelMenu.SetParentAndPosition(gameObject, gameObject4, new Vector3(0f, 0f, -0.05f), false);
-		ButtonScript.MakeButton(gameObject, new UnityEngine.GameObject[0], new UnityEngine.GameObject[]
+		UnityEngine.GameObject button = SkinButton.CreateMediumBackground(parent, buttonName, size);
+		UnityEngine.GameObject activeSprite = SpriteCreator.CreateSpriteFromAtlas("ButtonActive", "Atlases/Interface2", "button_small_active.png", size * 1.2f);
+		ZeroLevelMenu.SetParentAndPosition(button, activeSprite, new Vector3(0f, 0f, -0.4f), false);
+		UnityEngine.GameObject bottomShadow = SpriteCreator.CreateSpriteFromAtlas("BottomShadow", "Atlases/Interface2", "big_button_shadow_bottom.png", new Vector2(0.5f, 1f), size, false, false, 1.22f, -1f);
+		ZeroLevelMenu.SetParentAndPosition(button, bottomShadow, new Vector3(0f, -0.44f * size, 0.1f), false);
+		UnityEngine.GameObject blackButton = SpriteCreator.CreateSpriteFromAtlas("BlackButton", "Atlases/Interface2", "button_black.png", new Vector2(0.5f, 0.5f), 1f, false, false, -1f, -1f);
+		ZeroLevelMenu.SetParentAndPosition(button, blackButton, new Vector3(0f, 0f, -0.05f), false);
+		ButtonScript.MakeButton(button, new UnityEngine.GameObject[0], new UnityEngine.GameObject[]
 		{
-			gameObject2
+			activeSprite
 		}, action, 1.2f, 1.2f, true);
 		// Four stacked icons at the same spot, one per skill count. SetSkillButtonState shows
 		// exactly one.
 		for (int i = 0; i < 4; i++)
 		{
 			MainMenu.skillButtonStates[i] = SpriteCreator.CreateSpriteFromAtlas("ButtonIcon", "Atlases/Interface2", "cards_icon_" + i.ToString() + ".png", size);
-			ZeroLevelMenu.SetParentAndPosition(gameObject, MainMenu.skillButtonStates[i], new Vector3(0f, 0f, -0.2f), false);
+			ZeroLevelMenu.SetParentAndPosition(button, MainMenu.skillButtonStates[i], new Vector3(0f, 0f, -0.2f), false);
 		}
-		return gameObject;
+		return button;
 	}
 
 	/// <summary>
@@ -329,21 +329,21 @@ public class MainMenu : MonoBehaviour
 	/// </summary>
 	public static UnityEngine.GameObject CreateSmallButton(string buttonName, string iconName, MouseInput.ButtonClickDelegate action, bool isNeedShadow)
 	{
-		UnityEngine.GameObject gameObject = SpriteCreator.CreateSpriteFromAtlas(buttonName, "Atlases/Interface2", "button_small.png", 1f);
-		UnityEngine.GameObject gameObject2 = SpriteCreator.CreateSpriteFromAtlas("ButtonActive", "Atlases/Interface2", "button_small_active.png", 1.2f);
-		ZeroLevelMenu.SetParentAndPosition(gameObject, gameObject2, new Vector3(0f, 0f, -0.4f), false);
-		UnityEngine.GameObject gameObject3 = SpriteCreator.CreateSpriteFromAtlas("ButtonIcon", "Atlases/Interface2", iconName, 1f);
-		ZeroLevelMenu.SetParentAndPosition(gameObject, gameObject3, new Vector3(0f, 0f, -0.2f), false);
+		UnityEngine.GameObject button = SpriteCreator.CreateSpriteFromAtlas(buttonName, "Atlases/Interface2", "button_small.png", 1f);
+		UnityEngine.GameObject activeSprite = SpriteCreator.CreateSpriteFromAtlas("ButtonActive", "Atlases/Interface2", "button_small_active.png", 1.2f);
+		ZeroLevelMenu.SetParentAndPosition(button, activeSprite, new Vector3(0f, 0f, -0.4f), false);
+		UnityEngine.GameObject buttonIcon = SpriteCreator.CreateSpriteFromAtlas("ButtonIcon", "Atlases/Interface2", iconName, 1f);
+		ZeroLevelMenu.SetParentAndPosition(button, buttonIcon, new Vector3(0f, 0f, -0.2f), false);
 		if (isNeedShadow)
 		{
-			UnityEngine.GameObject gameObject4 = SpriteCreator.CreateSpriteFromAtlas("BottomShadow", "Atlases/Interface2", "big_button_shadow_bottom.png", new Vector2(0.5f, 1f), 1f, false, false, -1f, -1f);
-			ZeroLevelMenu.SetParentAndPosition(gameObject, gameObject4, new Vector3(0f, -0.44f, 0.1f), false);
+			UnityEngine.GameObject bottomShadow = SpriteCreator.CreateSpriteFromAtlas("BottomShadow", "Atlases/Interface2", "big_button_shadow_bottom.png", new Vector2(0.5f, 1f), 1f, false, false, -1f, -1f);
+			ZeroLevelMenu.SetParentAndPosition(button, bottomShadow, new Vector3(0f, -0.44f, 0.1f), false);
 		}
-		ButtonScript.MakeButton(gameObject, new UnityEngine.GameObject[0], new UnityEngine.GameObject[]
+		ButtonScript.MakeButton(button, new UnityEngine.GameObject[0], new UnityEngine.GameObject[]
 		{
-			gameObject2
+			activeSprite
 		}, action, 1.2f, 1.2f, true);
-		return gameObject;
+		return button;
 	}
 
 	/// <summary>
@@ -351,45 +351,45 @@ public class MainMenu : MonoBehaviour
 	/// </summary>
 	public static UnityEngine.GameObject CreateCard(string cardName, int skillIndex, float size)
 	{
-		UnityEngine.GameObject gameObject = SpriteCreator.CreateSpriteFromAtlas(cardName, "Atlases/Interface2", "card_back.png", size);
-		UnityEngine.GameObject gameObject2 = SpriteCreator.CreateSpriteFromAtlas("CardIcon", "Atlases/Interface2", "card_" + skillIndex.ToString() + ".png", size);
-		ZeroLevelMenu.SetParentAndPosition(gameObject, gameObject2, new Vector3(0f, 0f, -0.1f), false);
-		return gameObject;
+		UnityEngine.GameObject card = SpriteCreator.CreateSpriteFromAtlas(cardName, "Atlases/Interface2", "card_back.png", size);
+		UnityEngine.GameObject cardIcon = SpriteCreator.CreateSpriteFromAtlas("CardIcon", "Atlases/Interface2", "card_" + skillIndex.ToString() + ".png", size);
+		ZeroLevelMenu.SetParentAndPosition(card, cardIcon, new Vector3(0f, 0f, -0.1f), false);
+		return card;
 	}
 
 	public static UnityEngine.GameObject CreateYellowBackground(string objectName, float width, string labelText, float textSize = 0.22f, float heightMultiplier = 1f, bool isSmallSprite = true)
 	{
-		UnityEngine.GameObject gameObject = new UnityEngine.GameObject(objectName);
-		UnityEngine.GameObject gameObject2 = SpriteCreator.CreateSpriteFromAtlas("LeftPart", "Atlases/Interface2", isSmallSprite ? "back_gold_left.png" : "back_gold_left_big.png", new Vector2(1f, 0.5f), heightMultiplier, false, false, -1f, -1f);
-		gameObject2.transform.parent = gameObject.transform;
-		gameObject2.transform.localPosition = new Vector3(-width, 0f, 0f);
-		UnityEngine.GameObject gameObject3 = SpriteCreator.CreateSpriteFromAtlas("TilePart", "Atlases/Interface2", isSmallSprite ? "back_gold_tail.png" : "back_gold_tail_big.png", heightMultiplier);
-		gameObject3.transform.parent = gameObject.transform;
+		UnityEngine.GameObject background = new UnityEngine.GameObject(objectName);
+		UnityEngine.GameObject leftPart = SpriteCreator.CreateSpriteFromAtlas("LeftPart", "Atlases/Interface2", isSmallSprite ? "back_gold_left.png" : "back_gold_left_big.png", new Vector2(1f, 0.5f), heightMultiplier, false, false, -1f, -1f);
+		leftPart.transform.parent = background.transform;
+		leftPart.transform.localPosition = new Vector3(-width, 0f, 0f);
+		UnityEngine.GameObject tilePart = SpriteCreator.CreateSpriteFromAtlas("TilePart", "Atlases/Interface2", isSmallSprite ? "back_gold_tail.png" : "back_gold_tail_big.png", heightMultiplier);
+		tilePart.transform.parent = background.transform;
 		// The tile scale is the width times 216, divided by heightMultiplier to cancel the
 		// sprite's height scaling. For example, width 1 at multiplier 1 gives a scale of 216.
-		gameObject3.transform.localScale = new Vector3(216f * width * 1f / heightMultiplier, 1f, 1f);
+		tilePart.transform.localScale = new Vector3(216f * width * 1f / heightMultiplier, 1f, 1f);
 		if (isSmallSprite)
 		{
-            UnityEngine.GameObject gameObject4 = SpriteCreator.CreateSpriteFromAtlas("RightPart", "Atlases/Interface2", "back_gold_right.png", new Vector2(0f, 0.5f), heightMultiplier, false, false, -1f, -1f);
-			gameObject4.transform.parent = gameObject.transform;
-			gameObject4.transform.localPosition = new Vector3(width, 0f, 0f);
+            UnityEngine.GameObject rightPart = SpriteCreator.CreateSpriteFromAtlas("RightPart", "Atlases/Interface2", "back_gold_right.png", new Vector2(0f, 0.5f), heightMultiplier, false, false, -1f, -1f);
+			rightPart.transform.parent = background.transform;
+			rightPart.transform.localPosition = new Vector3(width, 0f, 0f);
 		}
 		else
 		{
             // The large variant has no right-hand sprite. It reuses the left one with the mirror
             // flag set.
-            UnityEngine.GameObject gameObject5 = SpriteCreator.CreateSpriteFromAtlas("RightPart", "Atlases/Interface2", "back_gold_left_big.png", new Vector2(0f, 0.5f), heightMultiplier, false, true, -1f, -1f);
-			gameObject5.transform.parent = gameObject.transform;
-			gameObject5.transform.localPosition = new Vector3(width, 0f, 0f);
+            UnityEngine.GameObject rightPart = SpriteCreator.CreateSpriteFromAtlas("RightPart", "Atlases/Interface2", "back_gold_left_big.png", new Vector2(0f, 0.5f), heightMultiplier, false, true, -1f, -1f);
+			rightPart.transform.parent = background.transform;
+			rightPart.transform.localPosition = new Vector3(width, 0f, 0f);
 		}
         // The dark copy sits 0.03 above and behind the white label, so it shows as a drop shadow.
-        UnityEngine.GameObject gameObject6 = SpriteCreator.createTextLabel("WaitLabel", labelText, textSize, TextAnchor.MiddleCenter, TextAlignment.Center, new Color(0.19607843f, 0f, 0f), null);
-		gameObject6.transform.parent = gameObject.transform;
-		gameObject6.transform.localPosition = new Vector3(0f, -0.1f, -0.1f);
-		gameObject6 = SpriteCreator.createTextLabel("WaitLabel", labelText, textSize, TextAnchor.MiddleCenter, TextAlignment.Center, Color.white, null);
-		gameObject6.transform.parent = gameObject.transform;
-		gameObject6.transform.localPosition = new Vector3(0f, -0.13f, -0.15f);
-		return gameObject;
+        UnityEngine.GameObject label = SpriteCreator.createTextLabel("WaitLabel", labelText, textSize, TextAnchor.MiddleCenter, TextAlignment.Center, new Color(0.19607843f, 0f, 0f), null);
+		label.transform.parent = background.transform;
+		label.transform.localPosition = new Vector3(0f, -0.1f, -0.1f);
+		label = SpriteCreator.createTextLabel("WaitLabel", labelText, textSize, TextAnchor.MiddleCenter, TextAlignment.Center, Color.white, null);
+		label.transform.parent = background.transform;
+		label.transform.localPosition = new Vector3(0f, -0.13f, -0.15f);
+		return background;
 	}
 
 	public static Color GetBrownColor(float alpha = 1f)

@@ -196,25 +196,25 @@ public class ZeroLevelMenu : MonoBehaviour
 		// The buttons share the right two thirds of the screen. The gap is whatever width the
 		// presets leave over, split into Length + 1 equal parts, so one gap sits before the first
 		// button, between each pair and after the last.
-		float num = SpriteCreator.getRealSizeX(0.6667f);
-		float num2 = 0f;
+		float areaWidth = SpriteCreator.getRealSizeX(0.6667f);
+		float presetWidthSum = 0f;
 		for (int i = 0; i < ZeroLevelMenu.buttonSizesPreset.Length; i++)
 		{
 			// The sum of the presets is 2.2592 + 5 * 1.037 = 7.4442. If the usable width is under
-			// that, num3 turns negative and the buttons overlap instead of failing.
-			num2 += ZeroLevelMenu.buttonSizesPreset[i];
+			// that, gap turns negative and the buttons overlap instead of failing.
+			presetWidthSum += ZeroLevelMenu.buttonSizesPreset[i];
 		}
-		float num3 = (num - num2) / (float)(ZeroLevelMenu.buttonSizesPreset.Length + 1);
-		// num4 runs from the left edge of the area to the left edge of button buttonIndex: one
+		float gap = (areaWidth - presetWidthSum) / (float)(ZeroLevelMenu.buttonSizesPreset.Length + 1);
+		// buttonOffset runs from the left edge of the area to the left edge of button buttonIndex: one
 		// leading gap, plus the width and trailing gap of each earlier button.
-		float num4 = num3;
+		float buttonOffset = gap;
 		for (int j = 0; j < buttonIndex; j++)
 		{
-			num4 += ZeroLevelMenu.buttonSizesPreset[j] + num3;
+			buttonOffset += ZeroLevelMenu.buttonSizesPreset[j] + gap;
 		}
 		// Adds half this button's preset width so the result is its centre. Index 0 gives left +
 		// gap + 1.1296.
-		return SpriteCreator.getRealXCoordinate(0.3333f) + num4 + ZeroLevelMenu.buttonSizesPreset[buttonIndex] / 2f;
+		return SpriteCreator.getRealXCoordinate(0.3333f) + buttonOffset + ZeroLevelMenu.buttonSizesPreset[buttonIndex] / 2f;
 	}
 
 	public static GameObject CreateZeroLevelMenu(string menuName)
@@ -227,27 +227,27 @@ public class ZeroLevelMenu : MonoBehaviour
 			ZeroLevelMenu.zeroLevelMenu = new GameObject(menuName);
 			// The background is anchored on its right edge and moved to 0.34 of the screen on each
 			// resize, so it covers the strip left of the paper frame.
-			GameObject gameObject = SpriteCreator.CreateSpriteFromAtlas("Knight_back", "Atlases/Interface2", "back_new.png", new Vector2(1f, 0.5f), 1.1f, false, false, -1f, -1f);
-			ZeroLevelMenu.SetParentAndPosition(ZeroLevelMenu.zeroLevelMenu, gameObject, delegate(Transform objectTransform)
+			GameObject background = SpriteCreator.CreateSpriteFromAtlas("Knight_back", "Atlases/Interface2", "back_new.png", new Vector2(1f, 0.5f), 1.1f, false, false, -1f, -1f);
+			ZeroLevelMenu.SetParentAndPosition(ZeroLevelMenu.zeroLevelMenu, background, delegate(Transform objectTransform)
 			{
 				objectTransform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(0.34f) - 0.03f, 0f, 5f);
 			});
 			// Everything built under this holder becomes the content of the long gold and crystal
 			// button, so the positions below are relative to the button, not to the menu.
-			GameObject gameObject2 = new GameObject("ButtonConent");
-			GameObject gameObject3 = SpriteCreator.CreateSpriteFromAtlas("GoldIcon", "Atlases/Interface2", "gold_small.png", 0.55f);
-			ZeroLevelMenu.SetParentAndPosition(gameObject2, gameObject3, new Vector3(-0.65f, 0.15f, -0.1f), false);
-			GameObject gameObject4 = SpriteCreator.createTextLabel("GoldCount", PlayerData.preferences.goldCount.ToString(), 0.1105f, TextAnchor.MiddleRight, TextAlignment.Right, Color.yellow, null);
-			ZeroLevelMenu.SetParentAndPosition(gameObject2, gameObject4, new Vector3(0.9f, 0.12f, -0.1f), false);
+			GameObject buttonContent = new GameObject("ButtonConent");
+			GameObject goldIcon = SpriteCreator.CreateSpriteFromAtlas("GoldIcon", "Atlases/Interface2", "gold_small.png", 0.55f);
+			ZeroLevelMenu.SetParentAndPosition(buttonContent, goldIcon, new Vector3(-0.65f, 0.15f, -0.1f), false);
+			GameObject goldLabel = SpriteCreator.createTextLabel("GoldCount", PlayerData.preferences.goldCount.ToString(), 0.1105f, TextAnchor.MiddleRight, TextAlignment.Right, Color.yellow, null);
+			ZeroLevelMenu.SetParentAndPosition(buttonContent, goldLabel, new Vector3(0.9f, 0.12f, -0.1f), false);
 			// Kept statically so other code can refresh the gold count without walking the
 			// hierarchy; it only holds the text as it was at build time.
-			ZeroLevelMenu.playerGold = gameObject4.GetComponent<TextMesh>();
-			GameObject gameObject5 = SpriteCreator.CreateSpriteFromAtlas("CrystalsIcon", "Atlases/Interface3", "crystals_icon.png", 0.55f);
-			ZeroLevelMenu.SetParentAndPosition(gameObject2, gameObject5, new Vector3(-0.69f, -0.24f, -0.1f), false);
-			GameObject gameObject6 = SpriteCreator.createTextLabel("CrystalsCount", PlayerData.preferences.crystallsCount.ToString(), 0.1105f, TextAnchor.MiddleRight, TextAlignment.Right, Color.green, null);
-			ZeroLevelMenu.SetParentAndPosition(gameObject2, gameObject6, new Vector3(0.9f, -0.2f, -0.1f), false);
-			ZeroLevelMenu.playerCrystals = gameObject6.GetComponent<TextMesh>();
-			ZeroLevelMenu.GoldAndCrystalsButton = ButtonScript.MakeLongButton("GoldAndCrystalsButton", gameObject2, new MouseInput.ButtonClickDelegate(ZeroLevelMenu.OnCrystalsButtonClicked), 6, "brown", 1f);
+			ZeroLevelMenu.playerGold = goldLabel.GetComponent<TextMesh>();
+			GameObject crystalsIcon = SpriteCreator.CreateSpriteFromAtlas("CrystalsIcon", "Atlases/Interface3", "crystals_icon.png", 0.55f);
+			ZeroLevelMenu.SetParentAndPosition(buttonContent, crystalsIcon, new Vector3(-0.69f, -0.24f, -0.1f), false);
+			GameObject crystalsLabel = SpriteCreator.createTextLabel("CrystalsCount", PlayerData.preferences.crystallsCount.ToString(), 0.1105f, TextAnchor.MiddleRight, TextAlignment.Right, Color.green, null);
+			ZeroLevelMenu.SetParentAndPosition(buttonContent, crystalsLabel, new Vector3(0.9f, -0.2f, -0.1f), false);
+			ZeroLevelMenu.playerCrystals = crystalsLabel.GetComponent<TextMesh>();
+			ZeroLevelMenu.GoldAndCrystalsButton = ButtonScript.MakeLongButton("GoldAndCrystalsButton", buttonContent, new MouseInput.ButtonClickDelegate(ZeroLevelMenu.OnCrystalsButtonClicked), 6, "brown", 1f);
 			ZeroLevelMenu.SetParentAndPosition(ZeroLevelMenu.zeroLevelMenu, ZeroLevelMenu.GoldAndCrystalsButton, delegate(Transform objectTransform)
 			{
 				// Slot 0 of the preset table is the wide 2.2592 entry, which matches this long
@@ -258,16 +258,16 @@ public class ZeroLevelMenu : MonoBehaviour
 			ZeroLevelMenu.achievementsButton.transform.parent = ZeroLevelMenu.zeroLevelMenu.transform;
 			OnResize.AddTrackedObject(ZeroLevelMenu.achievementsButton.transform, delegate(Transform objectTransform)
 			{
-				float num = -5f;
+				float positionZ = -5f;
 				// Slot 3 is used for achievements. The placement delegate runs again on each
 				// screen resize, so the button follows the preset layout.
-				objectTransform.localPosition = new Vector3(ZeroLevelMenu.GetButtonPositionWithPresetSizes(3), 4.25f, num);
+				objectTransform.localPosition = new Vector3(ZeroLevelMenu.GetButtonPositionWithPresetSizes(3), 4.25f, positionZ);
 			});
 			ZeroLevelMenu.achievementsButtonCounter = NewItemNotification.CreateComponent();
 			ZeroLevelMenu.SetParentAndPosition(ZeroLevelMenu.achievementsButton, ZeroLevelMenu.achievementsButtonCounter.gameObject, new Vector3(0.456f, 0.376f, -0.5f), false);
 			// Indexes flagColors directly with the stored preference; a value out of range throws
 			// here and aborts the whole build before the menu is registered.
-			Color color = (Color)AvatarComponent.flagColors[PlayerData.preferences.flagColor];
+			Color flagColor = (Color)AvatarComponent.flagColors[PlayerData.preferences.flagColor];
 			ZeroLevelMenu.CreatePlayerAvatarFromPreferences();
 			ZeroLevelMenu.notificationsButton = SpriteCreator.CreateSpriteFromAtlas("NotificationListButton", "Atlases/Interface3", "horn.png", new Vector2(0f, 0.5f), 1f, false, false, -1f, -1f);
 			ZeroLevelMenu.notificationsButton.transform.parent = ZeroLevelMenu.zeroLevelMenu.transform;
@@ -291,42 +291,42 @@ public class ZeroLevelMenu : MonoBehaviour
 			ZeroLevelMenu.bottomStone.transform.parent = ZeroLevelMenu.zeroLevelMenu.transform;
 			// Ten tiles anchored at x 0 and y 0.5, so the stone strip grows rightward from its
 			// position and is centred on it vertically.
-			GameObject gameObject7 = ZeroLevelMenu.CreateTileObject("StonTile", "Atlases/Interface2", "stone_back_big_texture.png", 10, 1f, new Vector2(0f, 0.5f), false, false);
-			gameObject7.transform.parent = ZeroLevelMenu.bottomStone.transform;
+			GameObject stoneTile = ZeroLevelMenu.CreateTileObject("StonTile", "Atlases/Interface2", "stone_back_big_texture.png", 10, 1f, new Vector2(0f, 0.5f), false, false);
+			stoneTile.transform.parent = ZeroLevelMenu.bottomStone.transform;
 			// The 1.01 height scale slightly overdraws the tiles, which looks meant to hide seams
 			// against the borders at some resolutions.
-			gameObject7.transform.localScale = new Vector3(1f, 1.01f, 1f);
-			OnResize.AddTrackedObject(gameObject7.transform, delegate(Transform objectTransform)
+			stoneTile.transform.localScale = new Vector3(1f, 1.01f, 1f);
+			OnResize.AddTrackedObject(stoneTile.transform, delegate(Transform objectTransform)
 			{
 				// The divisor 2.012 instead of 2 lifts the tile a little above the centre the
 				// borders use on the next lines.
 				objectTransform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(0.3333f), SpriteCreator.getRealYCoordinate(0f) + ((float)SpriteCreator.GetSpriteSize("Atlases/Interface2", "stone_back_big_left.png").y / 2.012f), 0f);
 			});
-			GameObject gameObject8 = SpriteCreator.CreateSpriteFromAtlas("LeftStoneBorder", "Atlases/Interface2", "stone_back_big_left.png", new Vector2(1f, 0.5f), 1f, false, false, -1f, -1f);
-			gameObject8.transform.parent = ZeroLevelMenu.bottomStone.transform;
-			OnResize.AddTrackedObject(gameObject8.transform, delegate(Transform objectTransform)
+			GameObject leftBorder = SpriteCreator.CreateSpriteFromAtlas("LeftStoneBorder", "Atlases/Interface2", "stone_back_big_left.png", new Vector2(1f, 0.5f), 1f, false, false, -1f, -1f);
+			leftBorder.transform.parent = ZeroLevelMenu.bottomStone.transform;
+			OnResize.AddTrackedObject(leftBorder.transform, delegate(Transform objectTransform)
 			{
 				objectTransform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(0.3333f), SpriteCreator.getRealYCoordinate(0f) + (float)SpriteCreator.GetSpriteSize("Atlases/Interface2", "stone_back_big_left.png").y / 2f, -0.1f);
 			});
-			GameObject gameObject9 = SpriteCreator.CreateSpriteFromAtlas("RightStoneBorder", "Atlases/Interface2", "stone_back_big_right.png", new Vector2(1f, 0.5f), 1f, false, false, -1f, -1f);
-			gameObject9.transform.parent = ZeroLevelMenu.bottomStone.transform;
-			OnResize.AddTrackedObject(gameObject9.transform, delegate(Transform objectTransform)
+			GameObject rightBorder = SpriteCreator.CreateSpriteFromAtlas("RightStoneBorder", "Atlases/Interface2", "stone_back_big_right.png", new Vector2(1f, 0.5f), 1f, false, false, -1f, -1f);
+			rightBorder.transform.parent = ZeroLevelMenu.bottomStone.transform;
+			OnResize.AddTrackedObject(rightBorder.transform, delegate(Transform objectTransform)
 			{
 				// The right border reuses the height of the left sprite, so both halves of the
 				// frame are assumed to be the same height.
 				objectTransform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(1f), SpriteCreator.getRealYCoordinate(0f) + (float)SpriteCreator.GetSpriteSize("Atlases/Interface2", "stone_back_big_left.png").y / 2f, -0.2f);
 			});
-			GameObject gameObject10 = ZeroLevelMenu.CreateTileObject("TopStoneBorder", "Atlases/Interface2", "stone_back_top.png", 2, 1f, new Vector2(0f, 1f), true, false);
-			gameObject10.transform.parent = ZeroLevelMenu.bottomStone.transform;
-			OnResize.AddTrackedObject(gameObject10.transform, delegate(Transform objectTransform)
+			GameObject topBorder = ZeroLevelMenu.CreateTileObject("TopStoneBorder", "Atlases/Interface2", "stone_back_top.png", 2, 1f, new Vector2(0f, 1f), true, false);
+			topBorder.transform.parent = ZeroLevelMenu.bottomStone.transform;
+			OnResize.AddTrackedObject(topBorder.transform, delegate(Transform objectTransform)
 			{
 				// The top edge lies one full big-stone height above the bottom of the screen; the
 				// bottom edge on the next tile lies at the screen bottom.
 				objectTransform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(0.3333f), SpriteCreator.getRealYCoordinate(0f) + (float)SpriteCreator.GetSpriteSize("Atlases/Interface2", "stone_back_big_left.png").y, -0.1f);
 			});
-			GameObject gameObject11 = ZeroLevelMenu.CreateTileObject("BottomStoneBorder", "Atlases/Interface2", "stone_back_bottom.png", 2, 1f, new Vector2(0f, 0f), true, false);
-			gameObject11.transform.parent = ZeroLevelMenu.bottomStone.transform;
-			OnResize.AddTrackedObject(gameObject11.transform, delegate(Transform objectTransform)
+			GameObject bottomBorder = ZeroLevelMenu.CreateTileObject("BottomStoneBorder", "Atlases/Interface2", "stone_back_bottom.png", 2, 1f, new Vector2(0f, 0f), true, false);
+			bottomBorder.transform.parent = ZeroLevelMenu.bottomStone.transform;
+			OnResize.AddTrackedObject(bottomBorder.transform, delegate(Transform objectTransform)
 			{
 				objectTransform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(0.3333f), SpriteCreator.getRealYCoordinate(0f), -0.1f);
 			});
@@ -398,47 +398,47 @@ public class ZeroLevelMenu : MonoBehaviour
 	/// </summary>
 	public static GameObject CreateSmallStoneObject(string objectName, float startX, float endX)
 	{
-		GameObject gameObject = new GameObject(objectName);
-		GameObject gameObject2 = SpriteCreator.CreateSpriteFromAtlas("LeftStoneBorderTop", "Atlases/Interface2", "stone_back_small_left.png", new Vector2(1f, 0.5f), 1f, false, false, -1f, -1f);
-		gameObject2.transform.parent = gameObject.transform;
-		OnResize.AddTrackedObject(gameObject2.transform, delegate(Transform objectTransform)
+		GameObject stoneObject = new GameObject(objectName);
+		GameObject leftBorder = SpriteCreator.CreateSpriteFromAtlas("LeftStoneBorderTop", "Atlases/Interface2", "stone_back_small_left.png", new Vector2(1f, 0.5f), 1f, false, false, -1f, -1f);
+		leftBorder.transform.parent = stoneObject.transform;
+		OnResize.AddTrackedObject(leftBorder.transform, delegate(Transform objectTransform)
 		{
 			objectTransform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(startX), -((float)SpriteCreator.GetSpriteSize("Atlases/Interface2", "stone_back_small_left.png").y / 2f), -0.1f);
 		});
 		// Each part goes on the Interface layer, which CreateTileObject also does for its tiles,
 		// so the whole bar draws on the same layer.
-		gameObject2.layer = LayerMask.NameToLayer("Interface");
-		GameObject gameObject3 = SpriteCreator.CreateSpriteFromAtlas("RightStoneBorderTop", "Atlases/Interface2", "stone_back_small_right.png", new Vector2(1f, 0.5f), 1f, false, false, -1f, -1f);
-		gameObject3.transform.parent = gameObject.transform;
-		OnResize.AddTrackedObject(gameObject3.transform, delegate(Transform objectTransform)
+		leftBorder.layer = LayerMask.NameToLayer("Interface");
+		GameObject rightBorder = SpriteCreator.CreateSpriteFromAtlas("RightStoneBorderTop", "Atlases/Interface2", "stone_back_small_right.png", new Vector2(1f, 0.5f), 1f, false, false, -1f, -1f);
+		rightBorder.transform.parent = stoneObject.transform;
+		OnResize.AddTrackedObject(rightBorder.transform, delegate(Transform objectTransform)
 		{
 			objectTransform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(1f), -((float)SpriteCreator.GetSpriteSize("Atlases/Interface2", "stone_back_small_left.png").y / 2f), -0.2f);
 		});
-		gameObject3.layer = LayerMask.NameToLayer("Interface");
-		GameObject gameObject4 = ZeroLevelMenu.CreateTileObject("TopStoneBorderUp", "Atlases/Interface2", "stone_back_top.png", 3, 1f, new Vector2(0f, 1f), true, false);
-		gameObject4.transform.parent = gameObject.transform;
-		OnResize.AddTrackedObject(gameObject4.transform, delegate(Transform objectTransform)
+		rightBorder.layer = LayerMask.NameToLayer("Interface");
+		GameObject topBorder = ZeroLevelMenu.CreateTileObject("TopStoneBorderUp", "Atlases/Interface2", "stone_back_top.png", 3, 1f, new Vector2(0f, 1f), true, false);
+		topBorder.transform.parent = stoneObject.transform;
+		OnResize.AddTrackedObject(topBorder.transform, delegate(Transform objectTransform)
 		{
 			objectTransform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(startX), 0f, -0.1f);
 		});
-		gameObject4.layer = LayerMask.NameToLayer("Interface");
-		GameObject gameObject5 = ZeroLevelMenu.CreateTileObject("BottomStoneBorderUp", "Atlases/Interface2", "stone_back_bottom.png", 3, 1f, new Vector2(0f, 0f), true, false);
-		gameObject5.transform.parent = gameObject.transform;
-		OnResize.AddTrackedObject(gameObject5.transform, delegate(Transform objectTransform)
+		topBorder.layer = LayerMask.NameToLayer("Interface");
+		GameObject bottomBorder = ZeroLevelMenu.CreateTileObject("BottomStoneBorderUp", "Atlases/Interface2", "stone_back_bottom.png", 3, 1f, new Vector2(0f, 0f), true, false);
+		bottomBorder.transform.parent = stoneObject.transform;
+		OnResize.AddTrackedObject(bottomBorder.transform, delegate(Transform objectTransform)
 		{
 			objectTransform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(startX), -((float)SpriteCreator.GetSpriteSize("Atlases/Interface2", "stone_back_small_left.png").y), -0.1f);
 		});
-		gameObject5.layer = LayerMask.NameToLayer("Interface");
-		GameObject gameObject6 = ZeroLevelMenu.CreateTileObject("StoneTileUp", "Atlases/Interface2", "stone_back_small_texture.png", 15, 1f, new Vector2(0f, 0.5f), false, false);
-		gameObject6.transform.parent = gameObject.transform;
-		OnResize.AddTrackedObject(gameObject6.transform, delegate(Transform objectTransform)
+		bottomBorder.layer = LayerMask.NameToLayer("Interface");
+		GameObject stoneTile = ZeroLevelMenu.CreateTileObject("StoneTileUp", "Atlases/Interface2", "stone_back_small_texture.png", 15, 1f, new Vector2(0f, 0.5f), false, false);
+		stoneTile.transform.parent = stoneObject.transform;
+		OnResize.AddTrackedObject(stoneTile.transform, delegate(Transform objectTransform)
 		{
 			// The divisor 1.98 instead of 2 sets the fill a little lower than the borders'
 			// vertical centre.
 			objectTransform.localPosition = new Vector3(SpriteCreator.getRealXCoordinate(startX), -((float)SpriteCreator.GetSpriteSize("Atlases/Interface2", "stone_back_small_left.png").y / 1.98f), 0f);
 		});
-		gameObject6.layer = LayerMask.NameToLayer("Interface");
-		return gameObject;
+		stoneTile.layer = LayerMask.NameToLayer("Interface");
+		return stoneObject;
 	}
 
 	/// <summary>
@@ -448,23 +448,23 @@ public class ZeroLevelMenu : MonoBehaviour
 	/// </summary>
 	public static GameObject CreateTileObject(string objetctName, string atlasName, string spriteName, int tileCount, float size, Vector2 anchor, bool isNeedFlipEachOdd = false, bool isNeedFlipHorizonal = false)
 	{
-		GameObject gameObject = new GameObject(objetctName);
+		GameObject tileObject = new GameObject(objetctName);
 		Vector2 spriteSize = SpriteCreator.GetSpriteSize(atlasName, spriteName);
-		float x = spriteSize.x;
-		float y = spriteSize.y;
+		float tileWidth = spriteSize.x;
+		float tileHeight = spriteSize.y;
 		for (int i = 0; i < tileCount; i++)
 		{
 			// Each tile is created with x anchor only and y 0; the vertical anchor goes into
 			// localPosition below. isNeedFlipEachOdd flips only tiles 1, 3, 5 and so on, so
 			// mirrored tiles alternate.
-			GameObject gameObject2 = SpriteCreator.CreateSpriteFromAtlas("Tile" + i, atlasName, spriteName, new Vector2(anchor.x, 0f), size, isNeedFlipHorizonal, isNeedFlipEachOdd && i % 2 == 1, -1f, -1f);
-			gameObject2.transform.parent = gameObject.transform;
-			gameObject2.layer = LayerMask.NameToLayer("Interface");
+			GameObject tile = SpriteCreator.CreateSpriteFromAtlas("Tile" + i, atlasName, spriteName, new Vector2(anchor.x, 0f), size, isNeedFlipHorizonal, isNeedFlipEachOdd && i % 2 == 1, -1f, -1f);
+			tile.transform.parent = tileObject.transform;
+			tile.layer = LayerMask.NameToLayer("Interface");
 			// With 3 tiles of width 2 and anchor.x 1, tile 0 is at -4, tile 1 at -2 and tile 2 at
 			// 0. With anchor.x 0 they are at 0, 2 and 4.
-			gameObject2.transform.localPosition = new Vector3(-x * anchor.x * (float)(tileCount - 1) + (float)i * x, -y * anchor.y);
+			tile.transform.localPosition = new Vector3(-tileWidth * anchor.x * (float)(tileCount - 1) + (float)i * tileWidth, -tileHeight * anchor.y);
 		}
-		return gameObject;
+		return tileObject;
 	}
 
 	/// <summary>
@@ -683,10 +683,10 @@ public class ZeroLevelMenu : MonoBehaviour
 					ZeroLevelMenu.notificationShowTimer = 1f;
 					ZeroLevelMenu.isNotificationAvatarShowed = true;
 				}
-				float x = Mathf.Lerp(SpriteCreator.getRealXCoordinate(0f) - 4f, SpriteCreator.getRealXCoordinate(0f) + 1.1f, ZeroLevelMenu.notificationShowTimer / 1f);
+				float panelX = Mathf.Lerp(SpriteCreator.getRealXCoordinate(0f) - 4f, SpriteCreator.getRealXCoordinate(0f) + 1.1f, ZeroLevelMenu.notificationShowTimer / 1f);
 				// The z is 10 in front of the topmost attached interface, so the panel stays over
 				// whatever menu is open. An empty attachedInterfaces list throws here.
-				ZeroLevelMenu.notificationMainObject.transform.localPosition = new Vector3(x, 1.7f, MenuProcessor.attachedInterfaces[MenuProcessor.attachedInterfaces.Count - 1].menuObject.transform.localPosition.z - 10f);
+				ZeroLevelMenu.notificationMainObject.transform.localPosition = new Vector3(panelX, 1.7f, MenuProcessor.attachedInterfaces[MenuProcessor.attachedInterfaces.Count - 1].menuObject.transform.localPosition.z - 10f);
 			}
 			else if (ZeroLevelMenu.notificationFightLabel != null && ZeroLevelMenu.notificationNameLabel != null && ZeroLevelMenu.notificationFightIcon != null)
 			{
@@ -717,8 +717,8 @@ public class ZeroLevelMenu : MonoBehaviour
 						ZeroLevelMenu.isHornShowed = false;
 						ZeroLevelMenu.hornShowTimer = 0f;
 					}
-					float x2 = Mathf.Lerp(SpriteCreator.getRealXCoordinate(0f) + 1.1f, SpriteCreator.getRealXCoordinate(0f) - 4f, ZeroLevelMenu.notificationHideTimer / 1f);
-					ZeroLevelMenu.notificationMainObject.transform.localPosition = new Vector3(x2, 1.7f, MenuProcessor.attachedInterfaces[MenuProcessor.attachedInterfaces.Count - 1].menuObject.transform.localPosition.z - 10f);
+					float panelX = Mathf.Lerp(SpriteCreator.getRealXCoordinate(0f) + 1.1f, SpriteCreator.getRealXCoordinate(0f) - 4f, ZeroLevelMenu.notificationHideTimer / 1f);
+					ZeroLevelMenu.notificationMainObject.transform.localPosition = new Vector3(panelX, 1.7f, MenuProcessor.attachedInterfaces[MenuProcessor.attachedInterfaces.Count - 1].menuObject.transform.localPosition.z - 10f);
 				}
 			}
 		}
@@ -740,9 +740,9 @@ public class ZeroLevelMenu : MonoBehaviour
 				else
 				{
 					ZeroLevelMenu.pulseTimer = 0f;
-					float num = ZeroLevelMenu.startScale;
+					float oldStartScale = ZeroLevelMenu.startScale;
 					ZeroLevelMenu.startScale = ZeroLevelMenu.endScale;
-					ZeroLevelMenu.endScale = num;
+					ZeroLevelMenu.endScale = oldStartScale;
 				}
 			}
 			else
@@ -865,7 +865,7 @@ public class ZeroLevelMenu : MonoBehaviour
 						EquipmentMenu.OpenMenu();
 						if (EquipmentMenu.modeSliderComponent.isSkillsMode)
 						{
-							bool flag = false;
+							bool isSwitched = false;
 							// Leaving skills mode, it goes to the first slider type that has new
 							// items, or to armours if none do. This relies on notification index i
 							// matching the SliderTypes value i.
@@ -874,11 +874,11 @@ public class ZeroLevelMenu : MonoBehaviour
 								if (EquipmentMenu.modeSliderComponent.notificationCompomemts[i].NewItemCount > 0)
 								{
 									EquipmentMenu.modeSliderComponent.SwitchToNormalMode((EquipmentSlider.SliderTypes)i);
-									flag = true;
+									isSwitched = true;
 									break;
 								}
 							}
-							if (!flag)
+							if (!isSwitched)
 							{
 								EquipmentMenu.modeSliderComponent.SwitchToNormalMode(EquipmentSlider.SliderTypes.Armors);
 							}
@@ -922,12 +922,12 @@ public class ZeroLevelMenu : MonoBehaviour
 
 	public static void ShowEquipmentAttention()
 	{
-		GameObject gameObject = new GameObject("ContentObject");
-		GameObject gameObject2 = SpriteCreator.CreateSpriteFromAtlas("ShopIcon", "Atlases/Interface3", "shop_all.png", 1.1f);
-		ZeroLevelMenu.SetParentAndPosition(gameObject, gameObject2, new Vector3(-1.9f, 0f, -0.1f), false);
-		GameObject gameObject3 = SpriteCreator.createTextLabel("Label", Localizations.GetString("LocalizationEnum.LevelRequired", 0, true), 0.12f, TextAnchor.MiddleCenter, TextAlignment.Center, MainMenu.GetBrownColor(1f), null);
-		ZeroLevelMenu.SetParentAndPosition(gameObject, gameObject3, new Vector3(1f, 0f, -0.1f), false);
-		SpriteCreator.MakeInterfaceLayer(gameObject, "Interface");
+		GameObject contentObject = new GameObject("ContentObject");
+		GameObject shopIcon = SpriteCreator.CreateSpriteFromAtlas("ShopIcon", "Atlases/Interface3", "shop_all.png", 1.1f);
+		ZeroLevelMenu.SetParentAndPosition(contentObject, shopIcon, new Vector3(-1.9f, 0f, -0.1f), false);
+		GameObject levelLabel = SpriteCreator.createTextLabel("Label", Localizations.GetString("LocalizationEnum.LevelRequired", 0, true), 0.12f, TextAnchor.MiddleCenter, TextAlignment.Center, MainMenu.GetBrownColor(1f), null);
+		ZeroLevelMenu.SetParentAndPosition(contentObject, levelLabel, new Vector3(1f, 0f, -0.1f), false);
+		SpriteCreator.MakeInterfaceLayer(contentObject, "Interface");
 		// Only one notice is kept at a time: an older one is destroyed before the new dialog
 		// replaces the static reference.
 		if (ZeroLevelMenu.infoDialog != null)
@@ -937,7 +937,7 @@ public class ZeroLevelMenu : MonoBehaviour
 		ZeroLevelMenu.infoDialog = DialogWindow.NewDialogWindow("InfoDialog");
 		ZeroLevelMenu.infoDialog.CreateBackground(6f, 2.1f);
 		ZeroLevelMenu.infoDialog.isNeedScaleFader = false;
-		ZeroLevelMenu.infoDialog.CreateFader(true, delegate(GameObject clickedObject2, MouseInput.MouseState mouseState2)
+		ZeroLevelMenu.infoDialog.CreateFader(true, delegate(GameObject clickedObject, MouseInput.MouseState currentMouseState)
 		{
 			ZeroLevelMenu.infoDialog.StartHiddingDialog(null);
 		}, 0f, 0f);
@@ -947,7 +947,7 @@ public class ZeroLevelMenu : MonoBehaviour
 			// replaced it by then, the newer dialog is the one destroyed.
 			UnityEngine.Object.DestroyImmediate(ZeroLevelMenu.infoDialog.gameObject);
 		};
-		ZeroLevelMenu.infoDialog.ContentObject = gameObject;
+		ZeroLevelMenu.infoDialog.ContentObject = contentObject;
 		// The dialog's z is -10 for each attached interface plus one, so it draws in front of
 		// every open menu.
 		ZeroLevelMenu.SetParentAndPosition(ZeroLevelMenu.zeroLevelMenu, ZeroLevelMenu.infoDialog.gameObject, new Vector3(0f, 0f, -10f * (float)(MenuProcessor.attachedInterfaces.Count + 1)), false);
