@@ -165,9 +165,9 @@ public class MapController : MonoBehaviour
 	{
 		get
 		{
-			bool flag = MapController.instance != null && MapController.instance.mapAxeObject != null;
+			bool hasAxisObject = MapController.instance != null && MapController.instance.mapAxeObject != null;
 			GameObject result;
-			if (flag)
+			if (hasAxisObject)
 			{
 				result = MapController.instance.mapAxeObject;
 			}
@@ -213,13 +213,13 @@ public class MapController : MonoBehaviour
 	/// </summary>
 	public static GameObject GetMarkerObject(string pointId)
 	{
-		bool flag = MapController.instance.markers != null;
-		if (flag)
+		bool hasMarkers = MapController.instance.markers != null;
+		if (hasMarkers)
 		{
 			for (int i = 0; i < MapController.instance.markers.Length; i++)
 			{
-				bool flag2 = MapController.instance.markers[i].linkToMapPoint.id == pointId;
-				if (flag2)
+				bool isMatch = MapController.instance.markers[i].linkToMapPoint.id == pointId;
+				if (isMatch)
 				{
 					return MapController.instance.markers[i].gameObject;
 				}
@@ -236,13 +236,13 @@ public class MapController : MonoBehaviour
 	/// </summary>
 	public static void SetMarkerUnlockedAnimation(string pointId)
 	{
-		bool flag = MapController.instance.markers != null && MapController.isMarkerLocked != null;
-		if (flag)
+		bool hasMarkerData = MapController.instance.markers != null && MapController.isMarkerLocked != null;
+		if (hasMarkerData)
 		{
 			for (int i = 0; i < MapController.instance.markers.Length; i++)
 			{
-				bool flag2 = MapController.instance.markers[i].linkToMapPoint.id == pointId;
-				if (flag2)
+				bool isMatch = MapController.instance.markers[i].linkToMapPoint.id == pointId;
+				if (isMatch)
 				{
 					MapController.isMarkerLocked[i] = false;
 					MapController.instance.markers[i].IsLocked = false;
@@ -264,22 +264,22 @@ public class MapController : MonoBehaviour
 
 	public static void Show(bool isShowing = true)
 	{
-		bool flag = MapController.instance != null;
-		if (flag)
+		bool hasInstance = MapController.instance != null;
+		if (hasInstance)
 		{
 			// Enabling the component lets Update run the wheel physics and click handling;
 			// disabling it stops them.
 			MapController.instance.enabled = isShowing;
 			MapController.instance.SetMapAngle();
-			bool flag2 = MapController.angle != 0f;
-			if (flag2)
+			bool isAngleNonZero = MapController.angle != 0f;
+			if (isAngleNonZero)
 			{
 				// Runs only for a non-zero angle, passing a value slightly below it.
 				VisualEffectsController.CameraAngleUpdate(MapController.angle - 0.01f);
 			}
 			MapController.instance.mapWheelObject.SetActive(isShowing);
-			bool flag3 = MouseInput.clickInfo.Count > 0;
-			if (flag3)
+			bool hasClickInfo = MouseInput.clickInfo.Count > 0;
+			if (hasClickInfo)
 			{
 				// Takes the current pointer height, so a drag already in progress does not jump.
 				MapController.mouseRotation = MouseInput.clickInfo[0].curentMousePositionY;
@@ -298,20 +298,20 @@ public class MapController : MonoBehaviour
 		// Title 1 starts at -0.2 with no drift, and title 2 at 1.2. Higher titles start at
 		// max(-0.2, (titleId - 2) * 4.8 - 0.8); title 4, for example, gives 8.8. A deltaSpeed of
 		// -1.4 then makes the wheel keep turning toward larger angles.
-		bool flag = !MapController.isMapAngleSettedToTitle && MapController.instance != null;
-		if (flag)
+		bool shouldSetAngle = !MapController.isMapAngleSettedToTitle && MapController.instance != null;
+		if (shouldSetAngle)
 		{
 			MapController.isMapAngleSettedToTitle = true;
 			MapController.angle = Mathf.Max(-0.2f, (float)(titleId - 2) * 2.4f * 2f - 0.5f - 0.3f);
 			MapController.deltaSpeed = -1.4f;
-			bool flag2 = titleId == 1;
-			if (flag2)
+			bool isFirstTitle = titleId == 1;
+			if (isFirstTitle)
 			{
 				MapController.angle = -0.2f;
 				MapController.deltaSpeed = 0f;
 			}
-			bool flag3 = titleId == 2;
-			if (flag3)
+			bool isSecondTitle = titleId == 2;
+			if (isSecondTitle)
 			{
 				MapController.angle = 1.2f;
 			}
@@ -327,8 +327,8 @@ public class MapController : MonoBehaviour
 	/// </summary>
 	public static void Init()
 	{
-		bool flag = MapController.instance != null;
-		if (flag)
+		bool hasInstance = MapController.instance != null;
+		if (hasInstance)
 		{
 			MapController.instance.Start();
 			MapController.instance.SetMapAngle();
@@ -347,8 +347,8 @@ public class MapController : MonoBehaviour
 	{
 		// On the first run this creates one list per sector. Later runs through Init clear the
 		// existing lists and unload unused assets before markers are rebuilt.
-		bool flag = this.segments == null;
-		if (flag)
+		bool segmentsMissing = this.segments == null;
+		if (segmentsMissing)
 		{
 			this.segments = new List<MapMarker>[this.sectors.Length];
 			for (int i = 0; i < this.segments.Length; i++)
@@ -358,20 +358,20 @@ public class MapController : MonoBehaviour
 		}
 		else
 		{
-			List<MapMarker>[] array = this.segments;
-			for (int j = 0; j < array.Length; j++)
+			List<MapMarker>[] segmentLists = this.segments;
+			for (int j = 0; j < segmentLists.Length; j++)
 			{
-				List<MapMarker> list = array[j];
-				bool flag2 = list != null;
-				if (flag2)
+				List<MapMarker> segment = segmentLists[j];
+				bool segmentExists = segment != null;
+				if (segmentExists)
 				{
-					list.Clear();
+					segment.Clear();
 				}
 			}
 			Resources.UnloadUnusedAssets();
 		}
-		bool flag3 = this.waysMap != null;
-		if (flag3)
+		bool hasWaysMap = this.waysMap != null;
+		if (hasWaysMap)
 		{
 			for (int k = 0; k < this.waysMap.Length; k++)
 			{
@@ -408,51 +408,51 @@ public class MapController : MonoBehaviour
 	/// </summary>
 	public static string[] GetMapIconsArray()
 	{
-		List<string> list = new List<string>();
+		List<string> spriteNames = new List<string>();
 		for (int i = 0; i < 11; i++)
 		{
-			list.Add("hat_" + i);
-			list.Add("hat_" + i + "_alpha8");
-			list.Add("title_shield_" + i);
-			list.Add("title_shield_" + i + "_alpha8");
-			list.Add("title_shield_" + i + "_background");
-			list.Add("title_shield_" + i + "_background_alpha8");
+			spriteNames.Add("hat_" + i);
+			spriteNames.Add("hat_" + i + "_alpha8");
+			spriteNames.Add("title_shield_" + i);
+			spriteNames.Add("title_shield_" + i + "_alpha8");
+			spriteNames.Add("title_shield_" + i + "_background");
+			spriteNames.Add("title_shield_" + i + "_background_alpha8");
 		}
 		for (int j = 0; j < 10; j++)
 		{
-			list.Add("avatar_lord_" + j);
-			list.Add("avatar_lord_" + j + "_alpha8");
-			list.Add("title_monster_shield_" + j);
-			list.Add("title_monster_shield_" + j + "_alpha8");
-			list.Add("title_monster_shield_" + j + "_background");
-			list.Add("title_monster_shield_" + j + "_background_alpha8");
+			spriteNames.Add("avatar_lord_" + j);
+			spriteNames.Add("avatar_lord_" + j + "_alpha8");
+			spriteNames.Add("title_monster_shield_" + j);
+			spriteNames.Add("title_monster_shield_" + j + "_alpha8");
+			spriteNames.Add("title_monster_shield_" + j + "_background");
+			spriteNames.Add("title_monster_shield_" + j + "_background_alpha8");
 			for (int k = 1; k < 4; k++)
 			{
-				list.Add("avatar_monster_" + j + "_c" + k);
-				list.Add("avatar_monster_" + j + "_c" + k + "_alpha8");
+				spriteNames.Add("avatar_monster_" + j + "_c" + k);
+				spriteNames.Add("avatar_monster_" + j + "_c" + k + "_alpha8");
 			}
 		}
-		list.Add("gold_shape_alpha8");
-		list.Add("flare_shape_alpha8");
-		list.Add("crystal_shape_alpha8");
-		return list.ToArray();
+		spriteNames.Add("gold_shape_alpha8");
+		spriteNames.Add("flare_shape_alpha8");
+		spriteNames.Add("crystal_shape_alpha8");
+		return spriteNames.ToArray();
 	}
 
 	private void RecreateMapIcons()
 	{
 		// Does nothing without an axis object, because markers are created as its children.
-		bool flag = this.mapAxeObject == null;
-		if (!flag)
+		bool noAxisObject = this.mapAxeObject == null;
+		if (!noAxisObject)
 		{
-			bool flag2 = this.markers != null;
-			if (flag2)
+			bool hasOldMarkers = this.markers != null;
+			if (hasOldMarkers)
 			{
-				MapMarker[] array = this.markers;
-				for (int i = 0; i < array.Length; i++)
+				MapMarker[] oldMarkers = this.markers;
+				for (int i = 0; i < oldMarkers.Length; i++)
 				{
-					MapMarker mapMarker = array[i];
-					bool flag3 = mapMarker != null && mapMarker.gameObject != null;
-					if (flag3)
+					MapMarker mapMarker = oldMarkers[i];
+					bool markerExists = mapMarker != null && mapMarker.gameObject != null;
+					if (markerExists)
 					{
 						UnityEngine.Object.Destroy(mapMarker.gameObject);
 					}
@@ -461,23 +461,23 @@ public class MapController : MonoBehaviour
 			}
 			// Templates are preloaded before the creation loop and released after it.
 			MapMarker.PreloadTemplates();
-			bool flag4 = MapCatalog.points != null && this.markers == null;
-			if (flag4)
+			bool shouldCreateMarkers = MapCatalog.points != null && this.markers == null;
+			if (shouldCreateMarkers)
 			{
 				this.markers = new MapMarker[MapCatalog.points.Length];
 				for (int j = 0; j < MapCatalog.points.Length; j++)
 				{
 					// Sorts each marker into a segment by height; y = 7.0 gives 7.0 / 2.6 = 2.69,
 					// so segment 2, and negative heights go to segment 0.
-					int num = Mathf.Max(0, (int)(MapCatalog.points[j].position.y / 2.6f));
+					int segmentIndex = Mathf.Max(0, (int)(MapCatalog.points[j].position.y / 2.6f));
 					this.markers[j] = MapMarker.Create(this.mapAxeObject, MapCatalog.points[j], new MouseInput.ButtonClickDelegate(MapController.OnMarkerClick));
-					this.segments[num].Add(this.markers[j]);
+					this.segments[segmentIndex].Add(this.markers[j]);
 				}
 				// The snapshot is rebuilt only when it is missing or its size differs from the
 				// catalog. Otherwise it is kept, so markers that unlocked since the snapshot was
 				// taken are still found and animated afterwards.
-				bool flag5 = MapController.isMarkerLocked == null || MapController.isMarkerLocked.Length != MapCatalog.points.Length;
-				if (flag5)
+				bool needsNewSnapshot = MapController.isMarkerLocked == null || MapController.isMarkerLocked.Length != MapCatalog.points.Length;
+				if (needsNewSnapshot)
 				{
 					MapController.isMarkerLocked = new bool[MapCatalog.points.Length];
 					for (int k = 0; k < MapCatalog.points.Length; k++)
@@ -492,8 +492,8 @@ public class MapController : MonoBehaviour
 					// Lord markers look unlocked as soon as the title is reached, even when their
 					// other conditions still fail.
 					this.markers[l].IsLocked = (MapController.isMarkerLocked[l] && (this.markers[l].linkToMapPoint.icon != MapCatalog.IconType.Lord || this.markers[l].linkToMapPoint.titleNeeded > PlayerData.preferences.level));
-					bool flag6 = this.markers[l].linkToMapPoint.titleNeeded <= PlayerData.preferences.level;
-					if (flag6)
+					bool isTitleReached = this.markers[l].linkToMapPoint.titleNeeded <= PlayerData.preferences.level;
+					if (isTitleReached)
 					{
 						this.markers[l].ShowMarkerButtonEffect();
 					}
@@ -517,8 +517,8 @@ public class MapController : MonoBehaviour
 
 	public static void OnDraging()
 	{
-		bool flag = MapController.instance != null;
-		if (flag)
+		bool hasInstance = MapController.instance != null;
+		if (hasInstance)
 		{
 			// The vertical pointer movement, as a fraction of screen height, is fed into the
 			// velocity with its sign flipped.
@@ -538,24 +538,24 @@ public class MapController : MonoBehaviour
 	/// </summary>
 	public static void OnMapControllerClick(GameObject clickedObject, MouseInput.MouseState currentMouseState)
 	{
-		bool flag = currentMouseState == MouseInput.MouseState.ButtonDown;
-		if (flag)
+		bool isButtonDown = currentMouseState == MouseInput.MouseState.ButtonDown;
+		if (isButtonDown)
 		{
 			MapController.onMapColliderClicked = true;
 			MapController.mouseRotation = MouseInput.clickInfo[0].curentMousePositionY;
 		}
-		bool flag2 = currentMouseState == MouseInput.MouseState.Moved;
-		if (flag2)
+		bool isMoved = currentMouseState == MouseInput.MouseState.Moved;
+		if (isMoved)
 		{
-			bool flag3 = MapController.instance != null;
-			if (flag3)
+			bool hasInstance = MapController.instance != null;
+			if (hasInstance)
 			{
 				MapController.instance.RotateObject(-MouseInput.clickInfo[0].averageDeltaY / (float)Screen.height);
 			}
 			MapController.mouseRotation = MouseInput.clickInfo[0].curentMousePositionY;
 		}
-		bool flag4 = currentMouseState == MouseInput.MouseState.ButtonUp || currentMouseState == MouseInput.MouseState.Idle;
-		if (flag4)
+		bool isReleased = currentMouseState == MouseInput.MouseState.ButtonUp || currentMouseState == MouseInput.MouseState.Idle;
+		if (isReleased)
 		{
 			MapController.onMapColliderClicked = false;
 		}
@@ -566,11 +566,11 @@ public class MapController : MonoBehaviour
 		// When some marker has newly unlocked, the wheel jumps to 0.3 below it with a display
 		// offset of -1. AnimatePoints later eases that offset back to 0 so the wheel glides onto
 		// the point.
-		float num = this.FindNearestChangedPoint();
-		bool flag = num != 0f;
-		if (flag)
+		float changedPointHeight = this.FindNearestChangedPoint();
+		bool hasChangedPoint = changedPointHeight != 0f;
+		if (hasChangedPoint)
 		{
-			MapController.angle = num - 0.3f;
+			MapController.angle = changedPointHeight - 0.3f;
 			MapController.deltaSpeed = 0.01f;
 			MapController.startAnimationAngle = -1f;
 			this.SetMapAngle();
@@ -580,8 +580,8 @@ public class MapController : MonoBehaviour
 
 	public static void AnimatePointChanges()
 	{
-		bool flag = MapController.instance != null && MapController.instance.enabled;
-		if (flag)
+		bool isInstanceEnabled = MapController.instance != null && MapController.instance.enabled;
+		if (isInstanceEnabled)
 		{
 			MapController.instance.AnimatePoints();
 		}
@@ -591,35 +591,35 @@ public class MapController : MonoBehaviour
 	{
 		// Must run before the loop below, which overwrites the stored flags that this search
 		// compares against.
-		float num = this.FindNearestChangedPoint();
-		bool flag = this.markers != null && this.markers.Length == MapCatalog.points.Length;
-		if (flag)
+		float changedPointHeight = this.FindNearestChangedPoint();
+		bool markersMatchCatalog = this.markers != null && this.markers.Length == MapCatalog.points.Length;
+		if (markersMatchCatalog)
 		{
 			for (int i = 0; i < MapCatalog.points.Length; i++)
 			{
-				bool flag2 = this.markers[i] != null;
-				if (flag2)
+				bool markerExists = this.markers[i] != null;
+				if (markerExists)
 				{
-					bool flag3 = this.markers[i].linkToMapPoint.titleNeeded > PlayerData.preferences.level || !this.markers[i].linkToMapPoint.PlayerSatisfiesTheConditions();
-					bool flag4 = MapController.isMarkerLocked[i] != flag3;
-					if (flag4)
+					bool isLockedNow = this.markers[i].linkToMapPoint.titleNeeded > PlayerData.preferences.level || !this.markers[i].linkToMapPoint.PlayerSatisfiesTheConditions();
+					bool lockChanged = MapController.isMarkerLocked[i] != isLockedNow;
+					if (lockChanged)
 					{
-						MapController.isMarkerLocked[i] = flag3;
-						bool flag5 = MapController.instance.enabled && !MapController.isMarkerLocked[i];
-						if (flag5)
+						MapController.isMarkerLocked[i] = isLockedNow;
+						bool shouldAnimate = MapController.instance.enabled && !MapController.isMarkerLocked[i];
+						if (shouldAnimate)
 						{
 							// The animation start is derived from how far this marker sits above
 							// the nearest changed point, so markers at different heights start at
 							// different times.
-							MapController.AnimateMarker(this.markers[i], this.markers[i].linkToMapPoint.position.y - num);
+							MapController.AnimateMarker(this.markers[i], this.markers[i].linkToMapPoint.position.y - changedPointHeight);
 						}
 						else
 						{
 							// Markers that became locked, or any marker while the map is hidden,
 							// switch state straight away without animation.
 							this.markers[i].IsLocked = (MapController.isMarkerLocked[i] && (this.markers[i].linkToMapPoint.icon != MapCatalog.IconType.Lord || this.markers[i].linkToMapPoint.titleNeeded > PlayerData.preferences.level));
-							bool flag6 = this.markers[i].buttonEffect != null;
-							if (flag6)
+							bool hasButtonEffect = this.markers[i].buttonEffect != null;
+							if (hasButtonEffect)
 							{
 								this.markers[i].ShowMarkerButtonEffect();
 							}
@@ -628,8 +628,8 @@ public class MapController : MonoBehaviour
 				}
 			}
 		}
-		bool flag7 = num != 0f;
-		if (flag7)
+		bool hasChangedPoint = changedPointHeight != 0f;
+		if (hasChangedPoint)
 		{
 			MapController.deltaSpeed = 0.01f;
 			float startValue = MapController.startAnimationAngle;
@@ -658,8 +658,8 @@ public class MapController : MonoBehaviour
 			new Keyframe(0.8f, 1.25f),
 			new Keyframe(1f, 1f)
 		});
-		bool flag = marker.linkToMapPoint.icon != MapCatalog.IconType.Lord && marker.buttonEffect != null;
-		if (flag)
+		bool shouldDestroyEffect = marker.linkToMapPoint.icon != MapCatalog.IconType.Lord && marker.buttonEffect != null;
+		if (shouldDestroyEffect)
 		{
 			UnityEngine.Object.Destroy(marker.buttonEffect.gameObject);
 		}
@@ -678,21 +678,21 @@ public class MapController : MonoBehaviour
 		}
 		Timer.Add(-startTimeShift * 0.4f - 0.6f, 1.2f, delegate(float animationTime)
 		{
-			bool flag2 = !needUnlockLord;
-			if (flag2)
+			bool switchesLock = !needUnlockLord;
+			if (switchesLock)
 			{
 				// Shows the locked look before 0.4 and the unlocked look afterwards.
 				marker.IsLocked = (animationTime < 0.4f && (marker.linkToMapPoint.icon != MapCatalog.IconType.Lord || marker.linkToMapPoint.titleNeeded > PlayerData.preferences.level));
 			}
-			bool flag3 = marker != null;
-			if (flag3)
+			bool markerExists = marker != null;
+			if (markerExists)
 			{
 				marker.transform.localScale = Vector3.one * curve.Evaluate(animationTime);
 			}
 		}, delegate()
 		{
-			bool flag2 = marker != null;
-			if (flag2)
+			bool markerExists = marker != null;
+			if (markerExists)
 			{
 				marker.ShowMarkerButtonEffect();
 				marker.transform.localScale = Vector3.one;
@@ -707,23 +707,23 @@ public class MapController : MonoBehaviour
 	/// </summary>
 	public string GetFirstGreenPointId()
 	{
-		bool flag = this.markers != null && this.markers.Length == MapCatalog.points.Length;
-		if (flag)
+		bool markersMatchCatalog = this.markers != null && this.markers.Length == MapCatalog.points.Length;
+		if (markersMatchCatalog)
 		{
 			for (int i = 0; i < this.markers.Length; i++)
 			{
-				bool flag2 = this.markers[i] != null && (this.markers[i].linkToMapPoint.type == MapInfo.MapPointsType.MonsterBattle || this.markers[i].linkToMapPoint.type == MapInfo.MapPointsType.LordBattle || this.markers[i].linkToMapPoint.type == MapInfo.MapPointsType.TournamentBattle || this.markers[i].linkToMapPoint.type == MapInfo.MapPointsType.CustomBattle || this.markers[i].linkToMapPoint.type == MapInfo.MapPointsType.RandomDuel);
-				if (flag2)
+				bool isBattlePoint = this.markers[i] != null && (this.markers[i].linkToMapPoint.type == MapInfo.MapPointsType.MonsterBattle || this.markers[i].linkToMapPoint.type == MapInfo.MapPointsType.LordBattle || this.markers[i].linkToMapPoint.type == MapInfo.MapPointsType.TournamentBattle || this.markers[i].linkToMapPoint.type == MapInfo.MapPointsType.CustomBattle || this.markers[i].linkToMapPoint.type == MapInfo.MapPointsType.RandomDuel);
+				if (isBattlePoint)
 				{
 					int winCount = 0;
-					bool flag3 = PlayerData.preferences.mapProgress.ContainsKey(this.markers[i].linkToMapPoint.id);
-					if (flag3)
+					bool hasProgress = PlayerData.preferences.mapProgress.ContainsKey(this.markers[i].linkToMapPoint.id);
+					if (hasProgress)
 					{
 						winCount = PlayerData.preferences.mapProgress[this.markers[i].linkToMapPoint.id].winCount;
 					}
-					bool flag4 = this.markers[i].linkToMapPoint.titleNeeded > PlayerData.preferences.level || !this.markers[i].linkToMapPoint.PlayerSatisfiesTheConditions();
-					bool flag5 = !flag4 && winCount < this.markers[i].linkToMapPoint.wins_to_complete;
-					if (flag5)
+					bool isLocked = this.markers[i].linkToMapPoint.titleNeeded > PlayerData.preferences.level || !this.markers[i].linkToMapPoint.PlayerSatisfiesTheConditions();
+					bool isGreen = !isLocked && winCount < this.markers[i].linkToMapPoint.wins_to_complete;
+					if (isGreen)
 					{
 						return this.markers[i].linkToMapPoint.id;
 					}
@@ -740,25 +740,25 @@ public class MapController : MonoBehaviour
 	/// </summary>
 	private float FindNearestChangedPoint()
 	{
-		float num = 0f;
-		bool flag = this.markers != null && this.markers.Length == MapCatalog.points.Length;
-		if (flag)
+		float nearestHeight = 0f;
+		bool markersMatchCatalog = this.markers != null && this.markers.Length == MapCatalog.points.Length;
+		if (markersMatchCatalog)
 		{
 			for (int i = 0; i < MapCatalog.points.Length; i++)
 			{
-				bool flag2 = this.markers[i] != null;
-				if (flag2)
+				bool markerExists = this.markers[i] != null;
+				if (markerExists)
 				{
-					bool flag3 = this.markers[i].linkToMapPoint.titleNeeded > PlayerData.preferences.level || !this.markers[i].linkToMapPoint.PlayerSatisfiesTheConditions();
-					bool flag4 = MapController.isMarkerLocked[i] && !flag3;
-					if (flag4)
+					bool isLockedNow = this.markers[i].linkToMapPoint.titleNeeded > PlayerData.preferences.level || !this.markers[i].linkToMapPoint.PlayerSatisfiesTheConditions();
+					bool isNewlyUnlocked = MapController.isMarkerLocked[i] && !isLockedNow;
+					if (isNewlyUnlocked)
 					{
-						bool flag5 = num == 0f || num > this.markers[i].linkToMapPoint.position.y;
-						if (flag5)
+						bool isLower = nearestHeight == 0f || nearestHeight > this.markers[i].linkToMapPoint.position.y;
+						if (isLower)
 						{
-							num = this.markers[i].linkToMapPoint.position.y;
-							bool flag6 = this.markers[i].linkToMapPoint.icon != MapCatalog.IconType.Lord && this.markers[i].buttonEffect != null;
-							if (flag6)
+							nearestHeight = this.markers[i].linkToMapPoint.position.y;
+							bool shouldDestroyEffect = this.markers[i].linkToMapPoint.icon != MapCatalog.IconType.Lord && this.markers[i].buttonEffect != null;
+							if (shouldDestroyEffect)
 							{
 								UnityEngine.Object.Destroy(this.markers[i].buttonEffect.gameObject);
 							}
@@ -767,13 +767,13 @@ public class MapController : MonoBehaviour
 				}
 			}
 		}
-		return num;
+		return nearestHeight;
 	}
 
 	public static void OnMarkerClick(GameObject clickedObject, MouseInput.MouseState currentMouseState)
 	{
-		bool flag = currentMouseState == MouseInput.MouseState.ButtonUp;
-		if (flag)
+		bool isButtonUp = currentMouseState == MouseInput.MouseState.ButtonUp;
+		if (isButtonUp)
 		{
 			// The point id is whatever follows the first 9 characters of the clicked object's
 			// name.
@@ -792,87 +792,87 @@ public class MapController : MonoBehaviour
 
 	public void UpdateVisibleObjects()
 	{
-		bool flag = this.sectors == null;
-		if (!flag)
+		bool noSectors = this.sectors == null;
+		if (!noSectors)
 		{
 			// Includes the display offset, so what is shown matches the rotated axis.
-			float num = MapController.angle + MapController.startAnimationAngle;
-			bool flag2 = this.sectors != null;
-			if (flag2)
+			float visibleAngle = MapController.angle + MapController.startAnimationAngle;
+			bool hasSectors = this.sectors != null;
+			if (hasSectors)
 			{
 				for (int i = 0; i < this.sectors.Length; i++)
 				{
-					bool flag3 = this.sectors[i] != null;
-					if (flag3)
+					bool sectorExists = this.sectors[i] != null;
+					if (sectorExists)
 					{
-						// Sector i sits at i * 2.4 and is shown within the window (num - 4, num +
-						// 5). At num = 10 that is sectors 3 to 6, at heights 7.2, 9.6, 12 and
+						// Sector i sits at i * 2.4 and is shown within the window (visibleAngle - 4, visibleAngle +
+						// 5). At visibleAngle = 10 that is sectors 3 to 6, at heights 7.2, 9.6, 12 and
 						// 14.4.
-						bool value = num + 5f > (float)i * 2.4f && num - 4f < (float)i * 2.4f;
-						this.sectors[i].SetActive(value);
+						bool isSectorInWindow = visibleAngle + 5f > (float)i * 2.4f && visibleAngle - 4f < (float)i * 2.4f;
+						this.sectors[i].SetActive(isSectorInWindow);
 					}
 				}
 			}
-			bool flag4 = this.markers != null;
-			if (flag4)
+			bool hasMarkers = this.markers != null;
+			if (hasMarkers)
 			{
 				for (int j = 0; j < this.markers.Length; j++)
 				{
-					bool flag5 = this.markers[j] != null;
-					if (flag5)
+					bool markerExists = this.markers[j] != null;
+					if (markerExists)
 					{
-						bool flag6 = num + 5f > this.markers[j].linkToMapPoint.position.y && num - 4f < this.markers[j].linkToMapPoint.position.y;
+						bool isInWindow = visibleAngle + 5f > this.markers[j].linkToMapPoint.position.y && visibleAngle - 4f < this.markers[j].linkToMapPoint.position.y;
 						// Only calls SetActive when the window result changes; the checks below
 						// can still hide a marker that is inside the window.
-						bool flag7 = this.markers[j].gameObject.activeSelf != flag6;
-						if (flag7)
+						bool windowStateChanged = this.markers[j].gameObject.activeSelf != isInWindow;
+						if (windowStateChanged)
 						{
-							this.markers[j].gameObject.SetActive(flag6);
+							this.markers[j].gameObject.SetActive(isInWindow);
 						}
-						bool flag8 = this.markers[j].linkToMapPoint.type == MapInfo.MapPointsType.CustomBattle && flag6;
-						if (flag8)
+						bool isVisibleCustomBattle = this.markers[j].linkToMapPoint.type == MapInfo.MapPointsType.CustomBattle && isInWindow;
+						if (isVisibleCustomBattle)
 						{
 							// Tournament points stay hidden until the tournament guide state is
 							// above 1.
-							bool flag9 = this.markers[j].linkToMapPoint.icon == MapCatalog.IconType.Tournament && PlayerData.preferences.guides.GetGuideState("TournamentModePresentation") <= 1;
-							if (flag9)
+							bool tournamentGuideNotDone = this.markers[j].linkToMapPoint.icon == MapCatalog.IconType.Tournament && PlayerData.preferences.guides.GetGuideState("TournamentModePresentation") <= 1;
+							if (tournamentGuideNotDone)
 							{
 								this.markers[j].gameObject.SetActive(false);
 							}
 							// A custom battle with a win limit is hidden once it reaches the
 							// limit, unless the current daily quest uses it.
-							bool flag10 = this.markers[j].linkToMapPoint.count > 0 && PlayerData.preferences.MapPointProgress(this.markers[j].linkToMapPoint.id).winCount >= this.markers[j].linkToMapPoint.count && !DailyQuestMenu.IsMapPointInCurrentQuest(this.markers[j].linkToMapPoint);
-							if (flag10)
+							bool reachedWinLimit = this.markers[j].linkToMapPoint.count > 0 && PlayerData.preferences.MapPointProgress(this.markers[j].linkToMapPoint.id).winCount >= this.markers[j].linkToMapPoint.count && !DailyQuestMenu.IsMapPointInCurrentQuest(this.markers[j].linkToMapPoint);
+							if (reachedWinLimit)
 							{
 								this.markers[j].gameObject.SetActive(false);
 							}
-							bool flag11 = this.markers[j].linkToMapPoint.requiredStep > PlayerData.preferences.step;
-							if (flag11)
+							bool stepNotReached = this.markers[j].linkToMapPoint.requiredStep > PlayerData.preferences.step;
+							if (stepNotReached)
 							{
 								this.markers[j].gameObject.SetActive(false);
 							}
 						}
 						// Guardian and random duel points need the required step first, and then
 						// their own guide state above 1.
-						bool flag12 = (this.markers[j].linkToMapPoint.type == MapInfo.MapPointsType.GuardianBattle || this.markers[j].linkToMapPoint.type == MapInfo.MapPointsType.RandomDuel) && flag6;
-						if (flag12)
+						bool isVisibleGuardianOrDuel = (this.markers[j].linkToMapPoint.type == MapInfo.MapPointsType.GuardianBattle || this.markers[j].linkToMapPoint.type == MapInfo.MapPointsType.RandomDuel) && isInWindow;
+						if (isVisibleGuardianOrDuel)
 						{
-							bool flag13 = this.markers[j].linkToMapPoint.requiredStep > PlayerData.preferences.step;
-							if (flag13)
+							bool stepNotReached = this.markers[j].linkToMapPoint.requiredStep > PlayerData.preferences.step;
+							if (stepNotReached)
 							{
 								this.markers[j].gameObject.SetActive(false);
 							}
 							else
 							{
-								bool flag14 = this.markers[j].linkToMapPoint.type == MapInfo.MapPointsType.RandomDuel && PlayerData.preferences.guides.GetGuideState("RandomModePresentation") <= 1;
-								if (flag14)
+								bool duelGuideNotDone = this.markers[j].linkToMapPoint.type == MapInfo.MapPointsType.RandomDuel && PlayerData.preferences.guides.GetGuideState("RandomModePresentation") <= 1;
+								if (duelGuideNotDone)
 								{
 									this.markers[j].gameObject.SetActive(false);
 								}
 								else
 								{
-									bool flag15 = this.markers[j].linkToMapPoint.type == MapInfo.MapPointsType.GuardianBattle && PlayerData.preferences.guides.GetGuideState("GuardianPresentation") <= 1;
-									if (flag15)
+									bool guardianGuideNotDone = this.markers[j].linkToMapPoint.type == MapInfo.MapPointsType.GuardianBattle && PlayerData.preferences.guides.GetGuideState("GuardianPresentation") <= 1;
+									if (guardianGuideNotDone)
 									{
 										this.markers[j].gameObject.SetActive(false);
 									}
@@ -881,8 +881,8 @@ public class MapController : MonoBehaviour
 						}
 						// A negative maxTitle means no upper limit; otherwise the point hides once
 						// the player level goes past it.
-						bool flag16 = this.markers[j].linkToMapPoint.maxTitle >= 0 && this.markers[j].linkToMapPoint.maxTitle < PlayerData.preferences.level;
-						if (flag16)
+						bool isAboveMaxTitle = this.markers[j].linkToMapPoint.maxTitle >= 0 && this.markers[j].linkToMapPoint.maxTitle < PlayerData.preferences.level;
+						if (isAboveMaxTitle)
 						{
 							this.markers[j].gameObject.SetActive(false);
 						}
@@ -895,14 +895,14 @@ public class MapController : MonoBehaviour
 	private void CheckBorders()
 	{
 		// Hard clamps at -0.84 and 46.4 also stop all motion.
-		bool flag = MapController.angle < -0.84f;
-		if (flag)
+		bool isBelowStart = MapController.angle < -0.84f;
+		if (isBelowStart)
 		{
 			MapController.deltaSpeed = 0f;
 			MapController.angle = -0.84f;
 		}
-		bool flag2 = MapController.angle > 46.4f;
-		if (flag2)
+		bool isAboveEnd = MapController.angle > 46.4f;
+		if (isAboveEnd)
 		{
 			MapController.deltaSpeed = 0f;
 			MapController.angle = 46.4f;
@@ -911,14 +911,14 @@ public class MapController : MonoBehaviour
 		// size is capped at 0.14 times the overshoot fraction, so at -0.42 the cap is -0.07. Once
 		// released, the angle is pulled toward 0, and at -0.42 with dt 0.02 it rises by 0.5 × 0.06
 		// = 0.03.
-		bool flag3 = MapController.angle < 0f;
-		if (flag3)
+		bool inLowerSpring = MapController.angle < 0f;
+		if (inLowerSpring)
 		{
-			bool flag4 = MouseInput.clickInfo.Count > 0 && MouseInput.clickInfo[0].isMouseButtonDown;
-			if (flag4)
+			bool isPointerHeld = MouseInput.clickInfo.Count > 0 && MouseInput.clickInfo[0].isMouseButtonDown;
+			if (isPointerHeld)
 			{
-				bool flag5 = MapController.deltaSpeed < 0f;
-				if (flag5)
+				bool isSpeedNegative = MapController.deltaSpeed < 0f;
+				if (isSpeedNegative)
 				{
 					MapController.deltaSpeed = Mathf.Max(-0.14f * (0f - MapController.angle) / 0.84f, -0.14f);
 				}
@@ -926,8 +926,8 @@ public class MapController : MonoBehaviour
 			else
 			{
 				MapController.angle += (0f - MapController.angle) / 0.84f * Time.deltaTime * 3f;
-				bool flag6 = MapController.deltaSpeed == 0f;
-				if (flag6)
+				bool isStopped = MapController.deltaSpeed == 0f;
+				if (isStopped)
 				{
 					MapController.deltaSpeed = -0.1f;
 				}
@@ -936,14 +936,14 @@ public class MapController : MonoBehaviour
 		}
 		// Upper spring zone, the mirror image above 45.4: at 45.9 the overshoot is 0.5, the held
 		// cap is 0.07, and once released the angle falls by 0.5 × dt × 3 per frame.
-		bool flag7 = MapController.angle > 45.4f;
-		if (flag7)
+		bool inUpperSpring = MapController.angle > 45.4f;
+		if (inUpperSpring)
 		{
-			bool flag8 = MouseInput.clickInfo.Count > 0 && MouseInput.clickInfo[0].isMouseButtonDown;
-			if (flag8)
+			bool isPointerHeld = MouseInput.clickInfo.Count > 0 && MouseInput.clickInfo[0].isMouseButtonDown;
+			if (isPointerHeld)
 			{
-				bool flag9 = MapController.deltaSpeed > 0f;
-				if (flag9)
+				bool isSpeedPositive = MapController.deltaSpeed > 0f;
+				if (isSpeedPositive)
 				{
 					MapController.deltaSpeed = Mathf.Min(0.14f * (45.4f - MapController.angle) / -1f, 0.14f);
 				}
@@ -951,8 +951,8 @@ public class MapController : MonoBehaviour
 			else
 			{
 				MapController.angle -= (45.4f - MapController.angle) / -1f * Time.deltaTime * 3f;
-				bool flag10 = MapController.deltaSpeed == 0f;
-				if (flag10)
+				bool isStopped = MapController.deltaSpeed == 0f;
+				if (isStopped)
 				{
 					MapController.deltaSpeed = 0.1f;
 				}
@@ -963,8 +963,8 @@ public class MapController : MonoBehaviour
 
 	private void SetMapAngle()
 	{
-		bool flag = this.mapAxeObject != null;
-		if (flag)
+		bool hasAxisObject = this.mapAxeObject != null;
+		if (hasAxisObject)
 		{
 			// The axis X rotation is (angle + offset - 15) × 15 degrees; angle 15 gives 0, and
 			// angle 0 gives -225.
@@ -972,13 +972,13 @@ public class MapController : MonoBehaviour
 		}
 		this.UpdateVisibleObjects();
 		// The cast truncates: angle 4.0 gives 4.0 / 4.8 + 0.8 = 1.63, which is land 1.
-		int num = (int)(MapController.angle / 4.8f + 0.8f);
-		bool flag2 = num != this.currentLand;
-		if (flag2)
+		int landIndex = (int)(MapController.angle / 4.8f + 0.8f);
+		bool landChanged = landIndex != this.currentLand;
+		if (landChanged)
 		{
-			this.currentLand = num;
-			bool flag3 = this.currentLand >= 0 && this.currentLand < this.backgroundLandColors.Length;
-			if (flag3)
+			this.currentLand = landIndex;
+			bool hasLandColor = this.currentLand >= 0 && this.currentLand < this.backgroundLandColors.Length;
+			if (hasLandColor)
 			{
 				this.SetSkyAndFogColor(this.backgroundLandColors[this.currentLand], this.backgroundFogColors[this.currentLand], true);
 			}
@@ -993,8 +993,8 @@ public class MapController : MonoBehaviour
 	{
 		this.newBackgroundLandColor = skyColor;
 		this.newBackgroundFogColor = fogColor;
-		bool flag = withAnimation;
-		if (flag)
+		bool isAnimated = withAnimation;
+		if (isAnimated)
 		{
 			this.colorTimer = 0.8f;
 			this.backgroundLandColor = this.mapCamera.backgroundColor;
@@ -1015,12 +1015,12 @@ public class MapController : MonoBehaviour
 
 	private void AnimateSkyAndFogColor()
 	{
-		bool flag = this.colorTimer > 0f;
-		if (flag)
+		bool isBlending = this.colorTimer > 0f;
+		if (isBlending)
 		{
 			this.colorTimer -= Time.deltaTime;
-			bool flag2 = this.colorTimer < 0f;
-			if (flag2)
+			bool isTimerBelowZero = this.colorTimer < 0f;
+			if (isTimerBelowZero)
 			{
 				this.colorTimer = 0f;
 			}
@@ -1034,42 +1034,42 @@ public class MapController : MonoBehaviour
 
 	private void Update()
 	{
-		bool flag = !MapController.isWheelControlLocked;
-		if (flag)
+		bool isControlUnlocked = !MapController.isWheelControlLocked;
+		if (isControlUnlocked)
 		{
-			bool flag2 = MapController.onMapColliderClicked;
-			if (flag2)
+			bool isDragging = MapController.onMapColliderClicked;
+			if (isDragging)
 			{
 				// While a drag is held, the speed is damped in proportion to how deep the wheel is
 				// in a spring zone: at -0.42 the factor is (−0.42 + 0.84) / 0.84 = 0.5, and at the
 				// hard limit it is 0.
 				MapController.OnDraging();
-				bool flag3 = MapController.angle < 0f;
-				if (flag3)
+				bool inLowerSpring = MapController.angle < 0f;
+				if (inLowerSpring)
 				{
 					MapController.deltaSpeed *= (MapController.angle - -0.84f) / 0.84f;
 				}
-				bool flag4 = MapController.angle > 45.4f;
-				if (flag4)
+				bool inUpperSpring = MapController.angle > 45.4f;
+				if (inUpperSpring)
 				{
 					MapController.deltaSpeed *= (MapController.angle - 46.4f) / -1f;
 				}
 			}
 			else
 			{
-				bool flag5 = MouseInput.clickInfo.Count > 0;
-				if (flag5)
+				bool hasClickInfo = MouseInput.clickInfo.Count > 0;
+				if (hasClickInfo)
 				{
-					float num = MouseInput.clickInfo[0].curentMousePositionX / (float)Screen.width;
-					float num2 = MouseInput.clickInfo[0].curentMousePositionY / (float)Screen.height;
+					float pointerX = MouseInput.clickInfo[0].curentMousePositionX / (float)Screen.width;
+					float pointerY = MouseInput.clickInfo[0].curentMousePositionY / (float)Screen.height;
 					// The scroll wheel acts only when the pointer is inside the screen and more
 					// than 5% from its left edge.
-					bool flag6 = num > 0.05f && num < 1f && num2 > 0f && num2 < 1f;
-					if (flag6)
+					bool isPointerInside = pointerX > 0.05f && pointerX < 1f && pointerY > 0f && pointerY < 1f;
+					if (isPointerInside)
 					{
 						float axis = Input.GetAxis("Mouse ScrollWheel");
-						bool flag7 = axis != 0f;
-						if (flag7)
+						bool hasScroll = axis != 0f;
+						if (hasScroll)
 						{
 							this.RotateObject(ScrollComponent.CalculateMouseWheelRotation(axis) / 1000f);
 						}
@@ -1083,58 +1083,58 @@ public class MapController : MonoBehaviour
 		this.CheckBorders();
 		this.AnimateSkyAndFogColor();
 		MapController.deltaSpeed *= 0.97f;
-		bool flag8 = Mathf.Abs(MapController.deltaSpeed) > 15f;
-		if (flag8)
+		bool isTooFast = Mathf.Abs(MapController.deltaSpeed) > 15f;
+		if (isTooFast)
 		{
 			MapController.deltaSpeed *= 0.92f;
 		}
-		bool flag9 = Mathf.Abs(MapController.deltaSpeed) < 0.02f;
-		if (flag9)
+		bool isNearlyStopped = Mathf.Abs(MapController.deltaSpeed) < 0.02f;
+		if (isNearlyStopped)
 		{
 			MapController.deltaSpeed = 0f;
 		}
 		// Skips the transform and visibility update when the wheel is not moving.
-		bool flag10 = MapController.deltaSpeed != 0f;
-		if (flag10)
+		bool isMoving = MapController.deltaSpeed != 0f;
+		if (isMoving)
 		{
 			this.SetMapAngle();
 		}
-		bool flag11 = !MapController.isWheelControlLocked;
-		if (flag11)
+		bool canHandleClicks = !MapController.isWheelControlLocked;
+		if (canHandleClicks)
 		{
 			// Click tracking runs only while a drag flag is set or an object is already pressed,
 			// and only when no info dialog is open.
-			bool flag12 = !(MapController.onMapColliderClicked || this.currentClickedObject != null);
-			if (!flag12)
+			bool noClickTracking = !(MapController.onMapColliderClicked || this.currentClickedObject != null);
+			if (!noClickTracking)
 			{
-				bool flag13 = MouseInput.clickInfo.Count > 0 && MainMenu.infoDialog == null;
-				if (flag13)
+				bool canTrackClick = MouseInput.clickInfo.Count > 0 && MainMenu.infoDialog == null;
+				if (canTrackClick)
 				{
 					bool isMouseButtonDown = MouseInput.clickInfo[0].isMouseButtonDown;
 					if (isMouseButtonDown)
 					{
 						this.isMouseMoved = false;
-						bool flag14 = this.currentClickedObject == null;
-						if (flag14)
+						bool noPressedObject = this.currentClickedObject == null;
+						if (noPressedObject)
 						{
 							Ray ray = this.mapCamera.ScreenPointToRay(Input.mousePosition);
 							RaycastHit raycastHit;
-							bool flag15 = Physics.Raycast(ray, out raycastHit);
-							if (flag15)
+							bool hasHit = Physics.Raycast(ray, out raycastHit);
+							if (hasHit)
 							{
 								// A hit counts only when it lies within 11.1 units of the camera
 								// and its collider name is a registered button; the press also
 								// shrinks the marker icon toward 0.9.
-								bool flag16 = (this.mapCamera.transform.position - raycastHit.transform.position).magnitude < 11.1f && MouseInput.registeredButtons.ContainsKey(raycastHit.collider.name);
-								if (flag16)
+								bool isButtonHit = (this.mapCamera.transform.position - raycastHit.transform.position).magnitude < 11.1f && MouseInput.registeredButtons.ContainsKey(raycastHit.collider.name);
+								if (isButtonHit)
 								{
 									this.currentClickedObject = raycastHit.transform.gameObject;
 									MouseInput.registeredButtons[raycastHit.collider.name](raycastHit.transform.gameObject, MouseInput.MouseState.ButtonDown);
-									MapMarker component = this.currentClickedObject.GetComponent<MapMarker>();
-									bool flag17 = component != null;
-									if (flag17)
+									MapMarker clickedMarker = this.currentClickedObject.GetComponent<MapMarker>();
+									bool hasMarker = clickedMarker != null;
+									if (hasMarker)
 									{
-										GameObject iconObject = component.scaleObject;
+										GameObject iconObject = clickedMarker.scaleObject;
 										Timer.Add(0.05f, delegate(float animationTime)
 										{
 											bool iconExists = iconObject != null;
@@ -1150,41 +1150,41 @@ public class MapController : MonoBehaviour
 					}
 					// Moving more than 8% of screen width or height since the press turns the
 					// gesture into a drag, so the release will not count as a click.
-					bool flag18 = Mathf.Abs(MouseInput.clickInfo[0].deltaClickMousePositionX) / (float)Screen.width > 0.08f || Mathf.Abs(MouseInput.clickInfo[0].deltaClickMousePositionY) / (float)Screen.height > 0.08f;
-					if (flag18)
+					bool isDragGesture = Mathf.Abs(MouseInput.clickInfo[0].deltaClickMousePositionX) / (float)Screen.width > 0.08f || Mathf.Abs(MouseInput.clickInfo[0].deltaClickMousePositionY) / (float)Screen.height > 0.08f;
+					if (isDragGesture)
 					{
 						this.isMouseMoved = true;
 					}
 					bool isMouseButtonUp = MouseInput.clickInfo[0].isMouseButtonUp;
 					if (isMouseButtonUp)
 					{
-						bool flag19 = !this.isMouseMoved;
-						if (flag19)
+						bool isClick = !this.isMouseMoved;
+						if (isClick)
 						{
-							bool flag20 = this.mapCamera != null;
-							if (flag20)
+							bool hasCamera = this.mapCamera != null;
+							if (hasCamera)
 							{
-								Ray ray2 = this.mapCamera.ScreenPointToRay(Input.mousePosition);
-								RaycastHit raycastHit2;
-								bool flag21 = Physics.Raycast(ray2, out raycastHit2);
-								if (flag21)
+								Ray releaseRay = this.mapCamera.ScreenPointToRay(Input.mousePosition);
+								RaycastHit releaseHit;
+								bool hasReleaseHit = Physics.Raycast(releaseRay, out releaseHit);
+								if (hasReleaseHit)
 								{
-									bool flag22 = (this.mapCamera.transform.position - raycastHit2.transform.position).magnitude < 11.1f && MouseInput.registeredButtons.ContainsKey(raycastHit2.collider.name);
-									if (flag22)
+									bool isReleaseButtonHit = (this.mapCamera.transform.position - releaseHit.transform.position).magnitude < 11.1f && MouseInput.registeredButtons.ContainsKey(releaseHit.collider.name);
+									if (isReleaseButtonHit)
 									{
 										// The release is sent to whatever the second raycast hits.
 										// currentClickedObject is cleared only after the icon
 										// scale has returned to 1.
-										MouseInput.registeredButtons[raycastHit2.collider.name](raycastHit2.transform.gameObject, MouseInput.MouseState.ButtonUp);
-										MapMarker component2 = this.currentClickedObject.GetComponent<MapMarker>();
-										bool flag23 = component2 != null;
-										if (flag23)
+										MouseInput.registeredButtons[releaseHit.collider.name](releaseHit.transform.gameObject, MouseInput.MouseState.ButtonUp);
+										MapMarker clickedMarker = this.currentClickedObject.GetComponent<MapMarker>();
+										bool hasMarker = clickedMarker != null;
+										if (hasMarker)
 										{
-											GameObject iconObject = component2.scaleObject;
+											GameObject iconObject = clickedMarker.scaleObject;
 											Timer.Add(0.05f, delegate(float animationTime)
 											{
-												bool flag24 = iconObject != null;
-												if (flag24)
+												bool iconExists = iconObject != null;
+												if (iconExists)
 												{
 													iconObject.transform.localScale = new Vector3(0.9f + 0.1f * animationTime, 0.9f + 0.1f * animationTime, 0.9f + 0.1f * animationTime);
 												}
@@ -1199,21 +1199,21 @@ public class MapController : MonoBehaviour
 						}
 						else
 						{
-							bool flag24 = this.currentClickedObject != null;
-							if (flag24)
+							bool hasClickedObject = this.currentClickedObject != null;
+							if (hasClickedObject)
 							{
 								// After a drag the pressed button receives Idle instead of
 								// ButtonUp, so it does not fire, and its icon scale is restored.
 								MouseInput.registeredButtons[this.currentClickedObject.name](this.currentClickedObject, MouseInput.MouseState.Idle);
-								MapMarker component3 = this.currentClickedObject.GetComponent<MapMarker>();
-								bool flag25 = component3 != null;
-								if (flag25)
+								MapMarker clickedMarker = this.currentClickedObject.GetComponent<MapMarker>();
+								bool hasMarker = clickedMarker != null;
+								if (hasMarker)
 								{
-									GameObject iconObject = component3.scaleObject;
+									GameObject iconObject = clickedMarker.scaleObject;
 									Timer.Add(0.05f, delegate(float animationTime)
 									{
-										bool flag26 = iconObject != null;
-										if (flag26)
+										bool iconExists = iconObject != null;
+										if (iconExists)
 										{
 											iconObject.transform.localScale = new Vector3(0.9f + 0.1f * animationTime, 0.9f + 0.1f * animationTime, 0.9f + 0.1f * animationTime);
 										}
