@@ -27,7 +27,7 @@ public class IncomingBattleRequestLayer : BaseLayer
 
     /// <summary>
     /// Static so the ShowFor overloads can set them before the layer instance shows. The int
-    /// overload leaves userParameters and inviteType as they were from the previous call.
+    /// overload clears userParameters and makes it a direct invite from caused_id.
     /// </summary>
     public static FriendData caused_user;
     public static int caused_id;
@@ -50,6 +50,8 @@ public class IncomingBattleRequestLayer : BaseLayer
     {
         caused_user = null;
         caused_id = user_id;
+        userParameters = null;
+        inviteType = InviteManager.InviteType.DirectInvite;
 
         Show<IncomingBattleRequestLayer>();
     }
@@ -181,7 +183,7 @@ public class IncomingBattleRequestLayer : BaseLayer
         }
         else if(inviteType == InviteManager.InviteType.DirectInvite)
         {
-            ServerOperations.SendBattleNotificationConfirm((int) (double) userParameters["id"], true, jsonString =>
+            ServerOperations.SendBattleNotificationConfirm(userParameters != null ? (int) (double) userParameters["id"] : caused_id, true, jsonString =>
             {
                 processBar.gameObject.SetActive(false);
                 isOperationInProgress = false;

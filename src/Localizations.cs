@@ -396,16 +396,16 @@ public class Localizations
 		UpdateLabel,//14
 		ServerConnectionError,//15
 		Disconnect,//16
-		SkillShieldCrasher,//17
-		SkillShieldCrasherDescription,//18
-		SkillHeal,//19
-		SkillHealDescription,//20
-		SkillArmor,//21
-		SkillArmorDescription,//22
-		SkillGold,//23
-		SkillGoldDescription,//24
-		SkillDamage,//25
-		SkillDamageDescription,//26
+		SkillDamage,//17
+		SkillDamageDescription,//18
+		SkillArmor,//19
+		SkillArmorDescription,//20
+		SkillShieldCrasher,//21
+		SkillShieldCrasherDescription,//22
+		SkillHeal,//23
+		SkillHealDescription,//24
+		SkillGold,//25
+		SkillGoldDescription,//26
 		SkillComboHits,//27
 		SkillComboHitsDescription,//28
 		SkillSwordBrake,//29

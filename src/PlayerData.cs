@@ -1328,7 +1328,7 @@ public class PlayerData
                                 preferences.shieldDurabilityLevel = newDurability;
                                 if (PlayerModelMenu.playerModel != null)
                                 {
-                                    CharacterInMainMenu.OnShieldRepair(PlayerModelMenu.playerModel.EquipWeapon(preferences.shieldDurabilityLevel, "Interface"));
+                                    CharacterInMainMenu.OnShieldRepair(PlayerModelMenu.playerModel.EquipShield(preferences.shieldDurabilityLevel, "Interface"));
                                     PlayerModelMenu.playerModel.Shield.transform.localScale = Vector3.one;
                                 }
                             }

@@ -28,7 +28,7 @@ public class SkillShieldRepair : BaseSkill
 		{
 			if (repairsCount > 0)
 			{
-				if (player.shieldLevel < lastShieldUpgradeLevel)
+				if (player.shieldLevel > lastShieldUpgradeLevel)
 				{
 					isNeedRepair = true;
 					repairsCount--;

@@ -28,7 +28,7 @@ public class SkillSwordRepair : BaseSkill
 		{
 			if (repairsCount > 0)
 			{
-				if (player.weaponLevel < lastWeaponUpgradeLevel)
+				if (player.weaponLevel > lastWeaponUpgradeLevel)
 				{
 					isNeedRepair = true;
 					repairsCount--;
